@@ -1,0 +1,51 @@
+using Engine;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GameDesign
+{
+    /// <summary>
+    /// Removes every state of the chosen type, by default removable debuffs, from each selected
+    /// object.
+    /// </summary>
+    [System.Serializable]
+    public class GDActionRemoveStateType : GDAction
+    {
+        [Tooltip("The object(s) to remove the states form")]
+        [SerializeField]
+        private GDObjectSelectorAny m_affectedObject = GDObjectSelectorAny.CurrentObject;
+
+        [Tooltip("The type of state to remove")]
+        [SerializeField]
+        private GDStateType m_stateType = GDStateType.RemovableDebuff;
+
+        [Tooltip("Whether this action will be executed if the affected object is not locally controlled")]
+        [SerializeField]
+        private bool m_applyToRemoteObjects = true;
+
+        [SerializeField]
+        [Tooltip("Selects how the state is applied (or not) if the source/target are local/remote")]
+        [EnumFlags]
+        private GDRemoteAffectMode m_affectMode = GDConstants.DefaultRemoteAffectMode;
+
+        public override void Execute(ref GDContext context)
+        {
+            List<GDObject> list = context.SelectObjects(m_affectedObject);
+
+            for (int i = 0; i < list.Count; ++i)
+            {
+                GDObject go = list[i];
+
+                // When remote objects are excluded, only objects this client controls are
+                // affected.
+                if (m_applyToRemoteObjects || go.IsLocallyControlled)
+                {
+                    go.DeactivateStateType(m_stateType, GDRemoveStateMode.Gameplay, m_affectMode, ref context);
+                }
+            }
+
+            // The selected list must be returned to the context after use.
+            context.ReleaseSelectedObjects(list);
+        }
+    }
+}

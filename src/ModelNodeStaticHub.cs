@@ -1,0 +1,9 @@
+using UnityEngine;
+using Engine;
+
+/// <summary>
+/// Model node with no behaviour beyond ModelNode.
+/// </summary>
+public class ModelNodeStaticHub : ModelNode
+{
+}
