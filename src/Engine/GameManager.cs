@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Engine
+{
+    /// <summary>
+    /// The root of the running game: one object that lives for the whole session and holds the game
+    /// modules. It advances the game clocks each frame.
+    /// </summary>
+    public class GameManager : MonoBehaviour
+    {
+        public const string c_rootSceneName = "Root";
+
+        private static GameManager s_instance = null;
+
+        public static GameManager Instance()
+        {
+            return s_instance;
+        }
+
+        /// <summary>
+        /// Loads the root scene and creates what it holds, kept for the whole session. From the boot
+        /// scene (false) it replaces every open scene; a direct start (true) adds it beside the scene
+        /// that is open.
+        /// </summary>
+        public static void LoadRootScene(bool keepOpenScenes)
+        {
+            SceneManager.LoadScene(c_rootSceneName, keepOpenScenes ? LoadSceneMode.Additive : LoadSceneMode.Single);
+            GameObject root = new GameObject("GameManager");
+            DontDestroyOnLoad(root);
+            s_instance = root.AddComponent<GameManager>();
+        }
+
+        /// <summary>
+        /// The module of that type held by the game manager, or null.
+        /// </summary>
+        public T GetGameModule<T>() where T : Component
+        {
+            return GetComponent<T>();
+        }
+
+        void Update()
+        {
+            GameTime.Update();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Engine
+{
+    /// <summary>
+    /// A serialisable list of strings.
+    /// </summary>
+    [Serializable]
+    public class StringArray : ExtendedArray<string>
+    {
+        public StringArray(int size) : base(size)
+        {
+        }
+    }
+}

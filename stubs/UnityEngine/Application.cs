@@ -1,0 +1,58 @@
+// Stand-in for the Unity engine: Application (stack-trace settings, the quit request, the log event).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        private static readonly Dictionary<LogType, StackTraceLogType> s_stackTraceTypes = new Dictionary<LogType, StackTraceLogType>();
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        /// <summary>
+        /// Raised for every message that Debug logs.
+        /// </summary>
+        public static event LogCallback logMessageReceived;
+
+        /// <summary>
+        /// Host side: set once Quit has been called; the host ends its frame loop.
+        /// </summary>
+        public static bool QuitRequested { get; private set; }
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static void Quit()
+        {
+            QuitRequested = true;
+        }
+
+        public static void SetStackTraceLogType(LogType logType, StackTraceLogType stackTraceType)
+        {
+            s_stackTraceTypes[logType] = stackTraceType;
+        }
+
+        public static StackTraceLogType GetStackTraceLogType(LogType logType)
+        {
+            StackTraceLogType type;
+            return s_stackTraceTypes.TryGetValue(logType, out type) ? type : StackTraceLogType.ScriptOnly;
+        }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            LogCallback handler = logMessageReceived;
+            if (handler != null)
+            {
+                handler(condition, stackTrace, type);
+            }
+        }
+
+        internal static void Reset()
+        {
+            QuitRequested = false;
+            s_stackTraceTypes.Clear();
+        }
+    }
+}

@@ -1,0 +1,64 @@
+// Stand-in for the Unity engine: Component.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Something attached to a GameObject.
+    /// </summary>
+    public class Component : Object
+    {
+        internal GameObject m_gameObject;
+
+        public GameObject gameObject
+        {
+            get { return m_gameObject; }
+        }
+
+        public Transform transform
+        {
+            get { return m_gameObject.transform; }
+        }
+
+        public override string name
+        {
+            get { return m_gameObject.name; }
+            set { m_gameObject.name = value; }
+        }
+
+        public string tag
+        {
+            get { return m_gameObject.tag; }
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return m_gameObject.GetComponent(type);
+        }
+
+        public T GetComponent<T>()
+        {
+            return m_gameObject.GetComponent<T>();
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return m_gameObject.GetComponents<T>();
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return m_gameObject.GetComponentInChildren<T>();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return m_gameObject.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            return m_gameObject.GetComponentInParent<T>();
+        }
+    }
+}

@@ -1,0 +1,265 @@
+// Stand-in for the Unity engine: Mathf (real maths).
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Float maths helpers with Unity's behaviour: angles in radians for the trigonometric
+    /// functions, clamped Lerp, round-half-to-even Round, Sign(0) = 1, and a deterministic
+    /// gradient noise for PerlinNoise.
+    /// </summary>
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Deg2Rad = (float)(Math.PI / 180.0);
+        public const float Rad2Deg = (float)(180.0 / Math.PI);
+        /// <summary>The smallest positive float.</summary>
+        public const float Epsilon = float.Epsilon;
+        public const float Infinity = float.PositiveInfinity;
+
+        public static float Sin(float f) { return (float)Math.Sin(f); }
+        public static float Cos(float f) { return (float)Math.Cos(f); }
+        public static float Tan(float f) { return (float)Math.Tan(f); }
+        public static float Asin(float f) { return (float)Math.Asin(f); }
+        public static float Acos(float f) { return (float)Math.Acos(f); }
+        public static float Atan(float f) { return (float)Math.Atan(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+        public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+        public static float Exp(float power) { return (float)Math.Exp(power); }
+        public static float Log(float f) { return (float)Math.Log(f); }
+        public static float Log(float f, float p) { return (float)Math.Log(f, p); }
+
+        public static float Abs(float f) { return Math.Abs(f); }
+        public static int Abs(int value) { return Math.Abs(value); }
+
+        public static float Min(float a, float b) { return a < b ? a : b; }
+        public static int Min(int a, int b) { return a < b ? a : b; }
+        public static float Max(float a, float b) { return a > b ? a : b; }
+        public static int Max(int a, int b) { return a > b ? a : b; }
+
+        /// <summary>The smallest value; 0 for no values.</summary>
+        public static float Min(params float[] values)
+        {
+            if (values.Length == 0)
+            {
+                return 0f;
+            }
+            float result = values[0];
+            for (int i = 1; i < values.Length; ++i)
+            {
+                if (values[i] < result)
+                {
+                    result = values[i];
+                }
+            }
+            return result;
+        }
+
+        /// <summary>The smallest value; 0 for no values.</summary>
+        public static int Min(params int[] values)
+        {
+            if (values.Length == 0)
+            {
+                return 0;
+            }
+            int result = values[0];
+            for (int i = 1; i < values.Length; ++i)
+            {
+                if (values[i] < result)
+                {
+                    result = values[i];
+                }
+            }
+            return result;
+        }
+
+        /// <summary>The largest value; 0 for no values.</summary>
+        public static float Max(params float[] values)
+        {
+            if (values.Length == 0)
+            {
+                return 0f;
+            }
+            float result = values[0];
+            for (int i = 1; i < values.Length; ++i)
+            {
+                if (values[i] > result)
+                {
+                    result = values[i];
+                }
+            }
+            return result;
+        }
+
+        /// <summary>The largest value; 0 for no values.</summary>
+        public static int Max(params int[] values)
+        {
+            if (values.Length == 0)
+            {
+                return 0;
+            }
+            int result = values[0];
+            for (int i = 1; i < values.Length; ++i)
+            {
+                if (values[i] > result)
+                {
+                    result = values[i];
+                }
+            }
+            return result;
+        }
+
+        public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+        /// <summary>Nearest integer; halves go to the even one (2.5 gives 2).</summary>
+        public static float Round(float f) { return (float)Math.Round(f); }
+        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        /// <summary>Nearest integer; halves go to the even one (2.5 gives 2).</summary>
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
+
+        /// <summary>1 for zero or positive values, -1 for negative ones.</summary>
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+
+        /// <summary>value limited to min..max (min is tested first; NaN passes through).</summary>
+        public static float Clamp(float value, float min, float max)
+        {
+            if (value < min)
+            {
+                return min;
+            }
+            if (value > max)
+            {
+                return max;
+            }
+            return value;
+        }
+
+        /// <summary>value limited to min..max (min is tested first).</summary>
+        public static int Clamp(int value, int min, int max)
+        {
+            if (value < min)
+            {
+                return min;
+            }
+            if (value > max)
+            {
+                return max;
+            }
+            return value;
+        }
+
+        /// <summary>value limited to 0..1 (NaN passes through).</summary>
+        public static float Clamp01(float value)
+        {
+            if (value < 0f)
+            {
+                return 0f;
+            }
+            if (value > 1f)
+            {
+                return 1f;
+            }
+            return value;
+        }
+
+        /// <summary>Blend from a to b; t is clamped to 0..1.</summary>
+        public static float Lerp(float a, float b, float t)
+        {
+            return a + (b - a) * Clamp01(t);
+        }
+
+        public static float LerpUnclamped(float a, float b, float t)
+        {
+            return a + (b - a) * t;
+        }
+
+        /// <summary>Where value lies between a and b, clamped to 0..1; 0 when a equals b.</summary>
+        public static float InverseLerp(float a, float b, float value)
+        {
+            if (a == b)
+            {
+                return 0f;
+            }
+            return Clamp01((value - a) / (b - a));
+        }
+
+        /// <summary>t wrapped into 0..length (like a modulo that is never negative).</summary>
+        public static float Repeat(float t, float length)
+        {
+            return Clamp(t - Floor(t / length) * length, 0f, length);
+        }
+
+        /// <summary>True when a and b differ by less than a millionth of the larger one (or by a tiny absolute amount).</summary>
+        public static bool Approximately(float a, float b)
+        {
+            float tolerance = Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+            return Abs(b - a) < tolerance;
+        }
+
+        /// <summary>current moved towards target by at most maxDelta.</summary>
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            if (Abs(target - current) <= maxDelta)
+            {
+                return target;
+            }
+            return current + Sign(target - current) * maxDelta;
+        }
+
+        /// <summary>
+        /// Smooth 2D gradient noise, about 0.5 on average and within 0..1. The same input always
+        /// gives the same output; integer points give exactly 0.5.
+        /// </summary>
+        public static float PerlinNoise(float x, float y)
+        {
+            double fx = Math.Floor(x);
+            double fy = Math.Floor(y);
+            int cellX = (int)fx;
+            int cellY = (int)fy;
+            float dx = (float)(x - fx);
+            float dy = (float)(y - fy);
+
+            float n00 = LatticeGradient(cellX, cellY, dx, dy);
+            float n10 = LatticeGradient(cellX + 1, cellY, dx - 1f, dy);
+            float n01 = LatticeGradient(cellX, cellY + 1, dx, dy - 1f);
+            float n11 = LatticeGradient(cellX + 1, cellY + 1, dx - 1f, dy - 1f);
+
+            float u = Fade(dx);
+            float v = Fade(dy);
+            float bottom = n00 + (n10 - n00) * u;
+            float top = n01 + (n11 - n01) * u;
+            float noise = bottom + (top - bottom) * v;
+
+            // The blend of these gradients stays within -1..1.
+            return Clamp01(0.5f + 0.5f * noise);
+        }
+
+        /// <summary>6t^5 - 15t^4 + 10t^3: flat at 0 and 1 so cells join smoothly.</summary>
+        private static float Fade(float t)
+        {
+            return t * t * t * (t * (t * 6f - 15f) + 10f);
+        }
+
+        /// <summary>Dot product of the offset (dx, dy) with the pseudo-random gradient of a lattice point.</summary>
+        private static float LatticeGradient(int cellX, int cellY, float dx, float dy)
+        {
+            uint h = unchecked((uint)cellX * 0x9E3779B1u ^ (uint)cellY * 0x7FEB352Du);
+            h ^= h >> 15;
+            h = unchecked(h * 0x846CA68Bu);
+            h ^= h >> 16;
+            switch (h & 7u)
+            {
+                case 0: return dx;
+                case 1: return -dx;
+                case 2: return dy;
+                case 3: return -dy;
+                case 4: return dx + dy;
+                case 5: return dy - dx;
+                case 6: return dx - dy;
+                default: return -dx - dy;
+            }
+        }
+    }
+}

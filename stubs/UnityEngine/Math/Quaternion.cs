@@ -1,0 +1,269 @@
+// Stand-in for the Unity engine: Quaternion (real maths).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// A rotation stored as a unit quaternion (x, y, z, w), with Unity's conventions: angles in
+    /// degrees, a left-handed frame, Euler angles applied Z first, then X, then Y, <c>a * b</c>
+    /// rotating by b first and then by a, and <c>==</c> comparing by dot product.
+    /// </summary>
+    [Serializable]
+    public struct Quaternion : IEquatable<Quaternion>
+    {
+        /// <summary>Tolerance of <c>==</c>: equal when the dot product exceeds 1 - kEpsilon.</summary>
+        public const float kEpsilon = 1e-6f;
+
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Quaternion(float x, float y, float z, float w)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+            this.w = w;
+        }
+
+        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+        public float this[int index]
+        {
+            get
+            {
+                switch (index)
+                {
+                    case 0: return x;
+                    case 1: return y;
+                    case 2: return z;
+                    case 3: return w;
+                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
+                }
+            }
+            set
+            {
+                switch (index)
+                {
+                    case 0: x = value; break;
+                    case 1: y = value; break;
+                    case 2: z = value; break;
+                    case 3: w = value; break;
+                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
+                }
+            }
+        }
+
+        /// <summary>
+        /// The rotation as Euler angles in degrees, each in 0..360: rotating about Z by z, then
+        /// about X by x, then about Y by y gives this rotation. Setting it is the same as
+        /// assigning <see cref="Euler(Vector3)"/>.
+        /// </summary>
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double norm = Math.Sqrt((double)x * x + (double)y * y + (double)z * z + (double)w * w);
+                if (norm == 0.0)
+                {
+                    return Vector3.zero;
+                }
+                double qx = x / norm;
+                double qy = y / norm;
+                double qz = z / norm;
+                double qw = w / norm;
+
+                // Entries of the rotation matrix R = Ry * Rx * Rz that the angles are read from.
+                double m12 = 2.0 * (qy * qz - qw * qx);
+                double sinX = Math.Max(-1.0, Math.Min(1.0, -m12));
+                double angleX = Math.Asin(sinX);
+                double angleY;
+                double angleZ;
+                if (Math.Abs(sinX) < 0.999999)
+                {
+                    double m02 = 2.0 * (qx * qz + qw * qy);
+                    double m22 = 1.0 - 2.0 * (qx * qx + qy * qy);
+                    double m10 = 2.0 * (qx * qy + qw * qz);
+                    double m11 = 1.0 - 2.0 * (qx * qx + qz * qz);
+                    angleY = Math.Atan2(m02, m22);
+                    angleZ = Math.Atan2(m10, m11);
+                }
+                else
+                {
+                    // Gimbal lock: Y and Z turn about the same axis, so all of it goes to Y.
+                    double m20 = 2.0 * (qx * qz - qw * qy);
+                    double m00 = 1.0 - 2.0 * (qy * qy + qz * qz);
+                    angleY = Math.Atan2(-m20, m00);
+                    angleZ = 0.0;
+                }
+                return new Vector3(WrapDegrees(angleX), WrapDegrees(angleY), WrapDegrees(angleZ));
+            }
+            set
+            {
+                this = Euler(value);
+            }
+        }
+
+        /// <summary>Radians to degrees in 0..360.</summary>
+        private static float WrapDegrees(double radians)
+        {
+            double degrees = radians * (180.0 / Math.PI) % 360.0;
+            if (degrees < 0.0)
+            {
+                degrees += 360.0;
+            }
+            else if (degrees == 0.0)
+            {
+                degrees = 0.0; // no negative zero
+            }
+            float result = (float)degrees;
+            return result >= 360f ? 0f : result;
+        }
+
+        /// <summary>Rotation about Z by z degrees, then about X by x, then about Y by y.</summary>
+        public static Quaternion Euler(float x, float y, float z)
+        {
+            double hx = x * (Math.PI / 360.0);
+            double hy = y * (Math.PI / 360.0);
+            double hz = z * (Math.PI / 360.0);
+            Quaternion qx = new Quaternion((float)Math.Sin(hx), 0f, 0f, (float)Math.Cos(hx));
+            Quaternion qy = new Quaternion(0f, (float)Math.Sin(hy), 0f, (float)Math.Cos(hy));
+            Quaternion qz = new Quaternion(0f, 0f, (float)Math.Sin(hz), (float)Math.Cos(hz));
+            return qy * qx * qz;
+        }
+
+        public static Quaternion Euler(Vector3 euler)
+        {
+            return Euler(euler.x, euler.y, euler.z);
+        }
+
+        /// <summary>Rotation of angle degrees about axis (identity for a zero axis).</summary>
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            double length = Math.Sqrt((double)axis.x * axis.x + (double)axis.y * axis.y + (double)axis.z * axis.z);
+            if (length < 1e-9)
+            {
+                return identity;
+            }
+            double half = angle * (Math.PI / 360.0);
+            double s = Math.Sin(half) / length;
+            return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)Math.Cos(half));
+        }
+
+        /// <summary>The opposite rotation.</summary>
+        public static Quaternion Inverse(Quaternion q)
+        {
+            float sqrNorm = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
+            if (sqrNorm == 0f)
+            {
+                return q;
+            }
+            float inv = 1f / sqrNorm;
+            return new Quaternion(-q.x * inv, -q.y * inv, -q.z * inv, q.w * inv);
+        }
+
+        public static float Dot(Quaternion a, Quaternion b)
+        {
+            return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+        }
+
+        /// <summary>
+        /// Spherical interpolation along the shorter arc from a to b; t is clamped to 0..1 and the
+        /// result is normalised.
+        /// </summary>
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+        {
+            double s = Math.Max(0.0, Math.Min(1.0, t));
+            double cos = (double)a.x * b.x + (double)a.y * b.y + (double)a.z * b.z + (double)a.w * b.w;
+            double sign = 1.0;
+            if (cos < 0.0)
+            {
+                cos = -cos;
+                sign = -1.0;
+            }
+            double ka;
+            double kb;
+            if (cos > 0.9995)
+            {
+                // Nearly the same rotation: a normalised linear blend is accurate and stable.
+                ka = 1.0 - s;
+                kb = s;
+            }
+            else
+            {
+                double theta = Math.Acos(cos);
+                double sinTheta = Math.Sin(theta);
+                ka = Math.Sin((1.0 - s) * theta) / sinTheta;
+                kb = Math.Sin(s * theta) / sinTheta;
+            }
+            kb *= sign;
+            double rx = ka * a.x + kb * b.x;
+            double ry = ka * a.y + kb * b.y;
+            double rz = ka * a.z + kb * b.z;
+            double rw = ka * a.w + kb * b.w;
+            double norm = Math.Sqrt(rx * rx + ry * ry + rz * rz + rw * rw);
+            if (norm == 0.0)
+            {
+                return identity;
+            }
+            return new Quaternion((float)(rx / norm), (float)(ry / norm), (float)(rz / norm), (float)(rw / norm));
+        }
+
+        /// <summary>Combined rotation: rotates by b first, then by a.</summary>
+        public static Quaternion operator *(Quaternion a, Quaternion b)
+        {
+            return new Quaternion(
+                a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+                a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
+                a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
+                a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+        }
+
+        /// <summary>Rotates the vector v by q.</summary>
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            // v' = v + w t + (q.xyz x t), with t = 2 (q.xyz x v).
+            float tx = 2f * (q.y * v.z - q.z * v.y);
+            float ty = 2f * (q.z * v.x - q.x * v.z);
+            float tz = 2f * (q.x * v.y - q.y * v.x);
+            return new Vector3(
+                v.x + q.w * tx + (q.y * tz - q.z * ty),
+                v.y + q.w * ty + (q.z * tx - q.x * tz),
+                v.z + q.w * tz + (q.x * ty - q.y * tx));
+        }
+
+        /// <summary>Approximate: true when the dot product exceeds 1 - kEpsilon.</summary>
+        public static bool operator ==(Quaternion a, Quaternion b)
+        {
+            return Dot(a, b) > 1f - kEpsilon;
+        }
+
+        public static bool operator !=(Quaternion a, Quaternion b)
+        {
+            return !(a == b);
+        }
+
+        /// <summary>Exact comparison.</summary>
+        public bool Equals(Quaternion other)
+        {
+            return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Quaternion && Equals((Quaternion)other);
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(x, y, z, w);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+        }
+    }
+}

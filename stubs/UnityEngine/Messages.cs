@@ -1,0 +1,59 @@
+// Stand-in for the Unity engine: calls a script's message method by name, as the engine does.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Messages
+    {
+        private static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
+
+        /// <summary>
+        /// Calls the most derived method of that name, whatever its access; an exception is logged,
+        /// as Unity does, and the caller goes on. False when the script has no such method.
+        /// </summary>
+        internal static bool Send(Object target, string message)
+        {
+            MethodInfo method = Find(target.GetType(), message);
+            if (method == null)
+            {
+                return false;
+            }
+            try
+            {
+                method.Invoke(target, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
+            return true;
+        }
+
+        private static MethodInfo Find(Type type, string message)
+        {
+            string key = type.AssemblyQualifiedName + ":" + message;
+            MethodInfo method;
+            lock (s_methods)
+            {
+                if (!s_methods.TryGetValue(key, out method))
+                {
+                    for (Type t = type; method == null && t.Assembly != typeof(Messages).Assembly; t = t.BaseType)
+                    {
+                        foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        {
+                            if (m.Name == message && m.GetParameters().Length == 0)
+                            {
+                                method = m;
+                                break;
+                            }
+                        }
+                    }
+                    s_methods[key] = method;
+                }
+            }
+            return method;
+        }
+    }
+}

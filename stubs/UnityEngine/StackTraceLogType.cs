@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine: StackTraceLogType.
+namespace UnityEngine
+{
+    public enum StackTraceLogType
+    {
+        None,
+        ScriptOnly,
+        Full,
+    }
+}
