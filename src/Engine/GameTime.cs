@@ -11,7 +11,6 @@ namespace Engine
         private static double s_time;
         private static float s_deltaTime;
         private static double s_localTime;
-        private static int s_lastFrame = -1;
 
         public static double Time
         {
@@ -34,16 +33,10 @@ namespace Engine
         }
 
         /// <summary>
-        /// Advances the clocks by this frame's engine time; a second call in the same frame does
-        /// nothing.
+        /// Advances the clocks by this frame's engine time; called once a frame.
         /// </summary>
         public static void Update()
         {
-            if (s_lastFrame == UnityEngine.Time.frameCount)
-            {
-                return;
-            }
-            s_lastFrame = UnityEngine.Time.frameCount;
             s_deltaTime = UnityEngine.Time.deltaTime;
             s_time += s_deltaTime;
             s_localTime = UnityEngine.Time.realtimeSinceStartup;

@@ -36,4 +36,48 @@ namespace UnityEngine
     public class ExecuteInEditMode : Attribute
     {
     }
+
+    /// <summary>
+    /// How the inspector edits a Color field: with or without alpha, HDR and its limits.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class ColorUsageAttribute : Attribute
+    {
+        public readonly bool showAlpha;
+        public readonly bool hdr;
+        public readonly float minBrightness;
+        public readonly float maxBrightness;
+        public readonly float minExposureValue;
+        public readonly float maxExposureValue;
+
+        public ColorUsageAttribute(bool showAlpha) : this(showAlpha, false, 0f, 8f, 0.125f, 3f)
+        {
+        }
+
+        public ColorUsageAttribute(bool showAlpha, bool hdr, float minBrightness, float maxBrightness, float minExposureValue, float maxExposureValue)
+        {
+            this.showAlpha = showAlpha;
+            this.hdr = hdr;
+            this.minBrightness = minBrightness;
+            this.maxBrightness = maxBrightness;
+            this.minExposureValue = minExposureValue;
+            this.maxExposureValue = maxExposureValue;
+        }
+    }
+
+    /// <summary>
+    /// The inspector's slider limits for a number field; values set from code are not clamped.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : Attribute
+    {
+        public readonly float min;
+        public readonly float max;
+
+        public RangeAttribute(float min, float max)
+        {
+            this.min = min;
+            this.max = max;
+        }
+    }
 }

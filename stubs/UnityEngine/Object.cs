@@ -201,18 +201,24 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies the fields Unity serialises: public or [SerializeField], not [NonSerialized].
+        /// Copies the fields Unity serialises: in scripts, public or [SerializeField] ones, not
+        /// [NonSerialized]; in the engine's own components (renderers, colliders...), all their data.
         /// </summary>
         internal static void CopySerialisedFields(Object from, Object to, Dictionary<Object, Object> map)
         {
-            for (Type t = from.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
             {
+                bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialised = (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly;
+                    bool serialised = (engineType || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly;
                     if (serialised)
                     {
                         object value = f.GetValue(from);
+                        if (engineType && value is Array)
+                        {
+                            value = ((Array)value).Clone();
+                        }
                         Object asObject = value as Object;
                         Object mapped;
                         if (!ReferenceEquals(asObject, null) && map.TryGetValue(asObject, out mapped))
