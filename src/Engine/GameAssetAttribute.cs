@@ -21,6 +21,10 @@ namespace Engine
             AssetType = assetType;
         }
 
+        public GameAssetAttribute(EAssetType assetType) : this((int)assetType)
+        {
+        }
+
         public GameAssetLoadType LoadType { get; private set; }
         public int AssetType { get; private set; }
         public string FriendlyName { get; set; }
