@@ -1,13 +1,10 @@
-// Stand-in for the Unity engine: AnimationCurve (real maths).
+// Stand-in for the Unity engine: AnimationCurve (its keys).
 using System;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// A curve through keys sorted by time. Between two keys it is the cubic Hermite spline
-    /// given by their values, the first key's outTangent and the second key's inTangent (an
-    /// infinite tangent holds the first value: a step). Before the first key and after the last
-    /// it keeps their values.
+    /// A curve through keys sorted by time.
     /// </summary>
     [Serializable]
     public class AnimationCurve
@@ -51,48 +48,5 @@ namespace UnityEngine
 
         public Keyframe this[int index] { get { return m_keys[index]; } }
 
-        /// <summary>The curve's value at time; 0 for a curve with no keys.</summary>
-        public float Evaluate(float time)
-        {
-            int count = m_keys.Length;
-            if (count == 0)
-            {
-                return 0f;
-            }
-            if (count == 1 || time <= m_keys[0].time)
-            {
-                return m_keys[0].value;
-            }
-            if (time >= m_keys[count - 1].time)
-            {
-                return m_keys[count - 1].value;
-            }
-
-            int next = 1;
-            while (m_keys[next].time < time)
-            {
-                ++next;
-            }
-            Keyframe from = m_keys[next - 1];
-            Keyframe to = m_keys[next];
-
-            if (float.IsInfinity(from.outTangent) || float.IsInfinity(to.inTangent))
-            {
-                return from.value;
-            }
-
-            // Positive: from.time < time <= to.time.
-            float span = to.time - from.time;
-
-            float s = (time - from.time) / span;
-            float s2 = s * s;
-            float s3 = s2 * s;
-            // Hermite basis: values at both ends, slopes (per unit s, hence * span) at both ends.
-            float h00 = 2f * s3 - 3f * s2 + 1f;
-            float h10 = s3 - 2f * s2 + s;
-            float h01 = -2f * s3 + 3f * s2;
-            float h11 = s3 - s2;
-            return h00 * from.value + h10 * span * from.outTangent + h01 * to.value + h11 * span * to.inTangent;
-        }
     }
 }

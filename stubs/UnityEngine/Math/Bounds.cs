@@ -45,13 +45,6 @@ namespace UnityEngine
 
         public Vector3 max { get { return m_Center + m_Extents; } }
 
-        /// <summary>Makes the box span min..max.</summary>
-        public void SetMinMax(Vector3 min, Vector3 max)
-        {
-            m_Extents = (max - min) * 0.5f;
-            m_Center = min + m_Extents;
-        }
-
         /// <summary>True when point is inside the box or on its surface.</summary>
         public bool Contains(Vector3 point)
         {
@@ -60,18 +53,6 @@ namespace UnityEngine
             return point.x >= lo.x && point.x <= hi.x
                 && point.y >= lo.y && point.y <= hi.y
                 && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        /// <summary>Grows the box to include point.</summary>
-        public void Encapsulate(Vector3 point)
-        {
-            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        }
-
-        /// <summary>Grows the box to include the other box.</summary>
-        public void Encapsulate(Bounds bounds)
-        {
-            SetMinMax(Vector3.Min(min, bounds.min), Vector3.Max(max, bounds.max));
         }
 
         public override string ToString()

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Float maths helpers with Unity's behaviour: angles in radians for the trigonometric
-    /// functions, clamped Lerp, round-half-to-even Round, Sign(0) = 1, and a deterministic
+    /// functions, clamped Lerp, Sign(0) = 1, and a deterministic
     /// gradient noise for PerlinNoise.
     /// </summary>
     public static class Mathf
@@ -19,13 +19,10 @@ namespace UnityEngine
 
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
-        public static float Tan(float f) { return (float)Math.Tan(f); }
         public static float Asin(float f) { return (float)Math.Asin(f); }
         public static float Acos(float f) { return (float)Math.Acos(f); }
-        public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static float Exp(float power) { return (float)Math.Exp(power); }
         public static float Log(float f) { return (float)Math.Log(f); }
         public static float Log(float f, float p) { return (float)Math.Log(f, p); }
@@ -111,13 +108,6 @@ namespace UnityEngine
         }
 
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
-        /// <summary>Nearest integer; halves go to the even one (2.5 gives 2).</summary>
-        public static float Round(float f) { return (float)Math.Round(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-        /// <summary>Nearest integer; halves go to the even one (2.5 gives 2).</summary>
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
 
         /// <summary>1 for zero or positive values, -1 for negative ones.</summary>
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
@@ -170,42 +160,10 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
-        public static float LerpUnclamped(float a, float b, float t)
-        {
-            return a + (b - a) * t;
-        }
-
-        /// <summary>Where value lies between a and b, clamped to 0..1; 0 when a equals b.</summary>
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a == b)
-            {
-                return 0f;
-            }
-            return Clamp01((value - a) / (b - a));
-        }
-
         /// <summary>t wrapped into 0..length (like a modulo that is never negative).</summary>
         public static float Repeat(float t, float length)
         {
             return Clamp(t - Floor(t / length) * length, 0f, length);
-        }
-
-        /// <summary>True when a and b differ by less than a millionth of the larger one (or by a tiny absolute amount).</summary>
-        public static bool Approximately(float a, float b)
-        {
-            float tolerance = Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-            return Abs(b - a) < tolerance;
-        }
-
-        /// <summary>current moved towards target by at most maxDelta.</summary>
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Abs(target - current) <= maxDelta)
-            {
-                return target;
-            }
-            return current + Sign(target - current) * maxDelta;
         }
 
         /// <summary>

@@ -121,18 +121,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetColumn(int index, Vector4 column)
-        {
-            if (index < 0 || index > 3)
-            {
-                throw new IndexOutOfRangeException("Invalid column index!");
-            }
-            this[0, index] = column.x;
-            this[1, index] = column.y;
-            this[2, index] = column.z;
-            this[3, index] = column.w;
-        }
-
         /// <summary>Translation, then rotation, then scale: maps a local point to pos + q * (s * p).</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
@@ -234,16 +222,6 @@ namespace UnityEngine
                 r.m33 = (float)((a20 * s3 - a21 * s1 + a22 * s0) * k);
                 return r;
             }
-        }
-
-        /// <summary>Transforms a point, with the perspective divide by the resulting w.</summary>
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            float x = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-            float y = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-            float z = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return new Vector3(x / w, y / w, z / w);
         }
 
         /// <summary>Transforms a point by the affine part only (the bottom row is ignored).</summary>
