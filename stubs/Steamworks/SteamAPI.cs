@@ -25,11 +25,6 @@ namespace Steamworks
             return s_initialised;
         }
 
-        public static bool IsSteamRunning()
-        {
-            return s_initialised;
-        }
-
         /// <summary>
         /// For tests only: the program counts as launched through Steam (or not, with false).
         /// </summary>

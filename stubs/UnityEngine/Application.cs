@@ -19,11 +19,6 @@ namespace UnityEngine
         /// </summary>
         public static bool QuitRequested { get; private set; }
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
         public static void Quit()
         {
             QuitRequested = true;

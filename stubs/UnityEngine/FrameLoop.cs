@@ -41,7 +41,6 @@ namespace UnityEngine
             Render();
             ProcessDestroys();
             Input.EndFrame();
-            Time.frameCount++;
         }
 
         /// <summary>

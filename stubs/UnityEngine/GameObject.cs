@@ -45,18 +45,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public string tag { get; set; } = "Untagged";
-
-        public SceneManagement.Scene scene
-        {
-            get { return new SceneManagement.Scene(transform.root.gameObject.m_sceneHandle); }
-        }
-
-        public bool activeSelf
-        {
-            get { return m_activeSelf; }
-        }
-
         public bool activeInHierarchy
         {
             get
@@ -167,48 +155,6 @@ namespace UnityEngine
                 }
             }
             return result.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            foreach (GameObject go in transform.HierarchyObjects())
-            {
-                if (go.activeInHierarchy)
-                {
-                    T found = go.GetComponent<T>();
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            List<T> result = new List<T>();
-            foreach (GameObject go in transform.HierarchyObjects())
-            {
-                if (includeInactive || go.activeInHierarchy)
-                {
-                    result.AddRange(go.GetComponents<T>());
-                }
-            }
-            return result.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
         }
 
         /// <summary>

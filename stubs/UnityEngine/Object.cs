@@ -24,11 +24,6 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID()
-        {
-            return m_instanceId;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -129,11 +124,6 @@ namespace UnityEngine
             throw new ArgumentException("The Object to instantiate cannot be copied: " + original);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
         private static GameObject CloneHierarchy(GameObject original)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
@@ -168,7 +158,6 @@ namespace UnityEngine
             GameObject copy = new GameObject(source.name, false);
             copy.m_activeSelf = source.m_activeSelf;
             copy.layer = source.layer;
-            copy.tag = source.tag;
             copy.hideFlags = source.hideFlags;
             map[source] = copy;
             map[source.transform] = copy.transform;

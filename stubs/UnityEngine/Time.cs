@@ -4,7 +4,7 @@ using System.Diagnostics;
 namespace UnityEngine
 {
     /// <summary>
-    /// The engine clocks. deltaTime and time are scaled by timeScale; the unscaled ones are not.
+    /// The engine clocks. deltaTime and time are scaled by timeScale.
     /// </summary>
     public static class Time
     {
@@ -12,12 +12,9 @@ namespace UnityEngine
 
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float fixedDeltaTime = 0.02f;
         public static float fixedTime { get; internal set; }
-        public static int frameCount { get; internal set; }
 
         public static float realtimeSinceStartup
         {
@@ -26,8 +23,6 @@ namespace UnityEngine
 
         internal static void BeginFrame(float frameDuration)
         {
-            unscaledDeltaTime = frameDuration;
-            unscaledTime += frameDuration;
             deltaTime = frameDuration * timeScale;
             time += deltaTime;
         }
@@ -36,8 +31,7 @@ namespace UnityEngine
         {
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = fixedTime = 0f;
-            frameCount = 0;
+            deltaTime = time = fixedTime = 0f;
         }
     }
 }

@@ -20,11 +20,6 @@ namespace UnityEngine.SceneManagement
             get { return SceneManager.NameOf(m_handle); }
         }
 
-        public bool isLoaded
-        {
-            get { return IsValid(); }
-        }
-
         public bool IsValid()
         {
             return SceneManager.NameOf(m_handle) != null;

@@ -19,11 +19,6 @@ namespace UnityEngine.SceneManagement
             Reset();
         }
 
-        public static int sceneCount
-        {
-            get { return s_loadOrder.Count; }
-        }
-
         internal static string NameOf(int handle)
         {
             string name;
@@ -43,11 +38,6 @@ namespace UnityEngine.SceneManagement
             }
             s_activeHandle = scene.handle;
             return true;
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene(s_loadOrder[index]);
         }
 
         public static Scene GetSceneByName(string name)
@@ -88,16 +78,6 @@ namespace UnityEngine.SceneManagement
             {
                 s_activeHandle = scene.handle;
             }
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            go.m_sceneHandle = scene.handle;
         }
 
         internal static void MoveToDontDestroyOnLoad(GameObject go)
