@@ -40,6 +40,5 @@ namespace UnityEngine
         {
             return m_gameObject.GetComponents<T>();
         }
-
     }
 }

@@ -11,14 +11,14 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls the most derived method of that name, whatever its access; an exception is logged,
-        /// as Unity does, and the caller goes on. False when the script has no such method.
+        /// as Unity does, and the caller goes on. A script without the method is skipped.
         /// </summary>
-        internal static bool Send(Object target, string message)
+        internal static void Send(Object target, string message)
         {
             MethodInfo method = Find(target.GetType(), message);
             if (method == null)
             {
-                return false;
+                return;
             }
             try
             {
@@ -28,7 +28,6 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException);
             }
-            return true;
         }
 
         private static MethodInfo Find(Type type, string message)

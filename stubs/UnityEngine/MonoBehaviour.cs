@@ -41,9 +41,9 @@ namespace UnityEngine
             }
         }
 
-        internal bool SendMessageToSelf(string message)
+        internal void SendMessageToSelf(string message)
         {
-            return Messages.Send(this, message);
+            Messages.Send(this, message);
         }
     }
 }

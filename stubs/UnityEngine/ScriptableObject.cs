@@ -18,9 +18,9 @@ namespace UnityEngine
             return (T)CreateInstance(typeof(T));
         }
 
-        internal bool SendMessageToSelf(string message)
+        internal void SendMessageToSelf(string message)
         {
-            return Messages.Send(this, message);
+            Messages.Send(this, message);
         }
     }
 }

@@ -47,6 +47,5 @@ namespace UnityEngine
         public int length { get { return m_keys.Length; } }
 
         public Keyframe this[int index] { get { return m_keys[index]; } }
-
     }
 }
