@@ -42,6 +42,7 @@ namespace Engine
         void Update()
         {
             GameTime.Update();
+            Steam.SteamModule.Update();
         }
     }
 }

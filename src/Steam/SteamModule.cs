@@ -1,3 +1,5 @@
+using System;
+using System.Text;
 using Steamworks;
 using UnityEngine;
 
@@ -29,7 +31,74 @@ namespace Steam
                 Debug.LogError("SteamModule: SteamAPI.Init failed; the Steam client is not running.");
                 return false;
             }
+            s_initialised = true;
             return true;
         }
+
+        /// <summary>
+        /// Delivers the Steam callbacks and call results that are due; called once a frame.
+        /// </summary>
+        public static void Update()
+        {
+            if (s_initialised)
+            {
+                SteamAPI.RunCallbacks();
+            }
+        }
+
+        /// <summary>
+        /// The ticket of a new auth session, as hexadecimal text; empty when Steam gives none.
+        /// </summary>
+        public static string GetAuthToken()
+        {
+            byte[] ticket = new byte[c_maxTicketSize];
+            uint ticketSize;
+            HAuthTicket handle = SteamUser.GetAuthSessionTicket(ticket, ticket.Length, out ticketSize);
+            StringBuilder token = new StringBuilder();
+            if (handle.m_HAuthTicket != HAuthTicket.Invalid.m_HAuthTicket)
+            {
+                for (int i = 0; i < ticketSize; ++i)
+                {
+                    token.Append(ticket[i].ToString("X2"));
+                }
+            }
+            return token.ToString();
+        }
+
+        /// <summary>
+        /// Asks Steam for the encrypted app ticket, the proof that this user owns the game. The
+        /// callback gets its bytes once Steam answers, or null when Steam refuses or is not running.
+        /// </summary>
+        public static void GetEncryptedAppTicket(Action<byte[]> callback)
+        {
+            SteamAPICall_t call = SteamUser.RequestEncryptedAppTicket(null, 0);
+            if (call == SteamAPICall_t.Invalid)
+            {
+                callback(null);
+                return;
+            }
+            CallResult<EncryptedAppTicketResponse_t> result = CallResult<EncryptedAppTicketResponse_t>.Create((response, ioFailure) =>
+            {
+                byte[] ticket = new byte[c_maxTicketSize];
+                uint ticketSize;
+                if (ioFailure || response.m_eResult != EResult.k_EResultOK || !SteamUser.GetEncryptedAppTicket(ticket, ticket.Length, out ticketSize))
+                {
+                    callback(null);
+                    return;
+                }
+                Array.Resize(ref ticket, (int)ticketSize);
+                callback(ticket);
+            });
+            result.Set(call);
+        }
+
+        public static string GetLoggedInUserName()
+        {
+            return SteamFriends.GetPersonaName();
+        }
+
+        private const int c_maxTicketSize = 1024;
+
+        private static bool s_initialised;
     }
 }

@@ -1,18 +1,42 @@
 // Stand-in for the Steam client API: SteamAPI. Steam is an app store, so this answers unpaid: the
 // program was not launched through Steam and must be restarted through it. Only a test's own call
 // to MarkLaunchedThroughSteam changes that.
+using System;
+using System.Collections.Generic;
+
 namespace Steamworks
 {
     public static class SteamAPI
     {
         private static bool s_launchedThroughSteam;
         private static bool s_initialised;
+        private static AppId_t s_appId = AppId_t.Invalid;
+        private static ulong s_nextCall = 1;
+        private static readonly Dictionary<ulong, object> s_callResults = new Dictionary<ulong, object>();
+        private static readonly Dictionary<ulong, Action<object>> s_callHandlers = new Dictionary<ulong, Action<object>>();
+
+        /// <summary>
+        /// True once Init has connected to the Steam client.
+        /// </summary>
+        internal static bool Initialised
+        {
+            get { return s_initialised; }
+        }
+
+        /// <summary>
+        /// The app id last passed to RestartAppIfNecessary; the stand-in writes it into tickets.
+        /// </summary>
+        internal static AppId_t AppId
+        {
+            get { return s_appId; }
+        }
 
         /// <summary>
         /// True when the program must quit and be started again through Steam.
         /// </summary>
         public static bool RestartAppIfNecessary(AppId_t ownAppId)
         {
+            s_appId = ownAppId;
             return !s_launchedThroughSteam;
         }
 
@@ -26,12 +50,56 @@ namespace Steamworks
         }
 
         /// <summary>
+        /// Hands every ready call result to the CallResult set for it, once.
+        /// </summary>
+        public static void RunCallbacks()
+        {
+            List<ulong> calls = new List<ulong>(s_callHandlers.Keys);
+            calls.Sort();
+            foreach (ulong call in calls)
+            {
+                Action<object> handler;
+                object result;
+                if (!s_callHandlers.TryGetValue(call, out handler) || !s_callResults.TryGetValue(call, out result))
+                {
+                    continue;
+                }
+                s_callHandlers.Remove(call);
+                s_callResults.Remove(call);
+                handler(result);
+            }
+        }
+
+        /// <summary>
         /// For tests only: the program counts as launched through Steam (or not, with false).
+        /// Pending call results are dropped.
         /// </summary>
         public static void MarkLaunchedThroughSteam(bool launched)
         {
             s_launchedThroughSteam = launched;
             s_initialised = false;
+            s_callResults.Clear();
+            s_callHandlers.Clear();
+        }
+
+        /// <summary>
+        /// A new call whose result is ready at once; the next RunCallbacks delivers it.
+        /// </summary>
+        internal static SteamAPICall_t CompleteCall(object result)
+        {
+            ulong call = s_nextCall++;
+            s_callResults[call] = result;
+            return new SteamAPICall_t(call);
+        }
+
+        internal static void RegisterCallResult(ulong call, Action<object> handler)
+        {
+            s_callHandlers[call] = handler;
+        }
+
+        internal static void UnregisterCallResult(ulong call)
+        {
+            s_callHandlers.Remove(call);
         }
     }
 }

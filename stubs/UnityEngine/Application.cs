@@ -1,11 +1,14 @@
 // Stand-in for the Unity engine: Application (stack-trace settings, the quit request, the log event).
+using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
     public static class Application
     {
         private static readonly Dictionary<LogType, StackTraceLogType> s_stackTraceTypes = new Dictionary<LogType, StackTraceLogType>();
+        private static string s_persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
 
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
@@ -18,6 +21,22 @@ namespace UnityEngine
         /// Host side: set once Quit has been called; the host ends its frame loop.
         /// </summary>
         public static bool QuitRequested { get; private set; }
+
+        /// <summary>
+        /// The folder for files kept between runs. The stand-in does not create it.
+        /// </summary>
+        public static string persistentDataPath
+        {
+            get { return s_persistentDataPath; }
+        }
+
+        /// <summary>
+        /// Host side: for tests, which point persistentDataPath at their own folder.
+        /// </summary>
+        public static void SetPersistentDataPath(string path)
+        {
+            s_persistentDataPath = path;
+        }
 
         public static void Quit()
         {

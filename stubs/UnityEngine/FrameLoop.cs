@@ -196,7 +196,7 @@ namespace UnityEngine
             s_pendingDestroy.Clear();
             SceneManagement.SceneManager.Reset();
             Time.Reset();
-            Input.EndFrame();
+            Input.Reset();
             Application.Reset();
             Camera.current = null;
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input holds what the host side presses (nothing by default).
+// Stand-in for the Unity engine: Input holds what the host side presses and plugs in (nothing by default).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,6 +7,15 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
         private static readonly HashSet<int> s_mouseButtonsDown = new HashSet<int>();
+        private static readonly List<string> s_joystickNames = new List<string>();
+
+        /// <summary>
+        /// True when any key or mouse button went down this frame.
+        /// </summary>
+        public static bool anyKeyDown
+        {
+            get { return s_keysDown.Count > 0 || s_mouseButtonsDown.Count > 0; }
+        }
 
         public static bool GetKeyDown(KeyCode key)
         {
@@ -16,6 +25,14 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button)
         {
             return s_mouseButtonsDown.Contains(button);
+        }
+
+        /// <summary>
+        /// One name per joystick slot ever connected; "" for a slot whose pad is disconnected.
+        /// </summary>
+        public static string[] GetJoystickNames()
+        {
+            return s_joystickNames.ToArray();
         }
 
         /// <summary>
@@ -34,10 +51,43 @@ namespace UnityEngine
             s_mouseButtonsDown.Add(button);
         }
 
+        /// <summary>
+        /// Host side: a pad is plugged in. It takes the first empty slot, else a new one; returns
+        /// the slot's index.
+        /// </summary>
+        public static int ConnectJoystick(string name)
+        {
+            int index = s_joystickNames.IndexOf("");
+            if (index < 0)
+            {
+                s_joystickNames.Add(name);
+                return s_joystickNames.Count - 1;
+            }
+            s_joystickNames[index] = name;
+            return index;
+        }
+
+        /// <summary>
+        /// Host side: the pad in that slot is unplugged; the slot stays, with an empty name.
+        /// </summary>
+        public static void DisconnectJoystick(int index)
+        {
+            s_joystickNames[index] = "";
+        }
+
         internal static void EndFrame()
         {
             s_keysDown.Clear();
             s_mouseButtonsDown.Clear();
+        }
+
+        /// <summary>
+        /// Clears the keys, the mouse buttons and the joystick slots.
+        /// </summary>
+        internal static void Reset()
+        {
+            EndFrame();
+            s_joystickNames.Clear();
         }
     }
 }

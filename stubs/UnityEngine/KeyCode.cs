@@ -7,5 +7,6 @@ namespace UnityEngine
         Space = 32,
         A = 97,
         JoystickButton0 = 330,
+        Joystick1Button0 = 350,
     }
 }
