@@ -29,6 +29,7 @@ namespace Engine
             GameObject root = new GameObject("GameManager");
             DontDestroyOnLoad(root);
             s_instance = root.AddComponent<GameManager>();
+            root.AddComponent<GameDesign.GDModule>();
         }
 
         /// <summary>

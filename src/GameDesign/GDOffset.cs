@@ -2,7 +2,6 @@ namespace GameDesign
 {
     using UnityEngine;
     using Engine;
-    using MathsComposites;
 
 #if UNITY_EDITOR
     using UnityEditor;

@@ -64,4 +64,18 @@ namespace UnityEngine
             this.max = max;
         }
     }
+
+    /// <summary>
+    /// The inspector's help text for a field.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public class TooltipAttribute : Attribute
+    {
+        public readonly string tooltip;
+
+        public TooltipAttribute(string tooltip)
+        {
+            this.tooltip = tooltip;
+        }
+    }
 }

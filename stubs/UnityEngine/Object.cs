@@ -117,11 +117,24 @@ namespace UnityEngine
             if (original is ScriptableObject)
             {
                 Object copy = ScriptableObject.CreateInstance(original.GetType());
+                if (original is ISerializationCallbackReceiver)
+                {
+                    ((ISerializationCallbackReceiver)original).OnBeforeSerialize();
+                }
                 CopySerialisedFields(original, copy, new Dictionary<Object, Object>());
                 copy.name = original.name + "(Clone)";
+                if (copy is ISerializationCallbackReceiver)
+                {
+                    ((ISerializationCallbackReceiver)copy).OnAfterDeserialize();
+                }
                 return copy;
             }
             throw new ArgumentException("The Object to instantiate cannot be copied: " + original);
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Instantiate((Object)original);
         }
 
         private static GameObject CloneHierarchy(GameObject original)

@@ -152,6 +152,38 @@ namespace UnityEngine
             return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)Math.Cos(half));
         }
 
+        /// <summary>The rotation whose forward is forward and whose up is as near world up as it can be.</summary>
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            Vector3 z = forward.normalized;
+            if (z == Vector3.zero)
+            {
+                return identity;
+            }
+            Vector3 x = Vector3.Cross(Vector3.up, z);
+            x = x.sqrMagnitude < 1e-12f ? Vector3.right : x.normalized;
+            Vector3 y = Vector3.Cross(z, x);
+            // Columns x, y, z of the rotation matrix, turned into a quaternion.
+            float trace = x.x + y.y + z.z;
+            if (trace > 0f)
+            {
+                float s = (float)Math.Sqrt(trace + 1.0) * 2f;
+                return new Quaternion((y.z - z.y) / s, (z.x - x.z) / s, (x.y - y.x) / s, 0.25f * s);
+            }
+            if (x.x > y.y && x.x > z.z)
+            {
+                float s = (float)Math.Sqrt(1.0 + x.x - y.y - z.z) * 2f;
+                return new Quaternion(0.25f * s, (y.x + x.y) / s, (z.x + x.z) / s, (y.z - z.y) / s);
+            }
+            if (y.y > z.z)
+            {
+                float s = (float)Math.Sqrt(1.0 + y.y - x.x - z.z) * 2f;
+                return new Quaternion((y.x + x.y) / s, 0.25f * s, (z.y + y.z) / s, (z.x - x.z) / s);
+            }
+            float t = (float)Math.Sqrt(1.0 + z.z - x.x - y.y) * 2f;
+            return new Quaternion((z.x + x.z) / t, (z.y + y.z) / t, 0.25f * t, (x.y - y.x) / t);
+        }
+
         /// <summary>The opposite rotation.</summary>
         public static Quaternion Inverse(Quaternion q)
         {

@@ -1,0 +1,12 @@
+namespace GameDesign
+{
+    public enum GDComparator
+    {
+        EqualTo,
+        NotEqualTo,
+        GreaterThan,
+        LessThan,
+        GreaterOrEqualTo,
+        LessOrEqualTo,
+    }
+}

@@ -1,0 +1,8 @@
+namespace GameDesign
+{
+    [System.Flags]
+    public enum GDContextFlag
+    {
+        CriticalHit = 1 << 0,
+    }
+}

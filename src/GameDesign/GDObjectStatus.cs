@@ -1,0 +1,12 @@
+namespace GameDesign
+{
+    public enum GDObjectStatus
+    {
+        Active,
+        Inactive,
+        Destroyed,
+        Teleporting,
+        Replaced,
+        Disabled,
+    }
+}

@@ -1,0 +1,11 @@
+namespace GameDesign
+{
+    public enum GDShapeType
+    {
+        Sphere,
+        Cone,
+        SphereSection,
+        Beam,
+        SquareBeam,
+    }
+}
