@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Game;
-using Engine.Audio;
 using Engine;
 
 namespace GameDesign

@@ -9,6 +9,10 @@ namespace GameDesign
     [Serializable]
     public class GDConditionArray : ExtendedArray<GDCondition>
     {
+        public GDConditionArray() : base(0)
+        {
+        }
+
         public GDConditionArray(int size) : base(size)
         {
         }

@@ -16,12 +16,13 @@ namespace GameDesign
         private GDObject m_currentObject;
         private GDObject m_currentAggressor;
         private Vector3 m_currentPosition;
+        private Quaternion m_currentRotation;
         private GDContextFlag m_flags;
         private List<GDObject> m_targets;
         private List<GDObject> m_ownedObjects;
         private List<GDObject> m_intersectingObjects;
 
-        public GDContext(GDObject self, GDEntrantObject owner, Vector3 currentPosition, List<GDObject> ownedObjects, List<GDObject> intersectingObjects)
+        public GDContext(GDObject self, GDEntrantObject owner, Vector3 currentPosition, Quaternion currentRotation, List<GDObject> ownedObjects, List<GDObject> intersectingObjects)
         {
             m_self = self;
             m_owner = owner;
@@ -29,6 +30,7 @@ namespace GameDesign
             m_currentObject = null;
             m_currentAggressor = null;
             m_currentPosition = currentPosition;
+            m_currentRotation = currentRotation;
             m_flags = 0;
             m_targets = null;
             m_ownedObjects = ownedObjects;
@@ -41,6 +43,7 @@ namespace GameDesign
         public GDObject CurrentObject { get { return m_currentObject; } set { m_currentObject = value; } }
         public GDObject CurrentAggressor { get { return m_currentAggressor; } set { m_currentAggressor = value; } }
         public Vector3 CurrentPosition { get { return m_currentPosition; } set { m_currentPosition = value; } }
+        public Quaternion CurrentRotation { get { return m_currentRotation; } set { m_currentRotation = value; } }
         public GDContextFlag Flags { get { return m_flags; } set { m_flags = value; } }
         public List<GDObject> Targets { get { return m_targets; } set { m_targets = value; } }
         public List<GDObject> OwnedObjects { get { return m_ownedObjects; } }

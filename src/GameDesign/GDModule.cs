@@ -5,7 +5,8 @@ namespace GameDesign
 {
     /// <summary>
     /// The game module of game design: it knows the live objects, keeps their cached transforms of
-    /// the frame, and lends the object lists that selections and searches fill.
+    /// the frame, runs their continuing actions, and lends the object lists that selections and
+    /// searches fill.
     /// </summary>
     public class GDModule : MonoBehaviour
     {
@@ -72,13 +73,25 @@ namespace GameDesign
         }
 
         /// <summary>
-        /// Takes the frame's transforms of the live objects before the game's work of the frame.
+        /// Takes the frame's transforms of the live objects, then runs their continuing actions.
         /// </summary>
         void Update()
         {
             for (int i = 0; i < m_objects.Count; ++i)
             {
                 m_objects[i].UpdateCachedTransform();
+            }
+            for (int i = 0; i < m_objects.Count; ++i)
+            {
+                m_objects[i].UpdateContinuingActions();
+            }
+        }
+
+        void FixedUpdate()
+        {
+            for (int i = 0; i < m_objects.Count; ++i)
+            {
+                m_objects[i].PhysicalTickContinuingActions();
             }
         }
     }

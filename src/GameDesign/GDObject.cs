@@ -33,6 +33,7 @@ namespace GameDesign
         private readonly List<GDObject> m_ownedObjects = new List<GDObject>();
         private readonly List<GDObject> m_intersectingObjects = new List<GDObject>();
         private readonly Dictionary<string, float> m_registers = new Dictionary<string, float>();
+        private readonly List<GDContinuingActionInstance> m_continuingActions = new List<GDContinuingActionInstance>();
 
         public Transform Transform { get { return m_transform; } }
         public Vector3 CachedPosition { get { return m_cachedPosition; } }
@@ -53,11 +54,11 @@ namespace GameDesign
         public GDEntrantObject Owner { get { return m_owner != null ? m_owner : this as GDEntrantObject; } }
 
         /// <summary>
-        /// A copy of the object's context, placed at its cached position.
+        /// A copy of the object's context, placed at its cached pose.
         /// </summary>
         public GDContext Context
         {
-            get { return new GDContext(this, Owner, m_cachedPosition, m_ownedObjects, m_intersectingObjects); }
+            get { return new GDContext(this, Owner, m_cachedPosition, m_cachedRotation, m_ownedObjects, m_intersectingObjects); }
         }
 
         public Vector3 CachedTransformDirection(Vector3 direction)
@@ -96,6 +97,80 @@ namespace GameDesign
                 return GDObjectRelationship.None;
             }
             return owner == otherOwner ? GDObjectRelationship.Self : GDObjectRelationship.Enemy;
+        }
+
+        /// <summary>
+        /// Whether a change made by the context's Self may be applied to this object: the mode must
+        /// allow a source controlled here or elsewhere to affect a target controlled here or
+        /// elsewhere.
+        /// </summary>
+        public bool CanBeAffected(GDRemoteAffectMode affectMode, ref GDContext context)
+        {
+            bool localSource = context.Self == null || context.Self.IsLocallyControlled;
+            GDRemoteAffectMode needed = localSource
+                ? (m_isLocallyControlled ? GDRemoteAffectMode.LocalAffectsLocal : GDRemoteAffectMode.LocalAffectsRemote)
+                : (m_isLocallyControlled ? GDRemoteAffectMode.RemoteAffectsLocal : GDRemoteAffectMode.RemoteAffectsRemote);
+            return (affectMode & needed) != 0;
+        }
+
+        public void SetStatus(GDObjectStatus status, ref GDContext context)
+        {
+            SetStatus(status, GDStatusChangeType.SetStatic, GDConstants.DefaultRemoteAffectMode, ref context);
+        }
+
+        /// <summary>
+        /// Changes the status when the affect mode allows it. A destroyed object is removed at the
+        /// end of the frame.
+        /// </summary>
+        public void SetStatus(GDObjectStatus status, GDStatusChangeType changeType, GDRemoteAffectMode affectMode, ref GDContext context)
+        {
+            if (!CanBeAffected(affectMode, ref context) || m_status == status)
+            {
+                return;
+            }
+            m_status = status;
+            if (status == GDObjectStatus.Destroyed)
+            {
+                Destroy(gameObject);
+            }
+        }
+
+        /// <summary>
+        /// Starts a new instance of the action on this object, which runs it each frame and each
+        /// physics step until it stops.
+        /// </summary>
+        public void RunContinuingAction(GDContinuingAction action, ref GDContext context)
+        {
+            GDContinuingActionInstance instance = action.CreateInstance();
+            instance.Start(action, ref context);
+            m_continuingActions.Add(instance);
+        }
+
+        /// <summary>
+        /// The frame's update of the running continuing actions; those that stopped are dropped.
+        /// Actions started meanwhile run from the next frame.
+        /// </summary>
+        public void UpdateContinuingActions()
+        {
+            for (int i = 0, count = m_continuingActions.Count; i < count; ++i)
+            {
+                m_continuingActions[i].Update();
+            }
+            m_continuingActions.RemoveAll(instance => !instance.IsRunning);
+        }
+
+        /// <summary>
+        /// The physics step of the running continuing actions.
+        /// </summary>
+        public void PhysicalTickContinuingActions()
+        {
+            for (int i = 0, count = m_continuingActions.Count; i < count; ++i)
+            {
+                if (m_continuingActions[i].IsRunning)
+                {
+                    m_continuingActions[i].PhysicalTick();
+                }
+            }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 namespace GameDesign
 {
 	using UnityEngine;
+	using Engine;
 
 #if UNITY_EDITOR
     using UnityEditor;

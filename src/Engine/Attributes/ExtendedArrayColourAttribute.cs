@@ -1,6 +1,6 @@
 using System;
 
-namespace GameDesign
+namespace Engine
 {
     /// <summary>
     /// The colour the inspector draws an extended array in, as 0xRRGGBB or "#RRGGBBAA".

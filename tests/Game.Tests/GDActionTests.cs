@@ -1,0 +1,171 @@
+using GameDesign;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GDActionTests : GameDesignTest
+    {
+        /// <summary>
+        /// Counts its runs, to time the actions that run others.
+        /// </summary>
+        private class CountingAction : GDPhysicalAction
+        {
+            public int Count;
+
+            public override void Execute(ref GDContext context)
+            {
+                Count++;
+            }
+        }
+
+        private readonly GDEntrantObject m_player;
+        private readonly GDObject m_car;
+        private readonly GDObject m_rivalCar;
+        private readonly GDObject m_farCar;
+        private readonly GDObject m_mine;
+
+        public GDActionTests()
+        {
+            m_player = Spawn<GDEntrantObject>("Player", 0, Vector3.zero);
+            GDEntrantObject rival = Spawn<GDEntrantObject>("Rival", 0, new Vector3(20, 0, 0));
+            m_car = Spawn("Car", GDObjectType.Vehicle, Vector3.zero, m_player);
+            m_rivalCar = Spawn("RivalCar", GDObjectType.Vehicle, new Vector3(3, 0, 0), rival);
+            m_farCar = Spawn("FarCar", GDObjectType.Vehicle, new Vector3(50, 0, 0), rival);
+            m_mine = Spawn("Mine", GDObjectType.Deployable, new Vector3(1, 0, 0), m_player);
+        }
+
+        private static GDActionArray Actions(params GDAction[] actions)
+        {
+            GDActionArray array = new GDActionArray(actions.Length);
+            for (int i = 0; i < actions.Length; i++)
+            {
+                array[i] = actions[i];
+            }
+            return array;
+        }
+
+        private void RunOnCar(GDAction action, GDObject target = null)
+        {
+            GDContext context = m_car.Context;
+            context.CurrentTarget = target;
+            action.Execute(ref context);
+        }
+
+        [Fact]
+        public void ControlFlowActionsRunAsTheirObjectRunsThem()
+        {
+            GDActionArray actions = Actions(
+                Asset<GDActionDelayed>("m_delay", 0.25f, "m_actions", Actions(Asset<GDActionSetStatus>("m_object", GDObjectSelectorAny.CurrentTarget))),
+                Asset<GDActionTargetVehicles>("m_centerOn", GDObjectSelectorSingle.Owner, "m_AOE", GDShape.CreateSphere(Vector3.zero, 5), "m_actionOnEachTarget",
+                    Actions(Asset<GDActionWriteRegistry>("m_objectToWriteTo", GDObjectSelectorAny.CurrentTarget, "m_registryKey", "Hit", "m_valueToWrite", Asset<GDValue>("m_value", 1.5f)))),
+                Asset<GDActionConditional>("m_conditions", Conditions(Asset<GDConditionObjectStatus>("m_status", GDObjectStatus.Destroyed)),
+                    "m_elseActions", Actions(Object.Instantiate(Asset<GDActionActionOnObjects>("m_affectedObjects", GDObjectSelectorAny.OwnedObjects, "m_filterByIndex", "1",
+                        "m_actionsOnEachObject", Actions(Asset<GDActionDeactivateObject>("m_objectToDeactivate", GDObjectSelectorAny.CurrentObject)))))));
+            GDContext context = m_player.Context;
+            context.CurrentTarget = m_farCar;
+
+            actions.Execute(ref context);
+
+            // Around the player: its car and the rival's; the mine is the second object it owns.
+            Assert.Equal(1.5f, m_car.GetRegisterValue("Hit"));
+            Assert.Equal(1.5f, m_rivalCar.GetRegisterValue("Hit"));
+            Assert.Equal(0.0f, m_farCar.GetRegisterValue("Hit"));
+            Assert.Equal(GDObjectStatus.Active, m_car.Status);
+            Assert.Equal(GDObjectStatus.Inactive, m_mine.Status);
+
+            // A quarter of a second later, the player's delayed action destroys the target.
+            RunFrames(14);
+            Assert.Equal(GDObjectStatus.Active, m_farCar.Status);
+            RunFrames(4);
+            Assert.True(m_farCar == null);
+        }
+
+        [Fact]
+        public void DelayedActionsWaitWholeFramesAndRunOnce()
+        {
+            CountingAction counter = ScriptableObject.CreateInstance<CountingAction>();
+            RunOnCar(Asset<GDActionDelayed>("m_delay", 0.02f, "m_actions", Actions(counter)));
+            RunOnCar(Asset<GDActionDelayed>("m_delay", 0.0f, "m_actions", Actions(counter)));
+
+            RunFrames(1);
+            Assert.Equal(1, counter.Count);
+            RunFrames(1);
+            Assert.Equal(1, counter.Count);
+            RunFrames(1);
+            Assert.Equal(2, counter.Count);
+            RunFrames(10);
+            Assert.Equal(2, counter.Count);
+        }
+
+        [Fact]
+        public void RepeatingActionsRunTheirTicksAtTheDelay()
+        {
+            CountingAction later = ScriptableObject.CreateInstance<CountingAction>();
+            CountingAction now = ScriptableObject.CreateInstance<CountingAction>();
+            CountingAction once = ScriptableObject.CreateInstance<CountingAction>();
+            RunOnCar(Asset<GDActionRepeating>("m_delay", 0.02f, "m_actions", Actions(later)));
+            RunOnCar(Asset<GDActionRepeating>("m_delay", 0.02f, "m_beginTickingImmediately", true, "m_actions", Actions(now)));
+            RunOnCar(Asset<GDActionRepeating>("m_delay", 0.02f, "m_numberOfTicks", 0, "m_actions", Actions(once)));
+
+            int[] expectedLater = { 0, 0, 1, 1, 1, 2, 2, 2, 3, 3, 3 };
+            int[] expectedNow = { 1, 1, 1, 2, 2, 2, 3, 3, 3, 3, 3 };
+            for (int frame = 0; frame < expectedLater.Length; frame++)
+            {
+                RunFrames(1);
+                Assert.Equal(expectedLater[frame], later.Count);
+                Assert.Equal(expectedNow[frame], now.Count);
+            }
+            Assert.Equal(1, once.Count);
+        }
+
+        [Fact]
+        public void ContinuousActionsTickEachFrameAndPhysicsStepForTheirDuration()
+        {
+            CountingAction frames = ScriptableObject.CreateInstance<CountingAction>();
+            CountingAction steps = ScriptableObject.CreateInstance<CountingAction>();
+            CountingAction never = ScriptableObject.CreateInstance<CountingAction>();
+            GDPhysicalActionArray physics = new GDPhysicalActionArray(1);
+            physics[0] = steps;
+            RunOnCar(Asset<GDActionContinuous>("m_duration", 0.02f, "m_onTick", Actions(frames), "m_onPhysicsTick", physics));
+            RunOnCar(Asset<GDActionContinuous>("m_duration", 0.0f, "m_onTick", Actions(never)));
+
+            RunFrames(10);
+
+            Assert.Equal(2, frames.Count);
+            Assert.Equal(0, never.Count);
+            int stepsWhileRunning = steps.Count;
+            Assert.InRange(stepsWhileRunning, 1, 3);
+            RunFrames(10);
+            Assert.Equal(stepsWhileRunning, steps.Count);
+        }
+
+        [Fact]
+        public void ConditionalsChooseTheirBranchAndTheRemoteModeGuardsStatus()
+        {
+            CountingAction then = ScriptableObject.CreateInstance<CountingAction>();
+            CountingAction otherwise = ScriptableObject.CreateInstance<CountingAction>();
+            GDPhysicalActionArray thenPhysical = new GDPhysicalActionArray(1);
+            thenPhysical[0] = then;
+            GDPhysicalActionArray elsePhysical = new GDPhysicalActionArray(1);
+            elsePhysical[0] = otherwise;
+            GDConditionArray targetActive = Conditions(Asset<GDConditionObjectStatus>());
+
+            RunOnCar(Asset<GDActionPhysicalConditional>("m_conditions", targetActive, "m_actions", thenPhysical, "m_elseActions", elsePhysical), m_rivalCar);
+            RunOnCar(Asset<GDActionPhysicalConditional>("m_conditions", targetActive, "m_actions", thenPhysical, "m_elseActions", elsePhysical), null);
+            Assert.Equal(1, then.Count);
+            Assert.Equal(1, otherwise.Count);
+
+            // An object another machine controls is left alone unless local sources may affect it.
+            SetField(m_rivalCar, "m_isLocallyControlled", false);
+            RunOnCar(Asset<GDActionSetStatus>("m_object", GDObjectSelectorAny.CurrentTarget, "m_status", GDObjectStatus.Disabled), m_rivalCar);
+            Assert.Equal(GDObjectStatus.Active, m_rivalCar.Status);
+            RunOnCar(Asset<GDActionSetStatus>("m_object", GDObjectSelectorAny.CurrentTarget, "m_status", GDObjectStatus.Disabled, "m_affectMode", GDRemoteAffectMode.LocalAffectsRemote), m_rivalCar);
+            Assert.Equal(GDObjectStatus.Disabled, m_rivalCar.Status);
+            RunOnCar(Asset<GDActionSetStatus>("m_object", GDObjectSelectorAny.CurrentTarget, "m_status", GDObjectStatus.Active, "m_applyToRemoteObjects", false, "m_affectMode", GDRemoteAffectMode.LocalAffectsRemote), m_rivalCar);
+            Assert.Equal(GDObjectStatus.Disabled, m_rivalCar.Status);
+            RunOnCar(Asset<GDActionActivateObject>("m_objectToActivate", GDObjectSelectorAny.CurrentTarget), m_mine);
+            Assert.Equal(GDObjectStatus.Active, m_mine.Status);
+        }
+    }
+}
