@@ -73,7 +73,8 @@ namespace GameDesign
         }
 
         /// <summary>
-        /// Takes the frame's transforms of the live objects, then runs their continuing actions.
+        /// Takes the frame's transforms of the live objects, then runs their continuing actions, then
+        /// updates their states.
         /// </summary>
         void Update()
         {
@@ -85,6 +86,10 @@ namespace GameDesign
             {
                 m_objects[i].UpdateContinuingActions();
             }
+            for (int i = 0; i < m_objects.Count; ++i)
+            {
+                m_objects[i].UpdateStates();
+            }
         }
 
         void FixedUpdate()
@@ -92,6 +97,10 @@ namespace GameDesign
             for (int i = 0; i < m_objects.Count; ++i)
             {
                 m_objects[i].PhysicalTickContinuingActions();
+            }
+            for (int i = 0; i < m_objects.Count; ++i)
+            {
+                m_objects[i].PhysicalTickStates();
             }
         }
     }

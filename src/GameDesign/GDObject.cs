@@ -29,6 +29,10 @@ namespace GameDesign
         private Transform m_transform;
         private Vector3 m_cachedPosition;
         private Quaternion m_cachedRotation = Quaternion.identity;
+        private Vector3 m_cachedScale = Vector3.one;
+        private Rigidbody m_rigidbody;
+        private Collider[] m_colliders;
+        private Bounds m_bounds;
         private int m_nameHash;
         private readonly List<GDObject> m_ownedObjects = new List<GDObject>();
         private readonly List<GDObject> m_intersectingObjects = new List<GDObject>();
@@ -39,6 +43,22 @@ namespace GameDesign
         public Vector3 CachedPosition { get { return m_cachedPosition; } }
         public Quaternion CachedRotation { get { return m_cachedRotation; } }
         public Vector3 CachedForward { get { return m_cachedRotation * Vector3.forward; } }
+        public Vector3 CachedScale { get { return m_cachedScale; } }
+
+        /// <summary>
+        /// The centre of the object's bounds at its cached pose.
+        /// </summary>
+        public Vector3 CachedCentre { get { return m_cachedPosition + m_cachedRotation * Vector3.Scale(m_bounds.center, m_cachedScale); } }
+
+        /// <summary>
+        /// The box around the object's colliders, in its own space (relative to its pivot).
+        /// </summary>
+        public Bounds Bounds { get { return m_bounds; } }
+
+        /// <summary>
+        /// The colliders of the object and its children.
+        /// </summary>
+        public Collider[] Colliders { get { return m_colliders; } }
         public GDObjectStatus Status { get { return m_status; } }
         public bool IsLocallyControlled { get { return m_isLocallyControlled; } }
 
@@ -146,6 +166,114 @@ namespace GameDesign
             m_continuingActions.Add(instance);
         }
 
+        // States: the states applied to the object and the modifications they hold.
+
+        private GDStatesComponent m_states;
+        private GDModificationComponent m_modifications;
+
+        /// <summary>
+        /// The modifications held on the object.
+        /// </summary>
+        public GDModificationComponent Modifications { get { return m_modifications; } }
+
+        /// <summary>
+        /// False once the object is destroyed (or its status says so).
+        /// </summary>
+        public bool IsValid { get { return this != null && m_status != GDObjectStatus.Destroyed; } }
+
+        /// <summary>
+        /// The gameplay component of that type on the object, or null.
+        /// </summary>
+        public T GetGameplayComponent<T>() where T : GDComponent
+        {
+            return GetComponent<T>();
+        }
+
+        /// <summary>
+        /// Applies the state when the affect mode allows the context's Self to change this object:
+        /// the state activates, or refreshes when active. The applier (the context's Self) is the
+        /// state's aggressor; see <see cref="GDStatesComponent.ActivateState"/> for the callbacks.
+        /// </summary>
+        public void ActivateState(GDState state, GDRemoteAffectMode affectMode, ref GDContext context, GDAction onApplied, GDAction onStops)
+        {
+            if (state == null || m_states == null || !CanBeAffected(affectMode, ref context))
+            {
+                return;
+            }
+            GDContext stateContext = context;
+            if (context.Self != null)
+            {
+                stateContext.CurrentAggressor = context.Self;
+            }
+            m_states.ActivateState(state, ref stateContext, onApplied, onStops);
+        }
+
+        /// <summary>
+        /// Ends the state, when active and when the affect mode allows the context's Self to change
+        /// this object.
+        /// </summary>
+        public void DeactivateState(GDState state, GDRemoveStateMode removeMode, GDRemoteAffectMode affectMode, ref GDContext context)
+        {
+            if (state == null || m_states == null || !CanBeAffected(affectMode, ref context))
+            {
+                return;
+            }
+            m_states.DeactivateState(state, removeMode, ref context);
+        }
+
+        /// <summary>
+        /// Ends every active state of the type, when the affect mode allows the context's Self to
+        /// change this object.
+        /// </summary>
+        public void DeactivateStateType(GDStateType type, GDRemoveStateMode removeMode, GDRemoteAffectMode affectMode, ref GDContext context)
+        {
+            if (m_states == null || !CanBeAffected(affectMode, ref context))
+            {
+                return;
+            }
+            m_states.DeactivateStateType(type, removeMode, ref context);
+        }
+
+        /// <summary>
+        /// The frame's update of the active states.
+        /// </summary>
+        public void UpdateStates()
+        {
+            if (m_states != null)
+            {
+                m_states.UpdateStates();
+            }
+        }
+
+        /// <summary>
+        /// The physics step of the active states.
+        /// </summary>
+        public void PhysicalTickStates()
+        {
+            if (m_states != null)
+            {
+                m_states.PhysicalTickStates();
+            }
+        }
+
+        /// <summary>
+        /// Every object can hold states and modifications: it takes the components found on it
+        /// (a copy of an object brings them) or adds them.
+        /// </summary>
+        private void AddStateComponents()
+        {
+            m_modifications = GetComponent<GDModificationComponent>();
+            if (m_modifications == null)
+            {
+                m_modifications = gameObject.AddComponent<GDModificationComponent>();
+            }
+            m_states = GetComponent<GDStatesComponent>();
+            if (m_states == null)
+            {
+                m_states = gameObject.AddComponent<GDStatesComponent>();
+            }
+        }
+
         /// <summary>
         /// The frame's update of the running continuing actions; those that stopped are dropped.
         /// Actions started meanwhile run from the next frame.
@@ -213,13 +341,147 @@ namespace GameDesign
         {
             m_cachedPosition = m_transform.position;
             m_cachedRotation = m_transform.rotation;
+            m_cachedScale = m_transform.lossyScale;
+        }
+
+        // Physics
+
+        public Rigidbody GetRigidBody()
+        {
+            return m_rigidbody;
+        }
+
+        /// <summary>
+        /// The rigidbody's velocity; zero for an object without one.
+        /// </summary>
+        public Vector3 GetVelocity()
+        {
+            return m_rigidbody != null ? m_rigidbody.velocity : Vector3.zero;
+        }
+
+        /// <summary>
+        /// Pushes the rigidbody, at the offset from its centre when one is given and found, which
+        /// also turns it.
+        /// </summary>
+        public void PhysicalPush(Vector3 force, GDOffset applicationPoint, ForceMode forceMode, ref GDContext context)
+        {
+            if (m_rigidbody == null)
+            {
+                return;
+            }
+            bool offsetFound = false;
+            Vector3 point = applicationPoint != null ? applicationPoint.GetOffsetPosition(CachedCentre, ref context, out offsetFound) : CachedCentre;
+            if (offsetFound)
+            {
+                m_rigidbody.AddForceAtPosition(force, point, forceMode);
+            }
+            else
+            {
+                m_rigidbody.AddForce(force, forceMode);
+            }
+        }
+
+        public void PhysicalRotation(Vector3 torque, ForceMode forceMode, ref GDContext context)
+        {
+            if (m_rigidbody != null)
+            {
+                m_rigidbody.AddTorque(torque, forceMode);
+            }
+        }
+
+        /// <summary>
+        /// Gives the rigidbody that speed (Absolute) or adds it to its speed (Relative), along the way
+        /// it moves, or forwards when it stands still. With onlyIncrease, a lower speed is ignored.
+        /// </summary>
+        public void SetSpeed(float speed, GDChangeSpeedMode mode, bool onlyIncrease, ref GDContext context)
+        {
+            if (m_rigidbody == null)
+            {
+                return;
+            }
+            Vector3 velocity = m_rigidbody.velocity;
+            float current = velocity.magnitude;
+            float target = mode == GDChangeSpeedMode.Relative ? current + speed : speed;
+            if (onlyIncrease && target <= current)
+            {
+                return;
+            }
+            Vector3 direction = current > Vector3.kEpsilon ? velocity / current : CachedForward;
+            m_rigidbody.velocity = direction * target;
+        }
+
+        public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier, ForceMode forceMode, ref GDContext context)
+        {
+            if (m_rigidbody != null)
+            {
+                m_rigidbody.AddExplosionForce(force, position, radius, upwardsModifier, forceMode);
+            }
+        }
+
+        /// <summary>
+        /// Moves the object to the pose at once and stops it.
+        /// </summary>
+        public void ResetToTransform(GenericTransform pose, ref GDContext context)
+        {
+            m_transform.position = pose.Position;
+            m_transform.rotation = pose.Rotation;
+            if (m_rigidbody != null)
+            {
+                m_rigidbody.velocity = Vector3.zero;
+                m_rigidbody.angularVelocity = Vector3.zero;
+            }
+            UpdateCachedTransform();
+        }
+
+        /// <summary>
+        /// The box holding the corners of the box and sphere colliders, in the object's space.
+        /// </summary>
+        private Bounds ComputeBounds()
+        {
+            Bounds bounds = new Bounds();
+            bool first = true;
+            foreach (Collider collider in m_colliders)
+            {
+                Vector3 centre;
+                Vector3 extents;
+                if (collider is BoxCollider)
+                {
+                    centre = ((BoxCollider)collider).center;
+                    extents = ((BoxCollider)collider).size * 0.5f;
+                }
+                else if (collider is SphereCollider)
+                {
+                    centre = ((SphereCollider)collider).center;
+                    extents = Vector3.one * ((SphereCollider)collider).radius;
+                }
+                else
+                {
+                    continue;
+                }
+                for (int corner = 0; corner < 8; ++corner)
+                {
+                    Vector3 local = centre + new Vector3((corner & 1) != 0 ? extents.x : -extents.x, (corner & 2) != 0 ? extents.y : -extents.y, (corner & 4) != 0 ? extents.z : -extents.z);
+                    Vector3 point = m_transform.InverseTransformPoint(collider.transform.TransformPoint(local));
+                    if (first)
+                    {
+                        bounds = new Bounds(point, Vector3.zero);
+                        first = false;
+                    }
+                    bounds.Encapsulate(point);
+                }
+            }
+            return bounds;
         }
 
         protected virtual void Awake()
         {
             m_transform = transform;
+            m_rigidbody = GetComponent<Rigidbody>();
+            m_colliders = GetComponentsInChildren<Collider>();
+            m_bounds = ComputeBounds();
             m_nameHash = HashUtils.HashString(name);
             UpdateCachedTransform();
+            AddStateComponents();
             if (GDModule.Instance() != null)
             {
                 GDModule.Instance().Register(this);

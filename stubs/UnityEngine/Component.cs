@@ -40,5 +40,10 @@ namespace UnityEngine
         {
             return m_gameObject.GetComponents<T>();
         }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            return m_gameObject.GetComponentsInChildren<T>();
+        }
     }
 }

@@ -144,6 +144,20 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
+        /// <summary>
+        /// The components of that type on this object and its descendants, active or not, parents
+        /// first.
+        /// </summary>
+        public T[] GetComponentsInChildren<T>()
+        {
+            List<T> result = new List<T>();
+            foreach (GameObject go in transform.HierarchyObjects())
+            {
+                result.AddRange(go.GetComponents<T>());
+            }
+            return result.ToArray();
+        }
+
         public T[] GetComponents<T>()
         {
             List<T> result = new List<T>();

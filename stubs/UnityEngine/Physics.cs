@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine: Physics queries, computed against the colliders present (no simulation).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     /// <summary>Whether a query hits trigger colliders. UseGlobal hits them, Unity's default.</summary>
@@ -14,6 +16,30 @@ namespace UnityEngine
     /// </summary>
     public static class Physics
     {
+        private static readonly HashSet<KeyValuePair<Collider, Collider>> s_ignoredPairs = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        /// <summary>
+        /// Makes the two colliders pass through each other, or collide again.
+        /// </summary>
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
+        {
+            s_ignoredPairs.Remove(new KeyValuePair<Collider, Collider>(collider2, collider1));
+            if (ignore)
+            {
+                s_ignoredPairs.Add(new KeyValuePair<Collider, Collider>(collider1, collider2));
+            }
+            else
+            {
+                s_ignoredPairs.Remove(new KeyValuePair<Collider, Collider>(collider1, collider2));
+            }
+        }
+
+        public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
+        {
+            return s_ignoredPairs.Contains(new KeyValuePair<Collider, Collider>(collider1, collider2))
+                || s_ignoredPairs.Contains(new KeyValuePair<Collider, Collider>(collider2, collider1));
+        }
+
         /// <summary>
         /// The nearest hit within maxDistance on the colliders whose layer is in layerMask
         /// (triggers skipped when queryTriggerInteraction is Ignore).

@@ -167,5 +167,93 @@ namespace Game.Tests
             RunOnCar(Asset<GDActionActivateObject>("m_objectToActivate", GDObjectSelectorAny.CurrentTarget), m_mine);
             Assert.Equal(GDObjectStatus.Active, m_mine.Status);
         }
+    
+        /// <summary>
+        /// A vehicle with a box collider (2 x 1 x 4 about the centre) and a rigidbody, as its prefab
+        /// would have them when it wakes.
+        /// </summary>
+        private static GDObject SpawnPhysical(string name, Vector3 position, GDEntrantObject owner, Vector3 colliderCentre)
+        {
+            GameObject go = Inactive(name);
+            go.transform.position = position;
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.center = colliderCentre;
+            box.size = new Vector3(2, 1, 4);
+            go.AddComponent<Rigidbody>();
+            GDObject obj = go.AddComponent<GDObject>();
+            SetField(obj, "m_objectType", GDObjectType.Vehicle);
+            go.SetActive(true);
+            obj.SetOwner(owner);
+            return obj;
+        }
+
+        private static void SetEnum(object target, string field, int value)
+        {
+            System.Reflection.FieldInfo info = target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            info.SetValue(target, System.Enum.ToObject(info.FieldType, value));
+        }
+
+        [Fact]
+        public void PhysicalActionsPushSpinSpeedTeleportAndIgnoreCollisions()
+        {
+            GDObject car = SpawnPhysical("Truck", Vector3.zero, m_player, new Vector3(0, 0.25f, 0));
+            GDObject rivalCar = SpawnPhysical("RivalTruck", new Vector3(3, 0, 0), m_rivalCar.Owner, Vector3.zero);
+            Rigidbody carBody = car.GetRigidBody();
+            Rigidbody rivalBody = rivalCar.GetRigidBody();
+            GDDirection fromPlayer = Asset<GDDirectionBetweenObjects>("m_from", GDObjectSelectorSingle.Owner, "m_to", GDObjectSelectorSingle.CurrentObject);
+            GDContext context = car.Context;
+            context.CurrentTarget = rivalCar;
+            context.CurrentAggressor = car;
+
+            GDPhysicalActionArray actions = new GDPhysicalActionArray(4);
+            actions[0] = Asset<GDActionPhysicalPush>("m_direction", fromPlayer, "m_forceMode", ForceMode.VelocityChange);
+            actions[1] = Asset<GDActionPhysicalPush>("m_direction", fromPlayer, "m_forceMode", ForceMode.VelocityChange, "m_fixedEnergy", true);
+            actions[2] = Asset<GDActionPhysicalYRotation>("m_forceMode", ForceMode.Impulse, "m_force", 3.0f);
+            actions[3] = Asset<GDActionIgnoreCollisions>();
+            actions.Execute(ref context);
+
+            // A second push of fixed energy doubles the kinetic energy: the speed grows by a factor of the square root of 2.
+            AssertNear(new Vector3(Mathf.Sqrt(200), 0, 0), rivalBody.velocity);
+            AssertNear(new Vector3(0, 3, 0), rivalBody.angularVelocity);
+            Assert.True(Physics.GetIgnoreCollision(rivalCar.Colliders[0], car.Colliders[0]));
+            GDActionIgnoreCollisions restore = Asset<GDActionIgnoreCollisions>();
+            SetEnum(restore, "m_action", 1);
+            restore.Execute(ref context);
+            Assert.False(Physics.GetIgnoreCollision(rivalCar.Colliders[0], car.Colliders[0]));
+
+            // The explosion at the player, 3 m away, keeps 70 % of its force; a physical object gets it as an impulse.
+            rivalBody.velocity = Vector3.zero;
+            rivalBody.mass = 2;
+            Asset<GDActionExplosionPush>("m_sourceObject", GDObjectSelectorSingle.Owner).Execute(ref context);
+            AssertNear(new Vector3(7, 0, 0), rivalBody.velocity);
+            SetField(rivalCar, "m_objectCategory", GDObjectCategory.PhysicalObject);
+            Asset<GDActionExplosionPush>("m_sourceObject", GDObjectSelectorSingle.Owner).Execute(ref context);
+            AssertNear(new Vector3(10.5f, 0, 0), rivalBody.velocity);
+
+            Asset<GDActionSetSpeed>("m_speed", 5.0f).Execute(ref context);
+            Asset<GDActionSetSpeed>("m_speed", 2.0f, "m_mode", GDChangeSpeedMode.Relative).Execute(ref context);
+            AssertNear(new Vector3(7, 0, 0), rivalBody.velocity);
+
+            // The car is moved onto the rival's car, lifted so that its colliders stand on the ground, and stopped.
+            carBody.velocity = Vector3.forward;
+            context.CurrentObject = car;
+            Asset<GDActionSetTransform>("m_objectToMove", GDObjectSelectorAny.CurrentObject).Execute(ref context);
+            AssertNear(new Vector3(3, 0.25f, 0), car.transform.position);
+            Assert.Equal(Vector3.zero, carBody.velocity);
+        }
+    
+        [Fact]
+        public void NavMeshObstaclesOfTheSelectedObjectsAreSwitched()
+        {
+            NavMeshObstacle obstacle = new GameObject("Barrier").AddComponent<NavMeshObstacle>();
+            obstacle.transform.SetParent(m_mine.transform, false);
+            GDContext context = m_car.Context;
+            context.CurrentTarget = m_mine;
+
+            Asset<GDActionChangeNavMeshObstacleState>("m_affectedObject", GDObjectSelectorAny.CurrentTarget, "m_navMeshObstacleOn", true).Execute(ref context);
+            Assert.True(obstacle.enabled && obstacle.carving);
+            Asset<GDActionChangeNavMeshObstacleState>("m_affectedObject", GDObjectSelectorAny.CurrentTarget).Execute(ref context);
+            Assert.False(obstacle.enabled || obstacle.carving);
+        }
     }
 }

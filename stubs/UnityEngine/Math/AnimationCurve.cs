@@ -47,5 +47,46 @@ namespace UnityEngine
         public int length { get { return m_keys.Length; } }
 
         public Keyframe this[int index] { get { return m_keys[index]; } }
+
+        /// <summary>
+        /// The curve's value at the time: cubic Hermite between the two keys around it, using the
+        /// first key's outTangent and the second's inTangent; the end values outside the keys, 0
+        /// for a curve without keys.
+        /// </summary>
+        public float Evaluate(float time)
+        {
+            if (m_keys.Length == 0)
+            {
+                return 0f;
+            }
+            if (time <= m_keys[0].time)
+            {
+                return m_keys[0].value;
+            }
+            Keyframe last = m_keys[m_keys.Length - 1];
+            if (time >= last.time)
+            {
+                return last.value;
+            }
+            int i = 1;
+            while (m_keys[i].time < time)
+            {
+                ++i;
+            }
+            Keyframe k0 = m_keys[i - 1];
+            Keyframe k1 = m_keys[i];
+            float dt = k1.time - k0.time;
+            if (dt <= 0f)
+            {
+                return k1.value;
+            }
+            float t = (time - k0.time) / dt;
+            float t2 = t * t;
+            float t3 = t2 * t;
+            return (2f * t3 - 3f * t2 + 1f) * k0.value
+                + (t3 - 2f * t2 + t) * dt * k0.outTangent
+                + (-2f * t3 + 3f * t2) * k1.value
+                + (t3 - t2) * dt * k1.inTangent;
+        }
     }
 }

@@ -46,6 +46,17 @@ namespace UnityEngine
         public Vector3 max { get { return m_Center + m_Extents; } }
 
         /// <summary>True when point is inside the box or on its surface.</summary>
+        /// <summary>
+        /// Grows the box to hold the point.
+        /// </summary>
+        public void Encapsulate(Vector3 point)
+        {
+            Vector3 min = Vector3.Min(this.min, point);
+            Vector3 max = Vector3.Max(this.max, point);
+            m_Center = (min + max) * 0.5f;
+            m_Extents = (max - min) * 0.5f;
+        }
+
         public bool Contains(Vector3 point)
         {
             Vector3 lo = min;

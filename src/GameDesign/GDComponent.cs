@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace GameDesign
+{
+    /// <summary>
+    /// A gameplay component of a game-design object (its states, its modifications, ...), found
+    /// through <see cref="GDObject.GetGameplayComponent{T}"/>.
+    /// </summary>
+    public abstract class GDComponent : MonoBehaviour
+    {
+        /// <summary>
+        /// The object this component belongs to, found on the same game object when it wakes.
+        /// </summary>
+        protected GDObject m_self;
+
+        /// <summary>
+        /// Called when the owning object is destroyed.
+        /// </summary>
+        public virtual void OnDestroyComponent()
+        {
+        }
+
+        /// <summary>
+        /// Components with a lower order are updated first.
+        /// </summary>
+        public virtual int GetUpdateOrder()
+        {
+            return 0;
+        }
+
+        protected virtual void Awake()
+        {
+            m_self = GetComponent<GDObject>();
+        }
+    }
+}
