@@ -30,6 +30,7 @@ namespace Engine
             DontDestroyOnLoad(root);
             s_instance = root.AddComponent<GameManager>();
             root.AddComponent<GameDesign.GDModule>();
+            root.AddComponent<GameDesign.GDWorldFXSystem>();
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace GameDesign
     public class GDActionUpdateSoundParameter : GDAction 
     {
         [SerializeField, Tooltip("The object to update the sound parameter of")]
-        private GDObjectSelectorAny m_onObject = null;
+        private GDObjectSelectorAny m_onObject;
 
         [SerializeField, Tooltip("The value to give the parameter")]
         private GDValue m_gdValueFloat = null;

@@ -1,4 +1,3 @@
-using Engine.Editor;
 using UnityEngine;
 
 namespace GameDesign

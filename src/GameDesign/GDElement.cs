@@ -12,6 +12,10 @@ namespace GameDesign
         {
         }
 
+        public virtual void OnDisable()
+        {
+        }
+
         public virtual void OnBeforeSerialize()
         {
         }

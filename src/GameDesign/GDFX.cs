@@ -1,5 +1,4 @@
 using Engine;
-using Engine.Editor;
 using UnityEngine;
 
 namespace GameDesign

@@ -10,7 +10,20 @@ namespace GameDesign
     /// </summary>
     public class GDModule : MonoBehaviour
     {
+        /// <summary>
+        /// The kinds of polling that effects subscribe to.
+        /// </summary>
+        public enum EPooledUpdates
+        {
+            FXAutoStop,
+            ParticleFXDisabling,
+        }
+
         private static GDModule s_instance = null;
+
+        // Pooled updates: the subscribers of each kind, called every frame after the objects.
+        private static readonly List<System.Action>[] s_pooledUpdates = CreatePooledUpdateLists();
+        private static readonly List<System.Action> s_pooledUpdateScratch = new List<System.Action>();
 
         private readonly List<GDObject> m_objects = new List<GDObject>();
         private readonly Stack<List<GDObject>> m_listPool = new Stack<List<GDObject>>();
@@ -46,6 +59,59 @@ namespace GameDesign
             m_listPool.Push(list);
         }
 
+        /// <summary>
+        /// Has the action called from each frame of the module until it unsubscribes. A second
+        /// subscribe of the same action (same method, same object) is ignored.
+        /// </summary>
+        public static void SubscribeToPooledUpdates(EPooledUpdates update, System.Action action)
+        {
+            List<System.Action> subscribers = s_pooledUpdates[(int)update];
+            if (!subscribers.Contains(action))
+            {
+                subscribers.Add(action);
+            }
+        }
+
+        /// <summary>
+        /// Stops the calls; safe from inside the call itself.
+        /// </summary>
+        public static void UnsubscribeFromPooledUpdates(EPooledUpdates update, System.Action action)
+        {
+            s_pooledUpdates[(int)update].Remove(action);
+        }
+
+        private static List<System.Action>[] CreatePooledUpdateLists()
+        {
+            List<System.Action>[] lists = new List<System.Action>[System.Enum.GetValues(typeof(EPooledUpdates)).Length];
+            for (int i = 0; i < lists.Length; ++i)
+            {
+                lists[i] = new List<System.Action>();
+            }
+            return lists;
+        }
+
+        /// <summary>
+        /// Calls every subscriber of every kind once. The calls go over a copy of each list, so a
+        /// subscriber may unsubscribe itself or others; one removed meanwhile is not called.
+        /// </summary>
+        private static void RunPooledUpdates()
+        {
+            for (int update = 0; update < s_pooledUpdates.Length; ++update)
+            {
+                List<System.Action> subscribers = s_pooledUpdates[update];
+                s_pooledUpdateScratch.Clear();
+                s_pooledUpdateScratch.AddRange(subscribers);
+                for (int i = 0; i < s_pooledUpdateScratch.Count; ++i)
+                {
+                    if (subscribers.Contains(s_pooledUpdateScratch[i]))
+                    {
+                        s_pooledUpdateScratch[i]();
+                    }
+                }
+            }
+            s_pooledUpdateScratch.Clear();
+        }
+
         public void Register(GDObject obj)
         {
             if (!m_objects.Contains(obj))
@@ -69,12 +135,16 @@ namespace GameDesign
             if (s_instance == this)
             {
                 s_instance = null;
+                for (int i = 0; i < s_pooledUpdates.Length; ++i)
+                {
+                    s_pooledUpdates[i].Clear();
+                }
             }
         }
 
         /// <summary>
         /// Takes the frame's transforms of the live objects, then runs their continuing actions, then
-        /// updates their states.
+        /// updates their states, then calls the pooled updates (all of them, each frame).
         /// </summary>
         void Update()
         {
@@ -90,6 +160,7 @@ namespace GameDesign
             {
                 m_objects[i].UpdateStates();
             }
+            RunPooledUpdates();
         }
 
         void FixedUpdate()

@@ -344,6 +344,144 @@ namespace GameDesign
             m_cachedScale = m_transform.lossyScale;
         }
 
+        // FX: the effects of the object and its children, its sound emitter, and the screen effects,
+        // camera shakes and pad rumbles it plays.
+
+        private GDFX[] m_fxComponents = new GDFX[0];
+        private GDAudioComponent m_audioComponent;
+        private readonly List<GDPostProcessScreenEffectInstance> m_screenEffects = new List<GDPostProcessScreenEffectInstance>();
+        private readonly List<Game.CameraShakeEffect> m_cameraShakes = new List<Game.CameraShakeEffect>();
+        private readonly List<Game.PadRumbleEffect> m_padRumbles = new List<Game.PadRumbleEffect>();
+
+        /// <summary>
+        /// The object's sound emitter, or null when it has none.
+        /// </summary>
+        public GDAudioComponent AudioComponent { get { return m_audioComponent; } }
+
+        /// <summary>
+        /// The first of the object's FX with that name (as HashUtils.HashString hashes it), or null.
+        /// </summary>
+        public GDFX GetFXComponent(string name)
+        {
+            int nameHash = HashUtils.HashString(name);
+            for (int i = 0; i < m_fxComponents.Length; ++i)
+            {
+                if (m_fxComponents[i] != null && m_fxComponents[i].NameHash == nameHash)
+                {
+                    return m_fxComponents[i];
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Stops, or clears at once, the object's FX whose name hashes are in the set.
+        /// </summary>
+        public void StopFX(HashSet<int> nameHashes, bool clear)
+        {
+            if (nameHashes == null)
+            {
+                return;
+            }
+            for (int i = 0; i < m_fxComponents.Length; ++i)
+            {
+                GDFX fx = m_fxComponents[i];
+                if (fx != null && nameHashes.Contains(fx.NameHash))
+                {
+                    if (clear)
+                    {
+                        fx.Clear();
+                    }
+                    else
+                    {
+                        fx.Stop();
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Hands the parameter to the object's FX whose name hashes are in the set (animation FX set
+        /// it on their animator).
+        /// </summary>
+        public void SetAnimationParameter(HashSet<int> nameHashes, GDAnimationParameter parameter)
+        {
+            if (nameHashes == null)
+            {
+                return;
+            }
+            for (int i = 0; i < m_fxComponents.Length; ++i)
+            {
+                if (m_fxComponents[i] != null && nameHashes.Contains(m_fxComponents[i].NameHash))
+                {
+                    m_fxComponents[i].SetAnimationParameter(parameter);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Plays the screen effect after the delay at the speed; playing it again starts it afresh.
+        /// </summary>
+        public void PlayPostProcessScreenEffect(Game.PostProcessScreenEffect effect, float delay, float playSpeed, ref GDContext context)
+        {
+            if (effect == null)
+            {
+                return;
+            }
+            m_screenEffects.RemoveAll(instance => instance.Effect == effect || instance.HasEnded);
+            m_screenEffects.Add(new GDPostProcessScreenEffectInstance(effect, delay, playSpeed));
+        }
+
+        public void StopPostProcessScreenEffect(Game.PostProcessScreenEffect effect, ref GDContext context)
+        {
+            m_screenEffects.RemoveAll(instance => instance.Effect == effect);
+        }
+
+        /// <summary>
+        /// True while the screen effect shows: played, its delay over, not run its course nor stopped.
+        /// </summary>
+        public bool IsPostProcessScreenEffectShowing(Game.PostProcessScreenEffect effect)
+        {
+            for (int i = 0; i < m_screenEffects.Count; ++i)
+            {
+                if (m_screenEffects[i].Effect == effect && m_screenEffects[i].IsShowing)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Ends the camera shake if the object plays it.
+        /// </summary>
+        public void StopCameraShake(Game.CameraShakeEffect cameraShake, ref GDContext context)
+        {
+            m_cameraShakes.Remove(cameraShake);
+        }
+
+        /// <summary>
+        /// Ends the pad rumble if the object plays it.
+        /// </summary>
+        public void StopPadRumble(Game.PadRumbleEffect padRumble, ref GDContext context)
+        {
+            m_padRumbles.Remove(padRumble);
+        }
+
+        /// <summary>
+        /// Takes the FX components of the object and its children, and links each to the object; and
+        /// the object's sound emitter.
+        /// </summary>
+        private void LinkFXComponents()
+        {
+            m_fxComponents = GetComponentsInChildren<GDFX>();
+            for (int i = 0; i < m_fxComponents.Length; ++i)
+            {
+                m_fxComponents[i].OnLinkWithObject(this);
+            }
+            m_audioComponent = GetComponent<GDAudioComponent>();
+        }
+
         // Physics
 
         public Rigidbody GetRigidBody()
@@ -433,6 +571,19 @@ namespace GameDesign
             UpdateCachedTransform();
         }
 
+        // Projectiles
+
+        /// <summary>
+        /// Pushes the rigidbody at that world position (a hit point), which also turns it.
+        /// </summary>
+        public void PhysicalPushAtLocation(Vector3 force, Vector3 position, ForceMode forceMode, ref GDContext context)
+        {
+            if (m_rigidbody != null)
+            {
+                m_rigidbody.AddForceAtPosition(force, position, forceMode);
+            }
+        }
+
         /// <summary>
         /// The box holding the corners of the box and sphere colliders, in the object's space.
         /// </summary>
@@ -482,6 +633,7 @@ namespace GameDesign
             m_nameHash = HashUtils.HashString(name);
             UpdateCachedTransform();
             AddStateComponents();
+            LinkFXComponents();
             if (GDModule.Instance() != null)
             {
                 GDModule.Instance().Register(this);

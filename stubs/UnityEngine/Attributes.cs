@@ -22,6 +22,20 @@ namespace UnityEngine
     }
 
     /// <summary>
+    /// The components a script needs on its object: AddComponent adds those missing before it.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class RequireComponent : Attribute
+    {
+        public readonly Type m_Type0;
+
+        public RequireComponent(Type requiredComponent)
+        {
+            m_Type0 = requiredComponent;
+        }
+    }
+
+    /// <summary>
     /// How the inspector edits a Color field: with or without alpha, HDR and its limits.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field)]

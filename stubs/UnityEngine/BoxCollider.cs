@@ -11,6 +11,17 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
 
         /// <summary>
+        /// The point clamped into the box in its local frame, taken back to world space.
+        /// </summary>
+        internal override Vector3 ClosestPoint(Vector3 point)
+        {
+            Vector3 local = transform.worldToLocalMatrix.MultiplyPoint3x4(point);
+            Vector3 half = new Vector3(Mathf.Abs(size.x), Mathf.Abs(size.y), Mathf.Abs(size.z)) * 0.5f;
+            Vector3 clamped = Vector3.Min(Vector3.Max(local, center - half), center + half);
+            return transform.localToWorldMatrix.MultiplyPoint3x4(clamped);
+        }
+
+        /// <summary>
         /// Slab test in the box's local frame. The local direction is not normalised, so the ray
         /// parameter stays the world distance.
         /// </summary>

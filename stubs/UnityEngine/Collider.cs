@@ -11,6 +11,42 @@ namespace UnityEngine
 
         public bool isTrigger { get; set; }
 
+        private PhysicMaterial m_material;
+
+        /// <summary>
+        /// This collider's own material, made on first use; a copied collider (Instantiate) gets its
+        /// own copy of the original's, as in Unity.
+        /// </summary>
+        public PhysicMaterial material
+        {
+            get
+            {
+                if (m_material == null || m_material.m_owner != this)
+                {
+                    m_material = m_material == null ? new PhysicMaterial() : new PhysicMaterial(m_material);
+                    m_material.m_owner = this;
+                }
+                return m_material;
+            }
+        }
+
+        /// <summary>
+        /// The rigidbody on this object or the nearest of its parents, which moves the collider; null
+        /// for a static collider.
+        /// </summary>
+        internal Rigidbody AttachedRigidbody()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                Rigidbody body = t.GetComponent<Rigidbody>();
+                if (body != null)
+                {
+                    return body;
+                }
+            }
+            return null;
+        }
+
         /// <summary>
         /// The first point where the ray enters this shape within maxDistance (world units).
         /// </summary>
@@ -36,5 +72,10 @@ namespace UnityEngine
         /// world normal there; false when it misses or starts inside.
         /// </summary>
         internal abstract bool IntersectRay(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal);
+
+        /// <summary>
+        /// The point of the shape nearest to the world point (the point itself when it is inside).
+        /// </summary>
+        internal abstract Vector3 ClosestPoint(Vector3 point);
     }
 }

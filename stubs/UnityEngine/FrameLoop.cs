@@ -4,8 +4,9 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>
-    /// The host's side of the engine: the live objects and one frame at a time (Start, FixedUpdate,
-    /// Update, LateUpdate, the cameras' render messages, then the destroys of the frame).
+    /// The host's side of the engine: the live objects and one frame at a time (Start, FixedUpdate
+    /// and the physics step, Update, LateUpdate, the cameras' render messages, then the destroys of
+    /// the frame).
     /// </summary>
     public static class FrameLoop
     {
@@ -35,6 +36,7 @@ namespace UnityEngine
             {
                 Time.fixedTime += Time.fixedDeltaTime;
                 Send("FixedUpdate");
+                Physics.Step(Time.fixedDeltaTime);
             }
             Send("Update");
             Send("LateUpdate");

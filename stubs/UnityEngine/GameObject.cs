@@ -45,6 +45,12 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
+        /// <summary>The object's own active flag, whatever its parents'.</summary>
+        public bool activeSelf
+        {
+            get { return m_activeSelf; }
+        }
+
         public bool activeInHierarchy
         {
             get
@@ -83,6 +89,11 @@ namespace UnityEngine
                         {
                             mb.Disable();
                         }
+                        ParticleSystem particles = c as ParticleSystem;
+                        if (particles != null)
+                        {
+                            particles.OnObjectDeactivated();
+                        }
                     }
                 }
             }
@@ -108,16 +119,37 @@ namespace UnityEngine
                 {
                     mb.Wake();
                 }
+                ParticleSystem particles = c as ParticleSystem;
+                if (particles != null && !particles.m_destroyed && activeInHierarchy)
+                {
+                    particles.OnObjectActivated();
+                }
             }
         }
 
+        /// <summary>
+        /// Adds the component, after the components its RequireComponent attributes name that the
+        /// object lacks.
+        /// </summary>
         public Component AddComponent(Type componentType)
         {
+            foreach (RequireComponent required in Attribute.GetCustomAttributes(componentType, typeof(RequireComponent), true))
+            {
+                if (GetComponent(required.m_Type0) == null)
+                {
+                    AddComponent(required.m_Type0);
+                }
+            }
             Component c = CreateComponent(componentType);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null && activeInHierarchy)
             {
                 mb.Wake();
+            }
+            ParticleSystem particles = c as ParticleSystem;
+            if (particles != null && activeInHierarchy)
+            {
+                particles.OnObjectActivated();
             }
             return c;
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: LayerMask, with the project's layer table.
+// Stand-in for the Unity engine: LayerMask (a mask of layers, as an int), with the project's layer table.
 namespace UnityEngine
 {
     /// <summary>
@@ -15,6 +15,21 @@ namespace UnityEngine
             "", "", "", "", "", "", "", "",
             "", "", "", "", "", "", "", "",
         };
+
+        /// <summary>The mask: a bit for each layer.</summary>
+        private int m_Mask;
+
+        public static implicit operator int(LayerMask mask)
+        {
+            return mask.m_Mask;
+        }
+
+        public static implicit operator LayerMask(int intVal)
+        {
+            LayerMask mask;
+            mask.m_Mask = intVal;
+            return mask;
+        }
 
         /// <summary>The layer's number, or -1 for a name not in the table.</summary>
         public static int NameToLayer(string layerName)

@@ -30,9 +30,30 @@ namespace UnityEngine
             }
         }
 
-        private static MethodInfo Find(Type type, string message)
+        /// <summary>
+        /// Calls the most derived method of that name taking one parameter of the argument's type
+        /// (as OnTriggerEnter(Collider) or OnCollisionEnter(Collision)); the same rules as above.
+        /// </summary>
+        internal static void Send(Object target, string message, object argument)
         {
-            string key = type.AssemblyQualifiedName + ":" + message;
+            MethodInfo method = Find(target.GetType(), message, argument.GetType());
+            if (method == null)
+            {
+                return;
+            }
+            try
+            {
+                method.Invoke(target, new object[] { argument });
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
+        }
+
+        private static MethodInfo Find(Type type, string message, Type argumentType = null)
+        {
+            string key = type.AssemblyQualifiedName + ":" + message + (argumentType == null ? "" : "(" + argumentType.FullName + ")");
             MethodInfo method;
             lock (s_methods)
             {
@@ -42,7 +63,9 @@ namespace UnityEngine
                     {
                         foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         {
-                            if (m.Name == message && m.GetParameters().Length == 0)
+                            ParameterInfo[] parameters = m.GetParameters();
+                            bool matches = argumentType == null ? parameters.Length == 0 : parameters.Length == 1 && parameters[0].ParameterType.IsAssignableFrom(argumentType);
+                            if (m.Name == message && matches)
                             {
                                 method = m;
                                 break;

@@ -45,5 +45,10 @@ namespace UnityEngine
         {
             Messages.Send(this, message);
         }
+
+        internal void SendMessageToSelf(string message, object argument)
+        {
+            Messages.Send(this, message, argument);
+        }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: Rigidbody. Nothing is simulated: it keeps its velocities, and a force
-// changes them at once by the plain formulas of its ForceMode over one physics step.
+// Stand-in for the Unity engine: Rigidbody. Nothing is simulated beyond the physics step moving it by its
+// velocity: it keeps its velocities, and a force changes them at once by the plain formulas of its ForceMode
+// over one physics step.
 namespace UnityEngine
 {
     public sealed class Rigidbody : Component
@@ -7,6 +8,17 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1.0f;
+
+        /// <summary>
+        /// Kept as set; the physics step does not slow the body.
+        /// </summary>
+        public float drag { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+
+        /// <summary>
+        /// A kinematic body is not moved by the physics step (its scripts move it).
+        /// </summary>
+        public bool isKinematic { get; set; }
 
         public void AddForce(Vector3 force, ForceMode mode)
         {

@@ -10,6 +10,32 @@ namespace UnityEngine
 
         public float radius { get; set; } = 0.5f;
 
+        /// <summary>
+        /// The world centre, and the radius scaled by the largest axis of the object's scale.
+        /// </summary>
+        internal Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
+
+        internal float WorldRadius
+        {
+            get
+            {
+                Vector3 scale = transform.lossyScale;
+                return Mathf.Abs(radius) * Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
+            }
+        }
+
+        internal override Vector3 ClosestPoint(Vector3 point)
+        {
+            Vector3 worldCenter = WorldCenter;
+            float worldRadius = WorldRadius;
+            Vector3 offset = point - worldCenter;
+            if (offset.sqrMagnitude <= worldRadius * worldRadius)
+            {
+                return point;
+            }
+            return worldCenter + offset.normalized * worldRadius;
+        }
+
         internal override bool IntersectRay(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
         {
             distance = 0f;

@@ -155,12 +155,18 @@ namespace UnityEngine
         /// <summary>The rotation whose forward is forward and whose up is as near world up as it can be.</summary>
         public static Quaternion LookRotation(Vector3 forward)
         {
+            return LookRotation(forward, Vector3.up);
+        }
+
+        /// <summary>The rotation whose forward is forward and whose up is as near upwards as it can be.</summary>
+        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        {
             Vector3 z = forward.normalized;
             if (z == Vector3.zero)
             {
                 return identity;
             }
-            Vector3 x = Vector3.Cross(Vector3.up, z);
+            Vector3 x = Vector3.Cross(upwards, z);
             x = x.sqrMagnitude < 1e-12f ? Vector3.right : x.normalized;
             Vector3 y = Vector3.Cross(z, x);
             // Columns x, y, z of the rotation matrix, turned into a quaternion.

@@ -1,0 +1,10 @@
+namespace Engine.Graphics
+{
+    /// <summary>
+    /// Something that drives a light through its light quality.
+    /// </summary>
+    public interface ILightQualityOwner
+    {
+        LightQuality GetLightQuality();
+    }
+}
