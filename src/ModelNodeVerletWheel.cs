@@ -79,7 +79,7 @@ public class ModelNodeVerletWheel : ModelNodeVehicle
 		GenericTransform localTransform = this.InitialLocalTransform;
 		// Pose built from the start local pose under the current parent, so the ray ignores the
 		// wheel's last travel.
-		GenericTransform worldTransform = new GenericTransform(parentTrans.TransformPoint(localTransform.Position), parentTrans.Rotation * this.InitialTransform.Rotation, Vector3.one * parentLossySacleY);
+		GenericTransform worldTransform = new GenericTransform(parentTrans.TransformPoint(localTransform.Position), parentTrans.Rotation * localTransform.Rotation, Vector3.one * parentLossySacleY);
 
 		float raycastOffset = 2.0f;
 

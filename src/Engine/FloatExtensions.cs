@@ -17,5 +17,14 @@ namespace Engine
             }
             return result;
         }
+
+        /// <summary>
+        /// The value moved by whole periods into the period centred on centre (from centre - half a
+        /// period, included, to centre + half a period): 350 around 10 in 360 gives -10.
+        /// </summary>
+        public static float CenterAround(this float value, float centre, float period)
+        {
+            return centre + (value - centre + period * 0.5f).Mod(period) - period * 0.5f;
+        }
     }
 }

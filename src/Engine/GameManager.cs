@@ -31,6 +31,8 @@ namespace Engine
             s_instance = root.AddComponent<GameManager>();
             root.AddComponent<GameDesign.GDModule>();
             root.AddComponent<GameDesign.GDWorldFXSystem>();
+            root.AddComponent<Gameplay.EntrantSystem>();
+            root.AddComponent<AI.AIManager>();
         }
 
         /// <summary>

@@ -28,6 +28,13 @@ namespace Engine
         {
         }
 
+        /// <summary>
+        /// The object's pose as cached for the frame.
+        /// </summary>
+        public GenericTransform(GameDesign.GDObject obj) : this(obj.CachedPosition, obj.CachedRotation, obj.CachedScale)
+        {
+        }
+
         public Vector3 Position
         {
             get { return m_position; }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using GameDesign;
-using GameplayEvents;
 
 namespace Engine
 {

@@ -15,5 +15,25 @@ namespace Engine
         {
             return current + (target - current) * (1f - Mathf.Exp(-rate * dt));
         }
+
+        /// <summary>
+        /// Turns current toward target by the same frame-rate independent share.
+        /// </summary>
+        public static Quaternion FramerateCompensatedTween(Quaternion current, Quaternion target, float rate, float dt)
+        {
+            return Quaternion.Slerp(current, target, 1f - Mathf.Exp(-rate * dt));
+        }
+
+        /// <summary>
+        /// Quadratic ease in and out over 0..1: slow at both ends, half way at 0.5.
+        /// </summary>
+        public static float QuadEaseInOut(float t)
+        {
+            if (t < 0.5f)
+            {
+                return 2f * t * t;
+            }
+            return 1f - 2f * (1f - t) * (1f - t);
+        }
     }
 }

@@ -28,6 +28,14 @@ namespace GameDesign
             return 0;
         }
 
+        /// <summary>
+        /// The frame's update of a component that its object updates (see
+        /// <see cref="GDObject.AddUpdatedComponent"/>); nothing by default.
+        /// </summary>
+        public virtual void UpdateComponent()
+        {
+        }
+
         protected virtual void Awake()
         {
             m_self = GetComponent<GDObject>();

@@ -49,6 +49,19 @@ namespace GameDesign
         public List<GDObject> OwnedObjects { get { return m_ownedObjects; } }
         public List<GDObject> IntersectingObjects { get { return m_intersectingObjects; } }
 
+        // Vehicles and contraptions
+
+        /// <summary>
+        /// The vehicle of the owner, or null.
+        /// </summary>
+        public GDVehicleObject OwnerVehicle { get { return m_owner != null ? m_owner.Vehicle : null; } }
+
+        /// <summary>
+        /// The objects that Self is linked to in its level (as a pad to the boost pad it fires),
+        /// or null without Self.
+        /// </summary>
+        public List<GDObject> LinkedObjects { get { return m_self != null ? m_self.LinkedObjects : null; } }
+
         /// <summary>
         /// The selected object, or null when the context has none there.
         /// </summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace GameDesign
 {
     /// <summary>
@@ -6,5 +8,31 @@ namespace GameDesign
     /// </summary>
     public class GDEntrantObject : GDObject
     {
+        // Vehicles and contraptions
+
+        /// <summary>
+        /// The team the entrant plays in; null when the level has no teams.
+        /// </summary>
+        public Gameplay.Team Team { get; set; }
+
+        /// <summary>
+        /// The vehicle the entrant drives: the first vehicle among the objects it owns, or null.
+        /// </summary>
+        public GDVehicleObject Vehicle
+        {
+            get
+            {
+                List<GDObject> owned = Context.OwnedObjects;
+                for (int i = 0; i < owned.Count; ++i)
+                {
+                    GDVehicleObject vehicle = owned[i] as GDVehicleObject;
+                    if (vehicle != null)
+                    {
+                        return vehicle;
+                    }
+                }
+                return null;
+            }
+        }
     }
 }

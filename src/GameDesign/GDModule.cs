@@ -144,7 +144,8 @@ namespace GameDesign
 
         /// <summary>
         /// Takes the frame's transforms of the live objects, then runs their continuing actions, then
-        /// updates their states, then calls the pooled updates (all of them, each frame).
+        /// updates their states, then their updated gameplay components (weapons), then calls the
+        /// pooled updates (all of them, each frame).
         /// </summary>
         void Update()
         {
@@ -159,6 +160,11 @@ namespace GameDesign
             for (int i = 0; i < m_objects.Count; ++i)
             {
                 m_objects[i].UpdateStates();
+            }
+            // Weapons: the objects' updated gameplay components, each object's in their update order.
+            for (int i = 0; i < m_objects.Count; ++i)
+            {
+                m_objects[i].UpdateGameplayComponents();
             }
             RunPooledUpdates();
         }

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace GameDesign
 {
     /// <summary>
@@ -6,5 +8,18 @@ namespace GameDesign
     /// </summary>
     public class GDMovingPlatform : GDObject
     {
+        /// <summary>
+        /// The velocity of the platform's surface at the world point: its body's velocity plus the
+        /// turn about the body (v + w x r); zero for a platform without a rigidbody.
+        /// </summary>
+        public Vector3 GetVeclocityAtPoint(Vector3 worldPoint)
+        {
+            Rigidbody body = GetRigidBody();
+            if (body == null)
+            {
+                return Vector3.zero;
+            }
+            return body.velocity + Vector3.Cross(body.angularVelocity, worldPoint - body.position);
+        }
     }
 }

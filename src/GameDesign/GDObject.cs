@@ -482,6 +482,96 @@ namespace GameDesign
             m_audioComponent = GetComponent<GDAudioComponent>();
         }
 
+        // Weapons: the weapons made from the object's weapon entries, the gameplay components it
+        // updates each frame in their update order, and the model nodes that turrets turn.
+
+        private readonly List<GDComponent> m_updatedComponents = new List<GDComponent>();
+
+        /// <summary>
+        /// Gives the object a weapon made from the entry (with the runtime component its projectile
+        /// system names); null for an entry without a weapon. The object must be active.
+        /// </summary>
+        public GDWeaponComponent AddWeapon(GDWeaponEntry entry)
+        {
+            if (entry == null || entry.Weapon == null)
+            {
+                return null;
+            }
+            GDWeaponComponent weapon = gameObject.AddComponent<GDWeaponComponent>();
+            weapon.Initialise(entry);
+            return weapon;
+        }
+
+        /// <summary>
+        /// Has the component updated each frame by <see cref="UpdateGameplayComponents"/>, after the
+        /// components of a lower or the same update order.
+        /// </summary>
+        public void AddUpdatedComponent(GDComponent component)
+        {
+            int order = component.GetUpdateOrder();
+            int index = m_updatedComponents.Count;
+            while (index > 0 && m_updatedComponents[index - 1].GetUpdateOrder() > order)
+            {
+                --index;
+            }
+            m_updatedComponents.Insert(index, component);
+        }
+
+        /// <summary>
+        /// The frame's update of the updated components, in their order, as Unity updates a script:
+        /// only while it is enabled and its object active. Destroyed ones are dropped; components
+        /// added meanwhile are updated from the next frame.
+        /// </summary>
+        public void UpdateGameplayComponents()
+        {
+            m_updatedComponents.RemoveAll(component => component == null);
+            GDComponent[] components = m_updatedComponents.ToArray();
+            for (int i = 0; i < components.Length; ++i)
+            {
+                if (components[i] != null && components[i].isActiveAndEnabled)
+                {
+                    components[i].UpdateComponent();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The first of the object's model nodes (its own and its children's) with that name, or
+        /// null; null for no name.
+        /// </summary>
+        public ModelNode GetModelNode(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return null;
+            }
+            int nameHash = HashUtils.HashString(name);
+            ModelNode[] nodes = GetComponentsInChildren<ModelNode>();
+            for (int i = 0; i < nodes.Length; ++i)
+            {
+                if (nodes[i].NameHash == nameHash)
+                {
+                    return nodes[i];
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Adds to nodes the object's model nodes whose name hashes are in the set, in hierarchy order.
+        /// </summary>
+        public void GetModelNodes(HashSet<int> nameHashes, List<ModelNode> nodes)
+        {
+            ModelNode[] candidates = GetComponentsInChildren<ModelNode>();
+            for (int i = 0; i < candidates.Length; ++i)
+            {
+                if (nameHashes.Contains(candidates[i].NameHash))
+                {
+                    nodes.Add(candidates[i]);
+                }
+            }
+        }
+
         // Physics
 
         public Rigidbody GetRigidBody()
@@ -582,6 +672,66 @@ namespace GameDesign
             {
                 m_rigidbody.AddForceAtPosition(force, position, forceMode);
             }
+        }
+
+        // Vehicles and contraptions: the objects linked to this one in its level, and the moves that
+        // what carries the object makes (transporters, locators, placements).
+
+        [SerializeField]
+        private List<GDObject> m_linkedObjects = new List<GDObject>();
+
+        /// <summary>
+        /// The objects this one is linked to in its level (as a pad to the boost pad it fires).
+        /// </summary>
+        public List<GDObject> LinkedObjects { get { return m_linkedObjects; } }
+
+        /// <summary>
+        /// Moves the object (its body with it) there at once; the cached position follows.
+        /// </summary>
+        public Vector3 Position
+        {
+            set
+            {
+                m_transform.position = value;
+                m_cachedPosition = value;
+            }
+        }
+
+        /// <summary>
+        /// Turns the object (its body with it) at once; the cached rotation follows.
+        /// </summary>
+        public Quaternion Rotation
+        {
+            set
+            {
+                m_transform.rotation = value;
+                m_cachedRotation = value;
+            }
+        }
+
+        /// <summary>
+        /// Places the object at the pose's position and rotation and caches them; its velocity is
+        /// kept.
+        /// </summary>
+        public void SetTransform(GenericTransform pose, ref GDContext context)
+        {
+            m_transform.position = pose.Position;
+            m_transform.rotation = pose.Rotation;
+            UpdateCachedTransform();
+        }
+
+        /// <summary>
+        /// Caches the pose of the rigidbody, or of the transform for an object without one.
+        /// </summary>
+        public void UpdateCachedTransformFromRigidBody()
+        {
+            if (m_rigidbody == null)
+            {
+                UpdateCachedTransform();
+                return;
+            }
+            m_cachedPosition = m_rigidbody.position;
+            m_cachedRotation = m_rigidbody.rotation;
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ namespace GameDesign
     using System.Linq;
     using System;
     using Engine;
-    using MathsComposites;
     using Gameplay;
 
 #if UNITY_EDITOR

@@ -1,10 +1,8 @@
 namespace GameDesign
 {
 	using UnityEngine;
-	using Consts;
 	using Engine;
 	using System;
-	using Network;
 	
 	/// <summary>
 	/// Design data for a weapon that emits projectiles; the runtime behaviour lives in the

@@ -3,8 +3,6 @@ namespace GameDesign
 	using UnityEngine;
 	using Engine;
 	using System;
-	using Consts;
-	using Network;
 	
 	/// <summary>
 	/// Design data for a weapon that hits every valid target inside a shape instead of emitting

@@ -1,5 +1,4 @@
 using Engine;
-using CalnoRen;
 using UnityEngine;
 
 namespace GameDesign

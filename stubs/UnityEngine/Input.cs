@@ -6,6 +6,7 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> s_keysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<int> s_mouseButtonsDown = new HashSet<int>();
         private static readonly List<string> s_joystickNames = new List<string>();
 
@@ -20,6 +21,14 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key)
         {
             return s_keysDown.Contains(key);
+        }
+
+        /// <summary>
+        /// True while the key is held: from its press until the host releases it.
+        /// </summary>
+        public static bool GetKey(KeyCode key)
+        {
+            return s_keysHeld.Contains(key);
         }
 
         public static bool GetMouseButtonDown(int button)
@@ -41,6 +50,15 @@ namespace UnityEngine
         public static void PressKey(KeyCode key)
         {
             s_keysDown.Add(key);
+            s_keysHeld.Add(key);
+        }
+
+        /// <summary>
+        /// Host side: the key held since its press is let go.
+        /// </summary>
+        public static void ReleaseKey(KeyCode key)
+        {
+            s_keysHeld.Remove(key);
         }
 
         /// <summary>
@@ -87,6 +105,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             EndFrame();
+            s_keysHeld.Clear();
             s_joystickNames.Clear();
         }
     }

@@ -20,6 +20,11 @@ namespace UnityEngine
         private static readonly HashSet<KeyValuePair<Collider, Collider>> s_ignoredPairs = new HashSet<KeyValuePair<Collider, Collider>>();
 
         /// <summary>
+        /// The scene's gravity, for the game's own ballistic maths (the step does not apply it).
+        /// </summary>
+        public static Vector3 gravity { get; set; } = new Vector3(0.0f, -9.81f, 0.0f);
+
+        /// <summary>
         /// Makes the two colliders pass through each other, or collide again.
         /// </summary>
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)

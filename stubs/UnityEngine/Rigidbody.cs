@@ -6,6 +6,31 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
+
+        /// <summary>
+        /// The body's pose is its transform's world pose.
+        /// </summary>
+        public Vector3 position
+        {
+            get { return transform.position; }
+            set { transform.position = value; }
+        }
+
+        public Quaternion rotation
+        {
+            get { return transform.rotation; }
+            set { transform.rotation = value; }
+        }
+
+        /// <summary>
+        /// Local centre of mass, kept as set (the pivot by default).
+        /// </summary>
+        public Vector3 centerOfMass { get; set; }
+
+        /// <summary>
+        /// Principal moments of inertia in the body's axes, kept as set (unit by default).
+        /// </summary>
+        public Vector3 inertiaTensor { get; set; } = Vector3.one;
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1.0f;
 

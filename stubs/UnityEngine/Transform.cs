@@ -103,6 +103,24 @@ namespace UnityEngine
             get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); }
         }
 
+        public Vector3 forward
+        {
+            get { return rotation * Vector3.forward; }
+        }
+
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+        }
+
+        /// <summary>
+        /// A direction from local to world space: turned, not scaled.
+        /// </summary>
+        public Vector3 TransformDirection(Vector3 direction)
+        {
+            return rotation * direction;
+        }
+
         public Vector3 TransformPoint(Vector3 point)
         {
             return localToWorldMatrix.MultiplyPoint3x4(point);

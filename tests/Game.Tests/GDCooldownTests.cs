@@ -26,16 +26,14 @@ namespace Game.Tests
         private GDObject m_car;
 
         /// <summary>
-        /// A car carrying a weapon with that cooldown, as its prefab would wake.
+        /// A car given a weapon with that cooldown from its weapon entry.
         /// </summary>
         private GDWeaponComponent Weapon(GDCooldown cooldown)
         {
             m_car = Spawn("Car", GDObjectType.Vehicle, Vector3.zero);
-            m_car.gameObject.SetActive(false);
-            GDWeaponComponent weapon = m_car.gameObject.AddComponent<GDWeaponComponent>();
-            SetField(weapon, "m_cooldown", cooldown);
-            m_car.gameObject.SetActive(true);
-            return weapon;
+            GDWeaponEntry entry = new GDWeaponEntry();
+            SetField(entry, "m_weapon", Asset<GDWeapon>("m_cooldown", cooldown));
+            return m_car.AddWeapon(entry);
         }
 
         private void SetCarStatus(GDObjectStatus status)

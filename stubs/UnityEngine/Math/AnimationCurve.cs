@@ -21,6 +21,16 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>
+        /// The straight line between two keys (their tangents are its slope); a zero time span gives
+        /// flat tangents.
+        /// </summary>
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
+        }
+
         /// <summary>A copy of the keys, in time order; a value set is copied and sorted.</summary>
         public Keyframe[] keys
         {

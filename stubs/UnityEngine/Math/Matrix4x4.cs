@@ -121,6 +121,14 @@ namespace UnityEngine
             }
         }
 
+        public void SetColumn(int index, Vector4 column)
+        {
+            this[0, index] = column.x;
+            this[1, index] = column.y;
+            this[2, index] = column.z;
+            this[3, index] = column.w;
+        }
+
         /// <summary>Translation, then rotation, then scale: maps a local point to pos + q * (s * p).</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
@@ -222,6 +230,14 @@ namespace UnityEngine
                 r.m33 = (float)((a20 * s3 - a21 * s1 + a22 * s0) * k);
                 return r;
             }
+        }
+
+        /// <summary>Transforms a point by the whole matrix, dividing by the resulting w.</summary>
+        public Vector3 MultiplyPoint(Vector3 p)
+        {
+            Vector3 result = MultiplyPoint3x4(p);
+            float w = 1f / (m30 * p.x + m31 * p.y + m32 * p.z + m33);
+            return result * w;
         }
 
         /// <summary>Transforms a point by the affine part only (the bottom row is ignored).</summary>

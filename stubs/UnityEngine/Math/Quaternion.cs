@@ -208,6 +208,15 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// The angle in degrees of the turn from a to b (0 for rotations Unity counts as equal).
+        /// </summary>
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            float dot = Math.Min(Math.Abs(Dot(a, b)), 1.0f);
+            return dot > 1.0f - kEpsilon ? 0.0f : (float)(Math.Acos(dot) * 2.0 * 180.0 / Math.PI);
+        }
+
+        /// <summary>
         /// Spherical interpolation along the shorter arc from a to b; t is clamped to 0..1 and the
         /// result is normalised.
         /// </summary>

@@ -108,6 +108,38 @@ namespace UnityEngine
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
+        /// <summary>
+        /// Spherical blend from a to b: the direction turns by t of the angle between them while the
+        /// length goes linearly from a's to b's; t is clamped to 0..1.
+        /// </summary>
+        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float lengthA = a.magnitude;
+            float lengthB = b.magnitude;
+            if (lengthA < kEpsilon || lengthB < kEpsilon)
+            {
+                return Lerp(a, b, t);
+            }
+            Vector3 from = a / lengthA;
+            Vector3 to = b / lengthB;
+            float cos = Mathf.Clamp(Dot(from, to), -1f, 1f);
+            float length = lengthA + (lengthB - lengthA) * t;
+            if (cos > 0.9995f)
+            {
+                return Lerp(from, to, t).normalized * length;
+            }
+            // The turn happens in the plane of both; opposite vectors turn about any perpendicular.
+            Vector3 axis = Cross(from, to);
+            if (axis.sqrMagnitude < kEpsilon)
+            {
+                axis = Cross(from, Math.Abs(from.x) < 0.9f ? right : up);
+            }
+            Vector3 side = Cross(axis.normalized, from);
+            float angle = (float)Math.Acos(cos) * t;
+            return (from * (float)Math.Cos(angle) + side * (float)Math.Sin(angle)) * length;
+        }
+
         /// <summary>Component-wise product.</summary>
         public static Vector3 Scale(Vector3 a, Vector3 b)
         {

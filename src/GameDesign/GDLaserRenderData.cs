@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+namespace GameDesign
+{
+    /// <summary>
+    /// How a laser beam looks.
+    /// </summary>
+    [Serializable]
+    public class GDLaserRenderData
+    {
+        [SerializeField] private float m_width = 0.5f;
+        [SerializeField] private Material m_material = null;
+
+        /// <summary>
+        /// The drawn width of the beam's plane.
+        /// </summary>
+        public float Width { get { return m_width; } }
+        public Material Material { get { return m_material; } }
+    }
+}

@@ -1,0 +1,59 @@
+using Engine;
+using UnityEngine;
+
+namespace GameDesign
+{
+    /// <summary>
+    /// Runs an object's locator: when the locator says so, each frame or physics step, the object
+    /// is placed at the locator's pose and its body given the locator's velocity.
+    /// </summary>
+    public class GDLocatorComponent : GDComponent
+    {
+        private GDLocatorInstance m_locator;
+
+        /// <summary>
+        /// Has the object moved by a new instance of the locator; null stops it.
+        /// </summary>
+        public void SetLocator(GDLocator locator)
+        {
+            m_locator = locator != null ? locator.CreateInstance() : null;
+            if (m_locator != null)
+            {
+                m_locator.Initialise(m_self);
+            }
+        }
+
+        void Update()
+        {
+            if (m_locator != null && m_locator.Update())
+            {
+                Place();
+            }
+        }
+
+        void FixedUpdate()
+        {
+            if (m_locator != null && m_locator.FixedUpdate())
+            {
+                Place();
+            }
+        }
+
+        private void Place()
+        {
+            GDContext context = m_self.Context;
+            bool isValid;
+            GenericTransform pose = m_locator.GetTransform(ref context, out isValid);
+            if (isValid)
+            {
+                m_self.SetTransform(pose, ref context);
+            }
+            Vector3 velocity = m_locator.GetVelocity(ref context, out isValid);
+            Rigidbody body = m_self.GetRigidBody();
+            if (isValid && body != null)
+            {
+                body.velocity = velocity;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GameDesign
+{
+    /// <summary>
+    /// The sounds of a vehicle.
+    /// </summary>
+    public class GDVehicleAudio : GDElement
+    {
+    }
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using GameDesign;
+using UnityEngine;
+
+namespace Gameplay
+{
+    /// <summary>
+    /// The game module that knows the entrants of the level: the game-design entrant objects alive.
+    /// </summary>
+    public class EntrantSystem : MonoBehaviour
+    {
+        private static EntrantSystem s_instance = null;
+
+        public static EntrantSystem Instance()
+        {
+            return s_instance;
+        }
+
+        /// <summary>
+        /// The first entrant, in the order they woke, that is controlled on this machine and not
+        /// driven by the AI; null when there is none.
+        /// </summary>
+        public GDEntrantObject LocalLeadEntrant
+        {
+            get
+            {
+                List<GDObject> objects = GDModule.Instance().Objects;
+                for (int i = 0; i < objects.Count; ++i)
+                {
+                    GDEntrantObject entrant = objects[i] as GDEntrantObject;
+                    if (entrant != null && entrant.IsLocallyControlled && !IsAIDriven(entrant))
+                    {
+                        return entrant;
+                    }
+                }
+                return null;
+            }
+        }
+
+        private static bool IsAIDriven(GDEntrantObject entrant)
+        {
+            GDVehicleObject vehicle = entrant.Vehicle;
+            return vehicle != null && vehicle.VehicleAI.IsAIControlled;
+        }
+
+        void Awake()
+        {
+            s_instance = this;
+        }
+
+        void OnDestroy()
+        {
+            if (s_instance == this)
+            {
+                s_instance = null;
+            }
+        }
+    }
+}

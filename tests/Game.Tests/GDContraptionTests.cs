@@ -1,0 +1,336 @@
+using System.Collections.Generic;
+using AI;
+using Engine;
+using GameDesign;
+using Gameplay;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GDContraptionTests : GameDesignTest
+    {
+        /// <summary>
+        /// Counts its runs and keeps the context of the last one, with where its object was then.
+        /// </summary>
+        private class CountingAction : GDPhysicalAction
+        {
+            public int Count;
+            public GDContext Last;
+            public Vector3 ObjectPosition;
+
+            public override void Execute(ref GDContext context)
+            {
+                Count++;
+                Last = context;
+                ObjectPosition = context.CurrentObject != null ? context.CurrentObject.transform.position : Vector3.zero;
+            }
+        }
+
+        private readonly GDEntrantObject m_player;
+
+        public GDContraptionTests()
+        {
+            m_player = Spawn<GDEntrantObject>("Player", 0, Vector3.zero);
+        }
+
+        private static CountingAction Counter()
+        {
+            return ScriptableObject.CreateInstance<CountingAction>();
+        }
+
+        private static GDActionArray Actions(params GDAction[] actions)
+        {
+            GDActionArray array = new GDActionArray(actions.Length);
+            for (int i = 0; i < actions.Length; i++)
+            {
+                array[i] = actions[i];
+            }
+            return array;
+        }
+
+        /// <summary>
+        /// A contraption of the asset with a trigger sphere of the radius, its fields set, woken.
+        /// </summary>
+        private static T Contraption<T>(GDContraption asset, Vector3 position, float radius, params object[] fields) where T : GDContraptionObject
+        {
+            GameObject go = Inactive(typeof(T).Name);
+            go.transform.position = position;
+            SphereCollider trigger = go.AddComponent<SphereCollider>();
+            trigger.isTrigger = true;
+            trigger.radius = radius;
+            T contraption = go.AddComponent<T>();
+            SetField(contraption, "m_contraption", asset);
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                SetField(contraption, (string)fields[i], fields[i + 1]);
+            }
+            go.SetActive(true);
+            return contraption;
+        }
+
+        private GDVehicleObject Car(string name, Vector3 position, GDEntrantObject owner = null)
+        {
+            return GDVehicleTests.Vehicle(name, position, Quaternion.identity, owner != null ? owner : m_player);
+        }
+
+        private static SplineComponent Path(Vector3 end)
+        {
+            SplineComponent path = new GameObject("Path").AddComponent<SplineComponent>();
+            SetField(path, "m_points", new[] { Vector3.zero, end });
+            return path;
+        }
+
+        [Fact]
+        public void SplineTransporterCarriesAnObjectAlongItsPathAndFlingsItOut()
+        {
+            CountingAction started = Counter(), moving = Counter(), stopped = Counter(), released = Counter();
+            GDContraptionSplineTransporter asset = Asset<GDContraptionSplineTransporter>("m_baseSpeed", 20f, "m_motionConstraint", 1f, "m_initialLerpDuration", 0f,
+                "m_exitSpeedMode", GDContraptionSplineTransporter.EExitSpeedMode.Custom, "m_exitSpeed", 15f,
+                "m_onStartTransportation", Actions(started), "m_onStartMotion", Actions(moving), "m_onStopMotion", Actions(stopped),
+                "m_onStopTransportation", Actions(released));
+            GDContraptionSplineTransporterObject tube = Contraption<GDContraptionSplineTransporterObject>(asset, Vector3.zero, 1f,
+                "m_pathSpline", Path(new Vector3(0f, 0f, 20f)));
+            GDVehicleObject car = Car("Car", Vector3.zero);
+
+            RunFrames(33);
+
+            Assert.InRange(car.transform.position.z, 9f, 11f);
+            Assert.True(car.Modifications.IsEnabled(GDModification.FreezeProgress));
+            Assert.Same(car, started.Last.CurrentAggressor);
+            Assert.Same(tube, started.Last.Self);
+            Assert.Equal(1, moving.Count);
+            RunFrames(60);
+
+            // Released at the end, sent off along the path's end at the exit speed.
+            Assert.Equal(1, released.Count);
+            AssertNear(new Vector3(0f, 0f, 20f), released.ObjectPosition);
+            AssertNear(new Vector3(0f, 0f, 15f), car.GetVelocity());
+            Assert.True(car.transform.position.z > 20f);
+            Assert.False(car.Modifications.IsEnabled(GDModification.FreezeProgress));
+            Assert.Equal(0, stopped.Count);
+            Assert.Null(tube.GetTransporter(car));
+        }
+
+        [Fact]
+        public void SynchronisedTransporterWaitsThenStaggersTheEjections()
+        {
+            CountingAction moving = Counter(), stopped = Counter(), released = Counter();
+            GDContraptionSplineTransporter asset = Asset<GDContraptionSplineTransporter>("m_baseSpeed", 100f, "m_synchroniseMotion", true,
+                "m_startMotionDelay", 0.2f, "m_afterMotionDelay", 0.1f, "m_ejectionStaggerDelay", 0.2f,
+                "m_onStartMotion", Actions(moving), "m_onStopMotion", Actions(stopped), "m_onStopTransportation", Actions(released));
+            GDContraptionSplineTransporterObject tube = Contraption<GDContraptionSplineTransporterObject>(asset, Vector3.zero, 1f,
+                "m_pathSpline", Path(new Vector3(0f, 0f, 10f)));
+            GDVehicleObject first = Car("First", Vector3.zero);
+            GDVehicleObject second = Car("Second", Vector3.zero);
+
+            // Entered at 0.04 s, both wait for the start 0.2 s later.
+            RunFrames(12);
+            Assert.True(tube.GetTransporter(first).IsWaitingOnSync && tube.GetTransporter(second).IsWaitingOnSync);
+            Assert.Equal(0, moving.Count);
+            // Moved for 0.1 s, both held after the motion: the first for 0.1 s, the second 0.2 s more.
+            RunFrames(12);
+            Assert.Equal(2, moving.Count);
+            Assert.Equal(2, stopped.Count);
+            Assert.Equal(0, released.Count);
+            RunFrames(9);
+            Assert.Null(tube.GetTransporter(first));
+            Assert.NotNull(tube.GetTransporter(second));
+            RunFrames(12);
+            Assert.Equal(2, released.Count);
+        }
+
+        [Fact]
+        public void PressurePadPlaysPausesAndRewindsItsTimer()
+        {
+            CountingAction activated = Counter(), deactivated = Counter(), started = Counter(), triggered = Counter(), paused = Counter(),
+                rewinding = Counter(), rewound = Counter();
+            GDContraptionPressurePad asset = Asset<GDContraptionPressurePad>("m_timerPlayDuration", 0.2f, "m_timerPauseDuration", 0.1f,
+                "m_timerRewindDuration", 0.2f, "m_onActivate", Actions(activated), "m_onDeactivate", Actions(deactivated),
+                "m_onStartTimer", Actions(started), "m_onTriggered", Actions(triggered), "m_onPauseTimer", Actions(paused),
+                "m_onOnStartRewindTimer", Actions(rewinding), "m_onFinishRewindTimer", Actions(rewound));
+            GDContraptionPressurePadObject pad = Contraption<GDContraptionPressurePadObject>(asset, Vector3.zero, 1f);
+            GDVehicleObject car = Car("Car", new Vector3(0f, 0f, 50f));
+            RunFrames(3);
+            Assert.Equal(1, activated.Count);
+
+            car.transform.position = Vector3.zero;
+            RunFrames(6);
+            Assert.Equal(GDContraptionPressurePadObject.ETimerState.Playing, pad.TimerState);
+            Assert.Same(car, started.Last.CurrentAggressor);
+            // Stepped off mid-play, then on again within the pause: the timer plays on.
+            car.transform.position = new Vector3(0f, 0f, 50f);
+            RunFrames(3);
+            Assert.Equal(GDContraptionPressurePadObject.ETimerState.Paused, pad.TimerState);
+            car.transform.position = Vector3.zero;
+            RunFrames(12);
+            Assert.Equal(2, started.Count);
+            Assert.Equal(1, triggered.Count);
+            Assert.Equal(GDContraptionPressurePadObject.ETimerState.Rewinding, pad.TimerState);
+            car.transform.position = new Vector3(0f, 0f, 50f);
+            RunFrames(18);
+            Assert.Equal(1, rewound.Count);
+            Assert.Equal(0f, pad.Timer);
+            Assert.Equal(GDContraptionPressurePadObject.ETimerState.Idle, pad.TimerState);
+
+            // Left for good mid-play: paused, then rewound.
+            car.transform.position = Vector3.zero;
+            RunFrames(6);
+            car.transform.position = new Vector3(0f, 0f, 50f);
+            RunFrames(24);
+            Assert.Equal(2, paused.Count);
+            Assert.Equal(2, rewinding.Count);
+            Assert.Equal(2, rewound.Count);
+
+            GDContext context = pad.Context;
+            context.CurrentObject = pad;
+            Asset<GDActionDeactivateObject>("m_objectToDeactivate", GDObjectSelectorAny.CurrentObject).Execute(ref context);
+            RunFrames(2);
+            Assert.Equal(1, deactivated.Count);
+        }
+
+        [Fact]
+        public void StateMachineContraptionStartsWhenActivatedAndChangesStateOnRequest()
+        {
+            CountingAction closedEnter = Counter(), closedExit = Counter(), openEnter = Counter();
+            GDStateMachineState closed = new GDStateMachineState(), open = new GDStateMachineState();
+            SetField(closed, "m_name", "Closed");
+            SetField(closed, "m_onEnter", Actions(closedEnter));
+            SetField(closed, "m_onExit", Actions(closedExit));
+            SetField(open, "m_name", "Open");
+            SetField(open, "m_onEnter", Actions(openEnter));
+            GDStateMachine machine = new GDStateMachine();
+            SetField(machine, "m_states", new[] { closed, open });
+            GDContraptionStateMachine asset = Asset<GDContraptionStateMachine>("m_stateMachine", machine);
+            GDContraptionStateMachineObject door = Contraption<GDContraptionStateMachineObject>(asset, Vector3.zero, 1f, "m_startActive", false);
+            GameObject link = new GameObject("Link");
+            link.transform.SetParent(door.transform, false);
+            OffMeshLink offMeshLink = link.AddComponent<OffMeshLink>();
+            GDContext context = m_player.Context;
+            context.CurrentObject = door;
+            RunFrames(3);
+            Assert.Null(door.CurrentState);
+
+            Asset<GDActionActivateObject>("m_objectToActivate", GDObjectSelectorAny.CurrentObject).Execute(ref context);
+            RunFrames(2);
+            Assert.Same(closed, door.CurrentState);
+            GDActionSetContraptionStateMachineState setOpen = Asset<GDActionSetContraptionStateMachineState>("m_state", "Open");
+            setOpen.OnEnable();
+            setOpen.Execute(ref context);
+            GDActionSetContraptionStateMachineState setNothing = Asset<GDActionSetContraptionStateMachineState>("m_state", "Ajar");
+            setNothing.OnEnable();
+            setNothing.Execute(ref context);
+
+            Assert.Same(open, door.CurrentState);
+            Assert.Equal(1, closedEnter.Count);
+            Assert.Equal(1, closedExit.Count);
+            Assert.Same(m_player, openEnter.Last.CurrentAggressor);
+            Assert.Same(door, openEnter.Last.Self);
+
+            // The door is a contraption of its asset only; other objects follow the invalid rule.
+            GDConditionObjectIsContraptionOfType isDoor = Asset<GDConditionObjectIsContraptionOfType>("m_objectToTest", GDObjectSelectorSingle.CurrentObject, "m_type", asset);
+            GDConditionObjectIsContraptionOfType isOther = Asset<GDConditionObjectIsContraptionOfType>("m_objectToTest", GDObjectSelectorSingle.CurrentObject,
+                "m_type", Asset<GDContraptionStateMachine>(), "m_behaviourWhenInvalid", GDConditionInvalidBehaviour.WarnAndReturnTrue);
+            Assert.True(isDoor.IsFulfilledInternal(ref context));
+            Assert.False(isOther.IsFulfilledInternal(ref context));
+            context.CurrentObject = m_player;
+            Assert.True(isOther.IsFulfilledInternal(ref context));
+            Assert.False(isDoor.IsFulfilledInternal(ref context));
+
+            context.CurrentObject = door;
+            Asset<GDActionChangeOffMeshLinksState>("m_affectedObject", GDObjectSelectorAny.CurrentObject, "m_newCostOverride", 3f).Execute(ref context);
+            Assert.False(offMeshLink.activated);
+            Assert.Equal(3f, offMeshLink.costOverride);
+        }
+
+        [Fact]
+        public void ObjectiveIsCarriedOffDroppedAndReturned()
+        {
+            GDEntrantObject rival = Spawn<GDEntrantObject>("Rival", 0, Vector3.zero);
+            rival.Team = new Team(TeamManager.TeamID.TeamA);
+            m_player.Team = new Team(TeamManager.TeamID.TeamB);
+            GDContraptionObjectiveObject flag = Contraption<GDContraptionObjectiveObject>(null, Vector3.zero, 1f, "m_team", TeamManager.TeamID.TeamB);
+            GDVehicleObject guard = Car("Guard", Vector3.zero);
+            RunFrames(3);
+            Assert.Equal(GDContraptionObjectiveObject.EState.eInBase, flag.CurrentState);
+
+            GDVehicleObject thief = Car("Thief", Vector3.zero, rival);
+            guard.transform.position = new Vector3(0f, 0f, -50f);
+            RunFrames(3);
+            thief.transform.position = new Vector3(0f, 0f, 10f);
+            RunFrames(2);
+            Assert.Equal(GDContraptionObjectiveObject.EState.eCarried, flag.CurrentState);
+            Assert.Same(thief, flag.Carrier);
+            Assert.True(AIManager.Instance().IsVehicleCarryingObjective(thief));
+            AssertNear(new Vector3(0f, 0f, 10f), flag.transform.position);
+
+            Object.Destroy(thief.gameObject);
+            RunFrames(2);
+            Assert.Equal(GDContraptionObjectiveObject.EState.eDropped, flag.CurrentState);
+            guard.transform.position = new Vector3(0f, 0f, 10f);
+            RunFrames(3);
+            Assert.Equal(GDContraptionObjectiveObject.EState.eInBase, flag.CurrentState);
+            AssertNear(Vector3.zero, flag.transform.position);
+        }
+
+        [Fact]
+        public void BoostPadLaunchesAVehicleAlongItsArc()
+        {
+            GDStatePadBoosting boosting = Asset<GDStatePadBoosting>("m_onExpire", new GDActionArray(), "m_onRemoved", new GDActionArray());
+            GDBoostPad pad = Spawn<GDBoostPad>("Pad", 0, new Vector3(0f, 0f, 5f));
+            pad.transform.rotation = Quaternion.Euler(-30f, 0f, 0f);
+            SetField(pad, "m_boostState", boosting);
+            SetField(pad, "m_targetSpeed", 20f);
+            GDObject plate = Spawn("Plate", 0, Vector3.zero);
+            plate.LinkedObjects.Add(pad);
+            GDVehicleObject car = Car("Car", Vector3.zero);
+            car.VehiclePhysics.VehicleSimulator.getVehicleConfig().m_ExtraGravity = 100f;
+            RunFrames(1);
+            GDContext context = plate.Context;
+            context.CurrentObject = car;
+
+            Asset<GDActionBoostObject>().Execute(ref context);
+            RunFrames(30);
+
+            // The arc p0 + v0 t + g t² / 2, with g = (0, 90.19 - 100 - 9.81, 0) for this vehicle.
+            Vector3 launch = 20f * (Quaternion.Euler(-30f, 0f, 0f) * Vector3.forward);
+            Vector3 gravity = new Vector3(0f, -19.62f, 0f);
+            float t = 0.5f;
+            Assert.True((launch * t + 0.5f * gravity * t * t - car.transform.position).magnitude < 0.3f, "off the arc at " + car.transform.position);
+            RunFrames(40);
+
+            Assert.False(car.GetGameplayComponent<GDStatesComponent>().IsStateActive(boosting));
+            AssertNear(launch + gravity, car.GetVelocity());
+        }
+
+        [Fact]
+        public void PlacementTransporterEasesVehiclesIntoItsSlotsByTheDeadline()
+        {
+            GDStatePlacementTransporter placing = Asset<GDStatePlacementTransporter>("m_duration", 1f, "m_onExpire", new GDActionArray(), "m_onRemoved", new GDActionArray());
+            Transform[] slots = { new GameObject("Slot0").transform, new GameObject("Slot1").transform };
+            slots[0].position = new Vector3(5f, 0f, 0f);
+            slots[0].rotation = Quaternion.Euler(0f, 90f, 0f);
+            slots[1].position = new Vector3(-5f, 0f, 0f);
+            GDContraptionPlacementTransporterObject lift = Contraption<GDContraptionPlacementTransporterObject>(null, Vector3.zero, 2f,
+                "m_slots", slots, "m_placementDuration", 0.5f, "m_placementState", placing);
+            GDVehicleObject first = Car("First", Vector3.zero);
+            RunFrames(4);
+            double deadline;
+            Assert.True(lift.GetDeadline(out deadline));
+            Assert.InRange(first.transform.position.x, 0f, 1f);
+
+            RunFrames(36);
+            AssertNear(slots[0].position, first.transform.position);
+            Assert.True(slots[0].rotation == first.transform.rotation);
+            // The deadline passed, a later vehicle is placed at once.
+            GDVehicleObject second = Car("Second", Vector3.zero);
+            RunFrames(4);
+            AssertNear(slots[1].position, second.transform.position);
+            GenericTransform slot;
+            Assert.False(lift.GetObjectSlotTransform(m_player, out slot));
+
+            RunFrames(60);
+            Assert.False(lift.GetDeadline(out deadline));
+        }
+    }
+}

@@ -1,0 +1,345 @@
+using AI;
+using Engine;
+using GameDesign;
+using Gameplay;
+using OnlineServices.Utility;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GDVehicleTests : GameDesignTest
+    {
+        private readonly GDEntrantObject m_player;
+        private readonly GDEntrantObject m_npc;
+
+        public GDVehicleTests()
+        {
+            m_player = Spawn<GDEntrantObject>("Player", 0, Vector3.zero);
+            m_npc = Spawn<GDEntrantObject>("Npc", 0, Vector3.zero);
+        }
+
+        /// <summary>
+        /// A 2 x 1 x 4 car with a body, woken with the wheels given (node type and local position;
+        /// radius 0.5), given to the owner.
+        /// </summary>
+        internal static GDVehicleObject Vehicle(string name, Vector3 position, Quaternion rotation, GDEntrantObject owner, bool aiControlled = false, params object[] wheels)
+        {
+            GameObject go = Inactive(name);
+            // The vehicles' own layer, which the wheels' rays do not see.
+            go.layer = 9;
+            go.transform.position = position;
+            go.transform.rotation = rotation;
+            go.AddComponent<Rigidbody>();
+            go.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 4f);
+            for (int i = 0; i < wheels.Length; i += 2)
+            {
+                GameObject wheel = new GameObject(wheels[i].ToString());
+                wheel.SetActive(false);
+                wheel.transform.SetParent(go.transform, false);
+                wheel.transform.localPosition = (Vector3)wheels[i + 1];
+                wheel.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(0.3f, 1f, 1f)) };
+                wheel.AddComponent<MeshRenderer>();
+                wheel.AddComponent<ModelNodeVerletWheel>().m_nodeType = (ModelNodeVehicle.VehicleNodeType)wheels[i];
+                wheel.SetActive(true);
+            }
+            SetField(go.AddComponent<GDVehicleAIComponent>(), "m_isAIControlled", aiControlled);
+            GDVehicleObject vehicle = go.AddComponent<GDVehicleObject>();
+            SetField(vehicle, "m_objectType", GDObjectType.Vehicle);
+            go.SetActive(true);
+            vehicle.SetOwner(owner);
+            return vehicle;
+        }
+
+        private static GameObject Ground(Vector3 position, Quaternion rotation)
+        {
+            GameObject ground = Inactive("Ground");
+            ground.transform.position = position;
+            ground.transform.rotation = rotation;
+            ground.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
+            ground.AddComponent<Rigidbody>().isKinematic = true;
+            ground.AddComponent<GDMovingPlatform>();
+            ground.SetActive(true);
+            return ground;
+        }
+
+        private static float SteeringAngle(ModelNode wheel)
+        {
+            Vector3 axle = wheel.transform.localRotation * Vector3.right;
+            return Mathf.Atan2(-axle.z, axle.x) * Mathf.Rad2Deg;
+        }
+
+        [Fact]
+        public void VehicleOnAPlatformSnapshotsItsBodyAndRollsAndSteersItsWheels()
+        {
+            Ground(new Vector3(0f, 0.2f, 0f), Quaternion.identity).GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 2f);
+            GDVehicleObject car = Vehicle("Car", new Vector3(0f, 1f, 0f), Quaternion.identity, m_player, false,
+                ModelNodeVehicle.VehicleNodeType.Wheel_FL, new Vector3(-1f, 0f, 1.5f), ModelNodeVehicle.VehicleNodeType.Wheel_BL, new Vector3(-1f, 0f, -1.5f));
+            Rigidbody body = car.VehiclePhysics.Rigidbody;
+            body.velocity = new Vector3(0f, 0f, 10f);
+            body.angularVelocity = new Vector3(0f, 0.5f, 0f);
+            ModelNode front = car.GetModelNode("Wheel_FL");
+            ModelNode back = car.GetModelNode("Wheel_BL");
+
+            RunFrames(1);
+            float startZ = car.transform.position.z;
+            RunFrames(9);
+
+            BodyState state = car.VehiclePhysics.VehicleSimulator.getBodyState();
+            Assert.Equal(10f, state.m_currentSpeed, 3);
+            Assert.Equal(0.25f, state.m_currentSpeedTween, 3);
+            AssertNear(new Vector3(0f, 0f, 10f), state.m_derivedRigidBodyVelocity);
+            Assert.False(state.m_travellingBackwards);
+            Assert.True(state.IsOnMovingPlatform());
+            GDContext context = car.Context;
+            context.CurrentTarget = car;
+            Assert.True(Asset<GDConditionObjectIsVehicleOnMovingPlatform>().IsFulfilledInternal(ref context));
+
+            // Seated: the ground top at 0.7 lifts the wheels 0.2 from their rest 1 above it.
+            Assert.Equal(0.2f, back.transform.localPosition.y, 3);
+            // Rolled by the distance covered since the first frame, over a 0.5 radius.
+            float roll = (car.transform.position.z - startZ) / Mathf.PI * 360f;
+            Assert.True(Quaternion.Euler(roll, 0f, 0f) == back.transform.localRotation);
+            // Front wheels turn toward atan(wheel base 3 x yaw 0.5 / speed 10), eased at rate 5 over
+            // the 9 frames since the first physics step.
+            float eased = Mathf.Atan2(0.15f, 1f) * Mathf.Rad2Deg * (1f - Mathf.Exp(-5f * 9f / 60f));
+            Assert.Equal(eased, SteeringAngle(front), 1);
+            Assert.Equal(0f, SteeringAngle(back), 3);
+        }
+
+        [Fact]
+        public void VehicleSpawnedOnASlopeSeatsItsWheelsAsOnTheFlat()
+        {
+            Quaternion slope = Quaternion.Euler(20f, 30f, 10f);
+            Ground(Vector3.zero, slope);
+            GDVehicleObject car = Vehicle("Car", slope * new Vector3(0f, 0.8f, 0f), slope, m_player, false,
+                ModelNodeVehicle.VehicleNodeType.Wheel_FR, new Vector3(1f, 0f, 1.5f));
+
+            RunFrames(2);
+
+            AssertNear(new Vector3(1f, 0.2f, 1.5f), car.GetModelNode("Wheel_FR").transform.localPosition);
+        }
+
+        [Fact]
+        public void BodyStateMaths()
+        {
+            GameObject go = new GameObject("Body");
+            go.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            Rigidbody body = go.AddComponent<Rigidbody>();
+            body.mass = 2f;
+            body.inertiaTensor = new Vector3(1f, 2f, 4f);
+            body.centerOfMass = new Vector3(0f, 0f, 1f);
+            body.velocity = new Vector3(3f, 0f, 4f);
+            body.angularVelocity = new Vector3(0f, 1f, 0f);
+            BodyState state = new BodyState { m_maxSpeed = 10f, m_lowSpeedThreshold = 2f };
+
+            state.updateFromRigidBody(body, true);
+
+            // Facing +x, moving mostly sideways: slide acos(3/5) over a quarter turn, not backwards.
+            Assert.Equal(Mathf.Acos(0.6f) / (Mathf.PI / 2f), state.m_currentSlideTween, 4);
+            Assert.False(state.m_travellingBackwards);
+            Assert.Equal(0.5f, state.m_currentSpeedTween, 4);
+            // The centre of mass is 1 ahead of the pivot, at (1, 0, 0): v + w x r.
+            Vector3 pointVelocity;
+            state.getLinearVelocityOfPoint(out pointVelocity, new Vector3(1f, 0f, 1f));
+            AssertNear(new Vector3(4f, 0f, 4f), pointVelocity);
+            // An impulse of (0, 0, 2) one unit from the centre along -x: dv = J/m, dw = I⁻¹(r x J)
+            // about the world's y axis, which is the body's (moment 2).
+            Vector3 dv = Vector3.zero, dw = Vector3.zero, impulse = new Vector3(0f, 0f, 2f), at = Vector3.zero;
+            state.getDeltaVelocityForImpulse(ref dv, ref dw, ref impulse, ref at);
+            AssertNear(new Vector3(0f, 0f, 1f), dv);
+            AssertNear(new Vector3(0f, 1f, 0f), dw);
+
+            // Stepping a second without the body: stopped, and turned a quarter more at pi/2 rad/s.
+            state.applyDeltaV(new Vector3(-3f, 0f, -4f), new Vector3(0f, Mathf.PI / 2f - 1f, 0f), 1f);
+            AssertNear(new Vector3(0f, 0f, 0f), state.m_currentPosition);
+            Assert.True(state.m_travellingBackwards);
+            Assert.Equal(1f, state.m_lowSpeedTween, 4);
+            AssertNear(new Vector3(0f, 0f, -1f), state.m_currentTransform4x4.GetColumn(2));
+        }
+
+        [Fact]
+        public void SplineFollowerMovesItsObjectAlongTheSpline()
+        {
+            GameObject prefab = new GameObject("Rail");
+            SetField(prefab.AddComponent<SplineComponent>(), "m_points", new[] { Vector3.zero, new Vector3(0f, 0f, 10f) });
+            GDLocatorSplineFollower follower = Asset<GDLocatorSplineFollower>("m_splinePrefab", prefab, "m_speed", 3f);
+            m_player.transform.position = new Vector3(5f, 0f, 0f);
+            GameObject droneObject = Inactive("Drone");
+            droneObject.AddComponent<Rigidbody>().isKinematic = true;
+            GDObject drone = droneObject.AddComponent<GDObject>();
+            droneObject.SetActive(true);
+            drone.SetOwner(m_player);
+            GDLocatorComponent locator = droneObject.AddComponent<GDLocatorComponent>();
+            Random.InitState(3);
+            float start = Random.Range(0f, prefab.GetComponent<SplineComponent>().GetLength());
+            Random.InitState(3);
+
+            locator.SetLocator(follower);
+            RunFrames(60);
+
+            // Attached to its owner: the spline point plus the owner's position; held at the end.
+            Assert.Equal(Mathf.Min(start + 3f, 10f), drone.transform.position.z, 3);
+            Assert.Equal(5f, drone.transform.position.x, 3);
+            Assert.True(Quaternion.identity == drone.transform.rotation);
+            AssertNear(new Vector3(0f, 0f, 3f), drone.GetVelocity());
+        }
+
+        [Fact]
+        public void SplineFollowerRelativeToAModelNodeTurnsWithIt()
+        {
+            GameObject prefab = new GameObject("Loop");
+            SetField(prefab.AddComponent<SplineComponent>(), "m_points", new[] { Vector3.zero, new Vector3(0f, 0f, 4f), new Vector3(4f, 0f, 4f), new Vector3(4f, 0f, 0f) });
+            SetField(prefab.GetComponent<SplineComponent>(), "m_isLooped", true);
+            GameObject turret = new GameObject("Turret");
+            turret.transform.SetParent(m_player.transform, false);
+            turret.transform.localPosition = new Vector3(0f, 2f, 0f);
+            turret.AddComponent<ModelNode>();
+            m_player.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            GDLocatorSplineFollower follower = Asset<GDLocatorSplineFollower>("m_splinePrefab", prefab, "m_speed", 2f,
+                "m_transformType", GDTransformType.Relative, "m_modelNode", "Turret");
+            GDLocatorInstance instance = follower.CreateInstance();
+            instance.Initialise(m_npc);
+            GDContext context = m_player.Context;
+            SplineComponent spline = prefab.GetComponent<SplineComponent>();
+
+            Assert.True(instance.Update());
+            instance.Reset();
+            bool valid;
+            GenericTransform pose = instance.GetTransform(ref context, out valid);
+            Vector3 velocity = instance.GetVelocity(ref context, out valid);
+
+            // Whatever the distance reached, the point is on the looped spline, turned by the node.
+            Vector3 local = Quaternion.Euler(0f, -90f, 0f) * (pose.Position - new Vector3(0f, 2f, 0f));
+            float nearest = float.MaxValue;
+            for (float d = 0f; d < spline.GetLength(); d += 0.01f)
+            {
+                nearest = Mathf.Min(nearest, (spline.GetPosition(d) - local).magnitude);
+            }
+            Assert.True(nearest < 0.02f);
+            Assert.Equal(2f, velocity.magnitude, 3);
+            AssertNear(spline.GetPosition(spline.GetLength() + 1f), spline.GetPosition(1f));
+        }
+
+        [Fact]
+        public void SplineDecisionsPickWeightedRoutesForAIVehicles()
+        {
+            AISplineComponent left = new GameObject("Left").AddComponent<AISplineComponent>();
+            AISplineComponent right = new GameObject("Right").AddComponent<AISplineComponent>();
+            SetField(left, "m_routeTag", "Shortcut");
+            GameObject branch = Inactive("Branch");
+            branch.AddComponent<SphereCollider>().isTrigger = true;
+            SplineDecisionComponent decision = branch.AddComponent<SplineDecisionComponent>();
+            decision.m_weightedSplines = new[]
+            {
+                new SplineDecisionComponent.WeightedSpline { m_spline = right, m_weight = 3f },
+                new SplineDecisionComponent.WeightedSpline { m_spline = left, m_weight = 1f },
+            };
+            branch.SetActive(true);
+            GDActionChangeSplineDecision change = Asset<GDActionChangeSplineDecision>("m_decisionName", "Branch",
+                "m_blockedRoutes", new[] { "Shortcut" }, "m_openedRoutes", new string[0]);
+            GDContext context = m_npc.Context;
+
+            // Rolls 0..4: below 1 takes the light route, else the heavy one.
+            Random.InitState(11);
+            float roll = Random.Range(0f, 4f);
+            Random.InitState(11);
+            GDVehicleObject first = Vehicle("First", Vector3.zero, Quaternion.identity, m_npc, true);
+            GDVehicleObject player = Vehicle("PlayerCar", Vector3.zero, Quaternion.identity, m_player);
+            RunFrames(2);
+            change.Execute(ref context);
+            GDVehicleObject second = Vehicle("Second", Vector3.zero, Quaternion.identity, m_npc, true);
+            RunFrames(2);
+
+            Assert.Same(roll < 1f ? left : right, ((VehicleAILogicRace)first.VehicleAI.AILogic).CurrentSpline);
+            Assert.Null(player.VehicleAI.AILogic);
+            // The shortcut blocked, every roll takes the other route.
+            Assert.Same(right, ((VehicleAILogicRace)second.VehicleAI.AILogic).CurrentSpline);
+        }
+
+        [Fact]
+        public void AIActionsSetFleeingRolesAndTheListsTheAIKeeps()
+        {
+            AIManager manager = AIManager.Instance();
+            manager.GameMode = EGameMode.CaptureTheFlag;
+            GDEntrantObject[] npcs = new GDEntrantObject[4];
+            GDVehicleObject[] cars = new GDVehicleObject[4];
+            for (int i = 0; i < 4; i++)
+            {
+                npcs[i] = Spawn<GDEntrantObject>("Npc" + i, 0, Vector3.zero);
+                npcs[i].Team = new Team(TeamManager.TeamID.TeamA);
+                cars[i] = Vehicle("Npc" + i + "Car", new Vector3(0f, 0f, 10f * i), Quaternion.identity, npcs[i], true);
+            }
+            GDContraptionObjectiveObject ownFlag = Spawn<GDContraptionObjectiveObject>("FlagA", 0, new Vector3(0f, 0f, -100f));
+            GDContraptionObjectiveObject enemyFlag = Spawn<GDContraptionObjectiveObject>("FlagB", 0, new Vector3(0f, 0f, 100f));
+            SetField(enemyFlag, "m_team", TeamManager.TeamID.TeamB);
+            GDContext context = cars[0].Context;
+
+            // One attacker more than defenders is the balance the team keeps.
+            Asset<GDActionSetCTFRole>("m_roleToApply", AIManager.CTFRole.Offensive).Execute(ref context);
+            Assert.Equal(AIManager.CTFRole.Offensive, cars[0].VehicleAI.CTFRole);
+            Assert.Equal(AIManager.CTFRole.Neutral, cars[3].VehicleAI.CTFRole);
+            // A defender more: the teammate nearest the enemy flag (the last) attacks as well.
+            context = cars[2].Context;
+            Asset<GDActionSetCTFRole>("m_roleToApply", AIManager.CTFRole.Defensive).Execute(ref context);
+            Assert.Equal(AIManager.CTFRole.Offensive, cars[3].VehicleAI.CTFRole);
+            Assert.True(manager.Blackboard.TakeRequest(cars[3], Blackboard.ERequestType.StatusOfFlags));
+            // An attacker more: the one nearest the own flag defends, but not one within 75 of the
+            // enemy flag.
+            context = cars[1].Context;
+            Asset<GDActionSetCTFRole>("m_roleToApply", AIManager.CTFRole.Offensive).Execute(ref context);
+            Assert.Equal(AIManager.CTFRole.Defensive, cars[0].VehicleAI.CTFRole);
+            Assert.True(manager.Blackboard.TakeRequest(cars[0], Blackboard.ERequestType.StatusOfFlags));
+            Assert.False(manager.Blackboard.TakeRequest(cars[0], Blackboard.ERequestType.StatusOfFlags));
+            Assert.Same(ownFlag, manager.GetFlagInformationForVehicle(cars[1], false).Flag);
+
+            GDActionApplyAIState flee = Asset<GDActionApplyAIState>("m_affectedObject", GDObjectSelectorAny.CurrentTarget, "m_canStateBeOverwritten", false);
+            GDActionApplyAIState back = Asset<GDActionApplyAIState>("m_affectedObject", GDObjectSelectorAny.CurrentTarget, "m_state", GDActionApplyAIState.AIStates.ReturnToPreviousState);
+            VehicleAILogicBattle logic = (VehicleAILogicBattle)cars[0].VehicleAI.AILogic;
+            VehicleAILocomotionState roaming = logic.LocomotionState;
+            context.CurrentTarget = cars[0];
+            flee.Execute(ref context);
+            flee.Execute(ref context);
+            Assert.Same(logic.LocStateFleeing, logic.LocomotionState);
+            logic.ChangeLocomotionState(roaming, false);
+            Assert.Same(logic.LocStateFleeing, logic.LocomotionState);
+            back.Execute(ref context);
+            Assert.Same(roaming, logic.LocomotionState);
+
+            context = cars[1].Context;
+            Asset<GDActionSetShouldBeAvoidedByAI>().Execute(ref context);
+            Asset<GDActionSetShouldBeIgnoredByAI>().Execute(ref context);
+            Assert.True(manager.ShouldBeAvoided(cars[1]) && manager.ShouldBeIgnored(cars[1]));
+            Asset<GDActionSetShouldBeIgnoredByAI>("m_shouldBeIgnored", false).Execute(ref context);
+            context = m_npc.Context;
+            Asset<GDActionSetShouldBeAvoidedByAI>().Execute(ref context);
+            Assert.True(manager.ShouldBeAvoided(cars[1]));
+            Assert.False(manager.ShouldBeIgnored(cars[1]));
+        }
+
+        [Fact]
+        public void LeadPlayerTeamFilterAndVehicleChecksum()
+        {
+            GDVehicleObject npcCar = Vehicle("NpcCar", Vector3.zero, Quaternion.identity, m_npc, true);
+            GDVehicleObject playerCar = Vehicle("PlayerCar", Vector3.zero, Quaternion.identity, m_player);
+            m_player.Team = new Team(TeamManager.TeamID.TeamB);
+            GDConditionObjectIsLeadPlayer lead = Asset<GDConditionObjectIsLeadPlayer>();
+            GDObjectFilterVehicleByTeam teamB = Asset<GDObjectFilterVehicleByTeam>("m_teamFilter", TeamManager.TeamID.TeamB);
+            GDContext context = npcCar.Context;
+
+            context.CurrentTarget = playerCar;
+            Assert.True(lead.IsFulfilledInternal(ref context));
+            context.CurrentTarget = npcCar;
+            Assert.False(lead.IsFulfilledInternal(ref context));
+            Assert.True(teamB.TestObject(playerCar, null));
+            Assert.False(teamB.TestObject(m_player, null));
+
+            SDBMHash light = new SDBMHash(), heavy = new SDBMHash(), same = new SDBMHash();
+            Asset<GDVehicle>("m_health", Asset<GDHealth>("m_maxHealth", 80f)).AppendToChecksum(light);
+            Asset<GDVehicle>("m_health", Asset<GDHealth>("m_maxHealth", 200f)).AppendToChecksum(heavy);
+            Asset<GDVehicle>("m_health", Asset<GDHealth>("m_maxHealth", 80f)).AppendToChecksum(same);
+            Assert.NotEqual(light.Hash(), heavy.Hash());
+            Assert.Equal(light.Hash(), same.Hash());
+        }
+    }
+}

@@ -1,0 +1,316 @@
+using System.Collections.Generic;
+using Engine;
+using GameDesign;
+using OnlineServices.Utility;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GDWeaponTests : GameDesignTest
+    {
+        /// <summary>
+        /// Notes its runs: its label and the name of the context's CurrentTarget.
+        /// </summary>
+        private class Note : GDAction
+        {
+            public List<string> Notes;
+            public string Label;
+
+            public override void Execute(ref GDContext context)
+            {
+                Notes.Add(context.CurrentTarget != null ? Label + " " + context.CurrentTarget.name : Label);
+            }
+        }
+
+        /// <summary>
+        /// A condition the test switches.
+        /// </summary>
+        private class Switch : GDCondition
+        {
+            public bool On;
+
+            public override bool IsFulfilledInternal(ref GDContext context)
+            {
+                return On;
+            }
+        }
+
+        private readonly List<string> m_notes = new List<string>();
+        private readonly GDEntrantObject m_player;
+        private readonly GDEntrantObject m_rival;
+
+        public GDWeaponTests()
+        {
+            m_player = Spawn<GDEntrantObject>("Player", 0, new Vector3(0, 0, -50));
+            m_rival = Spawn<GDEntrantObject>("Rival", 0, new Vector3(0, 0, -60));
+        }
+
+        private GDActionArray Notes(string label)
+        {
+            Note note = ScriptableObject.CreateInstance<Note>();
+            note.Notes = m_notes;
+            note.Label = label;
+            GDActionArray array = new GDActionArray(1);
+            array[0] = note;
+            return array;
+        }
+
+        private static GDConditionInputActive Key(KeyCode key)
+        {
+            return Asset<GDConditionInputActive>("m_key", key);
+        }
+
+        private static StringArray Muzzle()
+        {
+            StringArray names = new StringArray(1);
+            names[0] = "Muzzle";
+            return names;
+        }
+
+        /// <summary>
+        /// A car at the origin facing +Z, with a "Turret" node 1 up carrying a "Muzzle" node 3
+        /// ahead, whose loadout gives it the weapon when it starts (on the first frame).
+        /// </summary>
+        private GDWeaponComponent Car(GDWeapon weaponAsset)
+        {
+            GameObject go = Inactive("Car");
+            go.AddComponent<BoxCollider>().size = new Vector3(2, 1, 4);
+            GDObject car = go.AddComponent<GDObject>();
+            SetField(car, "m_objectType", GDObjectType.Vehicle);
+            GameObject turret = new GameObject("Turret");
+            turret.transform.SetParent(go.transform, false);
+            turret.transform.localPosition = new Vector3(0, 1, 0);
+            turret.AddComponent<ModelNode>();
+            GameObject muzzle = new GameObject("Muzzle");
+            muzzle.transform.SetParent(turret.transform, false);
+            muzzle.transform.localPosition = new Vector3(0, 0, 3);
+            muzzle.AddComponent<ModelNode>();
+            GDWeaponEntry entry = new GDWeaponEntry();
+            SetField(entry, "m_weapon", weaponAsset);
+            GDWeaponEntryArray entries = new GDWeaponEntryArray(1);
+            entries[0] = entry;
+            SetField(go.AddComponent<GDWeaponLoadout>(), "m_weapons", entries);
+            go.SetActive(true);
+            car.SetOwner(m_player);
+            RunFrames(1);
+            return car.GetGameplayComponent<GDWeaponComponent>();
+        }
+
+        /// <summary>
+        /// A rival's object with a 4 x 4 x 1 box collider.
+        /// </summary>
+        private GDObject Target(string name, Vector3 position, GDObjectType type = GDObjectType.Vehicle)
+        {
+            GameObject go = Inactive(name);
+            go.transform.position = position;
+            go.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
+            GDObject obj = go.AddComponent<GDObject>();
+            SetField(obj, "m_objectType", type);
+            go.SetActive(true);
+            obj.SetOwner(m_rival);
+            return obj;
+        }
+
+        private static float Heading(Transform node)
+        {
+            return VectorUtils.AngleOfVectorInZXPlane(node.localRotation * Vector3.forward).CenterAround(0, 360);
+        }
+
+        private static int Hash(IChecksumable data)
+        {
+            SDBMHash hash = new SDBMHash();
+            data.AppendToChecksum(hash);
+            return hash.Hash();
+        }
+
+        [Fact]
+        public void ThePlayersKeyFiresTheCarsWeaponThroughItsCooldownAndProjectileSystem()
+        {
+            GDObject target = Target("Target", new Vector3(0, 1, 20));
+            GDProjectileGameplayData shots = new GDProjectileGameplayData();
+            SetField(shots, "m_speed", 60.0f);
+            SetField(shots, "m_onProjectileHitTarget", Notes("Hit"));
+            GDProjectileSystemProjectile gun = Asset<GDProjectileSystemProjectile>("m_muzzleNodes", Muzzle(), "m_projectileProperties", shots, "m_onFire", Notes("Fire"));
+            GDWeaponComponent weapon = Car(Asset<GDWeapon>(
+                "m_activationInput", Key(KeyCode.Space), "m_deactivateWhenActivationIsFalse", true,
+                "m_cooldown", Asset<GDCooldownStandard>("m_duration", 1.0f, "m_charges", 1),
+                "m_onActivate", Notes("Activate"), "m_onDeactivate", Notes("Deactivate"), "m_projectileSystem", gun));
+            GDProjectilePool pool = ((GDProjectileSystemProjectileComponent)weapon.ProjectileSystem).Pool;
+
+            // The press activates the weapon, which spends its charge; its gun shoots from the muzzle that frame.
+            Input.PressKey(KeyCode.Space);
+            RunFrames(1);
+            Assert.True(weapon.IsActive);
+            Assert.False(weapon.Cooldown.IsReady());
+            Assert.Equal(new[] { "Activate", "Fire" }, m_notes);
+            List<GDProjectile> live = new List<GDProjectile>();
+            foreach (GDProjectile projectile in pool)
+            {
+                live.Add(projectile);
+            }
+            Assert.Single(live);
+            AssertNear(new Vector3(0, 0, 60), live[0].Logic.Velocity);
+
+            // Released, it stops; the shot flies on and hits the target, whose actions run.
+            Input.ReleaseKey(KeyCode.Space);
+            RunFrames(1);
+            Assert.False(weapon.IsActive);
+            RunFrames(20);
+            Assert.Equal(new[] { "Activate", "Fire", "Deactivate", "Hit Target" }, m_notes);
+            Assert.False(pool.GetEnumerator().MoveNext());
+        }
+
+        [Fact]
+        public void ATurretTurnsTowardItsTargetWithinItsTurnRateAndRecentresWhenIdle()
+        {
+            GDProjectileSystemProjectile gun = Asset<GDProjectileSystemProjectile>("m_muzzleNodes", Muzzle(), "m_horizontallyRotatingNode", "Turret",
+                "m_maxTurretRotationSpeed", 90.0f, "m_aimAssistStrength", 1.0f, "m_recentreSpeed", 10.0f);
+            GDTargetting targetting = Asset<GDTargetting>("m_shape", GDShape.CreateSphere(Vector3.zero, 30));
+            GDWeaponComponent weapon = Car(Asset<GDWeapon>("m_targetting", targetting, "m_projectileSystem", gun));
+            Transform turret = weapon.transform.Find("Turret");
+            GDObject target = Target("Target", new Vector3(20, 1, 0));
+
+            // 90 degrees a second: half way to the target on the right after half a second, then held on it.
+            RunFrames(30);
+            Assert.Same(target, weapon.Targetting.CurrentTarget);
+            Assert.Equal(45.0f, Heading(turret), 2);
+            RunFrames(60);
+            Assert.Equal(90.0f, Heading(turret), 2);
+
+            // With no target and not firing, it eases back to where it started, by a share of the way
+            // that does not depend on the frame rate.
+            GDContext context = target.Context;
+            target.SetStatus(GDObjectStatus.Destroyed, ref context);
+            RunFrames(30);
+            Assert.Null(weapon.Targetting.CurrentTarget);
+            Assert.Equal(90.0f * Mathf.Exp(-10.0f * 0.5f), Heading(turret), 3);
+        }
+
+        [Fact]
+        public void APressThatCannotActivateTheWeaponRunsTheFailActionsOfItsReasonOnce()
+        {
+            Switch allowed = ScriptableObject.CreateInstance<Switch>();
+            GDWeaponComponent weapon = Car(Asset<GDWeapon>(
+                "m_activationInput", Key(KeyCode.Space), "m_activationConditions", Conditions(allowed), "m_deactivateWhenActivationIsFalse", true,
+                "m_cooldown", Asset<GDCooldownStandard>("m_duration", 10.0f, "m_charges", 1),
+                "m_onActivate", Notes("Activate"), "m_onActivateFailInvalid", Notes("Invalid"), "m_onActivateFailCooldown", Notes("Cooldown")));
+
+            Input.PressKey(KeyCode.Space);
+            RunFrames(3);
+            Input.ReleaseKey(KeyCode.Space);
+            allowed.On = true;
+            Input.PressKey(KeyCode.Space);
+            RunFrames(1);
+            Input.ReleaseKey(KeyCode.Space);
+            RunFrames(1);
+            Input.PressKey(KeyCode.Space);
+            RunFrames(3);
+            Assert.Equal(new[] { "Invalid", "Activate", "Cooldown" }, m_notes);
+            Assert.False(weapon.IsActive);
+        }
+
+        [Fact]
+        public void TheWeaponsFlagsAndConditionsSayWhenItDeactivates()
+        {
+            // A one-shot weapon stops once its cooldown is spent, and while held fires again when it recharges.
+            GDWeaponComponent oneShot = Car(Asset<GDWeapon>(
+                "m_activationInput", Key(KeyCode.Space), "m_deactivateWhenCooldownIsNotReady", true,
+                "m_cooldown", Asset<GDCooldownStandard>("m_duration", 0.5f, "m_charges", 1), "m_onActivate", Notes("Shot")));
+            Input.PressKey(KeyCode.Space);
+            RunFrames(1);
+            Assert.True(oneShot.IsActive);
+            RunFrames(1);
+            Assert.False(oneShot.IsActive);
+            RunFrames(31);
+            Assert.Equal(new[] { "Shot", "Shot" }, m_notes);
+
+            // Without those flags a weapon stays active after its input is let go, until its deactivation
+            // conditions hold; it spends its cooldown then when told to use it on deactivation.
+            Switch stop = ScriptableObject.CreateInstance<Switch>();
+            GDWeaponComponent beam = Car(Asset<GDWeapon>(
+                "m_activationInput", Key(KeyCode.A), "m_deactivationConditions", Conditions(stop),
+                "m_cooldown", Asset<GDCooldownStandard>("m_duration", 1.0f, "m_charges", 1),
+                "m_cooldownUsage", GDWeapon.ECooldownUsage.UseOnDeactivation, "m_onDeactivate", Notes("Stop")));
+            Input.PressKey(KeyCode.A);
+            RunFrames(1);
+            Input.ReleaseKey(KeyCode.A);
+            RunFrames(5);
+            Assert.True(beam.IsActive);
+            Assert.True(beam.Cooldown.IsReady());
+            stop.On = true;
+            RunFrames(1);
+            Assert.False(beam.IsActive);
+            Assert.False(beam.Cooldown.IsReady());
+            Assert.Equal("Stop", m_notes[m_notes.Count - 1]);
+        }
+
+        [Fact]
+        public void AShapeWeaponHitsTheTargetsInItsShapeShotByShotAndReloadsItsClip()
+        {
+            GDProjectileSystemShape flamer = Asset<GDProjectileSystemShape>("m_muzzleNodes", Muzzle(),
+                "m_shape", GDShape.CreateCone(Vector3.zero, Vector3.forward, 10, 90, 0), "m_rateOfFire", 10.0f,
+                "m_shotsInClip", 2, "m_fireAllClip", true, "m_reloadTime", 0.5f, "m_onHitTarget", Notes("Hit"), "m_onReload", Notes("Reload"));
+            Car(Asset<GDWeapon>("m_activationInput", Key(KeyCode.Space), "m_deactivateWhenActivationIsFalse", true, "m_projectileSystem", flamer));
+            Target("Near", new Vector3(0, 1, 8));
+            Target("Mine", new Vector3(1, 1, 6), GDObjectType.Deployable);
+            Target("Aside", new Vector3(8, 1, 3));
+            Target("Far", new Vector3(0, 1, 20));
+
+            // A tap fires the whole clip of two shots, a tenth of a second apart, then reloads.
+            Input.PressKey(KeyCode.Space);
+            RunFrames(1);
+            Input.ReleaseKey(KeyCode.Space);
+            Assert.Equal(new[] { "Hit Near", "Hit Mine" }, m_notes);
+            RunFrames(40);
+            Assert.Equal(new[] { "Hit Near", "Hit Mine", "Hit Near", "Hit Mine", "Reload" }, m_notes);
+        }
+
+        [Fact]
+        public void OnlyTheCriticalHitMultiplierFeedsTheWeaponChecksum()
+        {
+            SDBMHash expected = new SDBMHash();
+            expected.Append(2.0f);
+            Assert.Equal(expected.Hash(), Hash(Asset<GDWeapon>()));
+            Assert.Equal(expected.Hash(), Hash(Asset<GDWeapon>("m_requireTargetToActivate", true, "m_canCriticallyHit", false)));
+            Assert.NotEqual(expected.Hash(), Hash(Asset<GDWeapon>("m_criticalHitMultiplier", 3.0f)));
+        }
+
+        [Fact]
+        public void ALaserBeamStopsAtWhatItTouchesHitsItAtItsRateAndIsPreparedForEachCamera()
+        {
+            GDLaserGameplayData laser = new GDLaserGameplayData();
+            SetField(laser, "m_range", 30.0f);
+            SetField(laser, "m_onHitTarget", Notes("Burn"));
+            GDProjectileSystemLaser system = Asset<GDProjectileSystemLaser>("m_muzzleNodes", Muzzle(), "m_laserProperties", laser);
+            GDWeaponComponent weapon = Car(Asset<GDWeapon>("m_activationInput", Key(KeyCode.Space), "m_deactivateWhenActivationIsFalse", true, "m_projectileSystem", system));
+            GDProjectileSystemLaserComponent beam = (GDProjectileSystemLaserComponent)weapon.ProjectileSystem;
+            Target("Target", new Vector3(0, 1, 13));
+            Camera camera = new GameObject("Camera").AddComponent<Camera>();
+            camera.transform.position = new Vector3(10, 1, 8);
+
+            // From the muzzle at z = 3 to the target's face at z = 12.5; 10 hits a second.
+            Input.PressKey(KeyCode.Space);
+            RunFrames(1);
+            Assert.Equal(9.5f, beam.BeamLength, 4);
+            RunFrames(11);
+            Assert.Equal(new[] { "Burn Target", "Burn Target" }, m_notes);
+
+            // Drawn for the camera on the right: the plane, half a unit wide, stands upright along the beam.
+            GDLaserBillboardedPlane plane = beam.Beam.Plane;
+            Assert.Same(camera, plane.Camera);
+            AssertNear(new Vector3(0, 0.75f, 3), plane.Corners[0]);
+            AssertNear(new Vector3(0, 1.25f, 12.5f), plane.Corners[3]);
+            GDLaserBeamParticlePool particles = beam.Particles.Particles;
+            Assert.InRange(particles.Count, 9, 10);
+            Assert.InRange(particles.Positions[0].z, 3.0f, 4.0f);
+            AssertNear(particles.Positions[0] + new Vector3(0, 0, 1), particles.Positions[1]);
+
+            // Let go, the beam goes and is drawn no more.
+            Input.ReleaseKey(KeyCode.Space);
+            RunFrames(1);
+            Assert.False(beam.Beam.gameObject.activeSelf);
+            Assert.Equal(0.0f, beam.BeamLength);
+        }
+    }
+}
