@@ -6,19 +6,6 @@ namespace Game.Tests
 {
     public class GDActionTests : GameDesignTest
     {
-        /// <summary>
-        /// Counts its runs, to time the actions that run others.
-        /// </summary>
-        private class CountingAction : GDPhysicalAction
-        {
-            public int Count;
-
-            public override void Execute(ref GDContext context)
-            {
-                Count++;
-            }
-        }
-
         private readonly GDEntrantObject m_player;
         private readonly GDObject m_car;
         private readonly GDObject m_rivalCar;
@@ -33,16 +20,6 @@ namespace Game.Tests
             m_rivalCar = Spawn("RivalCar", GDObjectType.Vehicle, new Vector3(3, 0, 0), rival);
             m_farCar = Spawn("FarCar", GDObjectType.Vehicle, new Vector3(50, 0, 0), rival);
             m_mine = Spawn("Mine", GDObjectType.Deployable, new Vector3(1, 0, 0), m_player);
-        }
-
-        private static GDActionArray Actions(params GDAction[] actions)
-        {
-            GDActionArray array = new GDActionArray(actions.Length);
-            for (int i = 0; i < actions.Length; i++)
-            {
-                array[i] = actions[i];
-            }
-            return array;
         }
 
         private void RunOnCar(GDAction action, GDObject target = null)

@@ -10,43 +10,11 @@ namespace Game.Tests
 {
     public class GDContraptionTests : GameDesignTest
     {
-        /// <summary>
-        /// Counts its runs and keeps the context of the last one, with where its object was then.
-        /// </summary>
-        private class CountingAction : GDPhysicalAction
-        {
-            public int Count;
-            public GDContext Last;
-            public Vector3 ObjectPosition;
-
-            public override void Execute(ref GDContext context)
-            {
-                Count++;
-                Last = context;
-                ObjectPosition = context.CurrentObject != null ? context.CurrentObject.transform.position : Vector3.zero;
-            }
-        }
-
         private readonly GDEntrantObject m_player;
 
         public GDContraptionTests()
         {
             m_player = Spawn<GDEntrantObject>("Player", 0, Vector3.zero);
-        }
-
-        private static CountingAction Counter()
-        {
-            return ScriptableObject.CreateInstance<CountingAction>();
-        }
-
-        private static GDActionArray Actions(params GDAction[] actions)
-        {
-            GDActionArray array = new GDActionArray(actions.Length);
-            for (int i = 0; i < actions.Length; i++)
-            {
-                array[i] = actions[i];
-            }
-            return array;
         }
 
         /// <summary>

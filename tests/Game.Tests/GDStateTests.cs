@@ -6,21 +6,6 @@ namespace Game.Tests
 {
     public class GDStateTests : GameDesignTest
     {
-        /// <summary>
-        /// Counts its runs and keeps the context of the last one.
-        /// </summary>
-        private class CountingAction : GDPhysicalAction
-        {
-            public int Count;
-            public GDContext Last;
-
-            public override void Execute(ref GDContext context)
-            {
-                Count++;
-                Last = context;
-            }
-        }
-
         private readonly GDObject m_car;
         private readonly GDObject m_rivalCar;
         private readonly GDObject m_mine;
@@ -32,21 +17,6 @@ namespace Game.Tests
             m_car = Spawn("Car", GDObjectType.Vehicle, Vector3.zero, player);
             m_rivalCar = Spawn("RivalCar", GDObjectType.Vehicle, new Vector3(3, 0, 0), rival);
             m_mine = Spawn("Mine", GDObjectType.Deployable, new Vector3(1, 0, 0), player);
-        }
-
-        private static CountingAction Counter()
-        {
-            return ScriptableObject.CreateInstance<CountingAction>();
-        }
-
-        private static GDActionArray Actions(params GDAction[] actions)
-        {
-            GDActionArray array = new GDActionArray(actions.Length);
-            for (int i = 0; i < actions.Length; i++)
-            {
-                array[i] = actions[i];
-            }
-            return array;
         }
 
         private static GDModificationValueArray Modification(GDModification modification, float value)

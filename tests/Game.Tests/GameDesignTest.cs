@@ -9,6 +9,38 @@ namespace Game.Tests
     /// </summary>
     public abstract class GameDesignTest : EngineTest
     {
+        /// <summary>
+        /// Counts its runs and keeps the last context, to time the actions that run others.
+        /// </summary>
+        protected class CountingAction : GDPhysicalAction
+        {
+            public int Count;
+            public GDContext Last;
+            public Vector3 ObjectPosition;
+
+            public override void Execute(ref GDContext context)
+            {
+                Count++;
+                Last = context;
+                ObjectPosition = context.CurrentObject != null ? context.CurrentObject.transform.position : Vector3.zero;
+            }
+        }
+
+        protected static CountingAction Counter()
+        {
+            return ScriptableObject.CreateInstance<CountingAction>();
+        }
+
+        protected static GDActionArray Actions(params GDAction[] actions)
+        {
+            GDActionArray array = new GDActionArray(actions.Length);
+            for (int i = 0; i < actions.Length; i++)
+            {
+                array[i] = actions[i];
+            }
+            return array;
+        }
+
         protected GameDesignTest()
         {
             GameManager.LoadRootScene(true);
