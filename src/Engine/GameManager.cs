@@ -33,6 +33,16 @@ namespace Engine
             root.AddComponent<GameDesign.GDWorldFXSystem>();
             root.AddComponent<Gameplay.EntrantSystem>();
             root.AddComponent<AI.AIManager>();
+            // Players: input devices, game states, personas and what their data reaches.
+            root.AddComponent<GameInputModule>();
+            root.AddComponent<GameStateManager>();
+            root.AddComponent<Player.PersonaManager>();
+            root.AddComponent<Gameplay.TeamManager>();
+            root.AddComponent<Game.GameUiModule>();
+            root.AddComponent<UI.MenuSystem>();
+            root.AddComponent<UI.OverlaySystem>();
+            root.AddComponent<global::UI.UiPadRemoval>();
+            root.AddComponent<Achievements.AchievementSystem>();
         }
 
         /// <summary>

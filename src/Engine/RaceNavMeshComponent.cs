@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameDesign;
-using GameplayEvents;
 
 namespace Engine
 {

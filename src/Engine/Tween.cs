@@ -35,5 +35,21 @@ namespace Engine
             }
             return 1f - 2f * (1f - t) * (1f - t);
         }
+
+        /// <summary>
+        /// Circular ease in over 0..1: 1 - sqrt(1 - t²), slow at the start.
+        /// </summary>
+        public static float CircEaseIn(float t)
+        {
+            return 1f - Mathf.Sqrt(1f - t * t);
+        }
+
+        /// <summary>
+        /// Circular ease out over 0..1: sqrt(1 - (t - 1)²), slow at the end.
+        /// </summary>
+        public static float CircEaseOut(float t)
+        {
+            return Mathf.Sqrt(1f - (t - 1f) * (t - 1f));
+        }
     }
 }

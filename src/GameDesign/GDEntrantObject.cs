@@ -16,6 +16,11 @@ namespace GameDesign
         public Gameplay.Team Team { get; set; }
 
         /// <summary>
+        /// The player the entrant stands for; null for none.
+        /// </summary>
+        public Player.Persona Persona { get; set; }
+
+        /// <summary>
         /// The vehicle the entrant drives: the first vehicle among the objects it owns, or null.
         /// </summary>
         public GDVehicleObject Vehicle

@@ -7,5 +7,12 @@ namespace Gameplay
     {
         Race,
         CaptureTheFlag,
+        Elimination,
+        LocalDeathmatch,
+
+        /// <summary>
+        /// No mode chosen yet.
+        /// </summary>
+        Invalid = -1,
     }
 }

@@ -37,6 +37,40 @@ namespace Gameplay
             }
         }
 
+        /// <summary>
+        /// The number of entrants alive.
+        /// </summary>
+        public int GetEntrantCount()
+        {
+            int count = 0;
+            List<GDObject> objects = GDModule.Instance().Objects;
+            for (int i = 0; i < objects.Count; ++i)
+            {
+                if (objects[i] is GDEntrantObject)
+                {
+                    ++count;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// The entrant of that index, in the order they woke; null when out of range.
+        /// </summary>
+        public GDEntrantObject GetEntrant(int index)
+        {
+            List<GDObject> objects = GDModule.Instance().Objects;
+            for (int i = 0; i < objects.Count; ++i)
+            {
+                GDEntrantObject entrant = objects[i] as GDEntrantObject;
+                if (entrant != null && index-- == 0)
+                {
+                    return entrant;
+                }
+            }
+            return null;
+        }
+
         private static bool IsAIDriven(GDEntrantObject entrant)
         {
             GDVehicleObject vehicle = entrant.Vehicle;

@@ -13,5 +13,15 @@ namespace Gameplay
         }
 
         public TeamManager.TeamID ID { get { return m_id; } }
+
+        /// <summary>
+        /// True when the local lead entrant plays in this team.
+        /// </summary>
+        public bool IsFriendly()
+        {
+            EntrantSystem entrants = EntrantSystem.Instance();
+            GameDesign.GDEntrantObject lead = entrants != null ? entrants.LocalLeadEntrant : null;
+            return lead != null && lead.Team != null && lead.Team.ID == m_id;
+        }
     }
 }

@@ -5,14 +5,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Engine.DataAccessSystem;
 using UnityEngine;
-using Engine.CloudSystem;
 using OnlineServices;
 using Gameplay;
 using Multiplayer;
 using UnityEngine.Networking;
-using GameDatabase;
 using Game;
-using OnlineServices.Api;
 using GameDesign;
 using UI;
 

@@ -8,6 +8,7 @@ namespace UnityEngine
     public static class Application
     {
         private static readonly Dictionary<LogType, StackTraceLogType> s_stackTraceTypes = new Dictionary<LogType, StackTraceLogType>();
+        private static bool s_isFocused = true;
         private static string s_persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
 
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -21,6 +22,22 @@ namespace UnityEngine
         /// Host side: set once Quit has been called; the host ends its frame loop.
         /// </summary>
         public static bool QuitRequested { get; private set; }
+
+        /// <summary>
+        /// True while the game window has the focus (from the start, until the host says otherwise).
+        /// </summary>
+        public static bool isFocused
+        {
+            get { return s_isFocused; }
+        }
+
+        /// <summary>
+        /// Host side: the game window gains or loses the focus.
+        /// </summary>
+        public static void SetFocused(bool focused)
+        {
+            s_isFocused = focused;
+        }
 
         /// <summary>
         /// The folder for files kept between runs. The stand-in does not create it.
@@ -66,6 +83,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             QuitRequested = false;
+            s_isFocused = true;
             s_stackTraceTypes.Clear();
         }
     }

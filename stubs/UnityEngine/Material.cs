@@ -68,6 +68,19 @@ namespace UnityEngine
             return m_vectors.TryGetValue(name, out value) ? value : Vector4.zero;
         }
 
+        /// <summary>
+        /// Kept with the vectors, as in Unity.
+        /// </summary>
+        public void SetColor(string name, Color value)
+        {
+            m_vectors[name] = value;
+        }
+
+        public Color GetColor(string name)
+        {
+            return GetVector(name);
+        }
+
         public void SetTextureOffset(string name, Vector2 value)
         {
             m_textureOffsets[name] = value;

@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+namespace Engine
+{
+    /// <summary>
+    /// A serialisable list of colours.
+    /// </summary>
+    [Serializable]
+    public class ColorArray : ExtendedArray<Color>
+    {
+        public ColorArray() : base(0)
+        {
+        }
+
+        public ColorArray(int size) : base(size)
+        {
+        }
+    }
+}

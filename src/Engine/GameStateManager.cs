@@ -1,0 +1,91 @@
+using UnityEngine;
+
+namespace Engine
+{
+    /// <summary>
+    /// The game module that runs the game's states: the front end, then the level when a game
+    /// starts, and back.
+    /// </summary>
+    public class GameStateManager : MonoBehaviour
+    {
+        /// <summary>
+        /// Why a level was left.
+        /// </summary>
+        public enum Error
+        {
+            Finished,
+            Quit,
+        }
+
+        private static GameStateManager s_instance = null;
+
+        private GameStateFrontend m_frontendState;
+        private Gameplay.GameStateLevel m_levelState;
+        private GameState m_currentState;
+
+        public static GameStateManager Instance()
+        {
+            return s_instance;
+        }
+
+        public GameState GetCurrentGameState()
+        {
+            return m_currentState;
+        }
+
+        /// <summary>
+        /// Why the last level was left.
+        /// </summary>
+        public Error LastExitReason { get; private set; }
+
+        /// <summary>
+        /// Leaves the front end for the level.
+        /// </summary>
+        public void TriggerToGame()
+        {
+            ChangeState(m_levelState);
+        }
+
+        /// <summary>
+        /// Leaves the level for the front end.
+        /// </summary>
+        public void TriggerFromGame(Error reason)
+        {
+            LastExitReason = reason;
+            ChangeState(m_frontendState);
+        }
+
+        void Awake()
+        {
+            s_instance = this;
+            m_frontendState = new GameStateFrontend();
+            m_levelState = new Gameplay.GameStateLevel();
+            m_currentState = m_frontendState;
+            m_currentState.Activate();
+        }
+
+        void Update()
+        {
+            m_currentState.Update();
+        }
+
+        void OnDestroy()
+        {
+            if (s_instance == this)
+            {
+                s_instance = null;
+            }
+        }
+
+        private void ChangeState(GameState state)
+        {
+            if (state == m_currentState)
+            {
+                return;
+            }
+            m_currentState.Deactivate();
+            m_currentState = state;
+            m_currentState.Activate();
+        }
+    }
+}

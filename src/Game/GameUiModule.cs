@@ -1,0 +1,36 @@
+using Engine;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// The game module of the user interface; it gives the UI settings.
+    /// </summary>
+    public class GameUiModule : MonoBehaviour
+    {
+        private static GameUiModule s_instance = null;
+
+        public static GameUiModule Instance()
+        {
+            return s_instance;
+        }
+
+        public UIProperties UIProperties
+        {
+            get { return GameAssetSystem.GetAsset<UIProperties>(); }
+        }
+
+        void Awake()
+        {
+            s_instance = this;
+        }
+
+        void OnDestroy()
+        {
+            if (s_instance == this)
+            {
+                s_instance = null;
+            }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using Engine.DataAccessSystem;
+
+namespace Player
+{
+    /// <summary>
+    /// A player's saved progression, stamped with the platform id of its owner.
+    /// </summary>
+    public class DAOPlayerProgression : DataAccessObject
+    {
+        public DAOPlayerProgression()
+        {
+            AddProperty("ProgressionOwnerId", DataAccessPropertyFlags.CloudAuthored, () => OwnerId, value => OwnerId = value);
+        }
+
+        /// <summary>
+        /// The platform id the saved data belongs to.
+        /// </summary>
+        public string OwnerId { get; set; }
+
+        /// <summary>
+        /// A new profile belongs to the platform id of the manager it joins.
+        /// </summary>
+        public override void Initialise(DataAccessManager manager)
+        {
+            OwnerId = manager.PlatformId;
+            base.Initialise(manager);
+        }
+    }
+}
