@@ -32,6 +32,7 @@ namespace Engine
             root.AddComponent<GameDesign.GDModule>();
             root.AddComponent<GameDesign.GDWorldFXSystem>();
             root.AddComponent<Gameplay.EntrantSystem>();
+            root.AddComponent<Gameplay.VehicleSystem>();
             root.AddComponent<AI.AIManager>();
         }
 
@@ -47,6 +48,7 @@ namespace Engine
         {
             GameTime.Update();
             Steam.SteamModule.Update();
+            OnlineServices.ServiceCaller.Update();
         }
     }
 }

@@ -17,6 +17,16 @@ namespace Engine
         }
 
         /// <summary>
+        /// The unit vector of that heading seen from above, in degrees: 0 along +Z, 90 along +X (the
+        /// inverse of <see cref="AngleOfVectorInZXPlane"/>).
+        /// </summary>
+        public static Vector3 CreateUnitVectorInZXPlane(float angle)
+        {
+            float radians = angle * Mathf.Deg2Rad;
+            return new Vector3(Mathf.Sin(radians), 0.0f, Mathf.Cos(radians));
+        }
+
+        /// <summary>
         /// The vector less its part along the plane's normal (a unit vector).
         /// </summary>
         public static Vector3 ProjectVectorOnPlane(Vector3 vector, Vector3 planeNormal)

@@ -1,5 +1,4 @@
 using Engine;
-using Networking;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -19,6 +19,12 @@ namespace GameDesign
         public const int DefaultProjectileMask = 1 << 0 | 1 << 8;
 
         /// <summary>
+        /// The layers that the spawn checks of deployables test: the environment (Default) and the
+        /// gameplay objects.
+        /// </summary>
+        public const int SpawnDeployableCollisionMask = 1 << 0 | 1 << 8;
+
+        /// <summary>
         /// Each machine changes the objects it controls, whoever caused the change.
         /// </summary>
         public const GDRemoteAffectMode DefaultRemoteAffectMode = GDRemoteAffectMode.LocalAffectsLocal | GDRemoteAffectMode.RemoteAffectsLocal;

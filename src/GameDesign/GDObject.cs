@@ -572,6 +572,24 @@ namespace GameDesign
             }
         }
 
+        // Deployables
+
+        /// <summary>
+        /// Fills nodes (emptied first) with the object's model nodes of that name, in hierarchy
+        /// order; none for no name.
+        /// </summary>
+        public void GetModelNodes(string name, List<ModelNode> nodes)
+        {
+            nodes.Clear();
+            if (string.IsNullOrEmpty(name))
+            {
+                return;
+            }
+            HashSet<int> nameHashes = new HashSet<int>();
+            nameHashes.Add(HashUtils.HashString(name));
+            GetModelNodes(nameHashes, nodes);
+        }
+
         // Physics
 
         public Rigidbody GetRigidBody()
@@ -799,7 +817,7 @@ namespace GameDesign
             SetOwner(null);
         }
 
-        void OnTriggerEnter(Collider other)
+        protected virtual void OnTriggerEnter(Collider other)
         {
             GDObject obj = other.gameObject.GetComponent<GDObject>();
             if (obj != null && !m_intersectingObjects.Contains(obj))
@@ -808,7 +826,7 @@ namespace GameDesign
             }
         }
 
-        void OnTriggerExit(Collider other)
+        protected virtual void OnTriggerExit(Collider other)
         {
             m_intersectingObjects.Remove(other.gameObject.GetComponent<GDObject>());
         }

@@ -2,7 +2,6 @@ namespace GameDesign
 {
     using UnityEngine;
     using Engine;
-    using MathsComposites;
     using Gameplay;
 
 #if UNITY_EDITOR

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace GameDesign
@@ -48,6 +49,45 @@ namespace GameDesign
                 closest = i;
                 obj = hitObject;
                 isOtherOwner = hitIsOtherOwner;
+            }
+            return closest;
+        }
+
+        /// <summary>
+        /// The index of the nearest of the first count hits that is not a trigger, or -1.
+        /// </summary>
+        public static int GetClosestNonTriggerIndex(this RaycastHit[] hits, int count)
+        {
+            int closest = -1;
+            for (int i = 0; i < count; ++i)
+            {
+                if (!hits[i].collider.isTrigger && (closest < 0 || hits[i].distance < hits[closest].distance))
+                {
+                    closest = i;
+                }
+            }
+            return closest;
+        }
+
+        /// <summary>
+        /// The index of the nearest of the first count hits, skipping deployables whose name hash
+        /// is not in blockingDeployableHashes (those do not block); -1 when every hit is skipped.
+        /// </summary>
+        public static int GetClosestIndexCustom(this RaycastHit[] hits, int count, HashSet<int> blockingDeployableHashes)
+        {
+            int closest = -1;
+            for (int i = 0; i < count; ++i)
+            {
+                if (closest >= 0 && hits[i].distance >= hits[closest].distance)
+                {
+                    continue;
+                }
+                GDDeployableObject deployable = hits[i].collider.GetGDObject() as GDDeployableObject;
+                if (deployable != null && !blockingDeployableHashes.Contains(deployable.DeployableAsset.NameHash))
+                {
+                    continue;
+                }
+                closest = i;
             }
             return closest;
         }

@@ -90,6 +90,10 @@ namespace OnlineServices
 
         public string StatusDescription { get; set; }
 
+        public bool IsSuccessful { get; set; }
+
+        public Version ProtocolVersion { get; set; }
+
         #endregion
     }
 }

@@ -166,6 +166,27 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// The colliders that a sphere of that radius touches or holds, up to the buffer's length (in
+        /// no particular order); the number found is returned.
+        /// </summary>
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
+        {
+            int count = 0;
+            foreach (Collider collider in QueriedColliders(layerMask, queryTriggerInteraction))
+            {
+                if (count == results.Length)
+                {
+                    break;
+                }
+                if (Gap(collider, position) <= radius)
+                {
+                    results[count++] = collider;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
         /// The distance from the point to the collider's shape (0 inside it).
         /// </summary>
         private static float Gap(Collider collider, Vector3 point)

@@ -31,6 +31,15 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
 
+        /// <summary>
+        /// The smooth step between two keys: both tangents flat, so it eases out of the first and into
+        /// the second.
+        /// </summary>
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+        }
+
         /// <summary>A copy of the keys, in time order; a value set is copied and sorted.</summary>
         public Keyframe[] keys
         {

@@ -96,6 +96,11 @@ namespace UnityEngine
             return (a - b).magnitude;
         }
 
+        public static float Magnitude(Vector3 value)
+        {
+            return value.magnitude;
+        }
+
         public static float SqrMagnitude(Vector3 value)
         {
             return value.sqrMagnitude;

@@ -1,0 +1,7 @@
+namespace OnlineServices.Contracts
+{
+    public class GetServerValuesParams
+    {
+        public string SessionToken;
+    }
+}

@@ -1,0 +1,270 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameDesign;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GDDeployableTests : GameDesignTest
+    {
+        private readonly GDEntrantObject m_player;
+        private readonly GDEntrantObject m_rival;
+        private readonly GDObject m_car;
+        private readonly CountingAction m_spawned = Counter();
+        private readonly CountingAction m_activated = Counter();
+        private readonly CountingAction m_ticked = Counter();
+        private readonly CountingAction m_expired = Counter();
+        private readonly CountingAction m_hit = Counter();
+        private readonly GDDeployable m_mineAsset;
+        private readonly GameObject m_mine;
+        private readonly GameObject m_missile;
+
+        /// <summary>
+        /// A 100 x 100 ground; the player (with its pool of deployables) and its car, whose "Rear"
+        /// node is 8 behind it; mines (which block mines) and missiles.
+        /// </summary>
+        public GDDeployableTests()
+        {
+            Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
+            m_player = Spawn<GDEntrantObject>("Player", 0, Vector3.zero);
+            m_rival = Spawn<GDEntrantObject>("Rival", 0, Vector3.zero);
+            m_player.gameObject.AddComponent<GDDeployablePoolComponent>();
+            m_car = Car("Car", new Vector3(0, 1, 0), m_player, Vector3.zero);
+            m_mineAsset = Deployable<GDDeployable>("Mine", "m_activationDuration", 0.1f, "m_deactivationDuration", 0.1f,
+                "m_onSpawn", Actions(m_spawned), "m_onActivate", Actions(m_activated), "m_onTick", Actions(m_ticked), "m_onExpire", Actions(m_expired),
+                "m_spawningPreventedByDeployables", new GDDeployableReferenceNameArray(1) { [0] = new GDDeployableReferenceName("Mine") });
+            m_mine = Prefab<GDDeployableObject>(m_mineAsset);
+            m_missile = Prefab<GDDeployableObject>(Deployable<GDDeployable>("Missile", "m_onCollision", Actions(m_hit)));
+            m_missile.AddComponent<Rigidbody>();
+        }
+
+        private static GameObject Box(string name, Vector3 position, Vector3 size, bool isTrigger = false)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.position = position;
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.size = size;
+            box.isTrigger = isTrigger;
+            return go;
+        }
+
+        private static GDObject Car(string name, Vector3 position, GDEntrantObject owner, Vector3 velocity)
+        {
+            GameObject go = Inactive(name);
+            go.layer = 9;
+            go.transform.position = position;
+            go.AddComponent<Rigidbody>().velocity = velocity;
+            go.AddComponent<SphereCollider>().radius = 1.0f;
+            GameObject rear = new GameObject("Rear");
+            rear.transform.SetParent(go.transform, false);
+            rear.transform.localPosition = new Vector3(0, 0, -8);
+            rear.AddComponent<ModelNode>();
+            GDObject car = go.AddComponent<GDObject>();
+            SetField(car, "m_objectType", GDObjectType.Vehicle);
+            go.SetActive(true);
+            car.SetOwner(owner);
+            return car;
+        }
+
+        private static T Deployable<T>(string name, params object[] fields) where T : GDDeployable
+        {
+            T asset = Asset<T>(fields);
+            asset.name = name;
+            asset.OnEnable();
+            return asset;
+        }
+
+        /// <summary>
+        /// An inactive prefab of a deployable on the gameplay objects' layer, with a 0.5 sphere.
+        /// </summary>
+        private static GameObject Prefab<T>(GDDeployable asset) where T : GDDeployableObject
+        {
+            GameObject go = Inactive(asset.name);
+            go.layer = 8;
+            go.AddComponent<SphereCollider>().radius = 0.5f;
+            T deployable = go.AddComponent<T>();
+            SetField(deployable, "m_objectType", GDObjectType.Deployable);
+            SetField(deployable, "m_objectCategory", GDObjectCategory.AbilityItem);
+            SetField(deployable, "m_deployableAsset", asset);
+            return go;
+        }
+
+        /// <summary>
+        /// A spawn from the car's Rear node, loaded as an asset is: its fields set, then enabled (which
+        /// caches its prefab's data).
+        /// </summary>
+        private static GDActionSpawnDeployable SpawnAction(GameObject prefab, GDActionSpawnDeployable.ESpawnMode mode, params object[] fields)
+        {
+            GDActionSpawnDeployable action = (GDActionSpawnDeployable)System.Activator.CreateInstance(typeof(GDActionSpawnDeployable), true);
+            fields = new object[] { "m_deployablePrefab", prefab, "m_spawnMode", mode, "m_spawnPointModelNode", "Rear" }.Concat(fields).ToArray();
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                SetField(action, (string)fields[i], fields[i + 1]);
+            }
+            action.OnEnable();
+            return action;
+        }
+
+        private List<GDDeployableObject> Deployed()
+        {
+            return m_player.Context.OwnedObjects.OfType<GDDeployableObject>().ToList();
+        }
+
+        /// <summary>
+        /// Runs the action for the car at that place; the deployable it spawned (the player's newest),
+        /// or null.
+        /// </summary>
+        private GDDeployableObject SpawnFromCar(GDActionSpawnDeployable action, Vector3 carPosition)
+        {
+            m_car.Position = carPosition;
+            GDDeployableObject newest = Deployed().LastOrDefault();
+            int count = Deployed().Count;
+            GDContext context = m_car.Context;
+            context.CurrentObject = m_car;
+            action.Execute(ref context);
+            List<GDDeployableObject> deployed = Deployed();
+            return deployed.Count > count || deployed.LastOrDefault() != newest ? deployed.Last() : null;
+        }
+
+        [Fact]
+        public void TheOwnersPoolSpawnsDeployablesThatExpireAndAreRecycled()
+        {
+            GDActionSpawnDeployable drop = SpawnAction(m_mine, GDActionSpawnDeployable.ESpawnMode.OnTheGroundIfAllowed, "m_lifetime", 0.5f);
+            SetField(m_player.GetGameplayComponent<GDDeployablePoolComponent>(), "m_poolSize", 2);
+
+            GDDeployableObject mine = SpawnFromCar(drop, new Vector3(0, 1, 0));
+
+            // On the ground below the rear node, the player's, armed a tenth of a second later.
+            AssertNear(new Vector3(0, 0, -8), mine.transform.position);
+            Assert.Same(m_player, mine.Owner);
+            Assert.Equal(new[] { 1, 0 }, new[] { m_spawned.Count, m_activated.Count });
+            RunFrames(10);
+            Assert.Equal(1, m_activated.Count);
+
+            // Its half second of life over (five ticks), it expires, then goes back to the pool.
+            RunFrames(30);
+            Assert.InRange(m_ticked.Count, 4, 5);
+            Assert.Equal(1, m_expired.Count);
+            Assert.True(mine.gameObject.activeSelf);
+            RunFrames(10);
+            Assert.False(mine.gameObject.activeSelf);
+            Assert.Empty(Deployed());
+
+            // The pool holds two: the third spawn recycles the oldest.
+            Assert.Same(mine, SpawnFromCar(drop, new Vector3(0, 1, 0)));
+            GDDeployableObject second = SpawnFromCar(drop, new Vector3(10, 1, 0));
+            Assert.NotSame(mine, second);
+            Assert.Same(mine, SpawnFromCar(drop, new Vector3(20, 1, 0)));
+            Assert.Equal(2, m_expired.Count);
+            Assert.Equal(2, Deployed().Count);
+            AssertNear(new Vector3(20, 0, -8), mine.transform.position);
+        }
+
+        [Fact]
+        public void AirStrikeLeadsMovingTargetsAndDropsSpareMissilesInARing()
+        {
+            Random.InitState(7);
+            GDObject rivalCar = Car("RivalCar", new Vector3(10, 1, 0), m_rival, new Vector3(0, 0, 20));
+            GDActionAirStrike strike = Asset<GDActionAirStrike>("m_spawnDeployableAction", SpawnAction(m_missile, GDActionSpawnDeployable.ESpawnMode.AtLocation),
+                "m_timeToFall", new GDRandomFloat(1, 1), "m_targetFilter", Asset<GDObjectFilterType>("m_keepRelation", GDObjectRelationship.Enemy));
+            strike.OnAfterDeserialize();
+            GDContext context = m_player.Context;
+
+            strike.Execute(ref context);
+
+            // Above the rival's car, aimed where it will be when the missile lands.
+            List<GDDeployableObject> missiles = Deployed();
+            Assert.Equal(3, missiles.Count);
+            GDDeployableObject aimed = missiles.Single(missile => missile.transform.position == new Vector3(10, 101, 0));
+            Assert.True((aimed.GetVelocity() - new Vector3(0, -100, 20)).magnitude < 1e-3f);
+            // The two spare ones fall in the ring 10 to 50 around the player.
+            Assert.All(missiles.Where(missile => missile != aimed), missile =>
+            {
+                Vector3 position = missile.transform.position;
+                float radius = new Vector2(position.x, position.z).magnitude;
+                Assert.True(position.y == 100 && radius >= 10 && radius <= 50, "dropped at " + position);
+            });
+
+            RunFrames(70);
+            Assert.Equal(1, m_hit.Count);
+            Assert.Same(rivalCar, m_hit.Last.CurrentTarget);
+        }
+
+        [Fact]
+        public void SpawnChecksPlaceOrRefuseTheDeployable()
+        {
+            GDActionSpawnDeployable onTheGround = SpawnAction(m_mine, GDActionSpawnDeployable.ESpawnMode.OnTheGroundIfAllowed);
+            GDActionSpawnDeployable ifAllowed = SpawnAction(m_mine, GDActionSpawnDeployable.ESpawnMode.AtLocationIfAllowed);
+            SetField(m_player.GetGameplayComponent<GDDeployablePoolComponent>(), "m_poolSize", 8);
+
+            // Ground snap: none beyond the ground's edge, though a spawn in the air is allowed there.
+            Assert.Null(SpawnFromCar(onTheGround, new Vector3(0, 1, 60)));
+            AssertNear(new Vector3(0, 1, 52), SpawnFromCar(ifAllowed, new Vector3(0, 1, 60)).transform.position);
+
+            // Rear pull-back: a wall 6 behind the car brings the spawn back to a radius short of it.
+            Box("Wall", new Vector3(20, 1, -7), new Vector3(4, 4, 2));
+            AssertNear(new Vector3(20, 1, -5), SpawnFromCar(SpawnAction(m_mine, GDActionSpawnDeployable.ESpawnMode.AtLocation, "m_testRearCollisions", true), new Vector3(20, 1, 0)).transform.position);
+
+            // Exclusion zone: refuses the categories it excludes; on the ground, any zone refuses.
+            GDDestroyObjectComponent zone = Box("Zone", new Vector3(-20, 1, -8), new Vector3(4, 4, 4), true).AddComponent<GDDestroyObjectComponent>();
+            SetField(zone, "m_excludedCategories", GDObjectCategory.AbilityItem);
+            Assert.Null(SpawnFromCar(ifAllowed, new Vector3(-20, 1, 0)));
+            SetField(zone, "m_excludedCategories", GDObjectCategory.Hazard);
+            Assert.Null(SpawnFromCar(onTheGround, new Vector3(-20, 1, 0)));
+            Assert.NotNull(SpawnFromCar(ifAllowed, new Vector3(-20, 1, 0)));
+
+            // Blocking deployables: a missile does not block a mine, a mine does.
+            Assert.NotNull(SpawnFromCar(SpawnAction(m_missile, GDActionSpawnDeployable.ESpawnMode.AtLocation), new Vector3(-40, 1, 0)));
+            Assert.NotNull(SpawnFromCar(ifAllowed, new Vector3(-40, 1, 0)));
+            Assert.Null(SpawnFromCar(ifAllowed, new Vector3(-40, 1, 0)));
+
+            // Steep obstacle: a wall face within the test sphere, facing the car.
+            Box("Cliff", new Vector3(40, 1, -9.5f), new Vector3(4, 4, 2));
+            Assert.Null(SpawnFromCar(ifAllowed, new Vector3(40, 1, 0)));
+            Assert.NotNull(SpawnFromCar(ifAllowed, new Vector3(40, 1, 20)));
+        }
+
+        [Fact]
+        public void RibbonLaysTriggerSegmentsBehindItsCarThenDetaches()
+        {
+            CountingAction detached = Counter();
+            CountingAction crossed = Counter();
+            GameObject ribbonPrefab = Prefab<GDDeployableRibbonObject>(Deployable<GDDeployableRibbon>("Ribbon", "m_maxSegmentCount", 3, "m_segmentLength", 5f,
+                "m_onRibbonDetached", Actions(detached), "m_onEnterTrigger", Actions(crossed)));
+            GDDeployableRibbonObject ribbon = (GDDeployableRibbonObject)SpawnFromCar(SpawnAction(ribbonPrefab, GDActionSpawnDeployable.ESpawnMode.AtLocation), new Vector3(0, 1, 0));
+            m_car.GetRigidBody().velocity = new Vector3(0, 0, 10);
+
+            // A 5 m segment each 5 m from the rear node on; after three, the ribbon lets go.
+            RunFrames(45);
+            Assert.Equal(1, ribbon.SegmentCount);
+            Assert.True(ribbon.IsAttached);
+            RunFrames(75);
+            Assert.Equal(3, ribbon.SegmentCount);
+            Assert.False(ribbon.IsAttached);
+            Assert.Equal(1, detached.Count);
+            BoxCollider[] segments = ribbon.GetComponentsInChildren<BoxCollider>();
+            Assert.Equal(3, segments.Length);
+            Assert.All(segments, segment => Assert.True(segment.isTrigger && segment.size == new Vector3(0.1f, 5, 5)));
+            AssertNear(new Vector3(0, 3.5f, -5.5f), segments[0].transform.position);
+
+            // A car driving through the wall sets off its trigger.
+            GDObject rivalCar = Car("RivalCar", new Vector3(3, 1, -5.5f), m_rival, new Vector3(-10, 0, 0));
+            RunFrames(40);
+            Assert.Equal(1, crossed.Count);
+            Assert.Same(rivalCar, crossed.Last.CurrentTarget);
+        }
+
+        [Fact]
+        public void DeployableTypeFilterKeepsDeployablesOfItsAsset()
+        {
+            GDDeployableObject mine = SpawnFromCar(SpawnAction(m_mine, GDActionSpawnDeployable.ESpawnMode.AtLocation), new Vector3(0, 1, 0));
+            GDDeployableObject missile = SpawnFromCar(SpawnAction(m_missile, GDActionSpawnDeployable.ESpawnMode.AtLocation), new Vector3(0, 1, 0));
+            GDObjectFilterDeployableType filter = Asset<GDObjectFilterDeployableType>("m_type", m_mineAsset);
+
+            Assert.True(filter.TestObject(mine, m_car));
+            Assert.False(filter.TestObject(missile, m_car));
+            Assert.False(filter.TestObject(m_car, m_car));
+        }
+    }
+}

@@ -1,0 +1,330 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Engine;
+using OnlineServer;
+using OnlineServices;
+using OnlineServices.Contracts;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The stand-in web server, one for the whole class.
+    /// </summary>
+    public sealed class OnlineServerFixture : IDisposable
+    {
+        public readonly WebServer Server = new WebServer();
+
+        public void Dispose()
+        {
+            Server.Dispose();
+        }
+    }
+
+    public class OnlineServicesTests : EngineTest, IClassFixture<OnlineServerFixture>
+    {
+        private readonly WebServer m_server;
+
+        public OnlineServicesTests(OnlineServerFixture fixture)
+        {
+            m_server = fixture.Server;
+            ServiceURLs.Port = m_server.Port;
+            GameManager.LoadRootScene(true);
+        }
+
+        /// <summary>
+        /// Runs frames (the game manager polls the requests) until the condition holds, 10 s at most.
+        /// </summary>
+        private static void Pump(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.Elapsed.TotalSeconds < 10)
+            {
+                RunFrames(1);
+                Thread.Sleep(1);
+            }
+            Assert.True(done(), "no answer within 10 s");
+        }
+
+        private static void LaunchThroughSteam()
+        {
+            Steamworks.SteamAPI.MarkLaunchedThroughSteam(true);
+            Assert.True(Steam.SteamModule.BootCheck());
+        }
+
+        private static string SignIn(string platformId)
+        {
+            LaunchThroughSteam();
+            bool? signedIn = null;
+            Account.SignIn(platformId, (success, error) => signedIn = success);
+            Pump(() => signedIn != null);
+            Assert.True(signedIn.Value);
+            return Account.SessionToken;
+        }
+
+        [Fact]
+        public void StatusAndCdnEnvironmentFileComeFromTheServer()
+        {
+            OnlineServiceStatus status = null;
+            string environment = null;
+
+            ServerStatusService.GetServerStatus((success, error, details) => status = details);
+            ServerStatusService.GetCDNEnvironmentFile((success, error, file) => environment = file);
+            Pump(() => status != null && environment != null);
+
+            Assert.True(status.ServerStatus.accessible);
+            Assert.True(status.Egonet.enabled);
+            Assert.False(status.Message.display);
+            Assert.Equal(ServerType.SIT.ToString(), environment);
+        }
+
+        [Fact]
+        public void SignedInTheServerValuesFillTheConfigurationWithSkinsUnpaid()
+        {
+            string refused = null;
+            Account.SignIn("cfg", (success, error) => refused = error);
+            Pump(() => refused != null);
+            Assert.Equal("Platform token refused", refused);
+            Assert.Null(Account.SessionToken);
+
+            string token = SignIn("cfg");
+            ServerValues values = null;
+            ServerConfigurationService.GetServerValues(token, (success, error, details) => values = details);
+            Pump(() => values != null);
+
+            int value;
+            Assert.True(ServerConfiguration.GetValue(ServerConfiguration.KnowValues.Config_DLCSkin1Available_Steam, out value));
+            Assert.Equal(0, value);
+            Assert.True(ServerConfiguration.GetValue(ServerConfiguration.KnowValues.Config_MatchmakingTimeout_Hard, out value));
+            Assert.Equal((int)m_server.Matchmaking.Timeout.TotalSeconds, value);
+            Assert.False(ServerConfiguration.GetValue(ServerConfiguration.KnowValues.Invalid, out value));
+            Assert.Equal(0, value);
+
+            m_server.SetValue("Config_DLCSkin2Available_XboxOne", 1);
+            values = null;
+            ServerConfigurationService.GetServerValues(token, (success, error, details) => values = details);
+            Pump(() => values != null);
+            Assert.True(ServerConfiguration.GetValue(ServerConfiguration.KnowValues.Config_DLCSkin2Available_XboxOne, out value));
+            Assert.Equal(1, value);
+            m_server.SetValue("Config_DLCSkin2Available_XboxOne", 0);
+        }
+
+        [Fact]
+        public void AddedPointsRankTheEliteFriendsAndOwnRank()
+        {
+            List<int> totals = new List<int>();
+            string first = SignIn("lb-a");
+            GameProgression.AddPoints(new AddPointsParams() { SessionToken = first, Points = 50 }, (success, error, result) => totals.Add(result.TotalPoints));
+            Pump(() => totals.Count == 1);
+            GameProgression.AddPoints(new AddPointsParams() { SessionToken = first, Points = 30 }, (success, error, result) => totals.Add(result.TotalPoints));
+            Pump(() => totals.Count == 2);
+            string second = SignIn("lb-b");
+            GameProgression.AddPoints(new AddPointsParams() { SessionToken = second, Points = 120 }, (success, error, result) => totals.Add(result.TotalPoints));
+            Pump(() => totals.Count == 3);
+            Assert.Equal(new[] { 50, 80, 120 }, totals);
+
+            LeaderboardEntries elite = null;
+            LeaderboardEntries secondPage = null;
+            LeaderboardEntries friends = null;
+            UserRank rank = null;
+            Leaderboard.GetElite(second, 1, 10, (success, error, details) => elite = details);
+            Leaderboard.GetElite(second, 2, 1, (success, error, details) => secondPage = details);
+            Leaderboard.GetFriends(first, new List<string>() { "lb-b", "nobody" }, (success, error, details) => friends = details);
+            Leaderboard.GetEliteRank(first, (success, error, details) => rank = details);
+            Pump(() => elite != null && secondPage != null && friends != null && rank != null);
+
+            Assert.Equal(new[] { "lb-b", "lb-a" }, elite.Entries.ConvertAll(e => e.PlatformId));
+            Assert.Equal(new[] { 1, 2 }, elite.Entries.ConvertAll(e => e.Rank));
+            Assert.Equal(120, elite.Entries[0].Points);
+            Assert.Equal("lb-a", Assert.Single(secondPage.Entries).PlatformId);
+            Assert.Equal(new[] { "lb-b", "lb-a" }, friends.Entries.ConvertAll(e => e.PlatformId));
+            Assert.Equal(2, rank.Rank);
+            Assert.Equal(80, rank.Points);
+        }
+
+        [Fact]
+        public void MatchmakingMatchesWaitingGroupsAndCancels()
+        {
+            string token = SignIn("mm");
+            MatchmakingResult host = null;
+            MatchmakingResult guest = null;
+            Matchmaking.Matchmake(token, "1001", "2001", "Race", GameRuleSet.Race, RankingType.NonRanked, 1, 0, false, HostAssignmentType.Default, TimeoutOverrideType.Default, (success, error, details) => host = details);
+            Pump(() => m_server.Matchmaking.WaitingGroups == 1);
+            RunFrames(5);
+            Assert.Null(host);
+
+            Matchmaking.Matchmake(token, "1002", "2002", "Race", GameRuleSet.Race, RankingType.NonRanked, 1, 0, false, HostAssignmentType.Default, TimeoutOverrideType.Default, (success, error, details) => guest = details);
+            Pump(() => host != null && guest != null);
+
+            Assert.Null(host.Error);
+            Assert.Equal(host.RaceKey, guest.RaceKey);
+            Assert.Equal(host.RaceKey, Matchmaking.LastReceivedRaceKey);
+            Assert.Equal(new[] { "1001", "1002" }, host.Groups.ConvertAll(g => g.GroupLobbyId));
+            Assert.Equal(new[] { 1, 2 }, host.Groups.ConvertAll(g => g.Team));
+            Assert.Equal(new[] { true, false }, host.Groups.ConvertAll(g => g.IsHost));
+            Assert.All(host.Groups, g => Assert.Equal("2001", g.GameLobbyId));
+            Assert.True(guest.AverageWaitTimeNonRanked > 0);
+            Assert.Equal(guest.AverageWaitTimeNonRanked, Matchmaking.m_averageMatchmakingWaitTimeNonRanked);
+            Assert.Equal(30, Matchmaking.AverageMatchmakingTimeRanked);
+
+            // A local cancel drops the reply; the server cancel takes the group out of the queue.
+            bool answered = false;
+            bool? cancelled = null;
+            RequestWrapper request = Matchmaking.Matchmake(token, "1003", "2003", "Battle", GameRuleSet.Battle, RankingType.Ranked, 1, 0, false, HostAssignmentType.Default, TimeoutOverrideType.Default, (success, error, details) => answered = true);
+            Pump(() => m_server.Matchmaking.WaitingGroups == 1);
+            request.Cancel();
+            Matchmaking.CancelMatchmaking((success, error) => cancelled = success);
+            Pump(() => cancelled != null);
+            RunFrames(5);
+            Assert.True(cancelled.Value);
+            Assert.False(answered);
+            Assert.Equal(0, m_server.Matchmaking.WaitingGroups);
+
+            // A group that accepts fewer players is matched alone, as the host of team 1.
+            MatchmakingResult solo = null;
+            Matchmaking.Matchmake(token, "1004", "2004", "Battle", GameRuleSet.Battle, RankingType.Ranked, 1, 0, true, HostAssignmentType.Default, TimeoutOverrideType.Default, (success, error, details) => solo = details);
+            Pump(() => solo != null);
+            MatchmakingGroup alone = Assert.Single(solo.Groups);
+            Assert.True(alone.IsHost);
+            Assert.Equal(1, alone.Team);
+            Assert.Equal(solo.RaceKey, Matchmaking.LastReceivedRaceKey);
+        }
+
+        [Fact]
+        public void StartedGamesDebugMessagesAndRegisteredGamesReachTheServer()
+        {
+            string token = SignIn("host");
+            bool? registered = null;
+            GetGamesResult games = null;
+
+            Matchmaking.RegisterActiveGameWithPlayers(token, "race-x", "host", "2001", "Race", GameRuleSet.Race, RankingType.Ranked, 1, 1, 12, new List<string>() { "host", "guest" });
+            Matchmaking.DebugMessage(token, "lobby full");
+            Matchmaking.RegisterGame(token, "host", "Battle", "Arena, 2 players", (success, error) => registered = success);
+            Pump(() => registered != null);
+            Matchmaking.GetGames(token, "Battle", (success, error, details) => games = details);
+            Pump(() => games != null && m_server.Matchmaking.ActiveGames.Count == 1 && m_server.Matchmaking.DebugMessages.Count == 1);
+
+            Assert.Equal("race-x", m_server.Matchmaking.ActiveGames[0]["RaceKey"]);
+            Assert.Equal("host,guest", m_server.Matchmaking.ActiveGames[0]["PlatformIDs"]);
+            Assert.Equal("host: lobby full", m_server.Matchmaking.DebugMessages[0]);
+            AvailableGame game = Assert.Single(games.Games);
+            Assert.Equal("host", game.GroupId);
+            Assert.Equal("Arena, 2 players", game.Description);
+        }
+
+        [Fact]
+        public void AnalyticsLoginNeedsTheSteamTicketThenTheRaceStartIsSent()
+        {
+            bool? loggedIn = null;
+            EgonetStats.Login("Driver", success => loggedIn = success);
+            Assert.False(loggedIn);
+
+            SignIn("analytics");
+            loggedIn = null;
+            EgonetStats.Login("Driver", success => loggedIn = success);
+            Pump(() => loggedIn != null);
+            Assert.True(loggedIn.Value);
+            Assert.Contains("Driver", m_server.Egonet.LoggedIn);
+
+            EgonetStats.SetPendingData(new EgonetStats.StatsRequest() { EventType = "Ranked", SizeOfGroup = 2, GameType = "Race", Vehicle = "Buggy" });
+            EgonetStats.SendPendingData();
+            Pump(() => EgonetStats.m_pendingData == null);
+
+            Dictionary<string, object> sent = Assert.Single(m_server.Egonet.Events);
+            Assert.Equal("RaceStart", sent["Name"]);
+            Assert.Equal("Ranked", sent["EventType"]);
+            Assert.Equal(2, sent["SizeOfGroup"]);
+            Assert.Equal("Buggy", sent["Vehicle"]);
+            Assert.Equal(Account.AnalyticsSessionId, sent["SessionId"]);
+            Assert.InRange((DateTime)sent["Time"], DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddSeconds(1));
+        }
+
+        [Fact]
+        public void ErrorStatusesPassTheServersTextAndClearTheRaceKey()
+        {
+            string rankError = null;
+            string matchError = null;
+            UserRank rank = new UserRank();
+            Leaderboard.GetEliteRank("not-a-session", (success, error, details) => { rankError = error; rank = details; });
+            Matchmaking.Matchmake("not-a-session", "1", "2", "Race", GameRuleSet.Race, RankingType.Ranked, 1, 0, true, HostAssignmentType.Default, TimeoutOverrideType.Default, (success, error, details) => matchError = error);
+            Pump(() => rankError != null && matchError != null);
+
+            Assert.Equal("Invalid session token", rankError);
+            Assert.Null(rank);
+            Assert.Equal("Invalid session token", matchError);
+            Assert.Null(Matchmaking.LastReceivedRaceKey);
+        }
+
+        [Fact]
+        public void ServerThatDoesNotAnswerFailsTheCall()
+        {
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            int silentPort = ((IPEndPoint)silent.LocalEndpoint).Port;
+            try
+            {
+                string timedOut = null;
+                ServiceURLs.Port = silentPort;
+                ServiceCaller.CallServiceMethod(ServiceType.Leaderboard, "GetEliteRank", new GetEliteRankParams(), (success, response) => timedOut = success ? "answered" : response, 1);
+                Pump(() => timedOut != null);
+                Assert.StartsWith("Timed out after 1 s", timedOut);
+
+                silent.Stop();
+                string refused = null;
+                ServerStatusService.GetServerStatus((success, error, details) => refused = success ? "answered" : error);
+                Pump(() => refused != null);
+                Assert.False(string.IsNullOrEmpty(refused) || refused == "answered");
+            }
+            finally
+            {
+                silent.Stop();
+                ServiceURLs.Port = m_server.Port;
+            }
+        }
+
+        [Fact]
+        public void ReplyThatDoesNotConvertIsABadResponse()
+        {
+            HttpListener garbage = new HttpListener();
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            garbage.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            garbage.Start();
+            Task.Run(async () =>
+            {
+                while (garbage.IsListening)
+                {
+                    HttpListenerContext context = await garbage.GetContextAsync();
+                    byte[] body = Encoding.UTF8.GetBytes("not xml");
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            });
+            try
+            {
+                ServiceURLs.Port = port;
+                string statusError = null;
+                string eliteError = null;
+                ServerStatusService.GetServerStatus((success, error, details) => statusError = error);
+                Leaderboard.GetElite("token", 1, 10, (success, error, details) => eliteError = error);
+                Pump(() => statusError != null && eliteError != null);
+
+                Assert.Equal("Bad Response", statusError);
+                Assert.Equal("Bad Response", eliteError);
+            }
+            finally
+            {
+                garbage.Close();
+                ServiceURLs.Port = m_server.Port;
+            }
+        }
+    }
+}
