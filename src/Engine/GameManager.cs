@@ -32,6 +32,7 @@ namespace Engine
             root.AddComponent<GameDesign.GDModule>();
             root.AddComponent<GameDesign.GDWorldFXSystem>();
             root.AddComponent<Gameplay.EntrantSystem>();
+            root.AddComponent<Gameplay.VehicleSystem>();
             root.AddComponent<AI.AIManager>();
             // Players: input devices, game states, personas and what their data reaches.
             root.AddComponent<GameInputModule>();
@@ -57,6 +58,7 @@ namespace Engine
         {
             GameTime.Update();
             Steam.SteamModule.Update();
+            OnlineServices.ServiceCaller.Update();
         }
     }
 }
