@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Engine
@@ -7,11 +8,52 @@ namespace Engine
     /// <summary>
     /// Holds the game assets, one per type marked with <see cref="GameAssetAttribute"/>. An asset is
     /// loaded the first time it is asked for: the saved asset of its friendly name or type name, else
-    /// an instance holding the defaults.
+    /// an instance holding the defaults. Those marked to load at startup are loaded when the root
+    /// starts.
     /// </summary>
     public static class GameAssetSystem
     {
         private static readonly Dictionary<Type, ScriptableObject> s_assets = new Dictionary<Type, ScriptableObject>();
+        private static bool s_loaded;
+
+        /// <summary>
+        /// Raised when the startup assets have been loaded for the first time.
+        /// </summary>
+        public static event Action OnGameAssetsLoaded;
+
+        /// <summary>
+        /// True once the startup assets have been loaded.
+        /// </summary>
+        public static bool IsLoaded()
+        {
+            return s_loaded;
+        }
+
+        /// <summary>
+        /// Loads every game asset marked to load at startup; the first time, then raises
+        /// OnGameAssetsLoaded.
+        /// </summary>
+        public static void LoadStartupAssets()
+        {
+            MethodInfo getAsset = typeof(GameAssetSystem).GetMethod("GetAsset");
+            foreach (Type type in typeof(GameAssetSystem).Assembly.GetTypes())
+            {
+                GameAssetAttribute attribute = (GameAssetAttribute)Attribute.GetCustomAttribute(type, typeof(GameAssetAttribute));
+                if (attribute != null && attribute.LoadAtStartup && !type.IsAbstract && typeof(ScriptableObject).IsAssignableFrom(type))
+                {
+                    getAsset.MakeGenericMethod(type).Invoke(null, null);
+                }
+            }
+            if (!s_loaded)
+            {
+                s_loaded = true;
+                Action handler = OnGameAssetsLoaded;
+                if (handler != null)
+                {
+                    handler();
+                }
+            }
+        }
 
         /// <summary>
         /// The asset of that type, or null when the type is not a game asset.

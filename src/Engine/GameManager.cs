@@ -26,6 +26,7 @@ namespace Engine
         public static void LoadRootScene(bool keepOpenScenes)
         {
             SceneManager.LoadScene(c_rootSceneName, keepOpenScenes ? LoadSceneMode.Additive : LoadSceneMode.Single);
+            GameAssetSystem.LoadStartupAssets();
             GameObject root = new GameObject("GameManager");
             DontDestroyOnLoad(root);
             s_instance = root.AddComponent<GameManager>();
@@ -44,6 +45,15 @@ namespace Engine
             root.AddComponent<UI.OverlaySystem>();
             root.AddComponent<global::UI.UiPadRemoval>();
             root.AddComponent<Achievements.AchievementSystem>();
+            // Match setup: the network manager, levels, vehicles, tutorial, lap tool, UI streaming
+            // and matchmaking that the level loading context (kept by the game states) reads.
+            root.AddComponent<Multiplayer.MMNetworkManager>();
+            root.AddComponent<LevelManager>();
+            root.AddComponent<Gameplay.VehicleLoaderModule>();
+            root.AddComponent<Tutorials.TutorialModule>();
+            root.AddComponent<Gameplay.LapToolModule>();
+            root.AddComponent<UI.EngineUiModule>();
+            root.AddComponent<global::UI.UiMatchmaking>();
         }
 
         /// <summary>

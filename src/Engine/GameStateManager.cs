@@ -4,7 +4,9 @@ namespace Engine
 {
     /// <summary>
     /// The game module that runs the game's states: the front end, then the level when a game
-    /// starts, and back.
+    /// starts, and back. It keeps the match setup (the level loading context) for the session: a
+    /// launcher fills it and asks for the game; a level left with the next one to load goes
+    /// straight on to it.
     /// </summary>
     public class GameStateManager : MonoBehaviour
     {
@@ -22,6 +24,7 @@ namespace Engine
         private GameStateFrontend m_frontendState;
         private Gameplay.GameStateLevel m_levelState;
         private GameState m_currentState;
+        private LevelLoadingContext m_levelLoadingContext;
 
         public static GameStateManager Instance()
         {
@@ -43,6 +46,7 @@ namespace Engine
         /// </summary>
         public void TriggerToGame()
         {
+            m_levelLoadingContext.LoadingToLevel = true;
             ChangeState(m_levelState);
         }
 
@@ -52,6 +56,7 @@ namespace Engine
         public void TriggerFromGame(Error reason)
         {
             LastExitReason = reason;
+            m_levelLoadingContext.LoadingToLevel = false;
             ChangeState(m_frontendState);
         }
 
@@ -62,15 +67,26 @@ namespace Engine
             m_levelState = new Gameplay.GameStateLevel();
             m_currentState = m_frontendState;
             m_currentState.Activate();
+            m_levelLoadingContext = new LevelLoadingContext();
+            m_levelLoadingContext.Initialise();
         }
 
+        /// <summary>
+        /// Back in the front end with the next level to load, goes on to the game.
+        /// </summary>
         void Update()
         {
+            if (m_currentState == m_frontendState && m_levelLoadingContext.LoadNext)
+            {
+                m_levelLoadingContext.LoadNext = false;
+                TriggerToGame();
+            }
             m_currentState.Update();
         }
 
         void OnDestroy()
         {
+            m_levelLoadingContext.OnDestroy();
             if (s_instance == this)
             {
                 s_instance = null;

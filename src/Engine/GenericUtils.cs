@@ -3,7 +3,7 @@ using System;
 namespace Engine
 {
     /// <summary>
-    /// Small helpers for any comparable type.
+    /// Small helpers for any comparable type, and for arrays.
     /// </summary>
     public static class GenericUtils
     {
@@ -21,6 +21,21 @@ namespace Engine
                 value = max;
             }
             return value;
+        }
+
+        /// <summary>
+        /// Puts the values in a random order in place (each order equally likely), drawing from
+        /// UnityEngine.Random.
+        /// </summary>
+        public static void Shuffle(int[] values)
+        {
+            for (int i = values.Length - 1; i > 0; --i)
+            {
+                int j = UnityEngine.Random.Range(0, i + 1);
+                int swap = values[i];
+                values[i] = values[j];
+                values[j] = swap;
+            }
         }
     }
 }

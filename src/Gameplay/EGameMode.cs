@@ -9,6 +9,15 @@ namespace Gameplay
         CaptureTheFlag,
         Elimination,
         LocalDeathmatch,
+        Battle,
+        TutorialRace,
+        TutorialBattle,
+        Debug,
+        BombDelivery,
+        Bounty,
+        TeamDeathmatch,
+        Territory,
+        KingOfTheHill,
 
         /// <summary>
         /// No mode chosen yet.

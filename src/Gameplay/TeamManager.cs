@@ -30,6 +30,14 @@ namespace Gameplay
             return s_instance;
         }
 
+        /// <summary>
+        /// The number of teams a team game is played by.
+        /// </summary>
+        public static int GetNumTeams()
+        {
+            return System.Enum.GetValues(typeof(TeamID)).Length;
+        }
+
         public Color GetFriendlyTeamColor()
         {
             return m_friendlyTeamColor;

@@ -31,8 +31,9 @@ namespace Player
             AddProperty("LobbyIndex", DataAccessPropertyFlags.NetworkShared, () => LobbyIndex, value => LobbyIndex = value);
             AddProperty("SpawnIndex", DataAccessPropertyFlags.NetworkShared, () => SpawnIndex, value => SpawnIndex = value);
             AddProperty("TeamChoice", DataAccessPropertyFlags.NetworkShared, () => TeamChoice, value => TeamChoice = value);
-            AddProperty("VehicleIndex", DataAccessPropertyFlags.NetworkShared, () => VehicleIndex, value => VehicleIndex = value);
-            AddProperty("VehicleLockedIndex", DataAccessPropertyFlags.NetworkShared, () => VehicleLockedIndex, value => VehicleLockedIndex = value);
+            AddProperty("VehicleIndex", DataAccessPropertyFlags.NetworkShared | DataAccessPropertyFlags.NetworkSignal_VehicleSelection, () => VehicleIndex, value => VehicleIndex = value);
+            AddProperty("VehicleLockedIndex", DataAccessPropertyFlags.NetworkShared | DataAccessPropertyFlags.NetworkSignal_VehicleSelection, () => VehicleLockedIndex, value => VehicleLockedIndex = value);
+            AddProperty("FELobbyGroupID", DataAccessPropertyFlags.NetworkShared, () => FELobbyGroupID, value => FELobbyGroupID = value);
             AddProperty("IsHost", DataAccessPropertyFlags.NetworkShared, () => IsHost, value => IsHost = value);
         }
 
@@ -46,6 +47,12 @@ namespace Player
         public int VehicleLockedIndex { get; set; } = -1;
 
         public bool IsHost { get; set; }
+
+        /// <summary>
+        /// The id of the front-end lobby group the persona came to the game with; matchmaking
+        /// names teams by these groups.
+        /// </summary>
+        public ulong FELobbyGroupID { get; set; }
 
         private static string Truncate(string name)
         {

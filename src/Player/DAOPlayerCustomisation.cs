@@ -1,4 +1,5 @@
 using Engine.DataAccessSystem;
+using Gameplay;
 
 namespace Player
 {
@@ -16,5 +17,14 @@ namespace Player
         /// The unlock id of the title shown under the player's name.
         /// </summary>
         public int SelectedTitleUnlockId { get; set; }
+
+        /// <summary>
+        /// The player's choice of that vehicle, dressed as far as the unlocks allow; vehicles
+        /// carry nothing to dress yet, so it is the vehicle itself.
+        /// </summary>
+        public VehicleChoice GetVehicleCustomisation(VehicleProperties vehicle, DAOPlayerUnlocks unlocks)
+        {
+            return new VehicleChoice(vehicle.VehicleName);
+        }
     }
 }

@@ -1,17 +1,121 @@
+using System;
 using System.Collections.Generic;
 using Multiplayer;
 
 namespace Player
 {
     /// <summary>
-    /// The players of the game being played over the network, each bound to the network proxy that
-    /// stands for it.
+    /// The players of the game being played: this machine's lead and local players, the AI players
+    /// the lobby makes, and those of other machines, each bound to the network proxy that stands
+    /// for it.
     /// </summary>
     public class GameLobbyGroup
     {
         private readonly List<Persona> m_members = new List<Persona>();
+        private readonly List<Persona> m_npcs = new List<Persona>();
+        private bool m_isActive;
+        private ulong m_lobbyId;
 
         public int MemberCount { get { return m_members.Count; } }
+
+        /// <summary>
+        /// True from activation until shutdown.
+        /// </summary>
+        public bool IsActive { get { return m_isActive; } }
+
+        /// <summary>
+        /// The id of the lobby the game is played in; 0 for a game of this machine only.
+        /// </summary>
+        public ulong LobbyID { get { return m_lobbyId; } }
+
+        /// <summary>
+        /// Opens the lobby under that id: this machine's lead persona joins it first when it is
+        /// not a member yet. The callback, when given, is called once the lobby is open.
+        /// </summary>
+        public void ActivateLobby(Action onActivated, ulong lobbyId, bool isNetworkGame)
+        {
+            m_isActive = true;
+            m_lobbyId = isNetworkGame ? lobbyId : 0;
+            Persona lead = PersonaManager.Instance().LocalLeadPersona;
+            if (lead != null && !m_members.Contains(lead))
+            {
+                m_members.Insert(0, lead);
+            }
+            if (onActivated != null)
+            {
+                onActivated();
+            }
+        }
+
+        /// <summary>
+        /// Closes the lobby: every member leaves, and the AI players it made are destroyed. The
+        /// callback, when given, is called once the lobby is closed.
+        /// </summary>
+        public void ShutdownLobby(Action onShutdown)
+        {
+            for (int i = 0; i < m_npcs.Count; ++i)
+            {
+                m_npcs[i].OnDestroy();
+            }
+            m_npcs.Clear();
+            m_members.Clear();
+            m_isActive = false;
+            m_lobbyId = 0;
+            if (onShutdown != null)
+            {
+                onShutdown();
+            }
+        }
+
+        /// <summary>
+        /// A new lead persona replaces the lead of before as the first member.
+        /// </summary>
+        public void OnNewLeadPersona(Persona lead)
+        {
+            m_members.RemoveAll(member => member.IsLocalLead && member != lead);
+            if (!m_members.Contains(lead))
+            {
+                m_members.Insert(0, lead);
+            }
+        }
+
+        /// <summary>
+        /// The persona joins (once), as a player of this machine or, when isRemote, of another.
+        /// </summary>
+        public void AddLobbyMember(Persona persona, bool isRemote)
+        {
+            if (!m_members.Contains(persona))
+            {
+                m_members.Add(persona);
+            }
+        }
+
+        /// <summary>
+        /// Makes an AI player in the lobby slot of that index, run by this machine; the slot also
+        /// picks its NPC description (name).
+        /// </summary>
+        public Persona AddNPC(int lobbyIndex)
+        {
+            Persona npc = new Persona(new PlatformID("NPC" + lobbyIndex), true, lobbyIndex);
+            npc.GetDAO<DAOLobby>().LobbyIndex = (byte)lobbyIndex;
+            npc.TriggerPlatformLoad();
+            m_npcs.Add(npc);
+            m_members.Add(npc);
+            return npc;
+        }
+
+        /// <summary>
+        /// The lowest lobby slot no member holds.
+        /// </summary>
+        public int GetNextAvailableLobbyIndex()
+        {
+            int index = 0;
+            while (m_members.Exists(member => member.GetDAO<DAOLobby>().LobbyIndex == index))
+            {
+                ++index;
+            }
+            return index;
+        }
 
         public Persona GetMemberByArrayIndex(int index)
         {

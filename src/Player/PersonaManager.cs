@@ -100,6 +100,27 @@ namespace Player
             return persona;
         }
 
+        /// <summary>
+        /// Takes every device off the local multiplayer lists of the local personas, as when local
+        /// play ends.
+        /// </summary>
+        public void ClearLocalInputProviders()
+        {
+            for (int i = 0; i < m_localPersonas.Count; ++i)
+            {
+                Persona persona = m_localPersonas[i];
+                if (persona.InputCollector == null)
+                {
+                    continue;
+                }
+                List<InputProvider> providers = new List<InputProvider>(persona.InputCollector.GetLocalInputProviders());
+                for (int j = 0; j < providers.Count; ++j)
+                {
+                    persona.RemoveInputProvider(providers[j], GameInputModule.eInputType.Multiplayer);
+                }
+            }
+        }
+
         void Awake()
         {
             s_instance = this;

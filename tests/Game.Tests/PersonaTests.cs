@@ -313,7 +313,7 @@ namespace Game.Tests
         [Fact]
         public void TheColourComesFromTheLocalSlotOrTheTeam()
         {
-            LevelLoadingContext level = new LevelLoadingContext();
+            LevelLoadingContext level = LevelLoadingContext.Instance();
             Persona lead = Personas.NewLeadPersona(new PlatformID("1001"), null);
             Persona rival = new Persona(new PlatformID("2002"), false, -1);
             ColorArray local = Game.GameUiModule.Instance().UIProperties.LocalColors;

@@ -18,7 +18,7 @@ namespace Game.Tests
         [Fact]
         public void RichPresenceFollowsTheGameStateLobbyAndPages()
         {
-            LevelLoadingContext level = new LevelLoadingContext();
+            LevelLoadingContext level = LevelLoadingContext.Instance();
             Personas.NewLeadPersona(new PlatformID("1001"), null);
             MenuSystem menus = MenuSystem.Instance();
 

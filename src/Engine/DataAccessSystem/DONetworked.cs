@@ -7,7 +7,8 @@ namespace Engine.DataAccessSystem
     /// The network-shared data of a persona. A write by the owner packs every held value, with the
     /// owner's network id, into <see cref="NetworkDataBlob"/>, the message sent to the host; the
     /// receiving side gives a received message to <see cref="Receive"/>. The network is the origin:
-    /// a read succeeds once data has been received.
+    /// a read succeeds once data has been received. It also keeps the network signals, so a signal
+    /// write packs the values of that signal at once.
     /// </summary>
     public class DONetworked : DataObject
     {
@@ -50,7 +51,7 @@ namespace Engine.DataAccessSystem
         private bool m_received;
 
         public DONetworked(DataAccessManager manager)
-            : base(manager, DataAccessPropertyFlags.NetworkShared, true, true)
+            : base(manager, DataAccessPropertyFlags.NetworkShared | DataAccessPropertyFlags.NetworkSignal_VehicleSelection, true, true)
         {
         }
 

@@ -50,8 +50,8 @@ namespace Engine.DataAccessSystem
 
         /// <summary>
         /// Makes the data objects of the owner type in the empty slots: the cloud save for a lead
-        /// player, the platform account for all but a split-screen copy (writable for the lead
-        /// only), the network data for all. Handlers registered before are attached.
+        /// player, the platform account for the personas but a split-screen copy (writable for the
+        /// lead only), the network data for all. Handlers registered before are attached.
         /// </summary>
         public void Initialise()
         {
@@ -59,7 +59,7 @@ namespace Engine.DataAccessSystem
             {
                 Create(DataObjectTypes.Cloud, new DOCloud(this));
             }
-            if (OwnerType != DataOwnerType.PersonaClone)
+            if (OwnerType != DataOwnerType.PersonaClone && OwnerType != DataOwnerType.LevelLoadingContext)
             {
                 Create(DataObjectTypes.Platform, DOPlatform.GetPlatformDataObject(this, true, OwnerType == DataOwnerType.PersonaLeadPlayer));
             }

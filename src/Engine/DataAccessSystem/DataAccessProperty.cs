@@ -11,7 +11,7 @@ namespace Engine.DataAccessSystem
     /// </summary>
     public class DataAccessProperty
     {
-        private const int c_flagCount = 6;
+        private const int c_flagCount = 7;
 
         private readonly string m_key;
         private readonly DataAccessPropertyFlags m_flags;

@@ -6,7 +6,8 @@ namespace Engine.DataAccessSystem
     /// The back ends a data property is kept in. Cloud properties are saved with the player's
     /// profile, platform ones come from the platform account, network-shared ones are sent to the
     /// other players of a network game. Authored properties are written only by the owner of the
-    /// data (the manager with authority); shared ones by anyone holding it.
+    /// data (the manager with authority); shared ones by anyone holding it. A network signal marks
+    /// network-shared properties that can be sent on their own, such as a vehicle selection.
     /// </summary>
     [Flags]
     public enum DataAccessPropertyFlags
@@ -17,6 +18,7 @@ namespace Engine.DataAccessSystem
         ServerAuthored = 1 << 3,
         Platform = 1 << 4,
         NetworkShared = 1 << 5,
-        All = CloudShared | CloudAuthored | ServerShared | ServerAuthored | Platform | NetworkShared,
+        NetworkSignal_VehicleSelection = 1 << 6,
+        All = CloudShared | CloudAuthored | ServerShared | ServerAuthored | Platform | NetworkShared | NetworkSignal_VehicleSelection,
     }
 }

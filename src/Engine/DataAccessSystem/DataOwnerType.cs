@@ -15,5 +15,7 @@ namespace Engine.DataAccessSystem
         PersonaLeadPlayer,
         /// <summary>A split-screen copy, which shares the data of the persona it copies.</summary>
         PersonaClone,
+        /// <summary>The match setup, shared by the host with the other players.</summary>
+        LevelLoadingContext,
     }
 }

@@ -1,0 +1,14 @@
+namespace Engine
+{
+    /// <summary>
+    /// Base of the data the game keeps for the whole session outside any scene (such as the match
+    /// setup). It is made in code and then initialised once.
+    /// </summary>
+    public abstract class GameData
+    {
+        /// <summary>
+        /// Sets the data up once it is made.
+        /// </summary>
+        public abstract void Initialise();
+    }
+}
