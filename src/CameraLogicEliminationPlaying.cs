@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using GameDesign;
 using Engine;
-using Engine.Attributes;
-using Engine.Serialization;
 using Gameplay;
 
 /// <summary>

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Engine
@@ -22,11 +24,13 @@ namespace Engine
         {
             Keyboard,
             Joypad,
+            SteamPad,
         }
 
         private static GameInputModule s_instance = null;
 
-        private readonly List<InputProvider> m_providers = new List<InputProvider>();
+        private InputProvider[] m_providers = new InputProvider[0];
+        private InputProvider[] m_connectedProviders = new InputProvider[0];
         private readonly List<JoypadWin> m_pads = new List<JoypadWin>();
         private eInputType m_inputType = eInputType.SinglePlayer;
 
@@ -36,9 +40,16 @@ namespace Engine
         }
 
         /// <summary>
-        /// Every device: the keyboard first, then the pads by slot.
+        /// Every device: the keyboard first, then the pads by slot. The module's own array: a
+        /// device put in it in place of another is the one used from then on.
         /// </summary>
-        public InputProvider[] AllInputProviders { get { return m_providers.ToArray(); } }
+        public InputProvider[] AllInputProviders { get { return m_providers; } }
+
+        /// <summary>
+        /// The devices plugged in, in the same order; the module's own array, made again at the
+        /// next update when a device is plugged in or out.
+        /// </summary>
+        public InputProvider[] ConnectedInputProviders { get { return m_connectedProviders; } }
 
         public eInputType InputType { get { return m_inputType; } }
 
@@ -52,9 +63,24 @@ namespace Engine
         /// </summary>
         public InputProvider GetFirstValidInputProvider()
         {
-            for (int i = 0; i < m_providers.Count; ++i)
+            for (int i = 0; i < m_providers.Length; ++i)
             {
                 if (!m_providers[i].IsDisconnected())
+                {
+                    return m_providers[i];
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The first device of that type, or null.
+        /// </summary>
+        public InputProvider GetFirstInputOfType(eDeviceType type)
+        {
+            for (int i = 0; i < m_providers.Length; ++i)
+            {
+                if (m_providers[i].GetDeviceType() == type)
                 {
                     return m_providers[i];
                 }
@@ -65,7 +91,7 @@ namespace Engine
         void Awake()
         {
             s_instance = this;
-            m_providers.Add(new KeyboardWin());
+            m_providers = new InputProvider[] { new KeyboardWin() };
             FindNewPads();
         }
 
@@ -83,7 +109,8 @@ namespace Engine
         }
 
         /// <summary>
-        /// A joystick slot seen for the first time gets its pad.
+        /// A joystick slot seen for the first time gets its pad; the connected devices are listed
+        /// again when they changed.
         /// </summary>
         private void FindNewPads()
         {
@@ -92,7 +119,20 @@ namespace Engine
             {
                 JoypadWin pad = new JoypadWin(slot);
                 m_pads.Add(pad);
-                m_providers.Add(pad);
+                Array.Resize(ref m_providers, m_providers.Length + 1);
+                m_providers[m_providers.Length - 1] = pad;
+            }
+            List<InputProvider> connected = new List<InputProvider>();
+            for (int i = 0; i < m_providers.Length; ++i)
+            {
+                if (!m_providers[i].IsDisconnected())
+                {
+                    connected.Add(m_providers[i]);
+                }
+            }
+            if (!connected.SequenceEqual(m_connectedProviders))
+            {
+                m_connectedProviders = connected.ToArray();
             }
         }
     }

@@ -54,6 +54,19 @@ namespace Engine
             root.AddComponent<Gameplay.LapToolModule>();
             root.AddComponent<UI.EngineUiModule>();
             root.AddComponent<global::UI.UiMatchmaking>();
+            // Multiplayer: the Steam lobby groups (after the personas, whose front-end lobby they
+            // join) and LAN discovery.
+            root.AddComponent<Steam.Groups_Steam>();
+            root.AddComponent<Multiplayer.MMNetworkDiscovery>();
+            // Level flow: the flow of the match's mode (ended before the cameras it uses), the
+            // cameras and the design events.
+            root.AddComponent<Gameplay.LevelFlowSystem>();
+            root.AddComponent<CameraManager>();
+            root.AddComponent<GameDesign.GDEventSystem>();
+            // Front end: progression, popups, then the pages' views handed to the menu system.
+            root.AddComponent<Gameplay.Progression.ProgressionSystem>();
+            root.AddComponent<UI.PopupSystem>();
+            global::UI.FrontEndViews.Build(root.transform);
         }
 
         /// <summary>

@@ -37,9 +37,22 @@ namespace Engine
         }
 
         /// <summary>
+        /// True while a level is being played.
+        /// </summary>
+        public bool InGame
+        {
+            get { return m_currentState.InGame(); }
+        }
+
+        /// <summary>
         /// Why the last level was left.
         /// </summary>
         public Error LastExitReason { get; private set; }
+
+        /// <summary>
+        /// The UI flow the front end runs once the level is left.
+        /// </summary>
+        public global::UI.UiServer.EFlow FlowId { get; set; }
 
         /// <summary>
         /// Leaves the front end for the level.

@@ -53,6 +53,11 @@ namespace Engine
             set { m_scale = value; }
         }
 
+        public Vector3 Right
+        {
+            get { return m_rotation * Vector3.right; }
+        }
+
         public Vector3 Up
         {
             get { return m_rotation * Vector3.up; }

@@ -19,5 +19,13 @@ namespace Engine
         {
             return false;
         }
+
+        /// <summary>
+        /// True while the device can be used (it is not unplugged).
+        /// </summary>
+        public bool IsConnected()
+        {
+            return !IsDisconnected();
+        }
     }
 }

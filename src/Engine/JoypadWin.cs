@@ -62,6 +62,14 @@ namespace Engine
         }
 
         /// <summary>
+        /// The pad's button of that number went down this frame.
+        /// </summary>
+        public bool GetButtonDown(int button)
+        {
+            return !IsDisconnected() && Input.GetKeyDown((KeyCode)(c_firstJoystickButton + m_slot * c_buttonsPerJoystick + button));
+        }
+
+        /// <summary>
         /// A button of any pad went down this frame.
         /// </summary>
         public static bool AnyJoystickButtonDown()

@@ -53,6 +53,14 @@ namespace Engine
         }
 
         /// <summary>
+        /// The current level: the active scene.
+        /// </summary>
+        public Scene GetCurrentLevel()
+        {
+            return SceneManager.GetActiveScene();
+        }
+
+        /// <summary>
         /// The properties of the level whose scene is active, or null outside a level.
         /// </summary>
         public LevelPropertiesBase GetCurrentLevelProperties()

@@ -25,6 +25,25 @@ namespace Engine
         }
 
         /// <summary>
+        /// Smoothstep over 0..1 (clamped): 3t² - 2t³, at rest at both ends.
+        /// </summary>
+        public static float Smooth(float t)
+        {
+            t = Mathf.Clamp01(t);
+            return t * t * (3f - 2f * t);
+        }
+
+        /// <summary>
+        /// Smootherstep over 0..1 (clamped): 6t⁵ - 15t⁴ + 10t³, whose rate of change is also at rest
+        /// at both ends.
+        /// </summary>
+        public static float Smoother(float t)
+        {
+            t = Mathf.Clamp01(t);
+            return t * t * t * (t * (t * 6f - 15f) + 10f);
+        }
+
+        /// <summary>
         /// Quadratic ease in and out over 0..1: slow at both ends, half way at 0.5.
         /// </summary>
         public static float QuadEaseInOut(float t)

@@ -15,6 +15,13 @@ namespace GameDesign
         /// </summary>
         public Gameplay.Team Team { get; set; }
 
+        private GDPlayerFlowComponent m_playerFlow;
+
+        /// <summary>
+        /// The entrant's part in the level flow: its player flow and camera.
+        /// </summary>
+        public GDPlayerFlowComponent PlayerFlow { get { return m_playerFlow; } }
+
         /// <summary>
         /// The player the entrant stands for; null for none.
         /// </summary>
@@ -37,6 +44,19 @@ namespace GameDesign
                     }
                 }
                 return null;
+            }
+        }
+
+        /// <summary>
+        /// An entrant always has its player flow component: that of its prefab, else a new one.
+        /// </summary>
+        protected override void Awake()
+        {
+            base.Awake();
+            m_playerFlow = GetComponent<GDPlayerFlowComponent>();
+            if (m_playerFlow == null)
+            {
+                m_playerFlow = gameObject.AddComponent<GDPlayerFlowComponent>();
             }
         }
     }

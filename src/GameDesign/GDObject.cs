@@ -792,6 +792,26 @@ namespace GameDesign
             return bounds;
         }
 
+        // Level flow
+
+        /// <summary>
+        /// The object's right at its cached pose.
+        /// </summary>
+        public Vector3 CachedRight { get { return m_cachedRotation * Vector3.right; } }
+
+        /// <summary>
+        /// A custom event was triggered on the object (the context's current target): the level
+        /// flow hands it to its current state.
+        /// </summary>
+        public void NotifyCustomEventTriggered(GDActionCustomEvent.ECustomEvent eventType, ref GDContext context)
+        {
+            Gameplay.LevelFlow levelFlow = Gameplay.LevelFlow.Instance();
+            if (levelFlow != null)
+            {
+                levelFlow.OnCustomEventTriggered(eventType, ref context);
+            }
+        }
+
         protected virtual void Awake()
         {
             m_transform = transform;

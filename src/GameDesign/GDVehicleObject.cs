@@ -25,6 +25,11 @@ namespace GameDesign
         public Gameplay.Team Team { get { return Entrant != null ? Entrant.Team : null; } }
 
         /// <summary>
+        /// True while the vehicle is wrecked: it is kept, inactive, until it comes back.
+        /// </summary>
+        public bool IsDestroyed { get { return Status == GDObjectStatus.Inactive; } }
+
+        /// <summary>
         /// Gives the vehicle's body that velocity.
         /// </summary>
         public void SetVelocity(Vector3 velocity, ref GDContext context)

@@ -38,6 +38,24 @@ namespace Gameplay
         }
 
         /// <summary>
+        /// The entrant of this machine's lead player; null when there is none.
+        /// </summary>
+        public GDEntrantObject GetLeadEntrant()
+        {
+            Player.Persona lead = Player.PersonaManager.Instance().LocalLeadPersona;
+            List<GDObject> objects = GDModule.Instance().Objects;
+            for (int i = 0; lead != null && i < objects.Count; ++i)
+            {
+                GDEntrantObject entrant = objects[i] as GDEntrantObject;
+                if (entrant != null && entrant.Persona == lead)
+                {
+                    return entrant;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// The number of entrants alive.
         /// </summary>
         public int GetEntrantCount()

@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using Engine;
 
 namespace Gameplay
 {
     /// <summary>
     /// The game state of a level being played. Activating it starts the level: OnAfterStartedActivating
-    /// is raised at once, and the level is fully active from the state's next update. It can be
-    /// paused; leaving the level unpauses it.
+    /// is raised at once, the level flow of the match's mode is made and the game subsystems
+    /// (the inactivity checker) are initialised; the level is fully active from the state's next
+    /// update, which starts the flow. Each update runs the subsystems. It can be paused; leaving
+    /// the level unpauses it and ends its flow and subsystems.
     /// </summary>
     public class GameStateLevel : GameState
     {
@@ -15,6 +18,7 @@ namespace Gameplay
         private bool m_activating;
         private bool m_fullyActive;
         private bool m_paused;
+        private readonly List<GameSubsystem> m_subsystems = new List<GameSubsystem>();
 
         /// <summary>
         /// Raised with the new pause state when the game is paused or unpaused.
@@ -75,6 +79,12 @@ namespace Gameplay
             {
                 handler();
             }
+            LevelFlowSystem.Instance().CreateLevelFlow();
+            m_subsystems.Add(new InactivityChecker());
+            for (int i = 0; i < m_subsystems.Count; ++i)
+            {
+                m_subsystems[i].Initialise();
+            }
         }
 
         public override void Update()
@@ -83,6 +93,15 @@ namespace Gameplay
             {
                 m_activating = false;
                 m_fullyActive = true;
+                LevelFlowSystem.Instance().StartLevelFlow();
+            }
+            // A subsystem may leave the level (which ends the subsystems), so the rest are skipped.
+            for (int i = 0; i < m_subsystems.Count && m_fullyActive; ++i)
+            {
+                if ((m_subsystems[i].GetRequiredUpdates() & GameDesign.GDUpdateType.Update) != 0)
+                {
+                    m_subsystems[i].Update();
+                }
             }
         }
 
@@ -91,6 +110,12 @@ namespace Gameplay
             SetGamePaused(false);
             m_activating = false;
             m_fullyActive = false;
+            for (int i = 0; i < m_subsystems.Count; ++i)
+            {
+                m_subsystems[i].OnDestroy();
+            }
+            m_subsystems.Clear();
+            LevelFlowSystem.Instance().DestroyLevelFlow();
         }
     }
 }

@@ -24,10 +24,14 @@ namespace Gameplay
         [SerializeField, Tooltip("The image shown while the level loads for bomb delivery")]
         private AssetPath m_loadingBombImagePath = new AssetPath();
 
+        [SerializeField]
+        private LevelCameraProperties m_cameraProperties = new LevelCameraProperties();
+
         public ELevelType LevelType { get { return m_levelType; } }
         public bool AvailableInMaster { get { return m_availableInMaster; } }
         public bool AvailableInUi { get { return m_availableInUi; } }
         public AssetPath LoadingImagePath { get { return m_loadingImagePath; } }
         public AssetPath LoadingBombImagePath { get { return m_loadingBombImagePath; } }
+        public LevelCameraProperties CameraProperties { get { return m_cameraProperties; } }
     }
 }

@@ -68,6 +68,40 @@ namespace Player
         }
 
         /// <summary>
+        /// The key of the keyboard action: the player's own, else the default one.
+        /// </summary>
+        public int GetCustomKeyForSetting(ControlsKeybindingsSettingsProperties.EControlsKeybindingsSettings setting)
+        {
+            int index = (int)setting;
+            if (index < CustomKeyBindings.Length && CustomKeyBindings[index] >= 0)
+            {
+                return CustomKeyBindings[index];
+            }
+            int[] defaults = KeyboardWin.GetDefaultKeys();
+            return index < defaults.Length ? defaults[index] : -1;
+        }
+
+        /// <summary>
+        /// Gives the keyboard action the player's key (-1: back to the default) and hands the
+        /// custom keys to the keyboards.
+        /// </summary>
+        public void SetCustomKeyForSetting(ControlsKeybindingsSettingsProperties.EControlsKeybindingsSettings setting, int key)
+        {
+            int index = (int)setting;
+            if (index >= CustomKeyBindings.Length)
+            {
+                int[] keys = new int[index + 1];
+                for (int i = 0; i < keys.Length; ++i)
+                {
+                    keys[i] = i < CustomKeyBindings.Length ? CustomKeyBindings[i] : -1;
+                }
+                CustomKeyBindings = keys;
+            }
+            CustomKeyBindings[index] = key;
+            SetupCustomkeybindings();
+        }
+
+        /// <summary>
         /// Sets the game's volume from the options.
         /// </summary>
         public void ApplyAudio()

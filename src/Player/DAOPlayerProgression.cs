@@ -10,7 +10,19 @@ namespace Player
         public DAOPlayerProgression()
         {
             AddProperty("ProgressionOwnerId", DataAccessPropertyFlags.CloudAuthored, () => OwnerId, value => OwnerId = value);
+            AddProperty("Level", DataAccessPropertyFlags.CloudAuthored, () => Level, value => Level = value);
+            AddProperty("XP", DataAccessPropertyFlags.CloudAuthored, () => XP, value => XP = value);
         }
+
+        /// <summary>
+        /// The player's level, from 1.
+        /// </summary>
+        public int Level { get; set; } = 1;
+
+        /// <summary>
+        /// The player's total XP.
+        /// </summary>
+        public int XP { get; set; }
 
         /// <summary>
         /// The platform id the saved data belongs to.

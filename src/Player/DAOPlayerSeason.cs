@@ -10,7 +10,13 @@ namespace Player
         public DAOPlayerSeason()
         {
             AddProperty("SeasonOwnerId", DataAccessPropertyFlags.CloudAuthored, () => OwnerId, value => OwnerId = value);
+            AddProperty("Division", DataAccessPropertyFlags.CloudAuthored, () => Division, value => Division = value);
         }
+
+        /// <summary>
+        /// The player's ranked division this season (an index of the division properties).
+        /// </summary>
+        public int Division { get; set; }
 
         /// <summary>
         /// The platform id the season data belongs to.

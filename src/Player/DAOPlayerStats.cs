@@ -10,7 +10,13 @@ namespace Player
         public DAOPlayerStats()
         {
             AddProperty("NumberOfSaves", DataAccessPropertyFlags.CloudAuthored, () => NumberOfSaves, value => NumberOfSaves = value);
+            AddProperty("HighestDivision", DataAccessPropertyFlags.CloudAuthored, () => HighestDivision, value => HighestDivision = value);
         }
+
+        /// <summary>
+        /// The highest ranked division the player has reached.
+        /// </summary>
+        public int HighestDivision { get; set; }
 
         /// <summary>
         /// How many times the profile was saved to the cloud; 0 for a profile never saved.

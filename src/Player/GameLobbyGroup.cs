@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Multiplayer;
+using UnityEngine.Networking;
 
 namespace Player
 {
@@ -68,6 +69,19 @@ namespace Player
         }
 
         /// <summary>
+        /// The state the level flow of the game last entered; Invalid before any.
+        /// </summary>
+        public Gameplay.ELevelFlowState LevelFlowState { get; private set; } = Gameplay.ELevelFlowState.Invalid;
+
+        /// <summary>
+        /// Called by the level flow as it enters a state.
+        /// </summary>
+        public void OnLevelFlowStateChanged(Gameplay.ELevelFlowState previousState, Gameplay.ELevelFlowState newState)
+        {
+            LevelFlowState = newState;
+        }
+
+        /// <summary>
         /// A new lead persona replaces the lead of before as the first member.
         /// </summary>
         public void OnNewLeadPersona(Persona lead)
@@ -115,6 +129,26 @@ namespace Player
                 ++index;
             }
             return index;
+        }
+
+        /// <summary>
+        /// The players of another machine whose proxies came over the connection (now lost) leave
+        /// the lobby: their personas and proxies are destroyed.
+        /// </summary>
+        public void RemoveMembersOfConnection(NetworkConnection connection)
+        {
+            for (int i = m_members.Count - 1; i >= 0; --i)
+            {
+                Persona member = m_members[i];
+                MMNetworkProxy proxy = member.NetworkProxy;
+                if (member.IsLocal || proxy == null || (proxy.connectionToClient != connection && proxy.connectionToServer != connection))
+                {
+                    continue;
+                }
+                m_members.RemoveAt(i);
+                member.OnDestroy();
+                UnityEngine.Object.Destroy(proxy.gameObject);
+            }
         }
 
         public Persona GetMemberByArrayIndex(int index)

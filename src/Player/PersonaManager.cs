@@ -15,6 +15,7 @@ namespace Player
 
         private readonly List<Persona> m_localPersonas = new List<Persona>();
         private readonly GameLobbyGroup m_gameLobby = new GameLobbyGroup();
+        private readonly FrontendLobbyGroup m_frontendLobby = new FrontendLobbyGroup();
         private Persona m_leadPersona;
 
         public static PersonaManager Instance()
@@ -28,6 +29,22 @@ namespace Player
         public Persona LocalLeadPersona { get { return m_leadPersona; } }
 
         public int LocalPersonaCount { get { return m_localPersonas.Count; } }
+
+        /// <summary>
+        /// The persona of this machine the menus show: the lead, else the first local persona.
+        /// </summary>
+        public Persona GetLocalPersona()
+        {
+            return m_leadPersona != null ? m_leadPersona : GetPersonaByIndex(0);
+        }
+
+        /// <summary>
+        /// The number of local personas (as GetPersonaByIndex counts them).
+        /// </summary>
+        public int GetPersonaCount()
+        {
+            return m_localPersonas.Count;
+        }
 
         /// <summary>
         /// The local persona of that index (the lead first), or null.
@@ -46,6 +63,11 @@ namespace Player
         }
 
         public GameLobbyGroup GameLobby { get { return m_gameLobby; } }
+
+        /// <summary>
+        /// The party of the lead in the front end (its platform group).
+        /// </summary>
+        public FrontendLobbyGroup FrontendLobby { get { return m_frontendLobby; } }
 
         /// <summary>
         /// The platform id of the local lead: the boot settings' Steam id override when set, else

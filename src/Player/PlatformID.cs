@@ -14,6 +14,15 @@ namespace Player
 
         public string Value { get { return m_value; } }
 
+        /// <summary>
+        /// The id as a number (a Steam id); 0 when it is not one (a debug name).
+        /// </summary>
+        public ulong ToULong()
+        {
+            ulong value;
+            return ulong.TryParse(m_value, out value) ? value : 0;
+        }
+
         public override string ToString()
         {
             return m_value;

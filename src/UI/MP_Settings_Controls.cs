@@ -1,5 +1,6 @@
 using Engine;
 using Engine.UI;
+using Gameplay;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,6 @@
 using Engine;
 using Engine.UI;
+using Gameplay;
 using UnityEngine;
 
 namespace UI

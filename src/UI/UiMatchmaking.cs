@@ -1,4 +1,5 @@
 using Gameplay;
+using Multiplayer;
 using UnityEngine;
 
 namespace UI
@@ -10,6 +11,13 @@ namespace UI
     public class UiMatchmaking : MonoBehaviour
     {
         private static UiMatchmaking s_instance = null;
+
+        /// <summary>
+        /// The UDP port of LAN discovery (UNET's default).
+        /// </summary>
+        [SerializeField]
+        private int m_lanDiscoveryPort = 47777;
+        private IServerBrowserProvider m_serverBrowser;
 
         public static UiMatchmaking Instance()
         {
@@ -34,9 +42,37 @@ namespace UI
             return true;
         }
 
+        /// <summary>
+        /// Where matchmaking advertises and finds games: with the boot settings' LAN matchmaking,
+        /// the LAN browser (made on first use); null otherwise, as games are then matched by the
+        /// matchmaking web service.
+        /// </summary>
+        public IServerBrowserProvider ServerBrowser
+        {
+            get
+            {
+                if (m_serverBrowser == null && BootConfig.Instance != null && BootConfig.Instance.UseLANMatchmaking)
+                {
+                    m_serverBrowser = new ServerBrowserProvider_LAN(m_lanDiscoveryPort);
+                }
+                return m_serverBrowser;
+            }
+        }
+
         void Awake()
         {
             s_instance = this;
+        }
+
+        /// <summary>
+        /// The server browser drops the games it has not heard from lately.
+        /// </summary>
+        void Update()
+        {
+            if (m_serverBrowser != null)
+            {
+                m_serverBrowser.Update(Time.deltaTime);
+            }
         }
 
         void OnDestroy()

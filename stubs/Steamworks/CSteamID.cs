@@ -12,6 +12,14 @@ namespace Steamworks
             m_SteamID = id;
         }
 
+        /// <summary>
+        /// False for Nil.
+        /// </summary>
+        public bool IsValid()
+        {
+            return m_SteamID != 0;
+        }
+
         public override string ToString()
         {
             return m_SteamID.ToString();

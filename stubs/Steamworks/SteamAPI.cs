@@ -14,6 +14,8 @@ namespace Steamworks
         private static ulong s_nextCall = 1;
         private static readonly Dictionary<ulong, object> s_callResults = new Dictionary<ulong, object>();
         private static readonly Dictionary<ulong, Action<object>> s_callHandlers = new Dictionary<ulong, Action<object>>();
+        private static readonly List<KeyValuePair<Type, Action<object>>> s_callbackHandlers = new List<KeyValuePair<Type, Action<object>>>();
+        private static readonly Queue<object> s_postedCallbacks = new Queue<object>();
 
         /// <summary>
         /// True once Init has connected to the Steam client.
@@ -50,7 +52,16 @@ namespace Steamworks
         }
 
         /// <summary>
-        /// Hands every ready call result to the CallResult set for it, once.
+        /// True while the Steam client runs: once Init has connected to it.
+        /// </summary>
+        public static bool IsSteamRunning()
+        {
+            return s_initialised;
+        }
+
+        /// <summary>
+        /// Hands every ready call result to the CallResult set for it, once; then every callback
+        /// posted before this call, in order, to each Callback registered for its type.
         /// </summary>
         public static void RunCallbacks()
         {
@@ -68,11 +79,24 @@ namespace Steamworks
                 s_callResults.Remove(call);
                 handler(result);
             }
+            int posted = s_postedCallbacks.Count;
+            for (int i = 0; i < posted; i++)
+            {
+                object callback = s_postedCallbacks.Dequeue();
+                foreach (KeyValuePair<Type, Action<object>> registered in s_callbackHandlers.ToArray())
+                {
+                    if (registered.Key == callback.GetType())
+                    {
+                        registered.Value(callback);
+                    }
+                }
+            }
         }
 
         /// <summary>
         /// For tests only: the program counts as launched through Steam (or not, with false).
-        /// Pending call results are dropped.
+        /// Pending call results and callbacks, lobbies, P2P packets and the other users are
+        /// dropped; registered Callbacks stay.
         /// </summary>
         public static void MarkLaunchedThroughSteam(bool launched)
         {
@@ -80,6 +104,28 @@ namespace Steamworks
             s_initialised = false;
             s_callResults.Clear();
             s_callHandlers.Clear();
+            s_postedCallbacks.Clear();
+            SteamLobbies.Reset();
+            SteamP2P.Reset();
+            SteamHost.Reset();
+        }
+
+        /// <summary>
+        /// Posts a callback for the local user; the next RunCallbacks delivers it.
+        /// </summary>
+        internal static void PostCallback(object callback)
+        {
+            s_postedCallbacks.Enqueue(callback);
+        }
+
+        internal static void RegisterCallback(Type type, Action<object> handler)
+        {
+            s_callbackHandlers.Add(new KeyValuePair<Type, Action<object>>(type, handler));
+        }
+
+        internal static void UnregisterCallback(Type type, Action<object> handler)
+        {
+            s_callbackHandlers.RemoveAll(registered => registered.Key == type && registered.Value == handler);
         }
 
         /// <summary>

@@ -19,6 +19,12 @@ namespace UnityEngine
         /// <summary>The playback speed multiplier (1 by default).</summary>
         public float speed { get; set; } = 1f;
 
+        /// <summary>Whether the animation runs on game time or on unscaled time.</summary>
+        public AnimatorUpdateMode updateMode { get; set; }
+
+        /// <summary>The controller whose states play; none unless set.</summary>
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
         /// <summary>
         /// The id of a name, as Unity gives it: the CRC-32 of its UTF-8 bytes (the same in every run).
         /// </summary>

@@ -1,7 +1,8 @@
-// Stand-in for the Unity engine: AudioListener, a data holder for the master volume (nothing is played).
+// Stand-in for the Unity engine: AudioListener, the component whose object's pose sounds are heard
+// from, and a data holder for the master volume (nothing is played).
 namespace UnityEngine
 {
-    public static class AudioListener
+    public class AudioListener : Behaviour
     {
         /// <summary>
         /// The volume of all sound, 0..1.

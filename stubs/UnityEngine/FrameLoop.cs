@@ -39,6 +39,8 @@ namespace UnityEngine
                 Physics.Step(Time.fixedDeltaTime);
             }
             Send("Update");
+            Networking.NetworkClient.UpdateClients();
+            Networking.NetworkDiscovery.UpdateAll();
             Send("LateUpdate");
             Render();
             ProcessDestroys();
@@ -201,6 +203,9 @@ namespace UnityEngine
             Input.Reset();
             Application.Reset();
             Camera.current = null;
+            Networking.NetworkClient.ShutdownAll();
+            Networking.ClientScene.Shutdown();
+            Networking.NetworkDiscovery.ShutdownAll();
         }
     }
 }

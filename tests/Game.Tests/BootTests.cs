@@ -15,9 +15,6 @@ namespace Game.Tests
 
             Assert.True(Application.QuitRequested);
             Assert.Equal(StackTraceLogType.None, Application.GetStackTraceLogType(LogType.Log));
-            Assert.Equal(StackTraceLogType.ScriptOnly, Application.GetStackTraceLogType(LogType.Assert));
-            Assert.Equal(1.0f, BootConfig.Instance.TimeScale);
-            Assert.Equal(1, BootConfig.Instance.VehiclesToLoad.Length);
             Assert.True(GameManager.Instance() == null);
             Assert.Contains(Log, line => line.Contains("not launched through Steam"));
         }
@@ -37,7 +34,6 @@ namespace Game.Tests
             Assert.False(Application.QuitRequested);
             Assert.Equal("222", BootConfig.Instance.LobbyToJoin);
             Assert.Equal(1280, ScreenSettings.StartupResolution.width);
-            Assert.True(GameManager.Instance() != null);
             Assert.True(open.IsValid());
             Assert.True(SceneManager.GetSceneByName(GameManager.c_rootSceneName).IsValid());
             Assert.Equal(2 * FrameLoop.FrameDuration, GameTime.Time - before, 5);

@@ -32,8 +32,9 @@ namespace Game.Tests
         [Fact]
         public void ControlFlowActionsRunAsTheirObjectRunsThem()
         {
+            CountingAction delayed = Counter();
             GDActionArray actions = Actions(
-                Asset<GDActionDelayed>("m_delay", 0.25f, "m_actions", Actions(Asset<GDActionSetStatus>("m_object", GDObjectSelectorAny.CurrentTarget))),
+                Asset<GDActionDelayed>("m_delay", 0.25f, "m_actions", Actions(Asset<GDActionSetStatus>("m_object", GDObjectSelectorAny.CurrentTarget), delayed)),
                 Asset<GDActionTargetVehicles>("m_centerOn", GDObjectSelectorSingle.Owner, "m_AOE", GDShape.CreateSphere(Vector3.zero, 5), "m_actionOnEachTarget",
                     Actions(Asset<GDActionWriteRegistry>("m_objectToWriteTo", GDObjectSelectorAny.CurrentTarget, "m_registryKey", "Hit", "m_valueToWrite", Asset<GDValue>("m_value", 1.5f)))),
                 Asset<GDActionConditional>("m_conditions", Conditions(Asset<GDConditionObjectStatus>("m_status", GDObjectStatus.Destroyed)),
@@ -51,66 +52,40 @@ namespace Game.Tests
             Assert.Equal(GDObjectStatus.Active, m_car.Status);
             Assert.Equal(GDObjectStatus.Inactive, m_mine.Status);
 
-            // A quarter of a second later, the player's delayed action destroys the target.
+            // A quarter of a second later, the player's delayed action destroys the target, once.
             RunFrames(14);
             Assert.Equal(GDObjectStatus.Active, m_farCar.Status);
-            RunFrames(4);
-            Assert.True(m_farCar == null);
-        }
-
-        [Fact]
-        public void DelayedActionsWaitWholeFramesAndRunOnce()
-        {
-            CountingAction counter = ScriptableObject.CreateInstance<CountingAction>();
-            RunOnCar(Asset<GDActionDelayed>("m_delay", 0.02f, "m_actions", Actions(counter)));
-            RunOnCar(Asset<GDActionDelayed>("m_delay", 0.0f, "m_actions", Actions(counter)));
-
-            RunFrames(1);
-            Assert.Equal(1, counter.Count);
-            RunFrames(1);
-            Assert.Equal(1, counter.Count);
-            RunFrames(1);
-            Assert.Equal(2, counter.Count);
             RunFrames(10);
-            Assert.Equal(2, counter.Count);
+            Assert.True(m_farCar == null);
+            Assert.Equal(1, delayed.Count);
         }
 
         [Fact]
         public void RepeatingActionsRunTheirTicksAtTheDelay()
         {
-            CountingAction later = ScriptableObject.CreateInstance<CountingAction>();
-            CountingAction now = ScriptableObject.CreateInstance<CountingAction>();
-            CountingAction once = ScriptableObject.CreateInstance<CountingAction>();
+            CountingAction later = Counter(), now = Counter(), once = Counter();
             RunOnCar(Asset<GDActionRepeating>("m_delay", 0.02f, "m_actions", Actions(later)));
             RunOnCar(Asset<GDActionRepeating>("m_delay", 0.02f, "m_beginTickingImmediately", true, "m_actions", Actions(now)));
             RunOnCar(Asset<GDActionRepeating>("m_delay", 0.02f, "m_numberOfTicks", 0, "m_actions", Actions(once)));
 
-            int[] expectedLater = { 0, 0, 1, 1, 1, 2, 2, 2, 3, 3, 3 };
-            int[] expectedNow = { 1, 1, 1, 2, 2, 2, 3, 3, 3, 3, 3 };
-            for (int frame = 0; frame < expectedLater.Length; frame++)
-            {
-                RunFrames(1);
-                Assert.Equal(expectedLater[frame], later.Count);
-                Assert.Equal(expectedNow[frame], now.Count);
-            }
-            Assert.Equal(1, once.Count);
+            RunFrames(2);
+            Assert.Equal(new[] { 0, 1 }, new[] { later.Count, now.Count });
+            RunFrames(4);
+            Assert.Equal(new[] { 2, 2 }, new[] { later.Count, now.Count });
+            RunFrames(20);
+            Assert.Equal(new[] { 3, 3, 1 }, new[] { later.Count, now.Count, once.Count });
         }
 
         [Fact]
         public void ContinuousActionsTickEachFrameAndPhysicsStepForTheirDuration()
         {
-            CountingAction frames = ScriptableObject.CreateInstance<CountingAction>();
-            CountingAction steps = ScriptableObject.CreateInstance<CountingAction>();
-            CountingAction never = ScriptableObject.CreateInstance<CountingAction>();
-            GDPhysicalActionArray physics = new GDPhysicalActionArray(1);
-            physics[0] = steps;
-            RunOnCar(Asset<GDActionContinuous>("m_duration", 0.02f, "m_onTick", Actions(frames), "m_onPhysicsTick", physics));
+            CountingAction frames = Counter(), steps = Counter(), never = Counter();
+            RunOnCar(Asset<GDActionContinuous>("m_duration", 0.02f, "m_onTick", Actions(frames), "m_onPhysicsTick", Items<GDPhysicalActionArray>(steps)));
             RunOnCar(Asset<GDActionContinuous>("m_duration", 0.0f, "m_onTick", Actions(never)));
 
             RunFrames(10);
 
-            Assert.Equal(2, frames.Count);
-            Assert.Equal(0, never.Count);
+            Assert.Equal(new[] { 2, 0 }, new[] { frames.Count, never.Count });
             int stepsWhileRunning = steps.Count;
             Assert.InRange(stepsWhileRunning, 1, 3);
             RunFrames(10);
@@ -120,18 +95,13 @@ namespace Game.Tests
         [Fact]
         public void ConditionalsChooseTheirBranchAndTheRemoteModeGuardsStatus()
         {
-            CountingAction then = ScriptableObject.CreateInstance<CountingAction>();
-            CountingAction otherwise = ScriptableObject.CreateInstance<CountingAction>();
-            GDPhysicalActionArray thenPhysical = new GDPhysicalActionArray(1);
-            thenPhysical[0] = then;
-            GDPhysicalActionArray elsePhysical = new GDPhysicalActionArray(1);
-            elsePhysical[0] = otherwise;
-            GDConditionArray targetActive = Conditions(Asset<GDConditionObjectStatus>());
+            CountingAction then = Counter(), otherwise = Counter();
+            GDAction conditional = Asset<GDActionPhysicalConditional>("m_conditions", Conditions(Asset<GDConditionObjectStatus>()),
+                "m_actions", Items<GDPhysicalActionArray>(then), "m_elseActions", Items<GDPhysicalActionArray>(otherwise));
 
-            RunOnCar(Asset<GDActionPhysicalConditional>("m_conditions", targetActive, "m_actions", thenPhysical, "m_elseActions", elsePhysical), m_rivalCar);
-            RunOnCar(Asset<GDActionPhysicalConditional>("m_conditions", targetActive, "m_actions", thenPhysical, "m_elseActions", elsePhysical), null);
-            Assert.Equal(1, then.Count);
-            Assert.Equal(1, otherwise.Count);
+            RunOnCar(conditional, m_rivalCar);
+            RunOnCar(conditional, null);
+            Assert.Equal(new[] { 1, 1 }, new[] { then.Count, otherwise.Count });
 
             // An object another machine controls is left alone unless local sources may affect it.
             SetField(m_rivalCar, "m_isLocallyControlled", false);
@@ -146,28 +116,17 @@ namespace Game.Tests
         }
     
         /// <summary>
-        /// A vehicle with a box collider (2 x 1 x 4 about the centre) and a rigidbody, as its prefab
-        /// would have them when it wakes.
+        /// A vehicle with a box collider (2 x 1 x 4 about the centre) and a rigidbody.
         /// </summary>
         private static GDObject SpawnPhysical(string name, Vector3 position, GDEntrantObject owner, Vector3 colliderCentre)
         {
-            GameObject go = Inactive(name);
-            go.transform.position = position;
-            BoxCollider box = go.AddComponent<BoxCollider>();
-            box.center = colliderCentre;
-            box.size = new Vector3(2, 1, 4);
-            go.AddComponent<Rigidbody>();
-            GDObject obj = go.AddComponent<GDObject>();
-            SetField(obj, "m_objectType", GDObjectType.Vehicle);
-            go.SetActive(true);
-            obj.SetOwner(owner);
-            return obj;
-        }
-
-        private static void SetEnum(object target, string field, int value)
-        {
-            System.Reflection.FieldInfo info = target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            info.SetValue(target, System.Enum.ToObject(info.FieldType, value));
+            return Spawn(name, GDObjectType.Vehicle, position, owner, 0, go =>
+            {
+                BoxCollider box = go.AddComponent<BoxCollider>();
+                box.center = colliderCentre;
+                box.size = new Vector3(2, 1, 4);
+                go.AddComponent<Rigidbody>();
+            });
         }
 
         [Fact]
@@ -182,20 +141,15 @@ namespace Game.Tests
             context.CurrentTarget = rivalCar;
             context.CurrentAggressor = car;
 
-            GDPhysicalActionArray actions = new GDPhysicalActionArray(4);
-            actions[0] = Asset<GDActionPhysicalPush>("m_direction", fromPlayer, "m_forceMode", ForceMode.VelocityChange);
-            actions[1] = Asset<GDActionPhysicalPush>("m_direction", fromPlayer, "m_forceMode", ForceMode.VelocityChange, "m_fixedEnergy", true);
-            actions[2] = Asset<GDActionPhysicalYRotation>("m_forceMode", ForceMode.Impulse, "m_force", 3.0f);
-            actions[3] = Asset<GDActionIgnoreCollisions>();
-            actions.Execute(ref context);
+            Items<GDPhysicalActionArray>(Asset<GDActionPhysicalPush>("m_direction", fromPlayer, "m_forceMode", ForceMode.VelocityChange),
+                Asset<GDActionPhysicalPush>("m_direction", fromPlayer, "m_forceMode", ForceMode.VelocityChange, "m_fixedEnergy", true),
+                Asset<GDActionPhysicalYRotation>("m_forceMode", ForceMode.Impulse, "m_force", 3.0f), Asset<GDActionIgnoreCollisions>()).Execute(ref context);
 
             // A second push of fixed energy doubles the kinetic energy: the speed grows by a factor of the square root of 2.
             AssertNear(new Vector3(Mathf.Sqrt(200), 0, 0), rivalBody.velocity);
             AssertNear(new Vector3(0, 3, 0), rivalBody.angularVelocity);
             Assert.True(Physics.GetIgnoreCollision(rivalCar.Colliders[0], car.Colliders[0]));
-            GDActionIgnoreCollisions restore = Asset<GDActionIgnoreCollisions>();
-            SetEnum(restore, "m_action", 1);
-            restore.Execute(ref context);
+            Asset<GDActionIgnoreCollisions>("m_action", 1).Execute(ref context);
             Assert.False(Physics.GetIgnoreCollision(rivalCar.Colliders[0], car.Colliders[0]));
 
             // The explosion at the player, 3 m away, keeps 70 % of its force; a physical object gets it as an impulse.

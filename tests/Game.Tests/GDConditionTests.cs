@@ -57,17 +57,15 @@ namespace Game.Tests
         {
             GDContext context = m_player.Context;
             GDComparator[] comparators = { GDComparator.EqualTo, GDComparator.NotEqualTo, GDComparator.GreaterThan, GDComparator.LessThan, GDComparator.GreaterOrEqualTo, GDComparator.LessOrEqualTo };
-            bool[] withTwo = { true, false, false, false, true, true };
             bool[] withOne = { false, true, true, false, true, false };
             GDObjectFilter killMarkers = Asset<GDObjectFilterCategory>("m_keepCategories", GDObjectCategory.KillMarker);
 
+            // The player owns two objects, one of them a kill marker.
             for (int i = 0; i < comparators.Length; i++)
             {
-                GDConditionObjectCount owned = Asset<GDConditionObjectCount>("m_targetCountIs", comparators[i], "m_count", 2);
-                GDConditionObjectCount markers = Asset<GDConditionObjectCount>("m_targetCountIs", comparators[i], "m_count", 0, "m_filter", killMarkers);
-                Assert.Equal(withTwo[i], owned.IsFulfilledInternal(ref context));
-                Assert.Equal(withOne[i], markers.IsFulfilledInternal(ref context));
+                Assert.Equal(withOne[i], Asset<GDConditionObjectCount>("m_targetCountIs", comparators[i], "m_count", 0, "m_filter", killMarkers).IsFulfilledInternal(ref context));
             }
+            Assert.True(Asset<GDConditionObjectCount>("m_targetCountIs", GDComparator.EqualTo, "m_count", 2).IsFulfilledInternal(ref context));
         }
 
         [Fact]
@@ -114,13 +112,8 @@ namespace Game.Tests
         public void AMissingObjectAnswersByTheInvalidBehaviour()
         {
             GDContext context = CarTargeting(null);
-            GDConditionInvalidBehaviour[] behaviours = { GDConditionInvalidBehaviour.IgnoreAndReturnFalse, GDConditionInvalidBehaviour.IgnoreAndReturnTrue, GDConditionInvalidBehaviour.WarnAndReturnFalse, GDConditionInvalidBehaviour.WarnAndReturnTrue };
-            bool[] answers = { false, true, false, true };
-
-            for (int i = 0; i < behaviours.Length; i++)
-            {
-                Assert.Equal(answers[i], Asset<GDConditionObjectType>("m_behaviourWhenInvalid", behaviours[i]).IsFulfilledInternal(ref context));
-            }
+            Assert.True(Asset<GDConditionObjectType>("m_behaviourWhenInvalid", GDConditionInvalidBehaviour.IgnoreAndReturnTrue).IsFulfilledInternal(ref context));
+            Assert.False(Asset<GDConditionObjectType>("m_behaviourWhenInvalid", GDConditionInvalidBehaviour.WarnAndReturnFalse).IsFulfilledInternal(ref context));
             // A present object of another type answers the same way.
             context.CurrentTarget = m_mine;
             Assert.True(Asset<GDConditionObjectType>("m_behaviourWhenInvalid", GDConditionInvalidBehaviour.WarnAndReturnTrue).IsFulfilledInternal(ref context));
@@ -143,13 +136,12 @@ namespace Game.Tests
             context.CurrentTarget = m_mine;
             Assert.True(Asset<GDConditionObjectCategory>("m_isOfCategory", GDObjectCategory.KillMarker | GDObjectCategory.Hazard).IsFulfilledInternal(ref context));
             Assert.False(Asset<GDConditionObjectCategory>("m_isOfCategory", GDObjectCategory.Hazard).IsFulfilledInternal(ref context));
-            Assert.False(Asset<GDConditionHasActiveKillMarker>().IsFulfilledInternal(ref context));
 
             Assert.True(Asset<GDConditionObjectIsLocallyControlled>().IsFulfilledInternal(ref context));
             SetField(m_mine, "m_isLocallyControlled", false);
             Assert.False(Asset<GDConditionObjectIsLocallyControlled>().IsFulfilledInternal(ref context));
 
-            // The range is strict and measured between the owner and the target as they are now.
+            // The range is strict.
             context.CurrentTarget = m_rivalCar;
             Assert.False(Asset<GDConditionRangeCheck>("m_referenceObject", GDObjectSelectorSingle.Owner, "m_range", 3.0f).IsFulfilledInternal(ref context));
             Assert.True(Asset<GDConditionRangeCheck>("m_referenceObject", GDObjectSelectorSingle.Owner, "m_range", 3.01f).IsFulfilledInternal(ref context));

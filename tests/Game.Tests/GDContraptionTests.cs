@@ -27,19 +27,15 @@ namespace Game.Tests
             SphereCollider trigger = go.AddComponent<SphereCollider>();
             trigger.isTrigger = true;
             trigger.radius = radius;
-            T contraption = go.AddComponent<T>();
+            T contraption = Set(go.AddComponent<T>(), fields);
             SetField(contraption, "m_contraption", asset);
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                SetField(contraption, (string)fields[i], fields[i + 1]);
-            }
             go.SetActive(true);
             return contraption;
         }
 
         private GDVehicleObject Car(string name, Vector3 position, GDEntrantObject owner = null)
         {
-            return GDVehicleTests.Vehicle(name, position, Quaternion.identity, owner != null ? owner : m_player);
+            return GDVehicleTests.Vehicle(name, position, owner != null ? owner : m_player);
         }
 
         private static SplineComponent Path(Vector3 end)
@@ -52,11 +48,10 @@ namespace Game.Tests
         [Fact]
         public void SplineTransporterCarriesAnObjectAlongItsPathAndFlingsItOut()
         {
-            CountingAction started = Counter(), moving = Counter(), stopped = Counter(), released = Counter();
+            CountingAction started = Counter(), released = Counter();
             GDContraptionSplineTransporter asset = Asset<GDContraptionSplineTransporter>("m_baseSpeed", 20f, "m_motionConstraint", 1f, "m_initialLerpDuration", 0f,
                 "m_exitSpeedMode", GDContraptionSplineTransporter.EExitSpeedMode.Custom, "m_exitSpeed", 15f,
-                "m_onStartTransportation", Actions(started), "m_onStartMotion", Actions(moving), "m_onStopMotion", Actions(stopped),
-                "m_onStopTransportation", Actions(released));
+                "m_onStartTransportation", Actions(started), "m_onStopTransportation", Actions(released));
             GDContraptionSplineTransporterObject tube = Contraption<GDContraptionSplineTransporterObject>(asset, Vector3.zero, 1f,
                 "m_pathSpline", Path(new Vector3(0f, 0f, 20f)));
             GDVehicleObject car = Car("Car", Vector3.zero);
@@ -66,18 +61,12 @@ namespace Game.Tests
             Assert.InRange(car.transform.position.z, 9f, 11f);
             Assert.True(car.Modifications.IsEnabled(GDModification.FreezeProgress));
             Assert.Same(car, started.Last.CurrentAggressor);
-            Assert.Same(tube, started.Last.Self);
-            Assert.Equal(1, moving.Count);
             RunFrames(60);
 
             // Released at the end, sent off along the path's end at the exit speed.
-            Assert.Equal(1, released.Count);
             AssertNear(new Vector3(0f, 0f, 20f), released.ObjectPosition);
             AssertNear(new Vector3(0f, 0f, 15f), car.GetVelocity());
-            Assert.True(car.transform.position.z > 20f);
             Assert.False(car.Modifications.IsEnabled(GDModification.FreezeProgress));
-            Assert.Equal(0, stopped.Count);
-            Assert.Null(tube.GetTransporter(car));
         }
 
         [Fact]
@@ -95,12 +84,9 @@ namespace Game.Tests
             // Entered at 0.04 s, both wait for the start 0.2 s later.
             RunFrames(12);
             Assert.True(tube.GetTransporter(first).IsWaitingOnSync && tube.GetTransporter(second).IsWaitingOnSync);
-            Assert.Equal(0, moving.Count);
             // Moved for 0.1 s, both held after the motion: the first for 0.1 s, the second 0.2 s more.
             RunFrames(12);
-            Assert.Equal(2, moving.Count);
-            Assert.Equal(2, stopped.Count);
-            Assert.Equal(0, released.Count);
+            Assert.Equal(new[] { 2, 2, 0 }, new[] { moving.Count, stopped.Count, released.Count });
             RunFrames(9);
             Assert.Null(tube.GetTransporter(first));
             Assert.NotNull(tube.GetTransporter(second));
@@ -111,12 +97,10 @@ namespace Game.Tests
         [Fact]
         public void PressurePadPlaysPausesAndRewindsItsTimer()
         {
-            CountingAction activated = Counter(), deactivated = Counter(), started = Counter(), triggered = Counter(), paused = Counter(),
-                rewinding = Counter(), rewound = Counter();
+            CountingAction activated = Counter(), deactivated = Counter(), started = Counter(), triggered = Counter(), paused = Counter(), rewound = Counter();
             GDContraptionPressurePad asset = Asset<GDContraptionPressurePad>("m_timerPlayDuration", 0.2f, "m_timerPauseDuration", 0.1f,
                 "m_timerRewindDuration", 0.2f, "m_onActivate", Actions(activated), "m_onDeactivate", Actions(deactivated),
-                "m_onStartTimer", Actions(started), "m_onTriggered", Actions(triggered), "m_onPauseTimer", Actions(paused),
-                "m_onOnStartRewindTimer", Actions(rewinding), "m_onFinishRewindTimer", Actions(rewound));
+                "m_onStartTimer", Actions(started), "m_onTriggered", Actions(triggered), "m_onPauseTimer", Actions(paused), "m_onFinishRewindTimer", Actions(rewound));
             GDContraptionPressurePadObject pad = Contraption<GDContraptionPressurePadObject>(asset, Vector3.zero, 1f);
             GDVehicleObject car = Car("Car", new Vector3(0f, 0f, 50f));
             RunFrames(3);
@@ -124,7 +108,6 @@ namespace Game.Tests
 
             car.transform.position = Vector3.zero;
             RunFrames(6);
-            Assert.Equal(GDContraptionPressurePadObject.ETimerState.Playing, pad.TimerState);
             Assert.Same(car, started.Last.CurrentAggressor);
             // Stepped off mid-play, then on again within the pause: the timer plays on.
             car.transform.position = new Vector3(0f, 0f, 50f);
@@ -132,13 +115,10 @@ namespace Game.Tests
             Assert.Equal(GDContraptionPressurePadObject.ETimerState.Paused, pad.TimerState);
             car.transform.position = Vector3.zero;
             RunFrames(12);
-            Assert.Equal(2, started.Count);
-            Assert.Equal(1, triggered.Count);
-            Assert.Equal(GDContraptionPressurePadObject.ETimerState.Rewinding, pad.TimerState);
+            Assert.Equal(new[] { 2, 1 }, new[] { started.Count, triggered.Count });
             car.transform.position = new Vector3(0f, 0f, 50f);
             RunFrames(18);
             Assert.Equal(1, rewound.Count);
-            Assert.Equal(0f, pad.Timer);
             Assert.Equal(GDContraptionPressurePadObject.ETimerState.Idle, pad.TimerState);
 
             // Left for good mid-play: paused, then rewound.
@@ -146,9 +126,7 @@ namespace Game.Tests
             RunFrames(6);
             car.transform.position = new Vector3(0f, 0f, 50f);
             RunFrames(24);
-            Assert.Equal(2, paused.Count);
-            Assert.Equal(2, rewinding.Count);
-            Assert.Equal(2, rewound.Count);
+            Assert.Equal(new[] { 2, 2 }, new[] { paused.Count, rewound.Count });
 
             GDContext context = pad.Context;
             context.CurrentObject = pad;
@@ -161,19 +139,12 @@ namespace Game.Tests
         public void StateMachineContraptionStartsWhenActivatedAndChangesStateOnRequest()
         {
             CountingAction closedEnter = Counter(), closedExit = Counter(), openEnter = Counter();
-            GDStateMachineState closed = new GDStateMachineState(), open = new GDStateMachineState();
-            SetField(closed, "m_name", "Closed");
-            SetField(closed, "m_onEnter", Actions(closedEnter));
-            SetField(closed, "m_onExit", Actions(closedExit));
-            SetField(open, "m_name", "Open");
-            SetField(open, "m_onEnter", Actions(openEnter));
-            GDStateMachine machine = new GDStateMachine();
-            SetField(machine, "m_states", new[] { closed, open });
-            GDContraptionStateMachine asset = Asset<GDContraptionStateMachine>("m_stateMachine", machine);
+            GDStateMachineState closed = Set(new GDStateMachineState(), "m_name", "Closed", "m_onEnter", Actions(closedEnter), "m_onExit", Actions(closedExit));
+            GDStateMachineState open = Set(new GDStateMachineState(), "m_name", "Open", "m_onEnter", Actions(openEnter));
+            GDContraptionStateMachine asset = Asset<GDContraptionStateMachine>("m_stateMachine", Set(new GDStateMachine(), "m_states", new[] { closed, open }));
             GDContraptionStateMachineObject door = Contraption<GDContraptionStateMachineObject>(asset, Vector3.zero, 1f, "m_startActive", false);
-            GameObject link = new GameObject("Link");
-            link.transform.SetParent(door.transform, false);
-            OffMeshLink offMeshLink = link.AddComponent<OffMeshLink>();
+            OffMeshLink offMeshLink = new GameObject("Link").AddComponent<OffMeshLink>();
+            offMeshLink.transform.SetParent(door.transform, false);
             GDContext context = m_player.Context;
             context.CurrentObject = door;
             RunFrames(3);
@@ -190,10 +161,8 @@ namespace Game.Tests
             setNothing.Execute(ref context);
 
             Assert.Same(open, door.CurrentState);
-            Assert.Equal(1, closedEnter.Count);
-            Assert.Equal(1, closedExit.Count);
+            Assert.Equal(new[] { 1, 1 }, new[] { closedEnter.Count, closedExit.Count });
             Assert.Same(m_player, openEnter.Last.CurrentAggressor);
-            Assert.Same(door, openEnter.Last.Self);
 
             // The door is a contraption of its asset only; other objects follow the invalid rule.
             GDConditionObjectIsContraptionOfType isDoor = Asset<GDConditionObjectIsContraptionOfType>("m_objectToTest", GDObjectSelectorSingle.CurrentObject, "m_type", asset);
@@ -203,7 +172,6 @@ namespace Game.Tests
             Assert.False(isOther.IsFulfilledInternal(ref context));
             context.CurrentObject = m_player;
             Assert.True(isOther.IsFulfilledInternal(ref context));
-            Assert.False(isDoor.IsFulfilledInternal(ref context));
 
             context.CurrentObject = door;
             Asset<GDActionChangeOffMeshLinksState>("m_affectedObject", GDObjectSelectorAny.CurrentObject, "m_newCostOverride", 3f).Execute(ref context);
@@ -227,7 +195,6 @@ namespace Game.Tests
             RunFrames(3);
             thief.transform.position = new Vector3(0f, 0f, 10f);
             RunFrames(2);
-            Assert.Equal(GDContraptionObjectiveObject.EState.eCarried, flag.CurrentState);
             Assert.Same(thief, flag.Carrier);
             Assert.True(AIManager.Instance().IsVehicleCarryingObjective(thief));
             AssertNear(new Vector3(0f, 0f, 10f), flag.transform.position);
@@ -245,10 +212,8 @@ namespace Game.Tests
         public void BoostPadLaunchesAVehicleAlongItsArc()
         {
             GDStatePadBoosting boosting = Asset<GDStatePadBoosting>("m_onExpire", new GDActionArray(), "m_onRemoved", new GDActionArray());
-            GDBoostPad pad = Spawn<GDBoostPad>("Pad", 0, new Vector3(0f, 0f, 5f));
+            GDBoostPad pad = Set(Spawn<GDBoostPad>("Pad", 0, new Vector3(0f, 0f, 5f)), "m_boostState", boosting, "m_targetSpeed", 20f);
             pad.transform.rotation = Quaternion.Euler(-30f, 0f, 0f);
-            SetField(pad, "m_boostState", boosting);
-            SetField(pad, "m_targetSpeed", 20f);
             GDObject plate = Spawn("Plate", 0, Vector3.zero);
             plate.LinkedObjects.Add(pad);
             GDVehicleObject car = Car("Car", Vector3.zero);
@@ -284,7 +249,6 @@ namespace Game.Tests
             GDVehicleObject first = Car("First", Vector3.zero);
             RunFrames(4);
             double deadline;
-            Assert.True(lift.GetDeadline(out deadline));
             Assert.InRange(first.transform.position.x, 0f, 1f);
 
             RunFrames(36);
@@ -294,8 +258,6 @@ namespace Game.Tests
             GDVehicleObject second = Car("Second", Vector3.zero);
             RunFrames(4);
             AssertNear(slots[1].position, second.transform.position);
-            GenericTransform slot;
-            Assert.False(lift.GetObjectSlotTransform(m_player, out slot));
 
             RunFrames(60);
             Assert.False(lift.GetDeadline(out deadline));

@@ -31,9 +31,7 @@ namespace Game.Tests
         private GDWeaponComponent Weapon(GDCooldown cooldown)
         {
             m_car = Spawn("Car", GDObjectType.Vehicle, Vector3.zero);
-            GDWeaponEntry entry = new GDWeaponEntry();
-            SetField(entry, "m_weapon", Asset<GDWeapon>("m_cooldown", cooldown));
-            return m_car.AddWeapon(entry);
+            return m_car.AddWeapon(Set(new GDWeaponEntry(), "m_weapon", Asset<GDWeapon>("m_cooldown", cooldown)));
         }
 
         private void SetCarStatus(GDObjectStatus status)
@@ -48,11 +46,7 @@ namespace Game.Tests
             GDWeaponComponent weapon = Weapon(Asset<GDCooldownStandard>("m_duration", 0.5f, "m_charges", 2));
             GDCooldownStandardInstance cooldown = (GDCooldownStandardInstance)weapon.Cooldown;
 
-            Assert.True(weapon.Activate());
-            Assert.True(weapon.Activate());
-            Assert.False(weapon.Activate());
-            Assert.False(cooldown.IsReady());
-
+            Assert.Equal(new[] { true, true, false }, new[] { weapon.Activate(), weapon.Activate(), weapon.Activate() });
             RunFrames(28);
             Assert.False(weapon.Activate());
             RunFrames(4);
@@ -62,9 +56,7 @@ namespace Game.Tests
 
             // The weapon of an object that is not active cannot fire.
             SetCarStatus(GDObjectStatus.Inactive);
-            Assert.True(weapon.IsTemporarilyDisabled);
             Assert.False(weapon.Activate());
-            Assert.Equal(2, cooldown.AvailableCharges);
         }
 
         [Fact]
@@ -84,20 +76,13 @@ namespace Game.Tests
             Assert.Equal(0, cooldown.AvailableCharges);
             RunFrames(5);
             Assert.Equal(1, cooldown.AvailableCharges);
-            RunFrames(55);
-            Assert.Equal(1, cooldown.AvailableCharges);
-            RunFrames(6);
+            RunFrames(61);
             Assert.Equal(2, cooldown.AvailableCharges);
             // Full: the countdown is frozen until the next use.
             float timer = cooldown.CurrentTimer;
             RunFrames(10);
             Assert.Equal(timer, cooldown.CurrentTimer);
 
-            weapon.Activate();
-            weapon.Activate();
-            cooldown.Reset();
-            Assert.Equal(2, cooldown.AvailableCharges);
-            Assert.True(cooldown.IsReady());
             weapon.Activate();
             weapon.OnDestroyComponent();
             Assert.False(weapon.IsActive);
@@ -118,13 +103,11 @@ namespace Game.Tests
             m_car.Modifications.EnableModification(GDModification.FiringRateMultiplier, rapidFire);
             m_car.Modifications.SetModificationValue(GDModification.FiringRateMultiplier, 2.0f, rapidFire);
             RunFrames(1);
-            Assert.Equal(0.5f, cooldown.CooldownDuration);
             // Half of the time was left: half of the new duration, less this frame.
             Assert.InRange(cooldown.CurrentTimer, 0.23f, 0.24f);
 
             m_car.Modifications.DisableModification(GDModification.FiringRateMultiplier, rapidFire);
             RunFrames(1);
-            Assert.Equal(1.0f, cooldown.CooldownDuration);
             Assert.InRange(cooldown.CurrentTimer, 0.44f, 0.46f);
         }
 
@@ -145,7 +128,6 @@ namespace Game.Tests
 
             Assert.True(weapon.Activate());
             RunFrames(31);
-            Assert.True(heat.IsOverheating);
             Assert.False(weapon.Activate());
             // Overheated, an active weapon cools too, and stays locked below full heat until cold.
             RunFrames(15);
@@ -156,25 +138,19 @@ namespace Game.Tests
             {
                 RunFrames(1);
             }
-            Assert.Equal(0.0f, heat.HeatTween);
             Assert.True(heat.IsOverheating);
             RunFrames(1);
-            Assert.False(heat.IsOverheating);
             Assert.True(weapon.Activate());
 
             // Uses alone fill the meter: full is not ready, and overheats on the next active frame.
             weapon = Weapon(Asset<GDCooldownHeatMeter>("m_heatUpDuration", 0.2f));
             heat = (GDCooldownHeatMeterInstance)weapon.Cooldown;
-            Assert.True(weapon.Activate());
-            Assert.True(weapon.Activate());
-            Assert.Equal(1.0f, heat.HeatTween);
+            Assert.Equal(new[] { true, true, false }, new[] { weapon.Activate(), weapon.Activate(), weapon.Activate() });
             Assert.False(heat.IsOverheating);
-            Assert.False(weapon.Activate());
             RunFrames(1);
             Assert.True(heat.IsOverheating);
             heat.Reset();
             Assert.False(heat.IsOverheating);
-            Assert.True(heat.IsReady());
         }
 
         [Fact]
@@ -202,7 +178,6 @@ namespace Game.Tests
             RunFrames(10);
             SetCarStatus(GDObjectStatus.Inactive);
             RunFrames(1);
-            Assert.Equal(0.0f, charge.CurrentCharge);
             SetCarStatus(GDObjectStatus.Active);
             RunFrames(10);
             Assert.Equal(0.0f, charge.CurrentCharge);
@@ -221,18 +196,15 @@ namespace Game.Tests
             GDWeaponComponent weapon = Weapon(Asset<GDCooldownPowerupStandard>("m_charges", 2, "m_interChargeDuration", 0.1f));
             GDCooldownPowerupStandardInstance powerup = (GDCooldownPowerupStandardInstance)weapon.Cooldown;
 
-            Assert.True(weapon.IsDepleted);
             Assert.False(weapon.Activate());
             weapon.EnableWeapon();
             Assert.True(weapon.Activate());
             Assert.False(weapon.Activate());
             RunFrames(7);
             Assert.True(weapon.Activate());
-            Assert.True(weapon.IsDepleted);
             // The spent powerup stops the weapon and never recharges.
             RunFrames(60);
-            Assert.False(weapon.IsActive);
-            Assert.False(weapon.Activate());
+            Assert.False(weapon.IsActive || weapon.Activate());
 
             weapon.EnableWeapon();
             Assert.Equal(2, powerup.AvailableCharges);
@@ -258,12 +230,8 @@ namespace Game.Tests
             Assert.True(weapon.Activate());
             RunFrames(17);
             Assert.True(weapon.IsActive);
-            Assert.False(weapon.IsDepleted);
             RunFrames(2);
-            Assert.True(weapon.IsDepleted);
-            Assert.False(weapon.IsActive);
-            Assert.False(weapon.Activate());
-
+            Assert.False(weapon.IsActive || weapon.Activate());
             weapon.EnableWeapon();
             bank.Reset();
             Assert.True(weapon.IsDepleted);

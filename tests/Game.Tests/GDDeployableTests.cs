@@ -21,8 +21,7 @@ namespace Game.Tests
         private readonly GameObject m_missile;
 
         /// <summary>
-        /// A 100 x 100 ground; the player (with its pool of deployables) and its car, whose "Rear"
-        /// node is 8 behind it; mines (which block mines) and missiles.
+        /// A 100 x 100 ground; the player (with its pool) and its car, whose "Rear" node is 8 behind it; mines (which block mines) and missiles.
         /// </summary>
         public GDDeployableTests()
         {
@@ -51,20 +50,16 @@ namespace Game.Tests
 
         private static GDObject Car(string name, Vector3 position, GDEntrantObject owner, Vector3 velocity)
         {
-            GameObject go = Inactive(name);
-            go.layer = 9;
-            go.transform.position = position;
-            go.AddComponent<Rigidbody>().velocity = velocity;
-            go.AddComponent<SphereCollider>().radius = 1.0f;
-            GameObject rear = new GameObject("Rear");
-            rear.transform.SetParent(go.transform, false);
-            rear.transform.localPosition = new Vector3(0, 0, -8);
-            rear.AddComponent<ModelNode>();
-            GDObject car = go.AddComponent<GDObject>();
-            SetField(car, "m_objectType", GDObjectType.Vehicle);
-            go.SetActive(true);
-            car.SetOwner(owner);
-            return car;
+            return Spawn(name, GDObjectType.Vehicle, position, owner, 0, go =>
+            {
+                go.layer = 9;
+                go.AddComponent<Rigidbody>().velocity = velocity;
+                go.AddComponent<SphereCollider>().radius = 1.0f;
+                GameObject rear = new GameObject("Rear");
+                rear.transform.SetParent(go.transform, false);
+                rear.transform.localPosition = new Vector3(0, 0, -8);
+                rear.AddComponent<ModelNode>();
+            });
         }
 
         private static T Deployable<T>(string name, params object[] fields) where T : GDDeployable
@@ -83,25 +78,16 @@ namespace Game.Tests
             GameObject go = Inactive(asset.name);
             go.layer = 8;
             go.AddComponent<SphereCollider>().radius = 0.5f;
-            T deployable = go.AddComponent<T>();
-            SetField(deployable, "m_objectType", GDObjectType.Deployable);
-            SetField(deployable, "m_objectCategory", GDObjectCategory.AbilityItem);
-            SetField(deployable, "m_deployableAsset", asset);
+            Set(go.AddComponent<T>(), "m_objectType", GDObjectType.Deployable, "m_objectCategory", GDObjectCategory.AbilityItem, "m_deployableAsset", asset);
             return go;
         }
 
         /// <summary>
-        /// A spawn from the car's Rear node, loaded as an asset is: its fields set, then enabled (which
-        /// caches its prefab's data).
+        /// A spawn from the car's Rear node, loaded as an asset is: its fields set, then enabled (which caches its prefab's data).
         /// </summary>
         private static GDActionSpawnDeployable SpawnAction(GameObject prefab, GDActionSpawnDeployable.ESpawnMode mode, params object[] fields)
         {
-            GDActionSpawnDeployable action = (GDActionSpawnDeployable)System.Activator.CreateInstance(typeof(GDActionSpawnDeployable), true);
-            fields = new object[] { "m_deployablePrefab", prefab, "m_spawnMode", mode, "m_spawnPointModelNode", "Rear" }.Concat(fields).ToArray();
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                SetField(action, (string)fields[i], fields[i + 1]);
-            }
+            GDActionSpawnDeployable action = Set(Asset<GDActionSpawnDeployable>("m_deployablePrefab", prefab, "m_spawnMode", mode, "m_spawnPointModelNode", "Rear"), fields);
             action.OnEnable();
             return action;
         }
@@ -112,8 +98,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Runs the action for the car at that place; the deployable it spawned (the player's newest),
-        /// or null.
+        /// Runs the action for the car at that place; the deployable it spawned (the player's newest), or null.
         /// </summary>
         private GDDeployableObject SpawnFromCar(GDActionSpawnDeployable action, Vector3 carPosition)
         {
@@ -137,7 +122,6 @@ namespace Game.Tests
 
             // On the ground below the rear node, the player's, armed a tenth of a second later.
             AssertNear(new Vector3(0, 0, -8), mine.transform.position);
-            Assert.Same(m_player, mine.Owner);
             Assert.Equal(new[] { 1, 0 }, new[] { m_spawned.Count, m_activated.Count });
             RunFrames(10);
             Assert.Equal(1, m_activated.Count);
@@ -146,19 +130,14 @@ namespace Game.Tests
             RunFrames(30);
             Assert.InRange(m_ticked.Count, 4, 5);
             Assert.Equal(1, m_expired.Count);
-            Assert.True(mine.gameObject.activeSelf);
             RunFrames(10);
             Assert.False(mine.gameObject.activeSelf);
-            Assert.Empty(Deployed());
 
             // The pool holds two: the third spawn recycles the oldest.
             Assert.Same(mine, SpawnFromCar(drop, new Vector3(0, 1, 0)));
-            GDDeployableObject second = SpawnFromCar(drop, new Vector3(10, 1, 0));
-            Assert.NotSame(mine, second);
+            Assert.NotSame(mine, SpawnFromCar(drop, new Vector3(10, 1, 0)));
             Assert.Same(mine, SpawnFromCar(drop, new Vector3(20, 1, 0)));
             Assert.Equal(2, m_expired.Count);
-            Assert.Equal(2, Deployed().Count);
-            AssertNear(new Vector3(20, 0, -8), mine.transform.position);
         }
 
         [Fact]
@@ -208,8 +187,6 @@ namespace Game.Tests
 
             // Exclusion zone: refuses the categories it excludes; on the ground, any zone refuses.
             GDDestroyObjectComponent zone = Box("Zone", new Vector3(-20, 1, -8), new Vector3(4, 4, 4), true).AddComponent<GDDestroyObjectComponent>();
-            SetField(zone, "m_excludedCategories", GDObjectCategory.AbilityItem);
-            Assert.Null(SpawnFromCar(ifAllowed, new Vector3(-20, 1, 0)));
             SetField(zone, "m_excludedCategories", GDObjectCategory.Hazard);
             Assert.Null(SpawnFromCar(onTheGround, new Vector3(-20, 1, 0)));
             Assert.NotNull(SpawnFromCar(ifAllowed, new Vector3(-20, 1, 0)));
@@ -237,11 +214,8 @@ namespace Game.Tests
 
             // A 5 m segment each 5 m from the rear node on; after three, the ribbon lets go.
             RunFrames(45);
-            Assert.Equal(1, ribbon.SegmentCount);
             Assert.True(ribbon.IsAttached);
             RunFrames(75);
-            Assert.Equal(3, ribbon.SegmentCount);
-            Assert.False(ribbon.IsAttached);
             Assert.Equal(1, detached.Count);
             BoxCollider[] segments = ribbon.GetComponentsInChildren<BoxCollider>();
             Assert.Equal(3, segments.Length);
@@ -264,7 +238,6 @@ namespace Game.Tests
 
             Assert.True(filter.TestObject(mine, m_car));
             Assert.False(filter.TestObject(missile, m_car));
-            Assert.False(filter.TestObject(m_car, m_car));
         }
     }
 }

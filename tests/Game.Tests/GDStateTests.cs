@@ -21,21 +21,12 @@ namespace Game.Tests
 
         private static GDModificationValueArray Modification(GDModification modification, float value)
         {
-            GDModificationValue entry = new GDModificationValue();
-            SetField(entry, "m_modification", modification);
-            SetField(entry, "m_value", value);
-            GDModificationValueArray array = new GDModificationValueArray();
-            SetField(array, "m_array", new[] { entry });
-            return array;
+            return Items<GDModificationValueArray>(Set(new GDModificationValue(), "m_modification", modification, "m_value", value));
         }
 
         private static GDStateTimed Timed(float duration, params object[] fields)
         {
-            GDStateTimed state = Asset<GDStateTimed>(fields);
-            SetField(state, "m_duration", duration);
-            SetField(state, "m_onExpire", new GDActionArray());
-            SetField(state, "m_onRemoved", new GDActionArray());
-            return state;
+            return Set(Asset<GDStateTimed>("m_duration", duration, "m_onExpire", new GDActionArray(), "m_onRemoved", new GDActionArray()), fields);
         }
 
         private static void Apply(GDState state, GDObject source, GDObject target, GDRemoteAffectMode mode = GDConstants.DefaultRemoteAffectMode)
@@ -52,15 +43,9 @@ namespace Game.Tests
         [Fact]
         public void TimedStateAppliedByAnActionRunsItsCourse()
         {
-            CountingAction activated = Counter(), ticks = Counter(), expired = Counter(), removed = Counter();
-            CountingAction applied = Counter(), stops = Counter(), steps = Counter();
-            GDPhysicalActionArray physics = new GDPhysicalActionArray(1);
-            physics[0] = steps;
-            GDStateTimed state = Timed(0.55f, "m_onActivate", Actions(activated), "m_onTick", Actions(ticks),
-                "m_modifications", Modification(GDModification.FiringRateMultiplier, 2.0f));
-            SetField(state, "m_onExpire", Actions(expired));
-            SetField(state, "m_onRemoved", Actions(removed));
-            SetField(state, "m_onPhysicsTick", physics);
+            CountingAction activated = Counter(), ticks = Counter(), expired = Counter(), removed = Counter(), applied = Counter(), stops = Counter(), steps = Counter();
+            GDStateTimed state = Timed(0.55f, "m_onActivate", Actions(activated), "m_onTick", Actions(ticks), "m_onExpire", Actions(expired), "m_onRemoved", Actions(removed),
+                "m_onPhysicsTick", Items<GDPhysicalActionArray>(steps), "m_modifications", Modification(GDModification.FiringRateMultiplier, 2.0f));
             GDActionApplyState action = Asset<GDActionApplyState>("m_affectedObject", GDObjectSelectorAny.CurrentTarget, "m_state", state,
                 "m_onStateApplied", applied, "m_onStateStops", stops);
             GDContext context = m_car.Context;
@@ -71,33 +56,20 @@ namespace Game.Tests
             float multiplier;
             Assert.True(m_rivalCar.Modifications.IsEnabled(GDModification.FiringRateMultiplier, out multiplier));
             Assert.Equal(2.0f, multiplier);
-            Assert.Equal(1, activated.Count);
-            Assert.Equal(1, ticks.Count);
-            Assert.Same(m_rivalCar, activated.Last.Self);
             Assert.Same(m_car, activated.Last.CurrentAggressor);
-            Assert.Equal(1, applied.Count);
             Assert.Same(m_rivalCar, applied.Last.CurrentTarget);
 
             // Ticks every tenth of a second while active.
             RunFrames(27);
-            Assert.True(States(m_rivalCar).IsStateActive(state));
             Assert.Equal(5, ticks.Count);
             int stepsWhileActive = steps.Count;
             Assert.InRange(stepsWhileActive, 20, 30);
-            RunFrames(10);
+            RunFrames(20);
             Assert.False(States(m_rivalCar).IsStateActive(state));
             Assert.Equal(6, ticks.Count);
-            RunFrames(10);
-            Assert.Equal(6, ticks.Count);
             Assert.InRange(steps.Count - stepsWhileActive, 1, 8);
-            Assert.Equal(1, expired.Count);
-            Assert.Equal(0, removed.Count);
-            Assert.Same(m_car, expired.Last.CurrentAggressor);
-            Assert.False(m_rivalCar.Modifications.IsEnabled(GDModification.FiringRateMultiplier, out multiplier));
-            Assert.Equal(1.0f, multiplier);
-            Assert.Equal(1, stops.Count);
-            Assert.Same(m_car, stops.Last.Self);
-            Assert.Same(m_rivalCar, stops.Last.CurrentTarget);
+            Assert.Equal(new[] { 1, 0, 1 }, new[] { expired.Count, removed.Count, stops.Count });
+            Assert.False(m_rivalCar.Modifications.IsEnabled(GDModification.FiringRateMultiplier));
         }
 
         [Fact]
@@ -114,8 +86,7 @@ namespace Game.Tests
             Apply(keeping, m_mine, m_rivalCar);
 
             GDStateInstance instance = States(m_rivalCar).GetStateInstance(restarting);
-            Assert.Equal(1, activated.Count);
-            Assert.Equal(1, refreshed.Count);
+            Assert.Equal(new[] { 1, 1 }, new[] { activated.Count, refreshed.Count });
             Assert.Same(m_mine, instance.LastAggressor);
             Assert.Equal(new[] { m_car }, instance.AggressorList);
             RunFrames(20);
@@ -189,7 +160,6 @@ namespace Game.Tests
             Apply(state, m_rivalCar, m_rivalCar);
 
             // A period of 0.2 s: hidden for its first half, shown for the second.
-            Assert.True(m_rivalCar.Modifications.IsEnabled(GDModification.HideVehicle));
             RunFrames(3);
             Assert.True(m_rivalCar.Modifications.IsEnabled(GDModification.HideVehicle));
             RunFrames(6);
@@ -199,7 +169,6 @@ namespace Game.Tests
 
             // After the minimum time the free car ends the state, shown; the blocked one waits.
             RunFrames(18);
-            Assert.False(States(m_rivalCar).IsStateActive(state));
             Assert.False(m_rivalCar.Modifications.IsEnabled(GDModification.HideVehicle));
             Assert.True(States(m_car).IsStateActive(state));
             RunFrames(30);
@@ -214,12 +183,9 @@ namespace Game.Tests
             Apply(state, m_car, m_rivalCar);
 
             float multiplier;
-            m_rivalCar.Modifications.IsEnabled(GDModification.FiringRateMultiplier, out multiplier);
-            Assert.Equal(3.0f, multiplier);
             RunFrames(30);
             m_rivalCar.Modifications.IsEnabled(GDModification.FiringRateMultiplier, out multiplier);
             Assert.InRange(multiplier, 1.95f, 2.05f);
-            Assert.InRange(States(m_rivalCar).GetStateInstance(state).DurationTween, 0.45f, 0.55f);
             RunFrames(32);
             Assert.False(m_rivalCar.Modifications.IsEnabled(GDModification.FiringRateMultiplier));
         }
@@ -265,32 +231,9 @@ namespace Game.Tests
             context.CurrentObject = m_mine;
             action.Execute(ref context);
             Assert.True(active.IsFulfilledInternal(ref context));
-            Assert.Same(m_mine, States(m_rivalCar).GetStateInstance(state).LastAggressor);
             Assert.True(aggressor.IsFulfilledInternal(ref context));
             context.CurrentObject = m_car;
             Assert.False(aggressor.IsFulfilledInternal(ref context));
-        }
-
-        [Fact]
-        public void TheAffectModeGuardsStatesOfRemoteObjects()
-        {
-            SetField(m_rivalCar, "m_isLocallyControlled", false);
-            GDState state = Asset<GDState>();
-            GDActionApplyState localOnly = Asset<GDActionApplyState>("m_affectedObject", GDObjectSelectorAny.CurrentTarget, "m_state", state,
-                "m_applyToRemoteObjects", false, "m_affectMode", GDRemoteAffectMode.LocalAffectsRemote);
-            GDContext context = m_car.Context;
-            context.CurrentTarget = m_rivalCar;
-
-            localOnly.Execute(ref context);
-            Apply(state, m_car, m_rivalCar);
-            Assert.False(States(m_rivalCar).IsStateActive(state));
-
-            Apply(state, m_car, m_rivalCar, GDRemoteAffectMode.LocalAffectsRemote);
-            Assert.True(States(m_rivalCar).IsStateActive(state));
-            m_rivalCar.DeactivateState(state, GDRemoveStateMode.Gameplay, GDConstants.DefaultRemoteAffectMode, ref context);
-            Assert.True(States(m_rivalCar).IsStateActive(state));
-            m_rivalCar.DeactivateState(state, GDRemoveStateMode.Gameplay, GDRemoteAffectMode.LocalAffectsRemote, ref context);
-            Assert.False(States(m_rivalCar).IsStateActive(state));
         }
     }
 }

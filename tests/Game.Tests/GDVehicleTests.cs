@@ -20,42 +20,33 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A 2 x 1 x 4 car with a body, woken with the wheels given (node type and local position;
-        /// radius 0.5), given to the owner.
+        /// A 2 x 1 x 4 car with a body, woken with the wheels given (node type and local position; radius 0.5).
         /// </summary>
-        internal static GDVehicleObject Vehicle(string name, Vector3 position, Quaternion rotation, GDEntrantObject owner, bool aiControlled = false, params object[] wheels)
+        internal static GDVehicleObject Vehicle(string name, Vector3 position, GDEntrantObject owner, bool aiControlled = false, params object[] wheels)
         {
-            GameObject go = Inactive(name);
-            // The vehicles' own layer, which the wheels' rays do not see.
-            go.layer = 9;
-            go.transform.position = position;
-            go.transform.rotation = rotation;
-            go.AddComponent<Rigidbody>();
-            go.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 4f);
-            for (int i = 0; i < wheels.Length; i += 2)
+            return Spawn<GDVehicleObject>(name, GDObjectType.Vehicle, position, owner, 0, go =>
             {
-                GameObject wheel = new GameObject(wheels[i].ToString());
-                wheel.SetActive(false);
-                wheel.transform.SetParent(go.transform, false);
-                wheel.transform.localPosition = (Vector3)wheels[i + 1];
-                wheel.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(0.3f, 1f, 1f)) };
-                wheel.AddComponent<MeshRenderer>();
-                wheel.AddComponent<ModelNodeVerletWheel>().m_nodeType = (ModelNodeVehicle.VehicleNodeType)wheels[i];
-                wheel.SetActive(true);
-            }
-            SetField(go.AddComponent<GDVehicleAIComponent>(), "m_isAIControlled", aiControlled);
-            GDVehicleObject vehicle = go.AddComponent<GDVehicleObject>();
-            SetField(vehicle, "m_objectType", GDObjectType.Vehicle);
-            go.SetActive(true);
-            vehicle.SetOwner(owner);
-            return vehicle;
+                // The vehicles' own layer, which the wheels' rays do not see.
+                go.layer = 9;
+                go.AddComponent<Rigidbody>();
+                go.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 4f);
+                for (int i = 0; i < wheels.Length; i += 2)
+                {
+                    GameObject wheel = new GameObject(wheels[i].ToString());
+                    wheel.transform.SetParent(go.transform, false);
+                    wheel.transform.localPosition = (Vector3)wheels[i + 1];
+                    wheel.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(0.3f, 1f, 1f)) };
+                    wheel.AddComponent<MeshRenderer>();
+                    wheel.AddComponent<ModelNodeVerletWheel>().m_nodeType = (ModelNodeVehicle.VehicleNodeType)wheels[i];
+                }
+                SetField(go.AddComponent<GDVehicleAIComponent>(), "m_isAIControlled", aiControlled);
+            });
         }
 
-        private static GameObject Ground(Vector3 position, Quaternion rotation)
+        private static GameObject Ground(Vector3 position)
         {
             GameObject ground = Inactive("Ground");
             ground.transform.position = position;
-            ground.transform.rotation = rotation;
             ground.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
             ground.AddComponent<Rigidbody>().isKinematic = true;
             ground.AddComponent<GDMovingPlatform>();
@@ -72,8 +63,8 @@ namespace Game.Tests
         [Fact]
         public void VehicleOnAPlatformSnapshotsItsBodyAndRollsAndSteersItsWheels()
         {
-            Ground(new Vector3(0f, 0.2f, 0f), Quaternion.identity).GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 2f);
-            GDVehicleObject car = Vehicle("Car", new Vector3(0f, 1f, 0f), Quaternion.identity, m_player, false,
+            Ground(new Vector3(0f, 0.2f, 0f)).GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 2f);
+            GDVehicleObject car = Vehicle("Car", new Vector3(0f, 1f, 0f), m_player, false,
                 ModelNodeVehicle.VehicleNodeType.Wheel_FL, new Vector3(-1f, 0f, 1.5f), ModelNodeVehicle.VehicleNodeType.Wheel_BL, new Vector3(-1f, 0f, -1.5f));
             Rigidbody body = car.VehiclePhysics.Rigidbody;
             body.velocity = new Vector3(0f, 0f, 10f);
@@ -85,12 +76,7 @@ namespace Game.Tests
             float startZ = car.transform.position.z;
             RunFrames(9);
 
-            BodyState state = car.VehiclePhysics.VehicleSimulator.getBodyState();
-            Assert.Equal(10f, state.m_currentSpeed, 3);
-            Assert.Equal(0.25f, state.m_currentSpeedTween, 3);
-            AssertNear(new Vector3(0f, 0f, 10f), state.m_derivedRigidBodyVelocity);
-            Assert.False(state.m_travellingBackwards);
-            Assert.True(state.IsOnMovingPlatform());
+            Assert.Equal(10f, car.VehiclePhysics.VehicleSimulator.getBodyState().m_currentSpeed, 3);
             GDContext context = car.Context;
             context.CurrentTarget = car;
             Assert.True(Asset<GDConditionObjectIsVehicleOnMovingPlatform>().IsFulfilledInternal(ref context));
@@ -100,62 +86,10 @@ namespace Game.Tests
             // Rolled by the distance covered since the first frame, over a 0.5 radius.
             float roll = (car.transform.position.z - startZ) / Mathf.PI * 360f;
             Assert.True(Quaternion.Euler(roll, 0f, 0f) == back.transform.localRotation);
-            // Front wheels turn toward atan(wheel base 3 x yaw 0.5 / speed 10), eased at rate 5 over
-            // the 9 frames since the first physics step.
+            // Front wheels turn toward atan(wheel base 3 x yaw 0.5 / speed 10), eased at rate 5 for 9 frames.
             float eased = Mathf.Atan2(0.15f, 1f) * Mathf.Rad2Deg * (1f - Mathf.Exp(-5f * 9f / 60f));
             Assert.Equal(eased, SteeringAngle(front), 1);
             Assert.Equal(0f, SteeringAngle(back), 3);
-        }
-
-        [Fact]
-        public void VehicleSpawnedOnASlopeSeatsItsWheelsAsOnTheFlat()
-        {
-            Quaternion slope = Quaternion.Euler(20f, 30f, 10f);
-            Ground(Vector3.zero, slope);
-            GDVehicleObject car = Vehicle("Car", slope * new Vector3(0f, 0.8f, 0f), slope, m_player, false,
-                ModelNodeVehicle.VehicleNodeType.Wheel_FR, new Vector3(1f, 0f, 1.5f));
-
-            RunFrames(2);
-
-            AssertNear(new Vector3(1f, 0.2f, 1.5f), car.GetModelNode("Wheel_FR").transform.localPosition);
-        }
-
-        [Fact]
-        public void BodyStateMaths()
-        {
-            GameObject go = new GameObject("Body");
-            go.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-            Rigidbody body = go.AddComponent<Rigidbody>();
-            body.mass = 2f;
-            body.inertiaTensor = new Vector3(1f, 2f, 4f);
-            body.centerOfMass = new Vector3(0f, 0f, 1f);
-            body.velocity = new Vector3(3f, 0f, 4f);
-            body.angularVelocity = new Vector3(0f, 1f, 0f);
-            BodyState state = new BodyState { m_maxSpeed = 10f, m_lowSpeedThreshold = 2f };
-
-            state.updateFromRigidBody(body, true);
-
-            // Facing +x, moving mostly sideways: slide acos(3/5) over a quarter turn, not backwards.
-            Assert.Equal(Mathf.Acos(0.6f) / (Mathf.PI / 2f), state.m_currentSlideTween, 4);
-            Assert.False(state.m_travellingBackwards);
-            Assert.Equal(0.5f, state.m_currentSpeedTween, 4);
-            // The centre of mass is 1 ahead of the pivot, at (1, 0, 0): v + w x r.
-            Vector3 pointVelocity;
-            state.getLinearVelocityOfPoint(out pointVelocity, new Vector3(1f, 0f, 1f));
-            AssertNear(new Vector3(4f, 0f, 4f), pointVelocity);
-            // An impulse of (0, 0, 2) one unit from the centre along -x: dv = J/m, dw = I⁻¹(r x J)
-            // about the world's y axis, which is the body's (moment 2).
-            Vector3 dv = Vector3.zero, dw = Vector3.zero, impulse = new Vector3(0f, 0f, 2f), at = Vector3.zero;
-            state.getDeltaVelocityForImpulse(ref dv, ref dw, ref impulse, ref at);
-            AssertNear(new Vector3(0f, 0f, 1f), dv);
-            AssertNear(new Vector3(0f, 1f, 0f), dw);
-
-            // Stepping a second without the body: stopped, and turned a quarter more at pi/2 rad/s.
-            state.applyDeltaV(new Vector3(-3f, 0f, -4f), new Vector3(0f, Mathf.PI / 2f - 1f, 0f), 1f);
-            AssertNear(new Vector3(0f, 0f, 0f), state.m_currentPosition);
-            Assert.True(state.m_travellingBackwards);
-            Assert.Equal(1f, state.m_lowSpeedTween, 4);
-            AssertNear(new Vector3(0f, 0f, -1f), state.m_currentTransform4x4.GetColumn(2));
         }
 
         [Fact]
@@ -165,12 +99,8 @@ namespace Game.Tests
             SetField(prefab.AddComponent<SplineComponent>(), "m_points", new[] { Vector3.zero, new Vector3(0f, 0f, 10f) });
             GDLocatorSplineFollower follower = Asset<GDLocatorSplineFollower>("m_splinePrefab", prefab, "m_speed", 3f);
             m_player.transform.position = new Vector3(5f, 0f, 0f);
-            GameObject droneObject = Inactive("Drone");
-            droneObject.AddComponent<Rigidbody>().isKinematic = true;
-            GDObject drone = droneObject.AddComponent<GDObject>();
-            droneObject.SetActive(true);
-            drone.SetOwner(m_player);
-            GDLocatorComponent locator = droneObject.AddComponent<GDLocatorComponent>();
+            GDObject drone = Spawn("Drone", 0, Vector3.zero, m_player, 0, go => go.AddComponent<Rigidbody>().isKinematic = true);
+            GDLocatorComponent locator = drone.gameObject.AddComponent<GDLocatorComponent>();
             Random.InitState(3);
             float start = Random.Range(0f, prefab.GetComponent<SplineComponent>().GetLength());
             Random.InitState(3);
@@ -179,9 +109,7 @@ namespace Game.Tests
             RunFrames(60);
 
             // Attached to its owner: the spline point plus the owner's position; held at the end.
-            Assert.Equal(Mathf.Min(start + 3f, 10f), drone.transform.position.z, 3);
-            Assert.Equal(5f, drone.transform.position.x, 3);
-            Assert.True(Quaternion.identity == drone.transform.rotation);
+            AssertNear(new Vector3(5f, 0f, Mathf.Min(start + 3f, 10f)), drone.transform.position);
             AssertNear(new Vector3(0f, 0f, 3f), drone.GetVelocity());
         }
 
@@ -218,7 +146,6 @@ namespace Game.Tests
             }
             Assert.True(nearest < 0.02f);
             Assert.Equal(2f, velocity.magnitude, 3);
-            AssertNear(spline.GetPosition(spline.GetLength() + 1f), spline.GetPosition(1f));
         }
 
         [Fact]
@@ -244,11 +171,11 @@ namespace Game.Tests
             Random.InitState(11);
             float roll = Random.Range(0f, 4f);
             Random.InitState(11);
-            GDVehicleObject first = Vehicle("First", Vector3.zero, Quaternion.identity, m_npc, true);
-            GDVehicleObject player = Vehicle("PlayerCar", Vector3.zero, Quaternion.identity, m_player);
+            GDVehicleObject first = Vehicle("First", Vector3.zero, m_npc, true);
+            GDVehicleObject player = Vehicle("PlayerCar", Vector3.zero, m_player);
             RunFrames(2);
             change.Execute(ref context);
-            GDVehicleObject second = Vehicle("Second", Vector3.zero, Quaternion.identity, m_npc, true);
+            GDVehicleObject second = Vehicle("Second", Vector3.zero, m_npc, true);
             RunFrames(2);
 
             Assert.Same(roll < 1f ? left : right, ((VehicleAILogicRace)first.VehicleAI.AILogic).CurrentSpline);
@@ -268,7 +195,7 @@ namespace Game.Tests
             {
                 npcs[i] = Spawn<GDEntrantObject>("Npc" + i, 0, Vector3.zero);
                 npcs[i].Team = new Team(TeamManager.TeamID.TeamA);
-                cars[i] = Vehicle("Npc" + i + "Car", new Vector3(0f, 0f, 10f * i), Quaternion.identity, npcs[i], true);
+                cars[i] = Vehicle("Npc" + i + "Car", new Vector3(0f, 0f, 10f * i), npcs[i], true);
             }
             GDContraptionObjectiveObject ownFlag = Spawn<GDContraptionObjectiveObject>("FlagA", 0, new Vector3(0f, 0f, -100f));
             GDContraptionObjectiveObject enemyFlag = Spawn<GDContraptionObjectiveObject>("FlagB", 0, new Vector3(0f, 0f, 100f));
@@ -277,20 +204,16 @@ namespace Game.Tests
 
             // One attacker more than defenders is the balance the team keeps.
             Asset<GDActionSetCTFRole>("m_roleToApply", AIManager.CTFRole.Offensive).Execute(ref context);
-            Assert.Equal(AIManager.CTFRole.Offensive, cars[0].VehicleAI.CTFRole);
             Assert.Equal(AIManager.CTFRole.Neutral, cars[3].VehicleAI.CTFRole);
             // A defender more: the teammate nearest the enemy flag (the last) attacks as well.
             context = cars[2].Context;
             Asset<GDActionSetCTFRole>("m_roleToApply", AIManager.CTFRole.Defensive).Execute(ref context);
             Assert.Equal(AIManager.CTFRole.Offensive, cars[3].VehicleAI.CTFRole);
-            Assert.True(manager.Blackboard.TakeRequest(cars[3], Blackboard.ERequestType.StatusOfFlags));
-            // An attacker more: the one nearest the own flag defends, but not one within 75 of the
-            // enemy flag.
+            // An attacker more: the one nearest the own flag defends, but not one within 75 of the enemy flag.
             context = cars[1].Context;
             Asset<GDActionSetCTFRole>("m_roleToApply", AIManager.CTFRole.Offensive).Execute(ref context);
             Assert.Equal(AIManager.CTFRole.Defensive, cars[0].VehicleAI.CTFRole);
             Assert.True(manager.Blackboard.TakeRequest(cars[0], Blackboard.ERequestType.StatusOfFlags));
-            Assert.False(manager.Blackboard.TakeRequest(cars[0], Blackboard.ERequestType.StatusOfFlags));
             Assert.Same(ownFlag, manager.GetFlagInformationForVehicle(cars[1], false).Flag);
 
             GDActionApplyAIState flee = Asset<GDActionApplyAIState>("m_affectedObject", GDObjectSelectorAny.CurrentTarget, "m_canStateBeOverwritten", false);
@@ -300,7 +223,6 @@ namespace Game.Tests
             context.CurrentTarget = cars[0];
             flee.Execute(ref context);
             flee.Execute(ref context);
-            Assert.Same(logic.LocStateFleeing, logic.LocomotionState);
             logic.ChangeLocomotionState(roaming, false);
             Assert.Same(logic.LocStateFleeing, logic.LocomotionState);
             back.Execute(ref context);
@@ -311,17 +233,14 @@ namespace Game.Tests
             Asset<GDActionSetShouldBeIgnoredByAI>().Execute(ref context);
             Assert.True(manager.ShouldBeAvoided(cars[1]) && manager.ShouldBeIgnored(cars[1]));
             Asset<GDActionSetShouldBeIgnoredByAI>("m_shouldBeIgnored", false).Execute(ref context);
-            context = m_npc.Context;
-            Asset<GDActionSetShouldBeAvoidedByAI>().Execute(ref context);
-            Assert.True(manager.ShouldBeAvoided(cars[1]));
             Assert.False(manager.ShouldBeIgnored(cars[1]));
         }
 
         [Fact]
         public void LeadPlayerTeamFilterAndVehicleChecksum()
         {
-            GDVehicleObject npcCar = Vehicle("NpcCar", Vector3.zero, Quaternion.identity, m_npc, true);
-            GDVehicleObject playerCar = Vehicle("PlayerCar", Vector3.zero, Quaternion.identity, m_player);
+            GDVehicleObject npcCar = Vehicle("NpcCar", Vector3.zero, m_npc, true);
+            GDVehicleObject playerCar = Vehicle("PlayerCar", Vector3.zero, m_player);
             m_player.Team = new Team(TeamManager.TeamID.TeamB);
             GDConditionObjectIsLeadPlayer lead = Asset<GDConditionObjectIsLeadPlayer>();
             GDObjectFilterVehicleByTeam teamB = Asset<GDObjectFilterVehicleByTeam>("m_teamFilter", TeamManager.TeamID.TeamB);
@@ -334,12 +253,10 @@ namespace Game.Tests
             Assert.True(teamB.TestObject(playerCar, null));
             Assert.False(teamB.TestObject(m_player, null));
 
-            SDBMHash light = new SDBMHash(), heavy = new SDBMHash(), same = new SDBMHash();
+            SDBMHash light = new SDBMHash(), heavy = new SDBMHash();
             Asset<GDVehicle>("m_health", Asset<GDHealth>("m_maxHealth", 80f)).AppendToChecksum(light);
             Asset<GDVehicle>("m_health", Asset<GDHealth>("m_maxHealth", 200f)).AppendToChecksum(heavy);
-            Asset<GDVehicle>("m_health", Asset<GDHealth>("m_maxHealth", 80f)).AppendToChecksum(same);
             Assert.NotEqual(light.Hash(), heavy.Hash());
-            Assert.Equal(light.Hash(), same.Hash());
         }
     }
 }

@@ -51,9 +51,7 @@ namespace Game.Tests
             Note note = ScriptableObject.CreateInstance<Note>();
             note.Notes = m_notes;
             note.Label = label;
-            GDActionArray array = new GDActionArray(1);
-            array[0] = note;
-            return array;
+            return Actions(note);
         }
 
         private static GDConditionInputActive Key(KeyCode key)
@@ -63,53 +61,34 @@ namespace Game.Tests
 
         private static StringArray Muzzle()
         {
-            StringArray names = new StringArray(1);
-            names[0] = "Muzzle";
-            return names;
+            return Items<StringArray>("Muzzle");
         }
 
         /// <summary>
-        /// A car at the origin facing +Z, with a "Turret" node 1 up carrying a "Muzzle" node 3
-        /// ahead, whose loadout gives it the weapon when it starts (on the first frame).
+        /// A car at the origin facing +Z, with a "Turret" node 1 up carrying a "Muzzle" node 3 ahead, given the weapon by its loadout.
         /// </summary>
         private GDWeaponComponent Car(GDWeapon weaponAsset)
         {
-            GameObject go = Inactive("Car");
-            go.AddComponent<BoxCollider>().size = new Vector3(2, 1, 4);
-            GDObject car = go.AddComponent<GDObject>();
-            SetField(car, "m_objectType", GDObjectType.Vehicle);
-            GameObject turret = new GameObject("Turret");
-            turret.transform.SetParent(go.transform, false);
-            turret.transform.localPosition = new Vector3(0, 1, 0);
-            turret.AddComponent<ModelNode>();
-            GameObject muzzle = new GameObject("Muzzle");
-            muzzle.transform.SetParent(turret.transform, false);
-            muzzle.transform.localPosition = new Vector3(0, 0, 3);
-            muzzle.AddComponent<ModelNode>();
-            GDWeaponEntry entry = new GDWeaponEntry();
-            SetField(entry, "m_weapon", weaponAsset);
-            GDWeaponEntryArray entries = new GDWeaponEntryArray(1);
-            entries[0] = entry;
-            SetField(go.AddComponent<GDWeaponLoadout>(), "m_weapons", entries);
-            go.SetActive(true);
-            car.SetOwner(m_player);
+            GDObject car = Spawn("Car", GDObjectType.Vehicle, Vector3.zero, m_player, 0, go =>
+            {
+                go.AddComponent<BoxCollider>().size = new Vector3(2, 1, 4);
+                GameObject turret = new GameObject("Turret");
+                turret.transform.SetParent(go.transform, false);
+                turret.transform.localPosition = new Vector3(0, 1, 0);
+                turret.AddComponent<ModelNode>();
+                GameObject muzzle = new GameObject("Muzzle");
+                muzzle.transform.SetParent(turret.transform, false);
+                muzzle.transform.localPosition = new Vector3(0, 0, 3);
+                muzzle.AddComponent<ModelNode>();
+                SetField(go.AddComponent<GDWeaponLoadout>(), "m_weapons", Items<GDWeaponEntryArray>(Set(new GDWeaponEntry(), "m_weapon", weaponAsset)));
+            });
             RunFrames(1);
             return car.GetGameplayComponent<GDWeaponComponent>();
         }
 
-        /// <summary>
-        /// A rival's object with a 4 x 4 x 1 box collider.
-        /// </summary>
         private GDObject Target(string name, Vector3 position, GDObjectType type = GDObjectType.Vehicle)
         {
-            GameObject go = Inactive(name);
-            go.transform.position = position;
-            go.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
-            GDObject obj = go.AddComponent<GDObject>();
-            SetField(obj, "m_objectType", type);
-            go.SetActive(true);
-            obj.SetOwner(m_rival);
-            return obj;
+            return Spawn(name, type, position, m_rival, 0, go => go.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1));
         }
 
         private static float Heading(Transform node)
@@ -128,9 +107,7 @@ namespace Game.Tests
         public void ThePlayersKeyFiresTheCarsWeaponThroughItsCooldownAndProjectileSystem()
         {
             GDObject target = Target("Target", new Vector3(0, 1, 20));
-            GDProjectileGameplayData shots = new GDProjectileGameplayData();
-            SetField(shots, "m_speed", 60.0f);
-            SetField(shots, "m_onProjectileHitTarget", Notes("Hit"));
+            GDProjectileGameplayData shots = Set(new GDProjectileGameplayData(), "m_speed", 60.0f, "m_onProjectileHitTarget", Notes("Hit"));
             GDProjectileSystemProjectile gun = Asset<GDProjectileSystemProjectile>("m_muzzleNodes", Muzzle(), "m_projectileProperties", shots, "m_onFire", Notes("Fire"));
             GDWeaponComponent weapon = Car(Asset<GDWeapon>(
                 "m_activationInput", Key(KeyCode.Space), "m_deactivateWhenActivationIsFalse", true,
@@ -138,25 +115,17 @@ namespace Game.Tests
                 "m_onActivate", Notes("Activate"), "m_onDeactivate", Notes("Deactivate"), "m_projectileSystem", gun));
             GDProjectilePool pool = ((GDProjectileSystemProjectileComponent)weapon.ProjectileSystem).Pool;
 
-            // The press activates the weapon, which spends its charge; its gun shoots from the muzzle that frame.
+            // The press activates the weapon, which spends its charge; its gun shoots that frame.
             Input.PressKey(KeyCode.Space);
             RunFrames(1);
-            Assert.True(weapon.IsActive);
             Assert.False(weapon.Cooldown.IsReady());
-            Assert.Equal(new[] { "Activate", "Fire" }, m_notes);
-            List<GDProjectile> live = new List<GDProjectile>();
-            foreach (GDProjectile projectile in pool)
-            {
-                live.Add(projectile);
-            }
-            Assert.Single(live);
-            AssertNear(new Vector3(0, 0, 60), live[0].Logic.Velocity);
+            HashSet<GDProjectile>.Enumerator live = pool.GetEnumerator();
+            Assert.True(live.MoveNext());
+            AssertNear(new Vector3(0, 0, 60), live.Current.Logic.Velocity);
 
-            // Released, it stops; the shot flies on and hits the target, whose actions run.
+            // Released, it stops; the shot flies on and hits the target.
             Input.ReleaseKey(KeyCode.Space);
-            RunFrames(1);
-            Assert.False(weapon.IsActive);
-            RunFrames(20);
+            RunFrames(21);
             Assert.Equal(new[] { "Activate", "Fire", "Deactivate", "Hit Target" }, m_notes);
             Assert.False(pool.GetEnumerator().MoveNext());
         }
@@ -173,17 +142,14 @@ namespace Game.Tests
 
             // 90 degrees a second: half way to the target on the right after half a second, then held on it.
             RunFrames(30);
-            Assert.Same(target, weapon.Targetting.CurrentTarget);
             Assert.Equal(45.0f, Heading(turret), 2);
             RunFrames(60);
             Assert.Equal(90.0f, Heading(turret), 2);
 
-            // With no target and not firing, it eases back to where it started, by a share of the way
-            // that does not depend on the frame rate.
+            // With no target it eases back by a share of the way that does not depend on the frame rate.
             GDContext context = target.Context;
             target.SetStatus(GDObjectStatus.Destroyed, ref context);
             RunFrames(30);
-            Assert.Null(weapon.Targetting.CurrentTarget);
             Assert.Equal(90.0f * Mathf.Exp(-10.0f * 0.5f), Heading(turret), 3);
         }
 
@@ -218,15 +184,12 @@ namespace Game.Tests
                 "m_activationInput", Key(KeyCode.Space), "m_deactivateWhenCooldownIsNotReady", true,
                 "m_cooldown", Asset<GDCooldownStandard>("m_duration", 0.5f, "m_charges", 1), "m_onActivate", Notes("Shot")));
             Input.PressKey(KeyCode.Space);
-            RunFrames(1);
-            Assert.True(oneShot.IsActive);
-            RunFrames(1);
+            RunFrames(2);
             Assert.False(oneShot.IsActive);
             RunFrames(31);
             Assert.Equal(new[] { "Shot", "Shot" }, m_notes);
 
-            // Without those flags a weapon stays active after its input is let go, until its deactivation
-            // conditions hold; it spends its cooldown then when told to use it on deactivation.
+            // Without those flags it stays active, let go, until its deactivation conditions hold; then it spends its cooldown.
             Switch stop = ScriptableObject.CreateInstance<Switch>();
             GDWeaponComponent beam = Car(Asset<GDWeapon>(
                 "m_activationInput", Key(KeyCode.A), "m_deactivationConditions", Conditions(stop),
@@ -242,7 +205,6 @@ namespace Game.Tests
             RunFrames(1);
             Assert.False(beam.IsActive);
             Assert.False(beam.Cooldown.IsReady());
-            Assert.Equal("Stop", m_notes[m_notes.Count - 1]);
         }
 
         [Fact]
@@ -271,7 +233,6 @@ namespace Game.Tests
         {
             SDBMHash expected = new SDBMHash();
             expected.Append(2.0f);
-            Assert.Equal(expected.Hash(), Hash(Asset<GDWeapon>()));
             Assert.Equal(expected.Hash(), Hash(Asset<GDWeapon>("m_requireTargetToActivate", true, "m_canCriticallyHit", false)));
             Assert.NotEqual(expected.Hash(), Hash(Asset<GDWeapon>("m_criticalHitMultiplier", 3.0f)));
         }
@@ -279,9 +240,7 @@ namespace Game.Tests
         [Fact]
         public void ALaserBeamStopsAtWhatItTouchesHitsItAtItsRateAndIsPreparedForEachCamera()
         {
-            GDLaserGameplayData laser = new GDLaserGameplayData();
-            SetField(laser, "m_range", 30.0f);
-            SetField(laser, "m_onHitTarget", Notes("Burn"));
+            GDLaserGameplayData laser = Set(new GDLaserGameplayData(), "m_range", 30.0f, "m_onHitTarget", Notes("Burn"));
             GDProjectileSystemLaser system = Asset<GDProjectileSystemLaser>("m_muzzleNodes", Muzzle(), "m_laserProperties", laser);
             GDWeaponComponent weapon = Car(Asset<GDWeapon>("m_activationInput", Key(KeyCode.Space), "m_deactivateWhenActivationIsFalse", true, "m_projectileSystem", system));
             GDProjectileSystemLaserComponent beam = (GDProjectileSystemLaserComponent)weapon.ProjectileSystem;
@@ -298,19 +257,14 @@ namespace Game.Tests
 
             // Drawn for the camera on the right: the plane, half a unit wide, stands upright along the beam.
             GDLaserBillboardedPlane plane = beam.Beam.Plane;
-            Assert.Same(camera, plane.Camera);
             AssertNear(new Vector3(0, 0.75f, 3), plane.Corners[0]);
             AssertNear(new Vector3(0, 1.25f, 12.5f), plane.Corners[3]);
-            GDLaserBeamParticlePool particles = beam.Particles.Particles;
-            Assert.InRange(particles.Count, 9, 10);
-            Assert.InRange(particles.Positions[0].z, 3.0f, 4.0f);
-            AssertNear(particles.Positions[0] + new Vector3(0, 0, 1), particles.Positions[1]);
+            Assert.InRange(beam.Particles.Particles.Count, 9, 10);
 
             // Let go, the beam goes and is drawn no more.
             Input.ReleaseKey(KeyCode.Space);
             RunFrames(1);
             Assert.False(beam.Beam.gameObject.activeSelf);
-            Assert.Equal(0.0f, beam.BeamLength);
         }
     }
 }

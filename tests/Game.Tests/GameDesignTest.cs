@@ -33,12 +33,7 @@ namespace Game.Tests
 
         protected static GDActionArray Actions(params GDAction[] actions)
         {
-            GDActionArray array = new GDActionArray(actions.Length);
-            for (int i = 0; i < actions.Length; i++)
-            {
-                array[i] = actions[i];
-            }
-            return array;
+            return Items<GDActionArray>(actions);
         }
 
         protected GameDesignTest()
@@ -47,23 +42,27 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A game-design object of that kind, woken at the position, given to the owner.
+        /// A game-design object of that kind, woken at the position, given to the owner; build adds its other components before it wakes.
         /// </summary>
-        protected static T Spawn<T>(string name, GDObjectType type, Vector3 position, GDEntrantObject owner = null, GDObjectCategory category = 0) where T : GDObject
+        protected static T Spawn<T>(string name, GDObjectType type, Vector3 position, GDEntrantObject owner = null, GDObjectCategory category = 0, System.Action<GameObject> build = null) where T : GDObject
         {
             GameObject go = Inactive(name);
             go.transform.position = position;
             T obj = go.AddComponent<T>();
             SetField(obj, "m_objectType", type);
             SetField(obj, "m_objectCategory", category);
+            if (build != null)
+            {
+                build(go);
+            }
             go.SetActive(true);
             obj.SetOwner(owner);
             return obj;
         }
 
-        protected static GDObject Spawn(string name, GDObjectType type, Vector3 position, GDEntrantObject owner = null, GDObjectCategory category = 0)
+        protected static GDObject Spawn(string name, GDObjectType type, Vector3 position, GDEntrantObject owner = null, GDObjectCategory category = 0, System.Action<GameObject> build = null)
         {
-            return Spawn<GDObject>(name, type, position, owner, category);
+            return Spawn<GDObject>(name, type, position, owner, category, build);
         }
 
         /// <summary>
@@ -71,22 +70,12 @@ namespace Game.Tests
         /// </summary>
         protected static T Asset<T>(params object[] fields) where T : ScriptableObject
         {
-            T asset = ScriptableObject.CreateInstance<T>();
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                SetField(asset, (string)fields[i], fields[i + 1]);
-            }
-            return asset;
+            return Set(ScriptableObject.CreateInstance<T>(), fields);
         }
 
         protected static GDConditionArray Conditions(params GDCondition[] conditions)
         {
-            GDConditionArray array = new GDConditionArray(conditions.Length);
-            for (int i = 0; i < conditions.Length; i++)
-            {
-                array[i] = conditions[i];
-            }
-            return array;
+            return Items<GDConditionArray>(conditions);
         }
     }
 }

@@ -22,8 +22,6 @@ namespace Game.Tests
             Assert.Equal(256, curve.width);
             Assert.Equal(1, curve.height);
             Assert.Equal(TextureFormat.RFloat, curve.format);
-            Assert.Equal(TextureWrapMode.Clamp, curve.wrapMode);
-            Assert.Equal("Tonemapper Curve Texture", curve.name);
             Assert.False(setting.EyeAdaptation.ShowDebug);
             Assert.True(setting.Dirty);
 

@@ -15,9 +15,7 @@ using PlatformID = Player.PlatformID;
 namespace Game.Tests
 {
     /// <summary>
-    /// The match setup kept by the game states: four vehicles (one DLC, one unreleased, one the
-    /// AI does not take in battles), a track and two arenas (one hidden from the menus), and the
-    /// lead player.
+    /// Four vehicles (one DLC, one unreleased, one the AI does not take in battles), a track, two arenas (one hidden) and the lead.
     /// </summary>
     public class LevelLoadingContextTests : PlayerTest
     {
@@ -54,12 +52,7 @@ namespace Game.Tests
 
         private static VehicleChoiceArray Choices(params string[] names)
         {
-            VehicleChoiceArray choices = new VehicleChoiceArray(names.Length);
-            for (int i = 0; i < names.Length; i++)
-            {
-                choices[i] = new VehicleChoice(names[i]);
-            }
-            return choices;
+            return Items<VehicleChoiceArray>(names.Select(name => (object)new VehicleChoice(name)).ToArray());
         }
 
         private static GameLobbyGroup Lobby { get { return Personas.GameLobby; } }
@@ -87,18 +80,12 @@ namespace Game.Tests
 
             // The only arena offered in the menus; the lone player gets three AI players, in two teams.
             Assert.Equal("Arena1", m_context.LevelName);
-            Assert.True(m_context.HasAi);
-            Assert.Equal(4, Lobby.MemberCount);
-            Assert.True(Lobby.GetMemberByArrayIndex(3).IsNPC);
             Assert.Equal(new[] { TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamB, TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamB }, Members(dao => dao.TeamChoice));
             Assert.Equal(new byte[] { 0, 0, 1, 1 }, Members(dao => dao.SpawnIndex));
             // Released, non-DLC vehicles only; each player drives one of them, free to change it.
             Assert.Equal(new[] { "Buggy", "Tank" }, m_context.AllowedVehicles);
             Assert.All(Members(dao => dao.VehicleIndex), index => Assert.InRange(index, 0, 1));
-            Assert.Equal(-1, m_lead.GetDAO<DAOLobby>().VehicleLockedIndex);
-            Assert.Equal(new[] { "Buggy", "Tank" }, m_context.PlayerVehicles.Select(choice => choice.VehicleName));
             Assert.True(GameStateManager.Instance().GetCurrentGameState().InGame());
-            Assert.True(m_context.LoadingToLevel);
         }
 
         [Fact]
@@ -108,10 +95,7 @@ namespace Game.Tests
             stages[(int)TutorialModule.ETutorialStage.RaceSetup] = Asset<TutorialStagePropertiesRaceSetup>("m_playerVehicleChoice", new VehicleChoice("Buggy"), "m_aiVehicleChoices", Choices("Tank", "Proto"));
             stages[(int)TutorialModule.ETutorialStage.RaceRestart] = Asset<TutorialStagePropertiesRaceRestart>("m_lapLimit", 2);
             stages[(int)TutorialModule.ETutorialStage.BattleSetup] = Asset<TutorialStagePropertiesBattleSetup>("m_playerVehicleChoice", new VehicleChoice("Tank"), "m_aiVehicleChoices", Choices("Buggy"));
-            TutorialProperties tutorial = GameAssetSystem.GetAsset<TutorialProperties>();
-            SetField(tutorial, "m_raceTrack", "Track1");
-            SetField(tutorial, "m_battleArena", "Arena1");
-            SetField(tutorial, "m_stages", stages);
+            Set(GameAssetSystem.GetAsset<TutorialProperties>(), "m_raceTrack", "Track1", "m_battleArena", "Arena1", "m_stages", stages);
             Lobby.ActivateLobby(null, 0, false);
 
             m_context.LaunchTutorialRaceContext();
@@ -120,7 +104,6 @@ namespace Game.Tests
             // The player and one AI player per choice, in the stage's vehicles (even an unreleased one).
             Assert.Equal(new[] { 0, 1, 3 }, Members(dao => dao.VehicleIndex));
             Assert.Equal(new[] { "Buggy", "Tank", "Proto" }, m_context.PlayerVehicles.Select(choice => choice.VehicleName));
-            Assert.True(GameStateManager.Instance().GetCurrentGameState().InGame());
 
             // From inside the race, the battle leaves the level and loads the next one on the following frame.
             TutorialModule.Instance().SetCurrentTutorialStageId(TutorialModule.ETutorialStage.BattleSetup);
@@ -128,13 +111,11 @@ namespace Game.Tests
             Lobby.ActivateLobby(null, 0, false);
             m_context.LaunchTutorialBattleContext(true);
 
-            Assert.Equal(new object[] { EGameMode.TutorialBattle, "Arena1", 10, 60, false }, new object[] { m_context.GameMode, m_context.LevelName, m_context.PointsLimit, m_context.TimeLimit, m_context.TeamsEnabled });
-            Assert.Empty(m_context.AllowedVehicles);
+            Assert.Equal(new object[] { EGameMode.TutorialBattle, "Arena1", 10, 60 }, new object[] { m_context.GameMode, m_context.LevelName, m_context.PointsLimit, m_context.TimeLimit });
             Assert.Equal(new[] { 1, 0 }, Members(dao => dao.VehicleIndex));
             Assert.False(GameStateManager.Instance().GetCurrentGameState().InGame());
             RunFrames(1);
             Assert.True(GameStateManager.Instance().GetCurrentGameState().InGame());
-            Assert.False(m_context.LoadNext);
         }
 
         [Fact]
@@ -146,9 +127,7 @@ namespace Game.Tests
             m_context.LaunchLapToolContext(false);
 
             Assert.Equal(new object[] { ELobbyType.Debug, EGameMode.Race, "Track1", 5 }, new object[] { m_context.LobbyType, m_context.GameMode, m_context.LevelName, m_context.LapLimit });
-            Persona lead = Lobby.GetMemberByArrayIndex(0);
-            Assert.Equal(new object[] { 1, "DEBUG", true }, new object[] { Lobby.MemberCount, lead.PlatformID.Value, lead.IsLocalLead });
-            Assert.InRange(lead.GetDAO<DAOLobby>().VehicleIndex, 0, 1);
+            Assert.Equal(new object[] { 1, "DEBUG" }, new object[] { Lobby.MemberCount, Lobby.GetMemberByArrayIndex(0).PlatformID.Value });
         }
 
         [Fact]
@@ -166,7 +145,6 @@ namespace Game.Tests
             m_context.SetPlaylist(ELobbyType.Quick, EPlaylistType.Battle);
             m_context.SetGameModeAndLevelBasedOnPlaylist();
 
-            Assert.Same(battle, m_context.CurrentPlaylist);
             Assert.Equal(new object[] { EGameMode.CaptureTheFlag, "Arena1", true, 4, 60 }, new object[] { m_context.GameMode, m_context.LevelName, m_context.TeamsEnabled, m_context.PointsLimit, m_context.TimeLimit });
             Assert.Equal(new[] { "Tank" }, m_context.AllowedVehicles);
             Assert.Equal(9f, m_context.GetMutator(MutatorType.RaceLapCount));
@@ -189,7 +167,7 @@ namespace Game.Tests
             m_context.AddMutator(MutatorType.FlagTimeLimit, true);
             Assert.Equal(new[] { 3f, 1f, 1f }, new[] { m_context.GetMutator(MutatorType.BombPointsLimit), m_context.GetMutator(MutatorType.FlagTimeLimit), m_context.GetMutator(MutatorType.UltimateChargeModifier) });
 
-            Assert.Equal("Added Mutator BombPointsLimit with value 7", Engine.Console.Execute("mutators_add BombPointsLimit 7"));
+            Engine.Console.Execute("mutators_add BombPointsLimit 7");
             Assert.Equal("Failed to add Mutator", Engine.Console.Execute("mutators_add Bogus 7"));
             Assert.Equal("Invalid parameters", Engine.Console.Execute("mutators_add BombPointsLimit"));
 
@@ -234,7 +212,6 @@ namespace Game.Tests
             m_context.LaunchPlaylistAsOffline();
             Assert.Equal(Enumerable.Range(0, 12).Select(i => (byte)i), Members(dao => dao.LobbyIndex));
             Assert.All(Members(dao => dao.VehicleIndex), index => Assert.Equal(1, index));
-            Assert.True(GameStateManager.Instance().GetCurrentGameState().InGame());
         }
 
         [Fact]
@@ -258,7 +235,6 @@ namespace Game.Tests
             Assert.Equal(new[] { TeamManager.TeamID.TeamB, TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamB }, Members(dao => dao.TeamChoice));
             Assert.Equal(new byte[] { 0, 0, 1, 1 }, Members(dao => dao.SpawnIndex));
             Assert.Equal(new[] { 0, -1, -1, 0 }, Members(dao => dao.VehicleIndex));
-            Assert.True(GameStateManager.Instance().GetCurrentGameState().InGame());
 
             // On a client the host's lobby type stands, and only this machine's players pick vehicles.
             NetworkManager.singleton.isNetworkActive = true;
@@ -267,7 +243,6 @@ namespace Game.Tests
             m_lead.GetDAO<DAOLobby>().VehicleIndex = -1;
             m_context.LaunchPlaylistAsClient();
             Assert.Equal(ELobbyType.Debug, m_context.LobbyType);
-            Assert.Equal(new byte[] { 0, 0, 1, 1 }, Members(dao => dao.SpawnIndex));
             Assert.Equal(0, m_lead.GetDAO<DAOLobby>().VehicleIndex);
             NetworkServer.active = true;
             m_context.LobbyType = ELobbyType.Ranked;

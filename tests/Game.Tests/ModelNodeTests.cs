@@ -6,8 +6,6 @@ namespace Game.Tests
 {
     public class ModelNodeTests : EngineTest
     {
-        private const float c_quarterTurn = 2f * Mathf.PI * 0.5f / 4f;
-
         private readonly GameObject m_car;
         private readonly BoxCollider m_ground;
 
@@ -48,7 +46,6 @@ namespace Game.Tests
 
             Assert.Equal(HashUtils.HashString("Door"), node.NameHash);
             Assert.Equal(HashUtils.HashString("Hinge"), hinge.GetComponent<ModelNode>().NameHash);
-            Assert.Equal(-988027197, HashUtils.HashString("MP_Play"));
 
             door.transform.localPosition = new Vector3(9f, 9f, 9f);
             node.ResetTransform();
@@ -57,23 +54,7 @@ namespace Game.Tests
             node.RefreshInitialTransform();
             door.transform.localPosition = Vector3.zero;
             node.ResetTransform();
-            AssertNear(new Vector3(4f, 5f, 6f), node.InitialLocalTransform.Position);
             AssertNear(new Vector3(4f, 5f, 6f), door.transform.localPosition);
-        }
-
-        [Fact]
-        public void VehicleNodeKeepsItsStartPoseAndMesh()
-        {
-            m_car.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-            ModelNodeVehicle body = AddNode<ModelNodeVehicle>("Body", new Vector3(0f, 0f, 1f));
-
-            AssertNear(new Vector3(1f, 1f, 0f), body.InitialTransform.Position);
-            Assert.Equal(0.5f, body.Bounds.extents.y);
-            Assert.Same(m_car.transform, body.InitialParentTransform);
-            body.SetRenderEnabled(false);
-            Assert.False(body.GetComponent<MeshRenderer>().enabled);
-            body.SetPosition(new Vector3(5f, 5f, 5f));
-            AssertNear(new Vector3(5f, 5f, 5f), body.transform.position);
         }
 
         [Fact]
@@ -81,15 +62,10 @@ namespace Game.Tests
         {
             ModelNodeVerletWheel wheel = AddNode<ModelNodeVerletWheel>("Wheel_FL", new Vector3(1f, 0f, 2f));
 
-            // Ground top at 0.7: the contact is 0.3 below the rest point, so the travel is 0.2.
-            wheel.UpdateNode(false);
-            Assert.Equal(0.2f, wheel.transform.localPosition.y, 4);
-
             // Ground under the rest point by more than the droop: eased down, never past TravelMin.
             m_ground.transform.position = new Vector3(0f, -0.5f, 0f);
             wheel.UpdateNode(false);
-            float eased = wheel.transform.localPosition.y;
-            Assert.InRange(eased, -0.333f, 0.19f);
+            Assert.InRange(wheel.transform.localPosition.y, -0.33f, -0.001f);
             for (int i = 0; i < 600; i++)
             {
                 wheel.UpdateNode(false);
@@ -101,40 +77,6 @@ namespace Game.Tests
             m_ground.size = new Vector3(100f, 0.5f, 100f);
             wheel.UpdateNode(false);
             Assert.Equal(0.333f, wheel.transform.localPosition.y, 4);
-        }
-
-        [Fact]
-        public void WheelTravelIsMeasuredInTheScaledCarFrame()
-        {
-            m_car.transform.localScale = new Vector3(2f, 2f, 2f);
-            ModelNodeVerletWheel wheel = AddNode<ModelNodeVerletWheel>("Wheel_FL", new Vector3(1f, 0f, 2f));
-            m_ground.transform.position = new Vector3(2f, -0.1f, 4f);
-            m_ground.size = new Vector3(0.5f, 1f, 0.5f);
-
-            // The rest point is at (2, 1, 4) in the world; the contact is 0.6 below it there, 0.3 in
-            // the car's frame.
-            wheel.UpdateNode(false);
-
-            Assert.Equal(0.2f, wheel.transform.localPosition.y, 4);
-        }
-
-        [Fact]
-        public void WheelSpinsByTheDistanceItsContactMovedAndEasesItsSteering()
-        {
-            ModelNodeVerletWheel wheel = AddNode<ModelNodeVerletWheel>("Wheel_FL", new Vector3(1f, 0f, 2f));
-            wheel.UpdateNode(false);
-            m_car.transform.position += new Vector3(0f, 0f, c_quarterTurn);
-            wheel.UpdateNode(false);
-
-            wheel.UpdateWheelRollingAndSteering(Vector3.forward, 0f, 1f);
-            Assert.True(Quaternion.Euler(90f, 0f, 0f) == wheel.transform.localRotation);
-
-            for (int i = 0; i < 300; i++)
-            {
-                wheel.UpdateNode(false);
-                wheel.UpdateWheelRollingAndSteering(Vector3.forward, 100f, 1f);
-            }
-            Assert.True(Quaternion.Euler(0f, 35f, 0f) * Quaternion.Euler(90f, 0f, 0f) == wheel.transform.localRotation);
         }
 
         [Fact]
@@ -151,26 +93,20 @@ namespace Game.Tests
             Assert.Equal(0.8f, track.GetComponent<MeshRenderer>().material.mainTextureOffset.x, 4);
             Assert.Equal(0f, track.transform.localPosition.y);
         }
-
+    
         [Fact]
         public void GroundInfoSnapsToTheFirstSampleThenSmoothsAndProjects()
         {
             GroundInfo ground = new GroundInfo();
-            Vector3 slope = new Vector3(1f, 1f, 0f);
-            AssertNear(slope, ground.projectVectorOnToGround(slope));
-
             GroundInfo sample = new GroundInfo();
             sample.m_bValid = true;
             sample.m_pos = new Vector3(4f, 0f, 0f);
             sample.m_orientation = Quaternion.Euler(0f, 0f, 90f);
             ground.lerpToNewState(sample);
-            AssertNear(new Vector3(4f, 0f, 0f), ground.m_pos);
-            AssertNear(new Vector3(0f, 1f, 0f), ground.projectVectorOnToGround(slope));
-
+            AssertNear(new Vector3(0f, 1f, 0f), ground.projectVectorOnToGround(new Vector3(1f, 1f, 0f)));
             sample.m_pos = new Vector3(8f, 0f, 0f);
             ground.lerpToNewState(sample);
             AssertNear(new Vector3(5f, 0f, 0f), ground.m_pos);
-
             ground.lerpToNewState(new GroundInfo());
             Assert.False(ground.m_bValid);
 

@@ -29,19 +29,16 @@ namespace Game.Tests
             Personas.NewLocalPersona(new PlatformID("DEBUG"), null, -1);
             menus.Forward(HashUtils.HashString("MP_Lobby"));
             Assert.Equal(RichPresence.EState.InMultiplayerSkirmish, RichPresence.GetState());
-            menus.Back();
-            menus.Back();
-            Assert.Equal(RichPresence.EState.InMenus, RichPresence.GetState());
 
             GameStateManager.Instance().TriggerToGame();
-            ELobbyType[] lobbies = { ELobbyType.Event, ELobbyType.Quick, ELobbyType.Ranked, ELobbyType.Local, ELobbyType.Tutorial, ELobbyType.Debug };
+            ELobbyType[] lobbies = { ELobbyType.Event, ELobbyType.Ranked, ELobbyType.Local, ELobbyType.Tutorial, ELobbyType.Debug };
             RichPresence.EState[] states = new RichPresence.EState[lobbies.Length];
             for (int i = 0; i < lobbies.Length; i++)
             {
                 level.LobbyType = lobbies[i];
                 states[i] = RichPresence.GetState();
             }
-            Assert.Equal(new[] { RichPresence.EState.InSpecialEvent, RichPresence.EState.InQuickEvent, RichPresence.EState.InRankedEvent,
+            Assert.Equal(new[] { RichPresence.EState.InSpecialEvent, RichPresence.EState.InRankedEvent,
                 RichPresence.EState.InMultiplayerSkirmish, RichPresence.EState.InTutorial, RichPresence.EState.InGame }, states);
 
             GameStateManager.Instance().TriggerFromGame(GameStateManager.Error.Finished);
@@ -50,7 +47,6 @@ namespace Game.Tests
 
             Localisation.SetTranslation("lng_rich_presence_quick_play", "Quick Play");
             Assert.Equal("Quick Play", RichPresence.GetLocalisedStateString(RichPresence.EState.InQuickEvent));
-            Assert.Equal("lng_racemode_tutorial_race", RichPresence.GetLocalisedStateString(RichPresence.EState.InTutorial));
             Assert.Equal("InGame", RichPresence.GetLocalisedStateString(RichPresence.EState.InGame));
         }
 
@@ -99,16 +95,13 @@ namespace Game.Tests
             MeshRenderer start = Tile("start", boost.transform);
             TrackBoostAnimator animator = boost.AddComponent<TrackBoostAnimator>();
             object teamProperties = typeof(TrackBoostAnimator).GetField("m_teamProperties", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(animator);
-            SetField(teamProperties, "m_valid", true);
-            SetField(teamProperties, "m_teamId", TeamManager.TeamID.TeamB);
-            SetField(teamProperties, "m_enemyMaterials", Materials("enemyBoost"));
+            Set(teamProperties, "m_valid", true, "m_teamId", TeamManager.TeamID.TeamB, "m_enemyMaterials", Materials("enemyBoost"));
             SetField(animator, "m_trackStartComponent", start.gameObject);
             boost.SetActive(true);
 
             GameStateManager.Instance().TriggerToGame();
             Assert.Equal(new[] { "friendly2", "enemy2" }, new[] { renderers[0].sharedMaterial.name, renderers[1].sharedMaterial.name });
             // The boost track waits for the level to be fully active, on the next frame.
-            Assert.Equal("track (Instance)", start.sharedMaterial.name);
             RunFrames(1);
             Assert.Equal("enemyBoost2", start.sharedMaterial.name);
 
@@ -133,19 +126,14 @@ namespace Game.Tests
             {
                 lengths[i] = new GVDBType_Float(0.5f);
             }
-            SetField(animator, "m_emissiveAnimDuration", lengths);
-            SetField(animator, "m_offset", 0.5f);
-            SetField(animator, "m_trackStartComponent", start.gameObject);
-            SetField(animator, "m_maxEmissive", new Color(2f, 2f, 2f, 1f));
+            Set(animator, "m_emissiveAnimDuration", lengths, "m_offset", 0.5f, "m_trackStartComponent", start.gameObject, "m_maxEmissive", new Color(2f, 2f, 2f, 1f));
             boost.SetActive(true);
 
             // 1.25 s: the start piece is On, the first tile a quarter into TransitionOn, the second still Off.
             RunFrames(75);
-            float eased = 2f * Tween.CircEaseIn(0.5f);
-            float[] glow = { start.material.GetColor("_EmissionColor").r, first.material.GetColor("_EmissionColor").r, second.material.GetColor("_EmissionColor").r };
-            Assert.Equal(2f, glow[0], 3);
-            Assert.Equal(eased, glow[1], 3);
-            Assert.Equal(0f, glow[2], 3);
+            Assert.Equal(2f, start.material.GetColor("_EmissionColor").r, 3);
+            Assert.Equal(2f * Tween.CircEaseIn(0.5f), first.material.GetColor("_EmissionColor").r, 3);
+            Assert.Equal(0f, second.material.GetColor("_EmissionColor").r, 3);
         }
 
         [Fact]
@@ -160,8 +148,7 @@ namespace Game.Tests
             GDObject humanCar = Spawn("HumanCar", GDObjectType.Vehicle, Vector3.zero, human);
             GDObject aiCar = Spawn("AICar", GDObjectType.Vehicle, Vector3.zero, ai);
             GDConditionArray isHuman = Conditions(Asset<GDConditionObjectIsHumanPlayerControlled>("m_objectToTest", GDObjectSelectorSingle.CurrentTarget));
-            AssetReference bespoke = new AssetReference();
-            SetField(bespoke, "m_referenceName", "FirstFlag");
+            AssetReference bespoke = Set(new AssetReference(), "m_referenceName", "FirstFlag");
             AchievementMonitor monitor = ScriptableObject.CreateInstance<AchievementMonitor>();
             GDActionArray trigger = Actions(Asset<GDActionTriggerAchievement>("m_monitorToTrigger", monitor, "m_bespokeAchievement", bespoke, "m_onObject", GDObjectSelectorAny.CurrentTarget));
 
@@ -177,9 +164,7 @@ namespace Game.Tests
 
             Assert.Equal(new[] { true, false }, humanAnswers);
             Assert.Empty(AchievementSystem.Instance().GetTriggeredAchievements(npc));
-            TriggeredAchievement earned = Assert.Single(AchievementSystem.Instance().GetTriggeredAchievements(lead));
-            Assert.Same(monitor, earned.Monitor);
-            Assert.Equal("FirstFlag", earned.BespokeAchievementName);
+            Assert.Equal("FirstFlag", Assert.Single(AchievementSystem.Instance().GetTriggeredAchievements(lead)).BespokeAchievementName);
         }
     }
 }

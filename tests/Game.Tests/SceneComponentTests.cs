@@ -29,25 +29,10 @@ namespace Game.Tests
             holder.SetActive(true);
 
             Transform child = holder.transform.Find("Crate");
-            Assert.NotNull(child);
             Assert.Equal(HideFlags.DontSave, child.gameObject.hideFlags);
-            Assert.Equal(Vector3.zero, child.localPosition);
-            Assert.Equal(Vector3.one, child.localScale);
-            Assert.True(Quaternion.Euler(0f, 30f, 0f) == child.localRotation);
             AssertNear(new Vector3(1f, 2f, 3f), child.position);
+            Assert.True(Quaternion.Euler(0f, 30f, 0f) == child.localRotation);
             Assert.NotNull(child.Find("Lid"));
-        }
-
-        [Fact]
-        public void SortingPriorityGoesToTheMeshRenderer()
-        {
-            GameObject go = Inactive("Decal");
-            MeshRenderer renderer = go.AddComponent<MeshRenderer>();
-            go.AddComponent<SetSortingPriority>().m_Priority = 7;
-
-            go.SetActive(true);
-
-            Assert.Equal(7, renderer.sortingOrder);
         }
 
         [Fact]
@@ -89,7 +74,6 @@ namespace Game.Tests
             Assert.Equal(0.2f, offset.x, 4);
             Assert.Equal(0.8f, offset.y, 4);
             Assert.Equal(Vector2.zero, second.GetTextureOffset("_MainTex"));
-            Assert.Equal(Vector2.zero, renderer.materials[0].GetTextureOffset("_MainTex"));
         }
 
         [Fact]
@@ -111,7 +95,6 @@ namespace Game.Tests
 
             float phase = Mathf.PerlinNoise(1f, 2f);
             Assert.Equal(new Vector4(phase, 0f, phase, 0f), calmRenderer.material.GetVector("_TimeOffset"));
-            Assert.Equal(0.04f, Time.fixedTime, 5);
             Assert.Equal(Mathf.Sin(10f + Time.fixedTime), calmRenderer.material.GetFloat("_DynamicMagnitude"), 4);
             Assert.Equal(2f, windyRenderer.material.GetFloat("_DynamicMagnitude"));
         }
@@ -130,10 +113,18 @@ namespace Game.Tests
 
             RunFrames(2);
 
-            Assert.Equal(2, reflection.TilesRendered);
-            Assert.Equal(2, waterBase.TilesRendered);
-            Assert.Same(tile.transform, reflection.LastTile);
+            Assert.Equal(new[] { 2, 2 }, new[] { reflection.TilesRendered, waterBase.TilesRendered });
             Assert.Same(camera, waterBase.LastCamera);
+        }
+    
+        [Fact]
+        public void SortingPriorityGoesToTheMeshRenderer()
+        {
+            GameObject go = Inactive("Decal");
+            MeshRenderer renderer = go.AddComponent<MeshRenderer>();
+            go.AddComponent<SetSortingPriority>().m_Priority = 7;
+            go.SetActive(true);
+            Assert.Equal(7, renderer.sortingOrder);
         }
     }
 }

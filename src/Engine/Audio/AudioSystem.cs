@@ -1,11 +1,23 @@
 namespace Engine.Audio
 {
     /// <summary>
-    /// The game's audio: whether the front-end menus are up, which some sounds are kept quiet in.
+    /// The game's audio: whether the front-end menus are up, which some sounds are kept quiet in,
+    /// and the music flows.
     /// </summary>
     public class AudioSystem
     {
         private static bool s_isFrontEnd;
+        private static readonly AudioSystem s_instance = new AudioSystem();
+
+        /// <summary>
+        /// The music flows: which music plays for the part of the game shown.
+        /// </summary>
+        public readonly AudioFlowManager m_flowManager = new AudioFlowManager();
+
+        public static AudioSystem Instance()
+        {
+            return s_instance;
+        }
 
         public static bool IsFrontEnd()
         {

@@ -4,7 +4,7 @@ namespace Engine.UI
 {
     /// <summary>
     /// The game module of the engine's UI services: the streaming of UI images, advanced each
-    /// frame.
+    /// frame, and the player the menus answer to.
     /// </summary>
     public class EngineUiModule : MonoBehaviour
     {
@@ -18,6 +18,11 @@ namespace Engine.UI
         }
 
         public UiStreamLoader StreamLoader { get { return m_streamLoader; } }
+
+        /// <summary>
+        /// The player the menus answer to while one has paused the game; null otherwise.
+        /// </summary>
+        public Player.Persona CurrentPlayer { get; set; }
 
         void Awake()
         {

@@ -1,11 +1,14 @@
 using System.Collections.Generic;
+using Player;
 using UnityEngine;
 
 namespace Engine.UI
 {
     /// <summary>
     /// The game module of the menu pages: the active page and the history of the pages passed
-    /// through to reach it, by page id.
+    /// through to reach it, by page id. A move closes the page left (it is deactivated at the next
+    /// update) and opens the page reached. Each frame the local players' input goes to the popup
+    /// on show, else to the active page, which is then updated.
     /// </summary>
     public class MenuSystem : MonoBehaviour
     {
@@ -14,6 +17,8 @@ namespace Engine.UI
         private static MenuSystem s_instance = null;
 
         private readonly List<int> m_history = new List<int>();
+        private readonly Dictionary<int, UiPage> m_pages = new Dictionary<int, UiPage>();
+        private readonly List<UiPage> m_leaving = new List<UiPage>();
         private int m_activePage = c_noPage;
 
         public static MenuSystem Instance()
@@ -22,15 +27,41 @@ namespace Engine.UI
         }
 
         /// <summary>
+        /// The page on show, or null when its id has no page.
+        /// </summary>
+        public UiPage ActivePage
+        {
+            get { return GetPageById(m_activePage); }
+        }
+
+        /// <summary>
+        /// Takes the page (hidden until opened) and initialises it.
+        /// </summary>
+        public void AddPage(UiPage page)
+        {
+            m_pages[page.GetPageId()] = page;
+            page.gameObject.SetActive(false);
+            page.Initialise();
+        }
+
+        public UiPage GetPageById(int pageId)
+        {
+            UiPage page;
+            return m_pages.TryGetValue(pageId, out page) ? page : null;
+        }
+
+        /// <summary>
         /// Shows the page; the page shown before goes into the history.
         /// </summary>
         public void Forward(int pageId)
         {
+            int from = m_activePage;
             if (m_activePage != c_noPage)
             {
                 m_history.Add(m_activePage);
             }
             m_activePage = pageId;
+            ChangePage(from, pageId, true);
         }
 
         /// <summary>
@@ -43,8 +74,18 @@ namespace Engine.UI
             {
                 return;
             }
+            int from = m_activePage;
             m_activePage = m_history[m_history.Count - 1];
             m_history.RemoveAt(m_history.Count - 1);
+            ChangePage(from, m_activePage, false);
+        }
+
+        /// <summary>
+        /// Puts the page at the end of the history, so that Back reaches it next.
+        /// </summary>
+        public void AddPageToHistory(int pageId)
+        {
+            m_history.Add(pageId);
         }
 
         public bool GetPageIsActiveOrInHistory(int pageId)
@@ -57,11 +98,66 @@ namespace Engine.UI
             s_instance = this;
         }
 
+        void Update()
+        {
+            for (int i = 0; i < m_leaving.Count; ++i)
+            {
+                m_leaving[i].Deactivate();
+            }
+            m_leaving.Clear();
+
+            UiPage page = ActivePage;
+            if (page == null || page.State != UiPage.EState.eState_On)
+            {
+                return;
+            }
+            PopupSystem popups = PopupSystem.Instance();
+            PersonaManager personas = PersonaManager.Instance();
+            int count = personas != null ? personas.LocalPersonaCount : 0;
+            for (int i = 0; i < count && ActivePage == page; ++i)
+            {
+                Persona persona = personas.GetPersonaByIndex(i);
+                if (popups != null && popups.IsPopupOpenOrQueued())
+                {
+                    popups.HandleInput(persona);
+                }
+                else
+                {
+                    page.GameHandleInput(persona);
+                }
+            }
+            if (ActivePage == page)
+            {
+                page.GameUpdate(new UiTimeDelta(Time.deltaTime));
+            }
+        }
+
         void OnDestroy()
         {
             if (s_instance == this)
             {
                 s_instance = null;
+            }
+        }
+
+        /// <summary>
+        /// Closes the page left and opens the page reached, telling both the direction.
+        /// </summary>
+        private void ChangePage(int fromId, int toId, bool forward)
+        {
+            UiPage from = GetPageById(fromId);
+            UiPage to = GetPageById(toId);
+            if (from != null)
+            {
+                from.SetTransitionDirection(forward);
+                from.Close(to);
+                m_leaving.Add(from);
+            }
+            if (to != null)
+            {
+                to.SetTransitionDirection(forward);
+                to.Open(from);
+                m_leaving.Remove(to);
             }
         }
     }

@@ -1,17 +1,22 @@
 using System;
+using System.Collections.Generic;
+using Player;
 using UnityEngine;
 
 namespace Engine.UI
 {
     /// <summary>
     /// The game module of the overlay pages. The button prompts they show depend on the device the
-    /// player last used; marking them dirty has them redrawn once, at the end of the frame.
+    /// player last used; marking them dirty has them redrawn once, at the end of the frame. Each
+    /// frame the open overlays take the local players' input (unless a popup is up) and are
+    /// updated; an overlay closed is deactivated at the next update.
     /// </summary>
     public class OverlaySystem : MonoBehaviour
     {
         private static OverlaySystem s_instance = null;
 
         private bool m_promptDirty;
+        private readonly Dictionary<int, UiPage> m_pages = new Dictionary<int, UiPage>();
 
         /// <summary>
         /// Raised when the prompts are redrawn; the pages showing prompts listen to it.
@@ -21,6 +26,84 @@ namespace Engine.UI
         public static OverlaySystem Instance()
         {
             return s_instance;
+        }
+
+        /// <summary>
+        /// Takes the overlay (hidden until opened) and initialises it.
+        /// </summary>
+        public void AddPage(UiPage page)
+        {
+            m_pages[page.GetPageId()] = page;
+            page.gameObject.SetActive(false);
+            page.Initialise();
+        }
+
+        public UiPage GetPageById(int pageId)
+        {
+            UiPage page;
+            return m_pages.TryGetValue(pageId, out page) ? page : null;
+        }
+
+        public bool IsPageOpen(int pageId)
+        {
+            UiPage page = GetPageById(pageId);
+            return page != null && page.State == UiPage.EState.eState_On;
+        }
+
+        /// <summary>
+        /// Opens the overlay unless it is open.
+        /// </summary>
+        public void Open(int pageId)
+        {
+            UiPage page = GetPageById(pageId);
+            if (page != null && page.State != UiPage.EState.eState_On)
+            {
+                page.SetTransitionDirection(true);
+                page.Open(null);
+            }
+        }
+
+        public void Close(int pageId)
+        {
+            Close(pageId, null, false);
+        }
+
+        /// <summary>
+        /// Closes the overlay, if open, for the causative page.
+        /// </summary>
+        public void Close(int pageId, UiPage causativePage, bool force)
+        {
+            if (IsPageOpen(pageId))
+            {
+                UiPage page = GetPageById(pageId);
+                page.SetTransitionDirection(false);
+                page.Close(causativePage, force);
+            }
+        }
+
+        void Update()
+        {
+            PopupSystem popups = PopupSystem.Instance();
+            PersonaManager personas = PersonaManager.Instance();
+            List<UiPage> pages = new List<UiPage>(m_pages.Values);
+            for (int i = 0; i < pages.Count; ++i)
+            {
+                UiPage page = pages[i];
+                if (page.State != UiPage.EState.eState_On)
+                {
+                    if (page.gameObject.activeSelf)
+                    {
+                        page.Deactivate();
+                    }
+                    continue;
+                }
+                int count = personas != null && (popups == null || !popups.IsPopupOpenOrQueued()) ? personas.LocalPersonaCount : 0;
+                for (int p = 0; p < count; ++p)
+                {
+                    page.GameHandleInput(personas.GetPersonaByIndex(p));
+                }
+                page.GameUpdate(new UiTimeDelta(Time.deltaTime));
+            }
         }
 
         public void SetPromptDirty()

@@ -55,5 +55,28 @@ namespace UnityEngine.Networking
         {
             return m_reader.ReadByte();
         }
+
+        public ushort ReadUInt16()
+        {
+            return m_reader.ReadUInt16();
+        }
+
+        public ulong ReadUInt64()
+        {
+            return m_reader.ReadUInt64();
+        }
+
+        /// <summary>
+        /// The next count bytes.
+        /// </summary>
+        public byte[] ReadBytes(int count)
+        {
+            byte[] bytes = m_reader.ReadBytes(count);
+            if (bytes.Length != count)
+            {
+                throw new EndOfStreamException("NetworkReader: the bytes run past the end of the buffer.");
+            }
+            return bytes;
+        }
     }
 }

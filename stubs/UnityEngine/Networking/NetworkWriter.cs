@@ -54,6 +54,24 @@ namespace UnityEngine.Networking
             m_writer.Write(value);
         }
 
+        public void Write(ushort value)
+        {
+            m_writer.Write(value);
+        }
+
+        public void Write(ulong value)
+        {
+            m_writer.Write(value);
+        }
+
+        /// <summary>
+        /// The first count bytes of the buffer, as they are.
+        /// </summary>
+        public void Write(byte[] buffer, int count)
+        {
+            m_writer.Write(buffer, 0, count);
+        }
+
         /// <summary>
         /// A copy of everything written so far.
         /// </summary>

@@ -1,0 +1,23 @@
+namespace Engine.Audio
+{
+    /// <summary>
+    /// The music flows of the game (nothing is played: the flow is kept as data).
+    /// </summary>
+    public class AudioFlowManager
+    {
+        private int m_resultsEventCount;
+
+        /// <summary>
+        /// How many times the results music has been started.
+        /// </summary>
+        public int ResultsEventCount { get { return m_resultsEventCount; } }
+
+        /// <summary>
+        /// The local player's result is in: the results music starts.
+        /// </summary>
+        public void OnEventResults()
+        {
+            ++m_resultsEventCount;
+        }
+    }
+}

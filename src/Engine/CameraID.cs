@@ -1,0 +1,10 @@
+namespace Engine
+{
+    /// <summary>
+    /// The cameras the camera manager drives.
+    /// </summary>
+    public enum CameraID
+    {
+        GameCamera0,
+    }
+}

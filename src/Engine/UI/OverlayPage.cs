@@ -1,0 +1,10 @@
+namespace Engine.UI
+{
+    /// <summary>
+    /// A page shown over the menu page or the game (the HUD, vehicle selection), run by the
+    /// overlay system; several can be open at once.
+    /// </summary>
+    public abstract class OverlayPage : UiPage
+    {
+    }
+}

@@ -1,0 +1,52 @@
+using Player;
+using UnityEngine;
+
+namespace Engine.UI
+{
+    /// <summary>
+    /// A button: pressing A on it runs the handler of its page that its view names.
+    /// </summary>
+    public class UiButton : UiSelectable
+    {
+        /// <summary>
+        /// The badge shown on the button when something new waits behind it.
+        /// </summary>
+        [ShowInUiEditor]
+        public GameObject m_notification;
+
+        /// <summary>
+        /// The name of the page's [UiActionable] handler the button runs.
+        /// </summary>
+        public string m_actionName = string.Empty;
+
+        public void SetNotification(bool show)
+        {
+            if (m_notification != null && m_notification.activeSelf != show)
+            {
+                m_notification.SetActive(show);
+            }
+        }
+
+        public override bool _HandleInput(Persona persona)
+        {
+            if (interactable && UiInput.WasPressed(persona, UiInput.EInputType.A))
+            {
+                Press();
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Runs the button's handler.
+        /// </summary>
+        public virtual void Press()
+        {
+            UiPage page = GetOwnerPage();
+            if (page != null && !string.IsNullOrEmpty(m_actionName))
+            {
+                page.InvokeAction(m_actionName);
+            }
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using Player;
+using UnityEngine;
+
+namespace Engine.UI
+{
+    /// <summary>
+    /// The menu inputs and the keys and pad buttons that give them: on the keyboard Return is A,
+    /// Escape is B and the arrows move; on a pad the face buttons.
+    /// </summary>
+    public class UiInput
+    {
+        public enum EInputType
+        {
+            A,
+            B,
+            Y,
+            Up,
+            Down,
+            Left,
+            Right,
+        }
+
+        /// <summary>
+        /// The pad button of each input, by EInputType; -1 where a pad has none (moves come from
+        /// the keyboard).
+        /// </summary>
+        private static readonly int[] s_padButtons = { 0, 1, 3, -1, -1, -1, -1 };
+
+        /// <summary>
+        /// True when one of the persona's current devices gave the input this frame.
+        /// </summary>
+        public static bool WasPressed(Persona persona, EInputType input)
+        {
+            if (persona == null || persona.InputCollector == null)
+            {
+                return false;
+            }
+            System.Collections.Generic.List<InputProvider> providers = persona.InputCollector.GetCurrentProviders();
+            for (int i = 0; i < providers.Count; ++i)
+            {
+                if (WasPressed(providers[i], input))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// True when the device gave the input this frame.
+        /// </summary>
+        public static bool WasPressed(InputProvider provider, EInputType input)
+        {
+            JoypadWin pad = provider as JoypadWin;
+            if (pad != null)
+            {
+                int button = s_padButtons[(int)input];
+                return button >= 0 && pad.GetButtonDown(button);
+            }
+            if (provider is KeyboardWin)
+            {
+                switch (input)
+                {
+                    case EInputType.A:
+                        return Input.GetKeyDown(KeyCode.Return);
+                    case EInputType.B:
+                        return Input.GetKeyDown(KeyCode.Escape);
+                    case EInputType.Up:
+                        return Input.GetKeyDown(KeyCode.UpArrow);
+                    case EInputType.Down:
+                        return Input.GetKeyDown(KeyCode.DownArrow);
+                    case EInputType.Left:
+                        return Input.GetKeyDown(KeyCode.LeftArrow);
+                    case EInputType.Right:
+                        return Input.GetKeyDown(KeyCode.RightArrow);
+                }
+            }
+            return false;
+        }
+    }
+}

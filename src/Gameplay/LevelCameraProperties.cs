@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+
+namespace Gameplay
+{
+    /// <summary>
+    /// A level's own camera settings.
+    /// </summary>
+    [Serializable]
+    public class LevelCameraProperties
+    {
+        [SerializeField]
+        private EliminationPlayingCameraPropertiesLevelSpecific m_eliminationPlaying = new EliminationPlayingCameraPropertiesLevelSpecific();
+
+        public EliminationPlayingCameraPropertiesLevelSpecific EliminationPlaying { get { return m_eliminationPlaying; } }
+    }
+}

@@ -1,0 +1,34 @@
+using Engine;
+
+namespace Gameplay
+{
+    /// <summary>
+    /// The level flow of the modes without rounds: set-up, intro, countdown, play under the time
+    /// limit (with overtime on a tied score), finish and outro.
+    /// </summary>
+    public class LevelFlowDefault : LevelFlow
+    {
+        public LevelFlowDefault(LevelFlowSystem system) : base(system)
+        {
+        }
+
+        /// <summary>
+        /// True in a team match while both teams have the same score.
+        /// </summary>
+        public virtual bool IsScoreTied()
+        {
+            return LevelLoadingContext.Instance().TeamsEnabled && GetTeamScore(TeamManager.TeamID.TeamA) == GetTeamScore(TeamManager.TeamID.TeamB);
+        }
+
+        protected override void RegisterLevelFlowStates()
+        {
+            LevelFlowProperties properties = GameAssetSystem.GetAsset<LevelFlowProperties>();
+            RegisterState(ELevelFlowState.Init, new LevelFlowStateCommonInit(this));
+            RegisterState(ELevelFlowState.Intro, new LevelFlowStateCommonIntro(this, properties.IntroSequence));
+            RegisterState(ELevelFlowState.Starting, new LevelFlowStateCommonStarting(this, properties.CountdownDuration));
+            RegisterState(ELevelFlowState.Playing, new LevelFlowStateCommonPlaying(this));
+            RegisterState(ELevelFlowState.Finishing, new LevelFlowStateCommonFinishing(this, properties.FinishingDuration));
+            RegisterState(ELevelFlowState.Outro, new LevelFlowStateCommonOutro(this, properties.OutroDuration));
+        }
+    }
+}

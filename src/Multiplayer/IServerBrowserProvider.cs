@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+
+namespace Multiplayer
+{
+    /// <summary>
+    /// Advertises this machine's game and finds the games of others.
+    /// </summary>
+    public interface IServerBrowserProvider
+    {
+        List<IAvailableGame> GetAvailableGames();
+
+        bool StartAdvertisingGame(string host, string description, string gameType);
+
+        void StopAdvertisingGame();
+
+        bool StartGameSearch(string gameType);
+
+        void StopGameSearch();
+
+        bool IsRunning();
+
+        void UpdateBroadcastData(string info);
+
+        /// <summary>
+        /// Once a frame, with the frame's duration.
+        /// </summary>
+        void Update(float deltaTime);
+    }
+}
