@@ -47,7 +47,6 @@ namespace Game.Tests
             BootConfig.Instance.SandboxMode = true;
             double before = GameTime.Time;
 
-            // The boot loads the config again, so sandbox mode must survive in the loaded asset.
             BootController.OnInitialSceneLoaded();
             RunFrames(3);
 

@@ -45,14 +45,12 @@ namespace Game.Tests
 
             actions.Execute(ref context);
 
-            // Around the player: its car and the rival's; the mine is the second object it owns.
             Assert.Equal(1.5f, m_car.GetRegisterValue("Hit"));
             Assert.Equal(1.5f, m_rivalCar.GetRegisterValue("Hit"));
             Assert.Equal(0.0f, m_farCar.GetRegisterValue("Hit"));
             Assert.Equal(GDObjectStatus.Active, m_car.Status);
             Assert.Equal(GDObjectStatus.Inactive, m_mine.Status);
 
-            // A quarter of a second later, the player's delayed action destroys the target, once.
             RunFrames(14);
             Assert.Equal(GDObjectStatus.Active, m_farCar.Status);
             RunFrames(10);
@@ -103,7 +101,6 @@ namespace Game.Tests
             RunOnCar(conditional, null);
             Assert.Equal(new[] { 1, 1 }, new[] { then.Count, otherwise.Count });
 
-            // An object another machine controls is left alone unless local sources may affect it.
             SetField(m_rivalCar, "m_isLocallyControlled", false);
             RunOnCar(Asset<GDActionSetStatus>("m_object", GDObjectSelectorAny.CurrentTarget, "m_status", GDObjectStatus.Disabled), m_rivalCar);
             Assert.Equal(GDObjectStatus.Active, m_rivalCar.Status);
@@ -145,14 +142,14 @@ namespace Game.Tests
                 Asset<GDActionPhysicalPush>("m_direction", fromPlayer, "m_forceMode", ForceMode.VelocityChange, "m_fixedEnergy", true),
                 Asset<GDActionPhysicalYRotation>("m_forceMode", ForceMode.Impulse, "m_force", 3.0f), Asset<GDActionIgnoreCollisions>()).Execute(ref context);
 
-            // A second push of fixed energy doubles the kinetic energy: the speed grows by a factor of the square root of 2.
+            // Twice the kinetic energy: speed times sqrt(2).
             AssertNear(new Vector3(Mathf.Sqrt(200), 0, 0), rivalBody.velocity);
             AssertNear(new Vector3(0, 3, 0), rivalBody.angularVelocity);
             Assert.True(Physics.GetIgnoreCollision(rivalCar.Colliders[0], car.Colliders[0]));
             Asset<GDActionIgnoreCollisions>("m_action", 1).Execute(ref context);
             Assert.False(Physics.GetIgnoreCollision(rivalCar.Colliders[0], car.Colliders[0]));
 
-            // The explosion at the player, 3 m away, keeps 70 % of its force; a physical object gets it as an impulse.
+            // 3 m away: 70 % of the force.
             rivalBody.velocity = Vector3.zero;
             rivalBody.mass = 2;
             Asset<GDActionExplosionPush>("m_sourceObject", GDObjectSelectorSingle.Owner).Execute(ref context);
@@ -165,7 +162,6 @@ namespace Game.Tests
             Asset<GDActionSetSpeed>("m_speed", 2.0f, "m_mode", GDChangeSpeedMode.Relative).Execute(ref context);
             AssertNear(new Vector3(7, 0, 0), rivalBody.velocity);
 
-            // The car is moved onto the rival's car, lifted so that its colliders stand on the ground, and stopped.
             carBody.velocity = Vector3.forward;
             context.CurrentObject = car;
             Asset<GDActionSetTransform>("m_objectToMove", GDObjectSelectorAny.CurrentObject).Execute(ref context);

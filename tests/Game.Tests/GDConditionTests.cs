@@ -45,7 +45,6 @@ namespace Game.Tests
             Assert.True(conditions.AreFulfilled(ref context));
             Assert.Equal(2, m_car.GetRegisterValue("VehiclesNear"));
 
-            // The rival drives away: the next frame's positions leave it alone in its area.
             m_rivalCar.transform.position = new Vector3(30, 0, 0);
             RunFrames(1);
             Assert.False(conditions.AreFulfilled(ref context));
@@ -60,7 +59,6 @@ namespace Game.Tests
             bool[] withOne = { false, true, true, false, true, false };
             GDObjectFilter killMarkers = Asset<GDObjectFilterCategory>("m_keepCategories", GDObjectCategory.KillMarker);
 
-            // The player owns two objects, one of them a kill marker.
             for (int i = 0; i < comparators.Length; i++)
             {
                 Assert.Equal(withOne[i], Asset<GDConditionObjectCount>("m_targetCountIs", comparators[i], "m_count", 0, "m_filter", killMarkers).IsFulfilledInternal(ref context));
@@ -114,7 +112,6 @@ namespace Game.Tests
             GDContext context = CarTargeting(null);
             Assert.True(Asset<GDConditionObjectType>("m_behaviourWhenInvalid", GDConditionInvalidBehaviour.IgnoreAndReturnTrue).IsFulfilledInternal(ref context));
             Assert.False(Asset<GDConditionObjectType>("m_behaviourWhenInvalid", GDConditionInvalidBehaviour.WarnAndReturnFalse).IsFulfilledInternal(ref context));
-            // A present object of another type answers the same way.
             context.CurrentTarget = m_mine;
             Assert.True(Asset<GDConditionObjectType>("m_behaviourWhenInvalid", GDConditionInvalidBehaviour.WarnAndReturnTrue).IsFulfilledInternal(ref context));
             Assert.False(Asset<GDConditionObjectType>().IsFulfilledInternal(ref context));

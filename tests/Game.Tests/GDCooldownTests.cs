@@ -54,7 +54,6 @@ namespace Game.Tests
             RunFrames(32);
             Assert.Equal(2, cooldown.AvailableCharges);
 
-            // The weapon of an object that is not active cannot fire.
             SetCarStatus(GDObjectStatus.Inactive);
             Assert.False(weapon.Activate());
         }
@@ -69,7 +68,6 @@ namespace Game.Tests
             Assert.False(weapon.Activate());
             RunFrames(7);
             Assert.True(weapon.Activate());
-            // The second use does not restart the recharge that the first one began.
             Assert.InRange(cooldown.CurrentTimer, 0.88f, 0.89f);
 
             RunFrames(51);
@@ -78,7 +76,6 @@ namespace Game.Tests
             Assert.Equal(1, cooldown.AvailableCharges);
             RunFrames(61);
             Assert.Equal(2, cooldown.AvailableCharges);
-            // Full: the countdown is frozen until the next use.
             float timer = cooldown.CurrentTimer;
             RunFrames(10);
             Assert.Equal(timer, cooldown.CurrentTimer);
@@ -129,7 +126,6 @@ namespace Game.Tests
             Assert.True(weapon.Activate());
             RunFrames(31);
             Assert.False(weapon.Activate());
-            // Overheated, an active weapon cools too, and stays locked below full heat until cold.
             RunFrames(15);
             Assert.InRange(heat.HeatTween, 0.4f, 0.6f);
             Assert.False(heat.IsReady());
@@ -142,7 +138,6 @@ namespace Game.Tests
             RunFrames(1);
             Assert.True(weapon.Activate());
 
-            // Uses alone fill the meter: full is not ready, and overheats on the next active frame.
             weapon = Weapon(Asset<GDCooldownHeatMeter>("m_heatUpDuration", 0.2f));
             heat = (GDCooldownHeatMeterInstance)weapon.Cooldown;
             Assert.Equal(new[] { true, true, false }, new[] { weapon.Activate(), weapon.Activate(), weapon.Activate() });
@@ -167,13 +162,11 @@ namespace Game.Tests
             Assert.True(weapon.Activate());
             Assert.Equal(0.0f, charge.CurrentCharge);
 
-            // Letting go drops the charge at once.
             RunFrames(10);
             input.Held = false;
             RunFrames(1);
             Assert.Equal(0.0f, charge.CurrentCharge);
 
-            // Disabled, the charge is lost; the input held meanwhile must be let go and pressed again.
             input.Held = true;
             RunFrames(10);
             SetCarStatus(GDObjectStatus.Inactive);
@@ -202,7 +195,6 @@ namespace Game.Tests
             Assert.False(weapon.Activate());
             RunFrames(7);
             Assert.True(weapon.Activate());
-            // The spent powerup stops the weapon and never recharges.
             RunFrames(60);
             Assert.False(weapon.IsActive || weapon.Activate());
 

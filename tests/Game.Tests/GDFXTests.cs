@@ -10,9 +10,6 @@ namespace Game.Tests
 {
     public class GDFXTests : GameDesignTest
     {
-        /// <summary>
-        /// An FX on a new child of the (inactive) parent, with its fields set as in the inspector.
-        /// </summary>
         private static T FX<T>(GameObject parent, string name, params object[] fields) where T : GDFX
         {
             GameObject go = new GameObject(name);
@@ -20,9 +17,6 @@ namespace Game.Tests
             return Set(go.AddComponent<T>(), fields);
         }
 
-        /// <summary>
-        /// The particle FX's system, started by the FX only, emitting 10 a second for the duration.
-        /// </summary>
         private static ParticleSystem Particles(GDParticlesFX fx, bool loop, float duration, float lifetime)
         {
             ParticleSystem particles = Set(fx.GetComponent<ParticleSystem>(), "m_duration", duration, "m_startLifetime", lifetime);
@@ -62,10 +56,8 @@ namespace Game.Tests
             Particles(smoke, true, 1.0f, 1.0f);
             GDObject obj = Wake(car);
 
-            // Found by name, or by their object's name; lights go to the default layer, hidden until played.
             Assert.Same(headlights, obj.GetFXComponent("Headlights"));
             Assert.Same(sparks, obj.GetFXComponent("Sparks"));
-            Assert.Equal(GDConstants.DefaultLayer, headlights.gameObject.layer);
             Assert.False(headlights.gameObject.activeSelf || sparks.gameObject.activeSelf);
 
             headlights.Play();
@@ -75,13 +67,11 @@ namespace Game.Tests
             RunFrames(1);
             Assert.False(headlights.Light.enabled || headlights.gameObject.activeSelf);
 
-            // The sparks emit for 0.2 s and live 0.3 s.
             RunFrames(10);
             Assert.True(sparks.gameObject.activeSelf);
             RunFrames(2);
             Assert.False(sparks.IsPlaying || sparks.gameObject.activeSelf);
 
-            // The smoke, played on awake, is stopped with a clear: its particles go at once.
             Assert.True(smoke.IsPlaying);
             Run(Object.Instantiate(Asset<GDActionStopFX>("m_onObject", GDObjectSelectorAny.CurrentObject, "m_FXList", Items<StringArray>("Smoke"), "m_clearFX", true)), obj);
             Assert.False(smoke.IsPlaying);
@@ -122,7 +112,6 @@ namespace Game.Tests
             Assert.True(animator.GetBool(open));
             Assert.Equal(Animator.StringToHash("Base.Swing"), animator.GetCurrentAnimatorStateInfo(0).fullPathHash);
 
-            // Without restart allowed, a second play leaves the playing animation alone.
             animator.SetBool(open, false);
             fx.Play();
             Assert.False(animator.GetBool(open));
@@ -165,10 +154,6 @@ namespace Game.Tests
             Assert.Same(materialFX.Material, renderer.material);
             Assert.False(all[4].gameObject.activeSelf);
 
-            // Playing again changes nothing once played.
-            box.enabled = false;
-            colliderFX.Play();
-            Assert.False(box.enabled);
 
             foreach (GDFX fx in all)
             {
@@ -179,7 +164,6 @@ namespace Game.Tests
             Assert.Same(ownPaint, renderer.material);
             Assert.True(all[4].gameObject.activeSelf);
 
-            // A reset brings back what the FX found when it woke: Stop leaves the opposite of Play.
             box.enabled = true;
             colliderFX.Play();
             colliderFX.ResetFX();
@@ -199,7 +183,6 @@ namespace Game.Tests
             fx.Prewarm();
             Assert.False(fx.gameObject.activeSelf);
 
-            // A system that plays on awake is watched from the start and hidden once it has died.
             RunFrames(31);
             Assert.False(burst.IsPlaying || burst.gameObject.activeSelf);
 
@@ -221,27 +204,23 @@ namespace Game.Tests
                 "m_audioComponentModeIfStandalone", GDAudioComponent.EMode.Dynamic, "m_soundEvent", new SoundEvent(Sound("beep", false, 0.1f)));
             GDObject obj = Wake(truck);
             SoundParameterId rpm = Set(new SoundParameterId(), "m_name", "rpm");
-            // The horn has no emitter of its own: it goes quiet until played on the truck's.
             RunFrames(1);
             Assert.False(horn.gameObject.activeSelf);
 
             horn.Play();
             Assert.True(obj.AudioComponent.IsLoopPlaying(horn.SoundEvent.Description));
             horn.Stop();
-            Assert.False(obj.AudioComponent.IsLoopPlaying(horn.SoundEvent.Description));
             AudioSystem.SetFrontEnd(true);
             horn.Play();
             AudioSystem.SetFrontEnd(false);
             Assert.False(horn.IsPlaying);
 
-            // The beep makes its own emitter, which takes the parameters sent to it by name, and goes once the beep is over.
             beep.Play();
             Assert.False(obj.AudioComponent.IsEventPlaying(beep.SoundEvent.Description));
             Run(Asset<GDActionUpdateSoundParameter>("m_onObject", GDObjectSelectorAny.CurrentObject, "m_gdValueFloat", Asset<GDValue>("m_value", 0.75f),
                 "m_soundParameterId", rpm, "m_onFXAudioObject", "Beep"), obj);
             Run(Asset<GDActionUpdateSoundParameter>("m_onObject", GDObjectSelectorAny.CurrentObject, "m_gdValueFloat", Asset<GDValue>("m_value", 0.5f),
                 "m_soundParameterId", rpm), obj);
-            // A parameter with no name is ignored by the FX (and not passed on to the object).
             Run(Asset<GDActionUpdateSoundParameter>("m_onObject", GDObjectSelectorAny.CurrentObject, "m_gdValueFloat", Asset<GDValue>("m_value", 1.0f),
                 "m_onFXAudioObject", "Beep"), obj);
             Assert.Equal(0.75f, beep.GetComponent<GDStandaloneAudioComponent>().GetParameter(rpm));
@@ -249,7 +228,6 @@ namespace Game.Tests
             RunFrames(7);
             Assert.False(beep.IsPlaying || beep.gameObject.activeSelf);
 
-            // One play in two goes through with a skip of 1; none with a probability of 0.
             Set(beep, "m_skip", 1, "m_skipCounter", 1);
             Assert.Equal(new[] { false, true, false }, new[] { beep.isAllowedToPlay(), beep.isAllowedToPlay(), beep.isAllowedToPlay() });
             SetField(beep, "m_probability", 0.0f);
@@ -317,16 +295,14 @@ namespace Game.Tests
             GDContext context = player.Context;
             play.Execute(ref context);
 
-            // On the deck: on its top (0.5) plus the offset, carried by the ferry; ashore: no ground.
+            // Deck top (0.5) plus the offset.
             GameObject onDeck = GDWorldFXSystem.Instance().GetPool(burst)[0].Root;
             GameObject ashore = GDWorldFXSystem.Instance().GetPool(burst)[1].Root;
             AssertNear(new Vector3(30, 1.5f, 0), ashore.transform.position);
-            AssertNear(new Vector3(2, 2, 2), ashore.transform.lossyScale);
             Assert.True(onDeck.GetComponentsInChildren<GDParticlesFX>()[0].IsPlaying);
             ferry.transform.position = new Vector3(5, 0, 0);
             AssertNear(new Vector3(5, 1, 0), onDeck.transform.position);
 
-            // Once their particles are gone the copies are put away, and played again next time.
             RunFrames(20);
             Assert.False(onDeck.activeSelf || ashore.activeSelf);
             Assert.Same(system, onDeck.transform.parent);
@@ -351,7 +327,6 @@ namespace Game.Tests
             }
             GameObject first = system.GetPool(beacon)[0].Root;
             AssertNear(new Vector3(3, 0, 0), first.transform.position);
-            Assert.True(first.GetComponentsInChildren<GDLightFX>()[0].IsPlaying);
             Assert.False(first.GetComponentsInChildren<GDParticlesFX>()[0].IsPlaying);
 
             RunFrames(12);

@@ -44,7 +44,6 @@ namespace Game.Tests
             Asset<GDObjectFilterType>("m_keepRelation", GDObjectRelationship.Enemy, "m_useContextOf", GDObjectSelectorSingle.Owner, "m_closestOnly", true).ApplyFilter(objects, ref context);
             Assert.Equal(new[] { m_rivalCar }, objects);
 
-            // The name's hash is worked out when the asset is deserialised, as instantiating does.
             objects = All();
             GDObjectFilter byName = Object.Instantiate(Asset<GDObjectFilterByName>("m_name", "FarCar"));
             byName.ApplyFilter(objects, ref context);
@@ -67,7 +66,6 @@ namespace Game.Tests
             Asset<GDObjectFilterCategory>("m_keepCategories", GDObjectCategory.KillMarker | GDObjectCategory.Hazard).ApplyFilter(objects, ref context);
             Assert.Equal(new[] { m_mine }, objects);
 
-            // Without an object to compare with, the condition filter keeps nothing.
             objects = All();
             Asset<GDObjectFilterCondition>("m_useContextOf", GDObjectSelectorSingle.CurrentTarget).ApplyFilter(objects, ref context);
             Assert.Empty(objects);
@@ -89,7 +87,6 @@ namespace Game.Tests
             context.CurrentPosition = new Vector3(3, 0, -3);
             AssertNear(new Vector3(0, 0.8f, 0.6f), Asset<GDDirectionFromCurrentPosition>().GetDirection(ref context, out valid));
 
-            // Turned in the car's own space (its forward is +x), or turned as a world direction.
             context.CurrentObject = m_car;
             AssertNear(Vector3.up, Asset<GDDirectionInherited>("m_object", GDObjectSelectorSingle.CurrentObject, "m_rotation", new Vector3(-90, 0, 0)).GetDirection(ref context, out valid));
             AssertNear(Vector3.right, Asset<GDDirectionInherited>("m_object", GDObjectSelectorSingle.CurrentObject, "m_rotation", new Vector3(-90, 0, 0), "m_transformType", GDTransformType.Relative).GetDirection(ref context, out valid));

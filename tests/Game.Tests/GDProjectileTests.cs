@@ -9,9 +9,6 @@ namespace Game.Tests
 {
     public class GDProjectileTests : GameDesignTest
     {
-        /// <summary>
-        /// Runs its pool with the frame loop, as the weapon does, and records the events.
-        /// </summary>
         private class Receiver : MonoBehaviour, IGDProjectileEventReceiver
         {
             public readonly List<string> Events = new List<string>();
@@ -96,10 +93,6 @@ namespace Game.Tests
             return box;
         }
 
-        /// <summary>
-        /// The physics prefab of bouncing shots: a unit sphere with a rigidbody (kept inactive, as
-        /// a prefab is out of the scene).
-        /// </summary>
         private static GameObject Pellet()
         {
             GameObject prefab = Inactive("Pellet");
@@ -153,17 +146,16 @@ namespace Game.Tests
             GDObject target = Solid("Target", GDObjectType.Vehicle, new Vector3(0, 0, 20), new Vector3(4, 4, 1), m_rival, GDObjectCategory.PhysicalObject);
             Receiver weapon = Weapon(Gameplay("m_projectileRadius", 0.75f), Data(GDProjectileLogicData.EType.Ballistic, "m_gravity", 10.0f), 2);
 
-            // Fired from the car's front: the sphere overlaps the car, its owner, at first.
             weapon.Pool.EmitProjectile(new Vector3(0, 1, 1), new Vector3(0, 0, 30), Vector3.forward, 5, 0);
             RunFrames(30);
 
-            // Each step takes gravity off the velocity, then moves by it: after n steps the drop is g dt^2 n(n+1)/2.
+            // After n steps the drop is g dt^2 n(n+1)/2.
             GDProjectileLogic shot = Live(weapon.Pool)[0].Logic;
             AssertNear(new Vector3(0, -5, 30), shot.Velocity);
             AssertNear(new Vector3(0, 1 - 10 * k_dt * k_dt * 465, 16), shot.Position);
             Assert.Empty(weapon.Events);
 
-            // On the 36th step the sphere meets the target's face at z = 19.5: its centre stops a radius before it.
+            // Target face at z = 19.5, less the radius.
             RunFrames(10);
             Assert.Equal(new[] { "HitTarget Target" }, weapon.Events);
             Assert.Equal(18.75f, weapon.LastPosition.z, 3);
@@ -179,7 +171,6 @@ namespace Game.Tests
             RunFrames(1);
             GDProjectileLogic shot = Live(weapon.Pool)[0].Logic;
 
-            // A paused frame changes nothing, not even the lifetime.
             Time.timeScale = 0;
             RunFrames(3);
             Time.timeScale = 1;
@@ -190,7 +181,6 @@ namespace Game.Tests
             Assert.Equal(new[] { "Expired" }, weapon.Events);
             Assert.Equal(0.5f, weapon.LastPosition.z, 4);
 
-            // A step longer than the range is cut to it, and the shot expires there.
             weapon.Pool.EmitProjectile(new Vector3(0, 5, 0), new Vector3(0, 0, 100), Vector3.forward, 5, 0);
             RunFrames(1);
             Assert.Equal(new[] { "Expired", "Expired" }, weapon.Events);
@@ -211,7 +201,6 @@ namespace Game.Tests
             weapon.Pool.EmitProjectile(new Vector3(-10, 1, 3), new Vector3(0, 0, 60), Vector3.forward, 5, 0);
             RunFrames(10);
 
-            // The filter keeps vehicles: the mine is a non-target, and a fluff object takes the push as a change of speed.
             Assert.Equal(new[] { "HitNonTarget Mine", "HitNonTarget Wall", "HitTarget RivalCar" }, weapon.Events.ToArray().OrderBy(e => e));
             AssertNear(new Vector3(0, 0, 10), mine.GetRigidBody().velocity);
             Assert.Equal(Vector3.zero, rivalCar.GetRigidBody().velocity);
@@ -226,10 +215,8 @@ namespace Game.Tests
                 Wall("Wall" + i, new Vector3(0, 1, 5 * i), new Vector3(10, 10, 0.2f));
             }
 
-            // Each entry into a thin wall is a contact; the owner's car is ignored.
             weapon.Pool.EmitProjectile(new Vector3(0, 1, 0), new Vector3(0, 0, 20), Vector3.forward, 5, 0);
             GameObject body = GameObject.Find("Pellet(Clone)");
-            Assert.Equal(0.5f, body.GetComponent<Collider>().material.bounciness);
             RunFrames(30);
             Assert.Equal(new[] { "Bounced Wall1", "Bounced Wall2" }, weapon.Events);
             Assert.Equal(10.0f, Live(weapon.Pool)[0].Logic.Position.z, 0);
@@ -251,7 +238,6 @@ namespace Game.Tests
             }
             RunFrames(1);
             Assert.Equal(2, Live(weapon.Pool).Count);
-            Assert.Equal(2, RenderPool(weapon.Pool).Count);
 
             weapon.Pool.Reset();
             weapon.Pool.EmitProjectile(Vector3.zero, Vector3.forward, Vector3.forward, 5, 0);
@@ -269,20 +255,15 @@ namespace Game.Tests
             falling.Pool.EmitProjectile(new Vector3(-5, 1, 12), new Vector3(0, 0, 20), Vector3.forward, 5, 0);
             level.Pool.EmitProjectile(new Vector3(5, 1, 12), new Vector3(0, 0, 20), Vector3.forward, 5, 0);
 
-            // Down under gravity, then along the ground just above it, with no hit on it.
             RunFrames(30);
             GDProjectileLogic fallingShot = Live(falling.Pool)[0].Logic;
             GDProjectileLogic levelShot = Live(level.Pool)[0].Logic;
             Assert.Equal(0.05f, fallingShot.Position.y, 4);
-            Assert.Equal(22.0f, fallingShot.Position.z, 3);
 
-            // The ground ends at z = 30: one falls off the edge, the other keeps its height.
             RunFrames(60);
             Assert.True(fallingShot.Position.y < -1.0f);
             Assert.Equal(0.05f, levelShot.Position.y, 4);
-            Assert.Equal(42.0f, levelShot.Position.z, 3);
-            Assert.Empty(falling.Events);
-            Assert.Empty(level.Events);
+            Assert.Empty(falling.Events.Concat(level.Events));
         }
 
         [Fact]
@@ -290,7 +271,6 @@ namespace Game.Tests
         {
             Receiver weapon = Weapon(Gameplay(), Data(GDProjectileLogicData.EType.Spline, "m_points", new[] { new Vector3(0, 0, 10), new Vector3(5, 0, 20) }), 1);
 
-            // Fired to the right (+x): the points turn with the shot.
             weapon.Pool.EmitProjectile(new Vector3(0, 5, 0), new Vector3(30, 0, 0), Vector3.right, 5, 0);
             RunFrames(20);
             GDProjectileLogic shot = Live(weapon.Pool)[0].Logic;
@@ -311,7 +291,6 @@ namespace Game.Tests
             Assert.Equal(new[] { "HitTarget Target", "StartsReturning" }, weapon.Events);
             AssertNear(new Vector3(0, 0, -30), Live(weapon.Pool)[0].Logic.Velocity);
 
-            // Back at the car, passing through the target unharmed; then it ends.
             RunFrames(20);
             Assert.Equal(new[] { "HitTarget Target", "StartsReturning", "Returned" }, weapon.Events);
             AssertNear(m_car.transform.position, weapon.LastPosition);

@@ -136,14 +136,12 @@ namespace Game.Tests
             removeMaster.Execute(ref carContext);
             Assert.False(States(m_rivalCar).IsStateActive(slave));
 
-            // Without a target the master clears itself as it activates, and its applier is not told.
             CountingAction applied = Counter();
             GDContext noTarget = m_car.Context;
             m_car.ActivateState(master, GDRemoteAffectMode.LocalAffectsLocal, ref noTarget, applied, null);
             Assert.False(States(m_car).IsStateActive(master));
             Assert.Equal(0, applied.Count);
 
-            // A slave object destroyed ends the master at its next tick.
             link.Execute(ref carContext);
             GDContext destroy = m_rivalCar.Context;
             m_rivalCar.SetStatus(GDObjectStatus.Destroyed, ref destroy);
@@ -167,7 +165,6 @@ namespace Game.Tests
             RunFrames(6);
             Assert.True(m_rivalCar.Modifications.IsEnabled(GDModification.HideVehicle));
 
-            // After the minimum time the free car ends the state, shown; the blocked one waits.
             RunFrames(18);
             Assert.False(m_rivalCar.Modifications.IsEnabled(GDModification.HideVehicle));
             Assert.True(States(m_car).IsStateActive(state));

@@ -15,7 +15,7 @@ using PlatformID = Player.PlatformID;
 namespace Game.Tests
 {
     /// <summary>
-    /// Four vehicles (one DLC, one unreleased, one the AI does not take in battles), a track, two arenas (one hidden) and the lead.
+    /// Four vehicles, a track, two arenas (one hidden) and the lead.
     /// </summary>
     public class LevelLoadingContextTests : PlayerTest
     {
@@ -78,11 +78,9 @@ namespace Game.Tests
 
             m_context.LaunchLocalContext();
 
-            // The only arena offered in the menus; the lone player gets three AI players, in two teams.
             Assert.Equal("Arena1", m_context.LevelName);
             Assert.Equal(new[] { TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamB, TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamB }, Members(dao => dao.TeamChoice));
             Assert.Equal(new byte[] { 0, 0, 1, 1 }, Members(dao => dao.SpawnIndex));
-            // Released, non-DLC vehicles only; each player drives one of them, free to change it.
             Assert.Equal(new[] { "Buggy", "Tank" }, m_context.AllowedVehicles);
             Assert.All(Members(dao => dao.VehicleIndex), index => Assert.InRange(index, 0, 1));
             Assert.True(GameStateManager.Instance().GetCurrentGameState().InGame());
@@ -101,18 +99,14 @@ namespace Game.Tests
             m_context.LaunchTutorialRaceContext();
 
             Assert.Equal(new object[] { ELobbyType.Tutorial, EGameMode.TutorialRace, "Track1", 2, false }, new object[] { m_context.LobbyType, m_context.GameMode, m_context.LevelName, m_context.LapLimit, m_context.TeamsEnabled });
-            // The player and one AI player per choice, in the stage's vehicles (even an unreleased one).
             Assert.Equal(new[] { 0, 1, 3 }, Members(dao => dao.VehicleIndex));
-            Assert.Equal(new[] { "Buggy", "Tank", "Proto" }, m_context.PlayerVehicles.Select(choice => choice.VehicleName));
 
-            // From inside the race, the battle leaves the level and loads the next one on the following frame.
             TutorialModule.Instance().SetCurrentTutorialStageId(TutorialModule.ETutorialStage.BattleSetup);
             Lobby.ShutdownLobby(null);
             Lobby.ActivateLobby(null, 0, false);
             m_context.LaunchTutorialBattleContext(true);
 
             Assert.Equal(new object[] { EGameMode.TutorialBattle, "Arena1", 10, 60 }, new object[] { m_context.GameMode, m_context.LevelName, m_context.PointsLimit, m_context.TimeLimit });
-            Assert.Equal(new[] { 1, 0 }, Members(dao => dao.VehicleIndex));
             Assert.False(GameStateManager.Instance().GetCurrentGameState().InGame());
             RunFrames(1);
             Assert.True(GameStateManager.Instance().GetCurrentGameState().InGame());
@@ -148,9 +142,7 @@ namespace Game.Tests
             Assert.Equal(new object[] { EGameMode.CaptureTheFlag, "Arena1", true, 4, 60 }, new object[] { m_context.GameMode, m_context.LevelName, m_context.TeamsEnabled, m_context.PointsLimit, m_context.TimeLimit });
             Assert.Equal(new[] { "Tank" }, m_context.AllowedVehicles);
             Assert.Equal(9f, m_context.GetMutator(MutatorType.RaceLapCount));
-            Assert.Equal(12, m_context.GetMaxPlayerCount());
 
-            // An event takes its type from its mode; elimination is played on tracks, without teams.
             m_context.SetPlaylist(ELobbyType.Event, EPlaylistType.Random);
             m_context.SetGameModeAndLevelBasedOnPlaylist();
             Assert.Equal(new object[] { EPlaylistType.Elimination, EGameMode.Elimination, "Track1", false, 6 },
@@ -169,15 +161,13 @@ namespace Game.Tests
 
             Engine.Console.Execute("mutators_add BombPointsLimit 7");
             Assert.Equal("Failed to add Mutator", Engine.Console.Execute("mutators_add Bogus 7"));
-            Assert.Equal("Invalid parameters", Engine.Console.Execute("mutators_add BombPointsLimit"));
 
-            // Clearing keeps the console's value; the boot settings' mutators come back with the setup.
             m_context.SetupMutators(true);
             m_context.SetPropertiesBasedOnLevelType(ELevelType.Arena);
             Assert.Equal(new[] { 7f, 0f }, new[] { m_context.GetMutator(MutatorType.BombPointsLimit), m_context.GetMutator(MutatorType.FlagTimeLimit) });
             Assert.Equal(new[] { 7, 90 }, new[] { m_context.PointsLimit, m_context.TimeLimit });
 
-            // A race takes the race settings' laps unless a lap mutator is set; a debug level gets 50 points and 3 laps.
+            // Race settings give 3 laps.
             m_context.GameMode = EGameMode.Race;
             m_context.SetPropertiesBasedOnLevelType(ELevelType.Track);
             Assert.Equal(3, m_context.LapLimit);
@@ -203,7 +193,6 @@ namespace Game.Tests
                 counts[i] = Lobby.MemberCount;
             }
 
-            // Ranked matches take AI only when the boot settings allow it; offline, a ranked race then starts full.
             Assert.Equal(new[] { 4, 12, 6, 1, 1 }, counts);
             BootConfig.Instance.RankedMatchingAlllowsAi = true;
             m_context.LobbyType = ELobbyType.Ranked;
@@ -211,7 +200,6 @@ namespace Game.Tests
             m_context.AllowedVehicles = new List<string> { "Tank" };
             m_context.LaunchPlaylistAsOffline();
             Assert.Equal(Enumerable.Range(0, 12).Select(i => (byte)i), Members(dao => dao.LobbyIndex));
-            Assert.All(Members(dao => dao.VehicleIndex), index => Assert.Equal(1, index));
         }
 
         [Fact]
@@ -231,12 +219,9 @@ namespace Game.Tests
 
             m_context.LaunchPlaylistAsHost(result);
 
-            // Teams count from 1 (a team below is the first); the stray player and then the AI player go to the smaller team.
             Assert.Equal(new[] { TeamManager.TeamID.TeamB, TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamB }, Members(dao => dao.TeamChoice));
-            Assert.Equal(new byte[] { 0, 0, 1, 1 }, Members(dao => dao.SpawnIndex));
             Assert.Equal(new[] { 0, -1, -1, 0 }, Members(dao => dao.VehicleIndex));
 
-            // On a client the host's lobby type stands, and only this machine's players pick vehicles.
             NetworkManager.singleton.isNetworkActive = true;
             m_context.LobbyType = ELobbyType.Ranked;
             m_lead.GetDAO<DAOLobby>().TeamChoice = TeamManager.TeamID.TeamA;

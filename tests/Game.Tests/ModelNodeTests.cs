@@ -11,7 +11,6 @@ namespace Game.Tests
 
         public ModelNodeTests()
         {
-            // The game manager advances GameTime, whose frame delta the wheels ease with.
             GameManager.LoadRootScene(true);
             RunFrames(1);
             m_car = new GameObject("Car");

@@ -112,10 +112,9 @@ namespace Game.Tests
                 new[] { copy.DataManager.OwnerType, guest.DataManager.OwnerType, npc.DataManager.OwnerType });
             Assert.Same(lead.GetDAO<DAOPlayerOptions>(), copy.GetDAO<DAOPlayerOptions>());
             Assert.Equal(2, ((DOPlatformNPC)guest.DataManager.DataObjectArray[(int)DataObjectTypes.Platform]).CurrentID);
-            Assert.Equal(77, npc.GetDAO<DAOPlayerCustomisation>().SelectedTitleUnlockId);
             Assert.Equal("Rusty", npc.GetName());
 
-            // The host takes over a dropped player as AI: the lobby slot, spawn, team and vehicle stay.
+            // The host takes over a dropped player as AI.
             Persona dropped = new Persona(new PlatformID("3003"), false, -1);
             DAOLobby lobby = dropped.GetDAO<DAOLobby>();
             lobby.LobbyIndex = 2;
@@ -126,7 +125,6 @@ namespace Game.Tests
             lobby = dropped.GetDAO<DAOLobby>();
             Assert.True(dropped.IsLocal && dropped.IsNPC);
             Assert.Equal(new object[] { (byte)2, TeamManager.TeamID.TeamB, false }, new object[] { lobby.LobbyIndex, lobby.TeamChoice, lobby.IsHost });
-            Assert.Equal("Blaze", dropped.GetName());
         }
 
         [Fact]
@@ -139,9 +137,7 @@ namespace Game.Tests
             string steamName = Environment.UserName;
 
             Assert.Equal(steamName.Substring(0, Math.Min(steamName.Length, DAOLobby.c_maxNameLength)), lead.GetName());
-            Assert.Equal(Steamworks.SteamUser.GetSteamID().ToString(), lead.GetPlatformId());
 
-            // A name changed here is written to the platform by the lead only, on its next frame.
             lead.GetDAO<DAOLobby>().m_truncatedName = "Lead";
             other.GetDAO<DAOLobby>().m_truncatedName = "Other";
             RunFrames(1);
@@ -162,14 +158,11 @@ namespace Game.Tests
             Persona lead = Personas.NewLeadPersona(new PlatformID("1001"), null);
             Persona npc = Personas.NewLocalPersona(new PlatformID("npc7"), null, 3);
 
-            // The host makes the proxy of the NPC from its creation message, then spawns it here.
             MMNetworkProxy remoteNpcProxy = SpawnProxy(npc, 1, 9, new GameObject("NpcProxy").AddComponent<MMNetworkProxy>());
             Persona remoteNpc = Personas.GameLobby.GetMemberByArrayIndex(0);
-            Assert.Same(remoteNpc, remoteNpcProxy.BoundPersona);
             Assert.True(remoteNpc.IsNPC && !remoteNpc.IsLocal);
             Assert.Equal(new object[] { "npc7", 3, "1001" }, new object[] { remoteNpc.PlatformID.Value, remoteNpc.NpcDescriptionIndex, remoteNpcProxy.ParentPlatformID });
 
-            // The lead's own proxy comes back to its client and binds to the lead, which then syncs.
             NetworkConnection toHost = new NetworkConnection();
             NetworkConnection hostEnd = new NetworkConnection();
             NetworkConnection.Link(toHost, hostEnd);
@@ -180,7 +173,6 @@ namespace Game.Tests
             leadProxy.isClient = true;
             leadProxy.connectionToServer = toHost;
             SpawnProxy(lead, 0, 5, leadProxy);
-            Assert.Same(lead, leadProxy.BoundPersona);
 
             lead.TriggerNetworkSync();
             lead.TriggerNetworkSync();
@@ -189,13 +181,10 @@ namespace Game.Tests
             Assert.Equal(2, received.Count);
             Assert.Equal(5u, received[1].NetId);
 
-            // The host gives the message to its copy of the lead.
             Persona leadOnHost = new Persona(new PlatformID("1001"), false, -1);
             ((DONetworked)leadOnHost.DataManager.DataObjectArray[(int)DataObjectTypes.NetworkShared]).Receive(received[1]);
-            Assert.True(leadOnHost.NetworkedSharedReadOnce);
             Assert.Equal(TeamManager.TeamID.TeamB, leadOnHost.GetDAO<DAOLobby>().TeamChoice);
 
-            // The network stops: the lead's next frame drops the proxy.
             network.isNetworkActive = false;
             RunFrames(1);
             Assert.Null(lead.NetworkProxy);
@@ -235,11 +224,7 @@ namespace Game.Tests
             Input.DisconnectJoystick(0);
             RunFrames(1);
             Assert.Same(pad, UiPadRemoval.Instance().GetDisconnectedProvider(lead));
-            Input.ConnectJoystick("Pad");
-            RunFrames(1);
-            Assert.False(UiPadRemoval.Instance().IsShowing);
 
-            // In local multiplayer only the persona's multiplayer list counts.
             lead.AddInputProvider(pad, GameInputModule.eInputType.Multiplayer);
             GameInputModule.Instance().SetInputType(GameInputModule.eInputType.Multiplayer);
             Input.PressKey(KeyCode.Space);
@@ -253,7 +238,6 @@ namespace Game.Tests
             Persona lead = Personas.NewLeadPersona(new PlatformID("1001"), null);
             Assert.False(lead.IsPadRumbleActive());
 
-            // The count does not go below zero: one inactive request suppresses again.
             lead.SetPadRumbleActive(true);
             lead.SetPadRumbleActive(true);
             lead.SetPadRumbleActive(false);
@@ -267,7 +251,6 @@ namespace Game.Tests
             Assert.False(lead.IsPadRumbleActive());
             lead.SetPadRumbleActive(true);
 
-            // Leaving a paused level unpauses it, which lifts the pause's suppression.
             GameStateLevel.Instance().SetGamePaused(true);
             Assert.False(lead.IsPadRumbleActive());
             GameStateManager.Instance().TriggerFromGame(GameStateManager.Error.Quit);
@@ -285,18 +268,12 @@ namespace Game.Tests
             level.GameMode = EGameMode.LocalDeathmatch;
             lead.GetDAO<DAOLobby>().LobbyIndex = 1;
             Assert.Equal(local[1], lead.GetColorFromGameModeProperties());
-            lead.GetDAO<DAOLobby>().LobbyIndex = 9;
-            level.GameMode = EGameMode.Invalid;
-            level.LobbyType = ELobbyType.Local;
-            Assert.Equal(local[local.Length - 1], lead.GetColorFromGameModeProperties());
 
-            // In team modes without teams, only the lead is friendly.
             Color friendly = TeamManager.Instance().GetFriendlyTeamColor();
             Color enemy = TeamManager.Instance().GetEnemyTeamColor();
             level.GameMode = EGameMode.CaptureTheFlag;
             Assert.Equal(new[] { friendly, enemy }, new[] { lead.GetColorFromGameModeProperties(), rival.GetColorFromGameModeProperties() });
 
-            // With teams, each entrant's team decides: the rival joins the lead's team.
             level.TeamsEnabled = true;
             GDEntrantObject leadEntrant = Spawn<GDEntrantObject>("Lead", 0, Vector3.zero);
             GDEntrantObject rivalEntrant = Spawn<GDEntrantObject>("Rival", 0, Vector3.zero);

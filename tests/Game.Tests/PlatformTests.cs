@@ -18,7 +18,6 @@ namespace Game.Tests
             PlatformHelpers.GetPlatformToken(t => token = t);
             PlatformHelpers.GetPlatformTokenForEgonet(t => ticket = t);
             Assert.Null(ticket);
-            // Steam answers the ticket request from its callbacks, which the game manager runs each frame.
             RunFrames(1);
 
             Assert.Equal(AccountPlatformType.Steam, PlatformHelpers.GetPlatformType());

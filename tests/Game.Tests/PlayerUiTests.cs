@@ -101,11 +101,9 @@ namespace Game.Tests
 
             GameStateManager.Instance().TriggerToGame();
             Assert.Equal(new[] { "friendly2", "enemy2" }, new[] { renderers[0].sharedMaterial.name, renderers[1].sharedMaterial.name });
-            // The boost track waits for the level to be fully active, on the next frame.
             RunFrames(1);
             Assert.Equal("enemyBoost2", start.sharedMaterial.name);
 
-            // The selectors pick once: a later level keeps their material.
             lead.GetDAO<DAOLobby>().TeamChoice = TeamManager.TeamID.TeamB;
             GameStateManager.Instance().TriggerFromGame(GameStateManager.Error.Finished);
             GameStateManager.Instance().TriggerToGame();
