@@ -228,5 +228,22 @@ namespace Game.Tests
             bank.Reset();
             Assert.True(weapon.IsDepleted);
         }
+    
+        [Fact]
+        public void MegaMeterFillsOnlyWhileControllableAndIsSpentOnUse()
+        {
+            GDWeaponComponent weapon = Weapon(Asset<GDCooldownMega>("m_chargeGrantedPerSecond", 40f));
+            GDCooldownMegaInstance mega = (GDCooldownMegaInstance)weapon.Cooldown;
+            RunFrames(60);
+            Assert.Equal(20f, mega.CurrentCharge);
+
+            m_car.Modifications.EnableModification(GDModification.PlayerControllable, new Actor());
+            RunFrames(60);
+            Assert.InRange(mega.CurrentCharge, 58f, 62f);
+            Assert.False(weapon.Activate());
+            mega.IncreaseMegaCharge(50f);
+            Assert.True(weapon.Activate());
+            Assert.InRange(mega.CurrentCharge, 8f, 12f);
+        }
     }
 }

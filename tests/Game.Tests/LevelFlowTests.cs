@@ -240,5 +240,18 @@ namespace Game.Tests
             Assert.InRange(Until(() => !GameStateManager.Instance().GetCurrentGameState().InGame()), 1.97f, 2.02f);
             Assert.True(Popups.IsPopupOpenOrQueued(Popups.InactivityKickedTrigger));
         }
+    
+        [Fact]
+        public void LocalDeathmatchGivesEachLocalPlayerTheActionsOfItsSlot()
+        {
+            GameModeLocalDeathmatchProperties properties = new GameModeLocalDeathmatchProperties();
+            GameModeLocalDeathmatchProperties.PlayerSpecificActions table = new GameModeLocalDeathmatchProperties.PlayerSpecificActions();
+            GameModeLocalDeathmatchProperties.PerPlayerActions third = new GameModeLocalDeathmatchProperties.PerPlayerActions();
+            table[2] = third;
+            SetField(properties, "m_playerSpecificActions", table);
+            Assert.Equal(4, table.Count);
+            Assert.Same(third, properties.GetPlayerActions(2));
+            Assert.Null(properties.GetPlayerActions(0));
+        }
     }
 }
