@@ -132,6 +132,11 @@ namespace Engine
             return m_sceneCameras[index - m_slots.Length];
         }
 
+        public IRenderCamera GetCamera(CameraID cameraId)
+        {
+            return m_slots[(int)cameraId].Camera;
+        }
+
         /// <summary>
         /// Gives the camera a new current logic. Without a transition or duration it cuts;
         /// otherwise it blends over the duration. The blend comes from the camera's output as it

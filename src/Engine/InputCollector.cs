@@ -16,6 +16,22 @@ namespace Engine
         private readonly Dictionary<Type, bool> m_effectTypeActive = new Dictionary<Type, bool>();
         private InputProvider m_lastValidInput;
         private int m_mappingId;
+        private GameplayGamePad m_gameplayGamePad;
+
+        /// <summary>
+        /// The driving controls, read from this collector's current devices.
+        /// </summary>
+        public GameplayGamePad GameplayGamePad
+        {
+            get
+            {
+                if (m_gameplayGamePad == null)
+                {
+                    m_gameplayGamePad = new GameplayGamePad(this);
+                }
+                return m_gameplayGamePad;
+            }
+        }
 
         /// <summary>
         /// The device last used, or null.

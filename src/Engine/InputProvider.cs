@@ -13,6 +13,14 @@ namespace Engine
         public abstract bool ActivatedThisFrame();
 
         /// <summary>
+        /// The position of an axis of the device, -1 to 1; devices without that axis give 0.
+        /// </summary>
+        public virtual float GetAxisValue(CommonGamePad.CommonAxes axis)
+        {
+            return 0f;
+        }
+
+        /// <summary>
         /// True while a device that was plugged in is unplugged.
         /// </summary>
         public virtual bool IsDisconnected()

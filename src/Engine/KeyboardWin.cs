@@ -44,6 +44,22 @@ namespace Engine
             return Input.anyKeyDown && !JoypadWin.AnyJoystickButtonDown();
         }
 
+        /// <summary>
+        /// The arrow keys stand for the left stick: right and up give 1, left and down -1.
+        /// </summary>
+        public override float GetAxisValue(CommonGamePad.CommonAxes axis)
+        {
+            switch (axis)
+            {
+                case CommonGamePad.CommonAxes.AXIS_LEFT_STICK_X:
+                    return (Input.GetKey(KeyCode.RightArrow) ? 1f : 0f) - (Input.GetKey(KeyCode.LeftArrow) ? 1f : 0f);
+                case CommonGamePad.CommonAxes.AXIS_LEFT_STICK_Y:
+                    return (Input.GetKey(KeyCode.UpArrow) ? 1f : 0f) - (Input.GetKey(KeyCode.DownArrow) ? 1f : 0f);
+                default:
+                    return 0f;
+            }
+        }
+
         public void SetCustomKeyBindings(int[] keys)
         {
             m_customKeyBindings = keys == null ? new int[0] : (int[])keys.Clone();

@@ -56,6 +56,30 @@ namespace GameDesign
         /// </summary>
         public GDVehicleObject OwnerVehicle { get { return m_owner != null ? m_owner.Vehicle : null; } }
 
+        // Locators
+
+        /// <summary>
+        /// The nearest game object above Self in the transform hierarchy (what it is attached to),
+        /// or null.
+        /// </summary>
+        public GDObject Parent
+        {
+            get
+            {
+                Transform node = m_self != null ? m_self.transform.parent : null;
+                while (node != null)
+                {
+                    GDObject obj = node.GetComponent<GDObject>();
+                    if (obj != null)
+                    {
+                        return obj;
+                    }
+                    node = node.parent;
+                }
+                return null;
+            }
+        }
+
         /// <summary>
         /// The objects that Self is linked to in its level (as a pad to the boost pad it fires),
         /// or null without Self.

@@ -305,6 +305,11 @@ namespace GameDesign
             {
                 m_phase = EPhase.Pooled;
                 Run(m_deployableAsset.OnDestroyed, m_target);
+                GDLocatorComponent locator = GetGameplayComponent<GDLocatorComponent>();
+                if (locator != null)
+                {
+                    locator.OnOwnerDestroyed();
+                }
             }
             base.OnDestroy();
         }

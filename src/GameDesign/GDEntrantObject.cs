@@ -27,6 +27,22 @@ namespace GameDesign
         /// </summary>
         public Player.Persona Persona { get; set; }
 
+        private readonly Engine.VehicleInputTransformer m_vehicleInput = new Engine.VehicleInputTransformer();
+
+        /// <summary>
+        /// The driving input of the entrant's player, read now from the player's pads; null for an
+        /// entrant without a player.
+        /// </summary>
+        public Engine.VehicleInputTransformer getVehicleInput()
+        {
+            if (Persona == null || Persona.InputCollector == null)
+            {
+                return null;
+            }
+            m_vehicleInput.Update(Persona.InputCollector.GameplayGamePad);
+            return m_vehicleInput;
+        }
+
         /// <summary>
         /// The vehicle the entrant drives: the first vehicle among the objects it owns, or null.
         /// </summary>

@@ -23,6 +23,18 @@ namespace GameDesign
             }
         }
 
+        /// <summary>
+        /// The object is destroyed: the locator hands on what it moved (see
+        /// <see cref="GDLocatorInstance.OnOwnerDestroyed"/>).
+        /// </summary>
+        public void OnOwnerDestroyed()
+        {
+            if (m_locator != null)
+            {
+                m_locator.OnOwnerDestroyed();
+            }
+        }
+
         void Update()
         {
             if (m_locator != null && m_locator.Update())

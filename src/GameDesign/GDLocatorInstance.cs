@@ -34,5 +34,38 @@ namespace GameDesign
         public abstract Engine.GenericTransform GetTransform(ref GDContext context, out bool isTransformValid);
 
         public abstract Vector3 GetVelocity(ref GDContext context, out bool isVelocityValid);
+
+        /// <summary>
+        /// Writes the locator's own state for remote copies; most locators have none.
+        /// </summary>
+        public virtual void OnNetworkSerialize(Gameplay.NetworkUtils.Writer writer)
+        {
+        }
+
+        public virtual void OnNetworkDeserialize(Gameplay.NetworkUtils.Reader reader)
+        {
+        }
+
+        /// <summary>
+        /// The object is pushed out of an exclusion zone at that velocity.
+        /// </summary>
+        public virtual void ApplyExclusionVelocity(Vector3 velocity)
+        {
+        }
+
+        /// <summary>
+        /// The object the locator moves is destroyed.
+        /// </summary>
+        public virtual void OnOwnerDestroyed()
+        {
+        }
+
+        /// <summary>
+        /// The locally controlled object stays in contact with another (obj, or null for the
+        /// environment).
+        /// </summary>
+        public virtual void OnCollisionStayLocal(GDObject obj, Collision collision)
+        {
+        }
     }
 }

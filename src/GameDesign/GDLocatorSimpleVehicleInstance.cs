@@ -1,11 +1,8 @@
 namespace GameDesign
 {
 	using UnityEngine;
-	using Common;
 	using Gameplay;
-	using Physics;
 	using Engine;
-	using NetworkedLorraRen.UnityExtras;
 
     public class GDLocatorSimpleVehicleInstance : GDLocatorInstance
     {

@@ -25,6 +25,11 @@ namespace GameDesign
         /// </summary>
         public VehicleAILogic AILogic { get { return m_aiLogic; } }
 
+        /// <summary>
+        /// Whether the AI is driving the vehicle now (it has its logic).
+        /// </summary>
+        public bool IsBeingActivelyControlled { get { return m_isAIControlled && m_aiLogic != null; } }
+
         public AIManager.CTFRole CTFRole { get; set; }
 
         protected override void Awake()

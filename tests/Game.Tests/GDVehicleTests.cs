@@ -241,5 +241,25 @@ namespace Game.Tests
             Asset<GDVehicle>("m_health", Asset<GDHealth>("m_maxHealth", 200f)).AppendToChecksum(heavy);
             Assert.NotEqual(light.Hash(), heavy.Hash());
         }
+
+        [Fact]
+        public void SmallVehicleLocatorTurnsByHeldKeyAndRidesForward()
+        {
+            Player.Persona persona = new Player.Persona(new Player.PlatformID("1001"), true, -1);
+            persona.InputCollector.AddInputProvider(new KeyboardWin(), false);
+            m_player.Persona = persona;
+            var locator = Asset<GDLocatorSimpleVehicle>("m_maxAngularSpeed", 90f, "m_forwardSpeed", 5f);
+            GDObject car = Spawn("RcCar", GDObjectType.Deployable, Vector3.zero, m_player, 0, go => go.AddComponent<Rigidbody>());
+            car.gameObject.AddComponent<GDLocatorComponent>().SetLocator(locator);
+            Rigidbody body = car.GetRigidBody();
+
+            Input.PressKey(KeyCode.RightArrow);
+            RunFrames(2);
+            Input.ReleaseKey(KeyCode.RightArrow);
+
+            Assert.Equal(90f * Mathf.Deg2Rad, body.angularVelocity.y, 3);
+            Assert.Equal(5f, body.velocity.magnitude, 3);
+            AssertNear(5f * (body.rotation * Vector3.forward), body.velocity);
+        }
     }
 }
