@@ -253,5 +253,43 @@ namespace Game.Tests
             Assert.Same(third, properties.GetPlayerActions(2));
             Assert.Null(properties.GetPlayerActions(0));
         }
+    
+        private class EventRecordingState : LevelFlowState
+        {
+            public GDObject Target;
+            public GDActionCustomEvent.ECustomEvent Received;
+
+            public EventRecordingState(LevelFlow flow) : base(flow)
+            {
+            }
+
+            public override void OnCustomEventTriggered(GDActionCustomEvent.ECustomEvent type, ref GDContext context)
+            {
+                Received = type;
+                Target = context.CurrentTarget;
+            }
+        }
+
+        [Fact]
+        public void ACustomEventReachesTheStateTheLevelIsIn()
+        {
+            GDEntrantObject lead = Racer("Lead", 0, m_lead);
+            Play(EGameMode.Elimination);
+            Until(() => Flow != null && Flow.CurrentState != S.Init);
+            // The state the level is in is swapped for one that records what reaches it.
+            System.Reflection.FieldInfo entriesField = typeof(LevelFlow).GetField("m_stateEntries", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Array entries = (Array)entriesField.GetValue(Flow);
+            object entry = entries.GetValue((int)Flow.CurrentState);
+            EventRecordingState recorder = new EventRecordingState(Flow);
+            entry.GetType().GetField("State").SetValue(entry, recorder);
+            entries.SetValue(entry, (int)Flow.CurrentState);
+
+            GDContext context = lead.Context;
+            context.CurrentTarget = lead.Vehicle;
+            Asset<GDActionCustomEvent>("m_eventType", GDActionCustomEvent.ECustomEvent.PickUpPowerup, "m_affectedObject", GDObjectSelectorAny.CurrentTarget).Execute(ref context);
+
+            Assert.Equal(GDActionCustomEvent.ECustomEvent.PickUpPowerup, recorder.Received);
+            Assert.Same(lead.Vehicle, recorder.Target);
+        }
     }
 }
