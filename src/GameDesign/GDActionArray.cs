@@ -1,5 +1,4 @@
 using System;
-using Engine;
 
 namespace GameDesign
 {
@@ -7,7 +6,7 @@ namespace GameDesign
     /// Actions run in order; empty entries are skipped.
     /// </summary>
     [Serializable]
-    public class GDActionArray : ExtendedArray<GDAction>
+    public class GDActionArray : GDActionArrayBase<GDAction>
     {
         public GDActionArray() : base(0)
         {
@@ -15,28 +14,6 @@ namespace GameDesign
 
         public GDActionArray(int size) : base(size)
         {
-        }
-
-        public void Execute(ref GDContext context)
-        {
-            for (int i = 0; i < Length; ++i)
-            {
-                if (this[i] != null)
-                {
-                    this[i].Execute(ref context);
-                }
-            }
-        }
-
-        public void DebugDraw(ref GDContext context)
-        {
-            for (int i = 0; i < Length; ++i)
-            {
-                if (this[i] != null)
-                {
-                    this[i].DebugDraw(ref context);
-                }
-            }
         }
     }
 }

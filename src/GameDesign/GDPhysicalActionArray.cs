@@ -1,5 +1,4 @@
 using System;
-using Engine;
 
 namespace GameDesign
 {
@@ -7,7 +6,7 @@ namespace GameDesign
     /// Physical actions run in order in a physics step; empty entries are skipped.
     /// </summary>
     [Serializable]
-    public class GDPhysicalActionArray : ExtendedArray<GDPhysicalAction>
+    public class GDPhysicalActionArray : GDActionArrayBase<GDPhysicalAction>
     {
         public GDPhysicalActionArray() : base(0)
         {
@@ -15,28 +14,6 @@ namespace GameDesign
 
         public GDPhysicalActionArray(int size) : base(size)
         {
-        }
-
-        public void Execute(ref GDContext context)
-        {
-            for (int i = 0; i < Length; ++i)
-            {
-                if (this[i] != null)
-                {
-                    this[i].Execute(ref context);
-                }
-            }
-        }
-
-        public void DebugDraw(ref GDContext context)
-        {
-            for (int i = 0; i < Length; ++i)
-            {
-                if (this[i] != null)
-                {
-                    this[i].DebugDraw(ref context);
-                }
-            }
         }
     }
 }
