@@ -205,6 +205,7 @@ namespace GameDesign
             {
                 stateContext.CurrentAggressor = context.Self;
             }
+            GDActionTrackingComponent.Record(ActionTrackingSystem.ActionType.DamageAssist, ref context, this);
             m_states.ActivateState(state, ref stateContext, onApplied, onStops);
         }
 

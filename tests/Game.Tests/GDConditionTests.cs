@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GameDesign;
+using Gameplay;
 using UnityEngine;
 using Xunit;
 
@@ -143,6 +144,39 @@ namespace Game.Tests
             Assert.False(Asset<GDConditionRangeCheck>("m_referenceObject", GDObjectSelectorSingle.Owner, "m_range", 3.0f).IsFulfilledInternal(ref context));
             Assert.True(Asset<GDConditionRangeCheck>("m_referenceObject", GDObjectSelectorSingle.Owner, "m_range", 3.01f).IsFulfilledInternal(ref context));
             Assert.False(Asset<GDConditionRangeCheck>("m_referenceObject", GDObjectSelectorSingle.CurrentAggressor, "m_range", 100.0f).IsFulfilledInternal(ref context));
+        }
+
+        [Fact]
+        public void AssistsCountTheStatesAppliedToTheVictimSinceItsLastDeath()
+        {
+            GDVehicleObject rivalVehicle = GDVehicleTests.Vehicle("RivalVehicle", new Vector3(0, 0, 8), m_rival);
+            RunFrames(1);
+            GDContext hit = CarTargeting(rivalVehicle);
+            Asset<GDActionApplyState>("m_affectedObject", GDObjectSelectorAny.CurrentTarget, "m_state", Asset<GDStateTimed>("m_duration", 5f, "m_onExpire", new GDActionArray(), "m_onRemoved", new GDActionArray())).Execute(ref hit);
+            GDConditionHasAssist assist = Asset<GDConditionHasAssist>("m_withObject", GDObjectSelectorSingle.Owner);
+            GDContext reverse = rivalVehicle.Context;
+            reverse.CurrentTarget = m_car;
+
+            Assert.True(assist.IsFulfilledInternal(ref hit));
+            Assert.False(assist.IsFulfilledInternal(ref reverse));
+
+            rivalVehicle.SetStatus(GDObjectStatus.Destroyed, ref hit);
+            GDContext respawned = CarTargeting(GDVehicleTests.Vehicle("Respawned", new Vector3(0, 0, 8), m_rival));
+            RunFrames(1);
+            Assert.False(assist.IsFulfilledInternal(ref respawned));
+        }
+
+        [Fact]
+        public void RaceModeTestsOnlyTheFlaggedPartsOfTheMatchSetup()
+        {
+            LevelLoadingContext match = LevelLoadingContext.Instance();
+            match.GameMode = EGameMode.CaptureTheFlag;
+            match.LobbyType = ELobbyType.Quick;
+            GDContext context = m_player.Context;
+
+            Assert.True(Asset<GDConditionRaceMode>("m_gameMode", EGameMode.CaptureTheFlag, "m_testArchetype", true).IsFulfilledInternal(ref context));
+            Assert.False(Asset<GDConditionRaceMode>("m_gameMode", EGameMode.Race).IsFulfilledInternal(ref context));
+            Assert.False(Asset<GDConditionRaceMode>("m_testGameMode", false, "m_testLobbyType", true).IsFulfilledInternal(ref context));
         }
     }
 }
