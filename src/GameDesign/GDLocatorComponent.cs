@@ -51,6 +51,18 @@ namespace GameDesign
             }
         }
 
+        /// <summary>
+        /// The locator hears of what the object rests on or pushes against (a moving platform
+        /// carries it).
+        /// </summary>
+        void OnCollisionStay(Collision collision)
+        {
+            if (m_locator != null)
+            {
+                m_locator.OnCollisionStayLocal(collision.collider.GetComponent<GDObject>(), collision);
+            }
+        }
+
         private void Place()
         {
             GDContext context = m_self.Context;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Collision (what OnCollisionEnter receives).
+// Stand-in for the Unity engine: Collision (what OnCollisionEnter and OnCollisionStay receive).
 namespace UnityEngine
 {
     /// <summary>

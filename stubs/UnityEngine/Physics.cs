@@ -225,7 +225,8 @@ namespace UnityEngine
         /// velocity over the step (no gravity, drag or collision response). Then each pair of
         /// enabled colliders with a rigidbody between them that overlap (a sphere against a sphere
         /// or a box; two boxes are not tested) gets OnTriggerEnter, OnTriggerStay while it lasts and
-        /// OnTriggerExit when either is a trigger, else OnCollisionEnter when they start to touch.
+        /// OnTriggerExit when either is a trigger, else OnCollisionEnter when they start to touch and
+        /// OnCollisionStay while they touch.
         /// </summary>
         internal static void Step(float deltaTime)
         {
@@ -279,12 +280,13 @@ namespace UnityEngine
                         SendContact(a, touched ? "OnTriggerStay" : "OnTriggerEnter", b);
                         SendContact(b, touched ? "OnTriggerStay" : "OnTriggerEnter", a);
                     }
-                    else if (!touched)
+                    else
                     {
                         Vector3 velocityA = bodyA != null ? bodyA.velocity : Vector3.zero;
                         Vector3 velocityB = bodyB != null ? bodyB.velocity : Vector3.zero;
-                        SendContact(a, "OnCollisionEnter", new Collision(b, new ContactPoint[] { new ContactPoint(point, normal) }, velocityA - velocityB));
-                        SendContact(b, "OnCollisionEnter", new Collision(a, new ContactPoint[] { new ContactPoint(point, -normal) }, velocityB - velocityA));
+                        string message = touched ? "OnCollisionStay" : "OnCollisionEnter";
+                        SendContact(a, message, new Collision(b, new ContactPoint[] { new ContactPoint(point, normal) }, velocityA - velocityB));
+                        SendContact(b, message, new Collision(a, new ContactPoint[] { new ContactPoint(point, -normal) }, velocityB - velocityA));
                     }
                 }
             }

@@ -261,5 +261,23 @@ namespace Game.Tests
             Assert.Equal(5f, body.velocity.magnitude, 3);
             AssertNear(5f * (body.rotation * Vector3.forward), body.velocity);
         }
+
+        [Fact]
+        public void SmallVehicleLocatorIsCarriedByTheMovingPlatformItRestsOn()
+        {
+            m_player.Persona = new Player.Persona(new Player.PlatformID("1001"), true, -1);
+            Spawn<GDMovingPlatform>("Ferry", 0, new Vector3(0, -1, 0), null, 0, go =>
+            {
+                go.AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
+                go.AddComponent<Rigidbody>().isKinematic = true;
+                go.GetComponent<Rigidbody>().velocity = new Vector3(2, 0, 0);
+            });
+            GDObject car = Spawn("RcCar", GDObjectType.Deployable, new Vector3(0, -0.2f, 0), m_player, 0, go => { go.AddComponent<Rigidbody>(); go.AddComponent<SphereCollider>().radius = 0.5f; });
+            car.gameObject.AddComponent<GDLocatorComponent>().SetLocator(Asset<GDLocatorSimpleVehicle>("m_forwardSpeed", 5f));
+
+            RunFrames(5);
+
+            AssertNear(new Vector3(2, 0, 5), car.GetRigidBody().velocity);
+        }
     }
 }
