@@ -291,5 +291,22 @@ namespace Game.Tests
             Assert.Equal(GDActionCustomEvent.ECustomEvent.PickUpPowerup, recorder.Received);
             Assert.Same(lead.Vehicle, recorder.Target);
         }
+
+        [Fact]
+        public void TheObjectiveBaseGlowsWhileItsObjectiveIsInBaseAndFadesWhenItLeaves()
+        {
+            Racer("Lead", 0, m_lead);
+            Play(EGameMode.CaptureTheFlag);
+            Until(S.Intro);
+            GDContraptionObjectiveObject flag = Spawn<GDContraptionObjectiveObject>("Flag", 0, new Vector3(0, 0, -100));
+            MeshRenderer pedestal = new GameObject("Base").AddComponent<MeshRenderer>();
+            pedestal.material = new Material((Shader)null);
+            Set(pedestal.gameObject.AddComponent<Art.GameObjectiveBaseAnimator>(), "m_objectiveBaseRenderer", pedestal, "m_stateOnEmissionColor", Color.red, "m_stateOffEmissionColor", Color.blue, "m_animDuration", 0.5f, "m_objectiveContraption", flag);
+            RunFrames(1);
+            Assert.Equal(Color.red, pedestal.material.GetColor("_EmissionColor"));
+
+            SetField(flag, "m_state", GDContraptionObjectiveObject.EState.eDropped);
+            Assert.InRange(Until(() => pedestal.material.GetColor("_EmissionColor") == Color.blue), 0.45f, 0.55f);
+        }
     }
 }
