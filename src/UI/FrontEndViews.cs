@@ -47,6 +47,20 @@ namespace UI
             keys.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Action(UiInput.EInputType.A, "OnSelect", "lng_select"), Action(UiInput.EInputType.Y, "OnResetAction", "lng_reset"), Action(UiInput.EInputType.B, "OnBack", "lng_back")));
             keys.m_actionSets.Add(new UiActionSet("during_read", Action(UiInput.EInputType.B, "OnKeybindingCancelled", "lng_cancel")));
             menus.AddPage(keys);
+
+            // Tables of six rows: the players of the largest online match.
+            MP_Loading loading = UiViewBuilder.CreatePage<MP_Loading>(parent, "m_rows", 6);
+            menus.AddPage(loading);
+
+            MP_LobbyArena arena = UiViewBuilder.CreatePage<MP_LobbyArena>(parent, "m_rows", 6);
+            arena.m_timeLimitValues.AddRange(new[] { 60, 120, 180, 300 });
+            arena.m_fragLimitValues.AddRange(new[] { 5, 10, 15, 20 });
+            foreach (UiToggle toggle in new[] { arena.m_levelToggle, arena.m_lapCountToggle, arena.m_timeLimitToggle, arena.m_fragLimitToggle })
+            {
+                toggle.m_actionName = "OnSettingChanged";
+            }
+            arena.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Back()));
+            menus.AddPage(arena);
         }
 
         private static UiActionSet.Action Action(UiInput.EInputType input, string handler, string promptKey)

@@ -7,6 +7,16 @@ namespace Engine.UI
     public abstract class MenuPage : UiPage
     {
         /// <summary>
+        /// Whether the voice-chat info of the players is shown over the page.
+        /// </summary>
+        protected bool m_showVoipInfo;
+
+        public bool ShowVoipInfo
+        {
+            get { return m_showVoipInfo; }
+        }
+
+        /// <summary>
         /// Goes back to the page before; the handler that views bind to Back on pages without
         /// their own.
         /// </summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using UnityEngine;
 
 namespace Engine.UI
 {
@@ -31,6 +32,11 @@ namespace Engine.UI
             /// The file's bytes once read.
             /// </summary>
             public byte[] m_data;
+
+            /// <summary>
+            /// The image made from the file once read.
+            /// </summary>
+            public Sprite m_image;
 
             public Item(string path)
             {
@@ -69,6 +75,8 @@ namespace Engine.UI
             if (File.Exists(item.m_path))
             {
                 item.m_data = File.ReadAllBytes(item.m_path);
+                item.m_image = new Sprite();
+                item.m_image.name = Path.GetFileNameWithoutExtension(item.m_path);
                 item.m_state = Item.EState.On;
             }
             else

@@ -11,9 +11,19 @@ namespace Gameplay.Progression
     {
         private static ProgressionSystem s_instance = null;
 
+        private readonly ProgressionConfigurationData m_configurationData = new ProgressionConfigurationData();
+
         public static ProgressionSystem Instance()
         {
             return s_instance;
+        }
+
+        /// <summary>
+        /// The progression settings the server gave; no event until one is given.
+        /// </summary>
+        public ProgressionConfigurationData ConfigurationData
+        {
+            get { return m_configurationData; }
         }
 
         /// <summary>
