@@ -27,6 +27,11 @@ namespace Engine
             SteamPad,
         }
 
+        /// <summary>
+        /// The pad's Start button.
+        /// </summary>
+        private const int c_padStartButton = 7;
+
         private static GameInputModule s_instance = null;
 
         private InputProvider[] m_providers = new InputProvider[0];
@@ -68,6 +73,24 @@ namespace Engine
                 if (!m_providers[i].IsDisconnected())
                 {
                     return m_providers[i];
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The first plugged-in device on which start was pressed this frame (Return on the
+        /// keyboard, the Start button on a pad), or null.
+        /// </summary>
+        public InputProvider CheckForPressStart()
+        {
+            for (int i = 0; i < m_connectedProviders.Length; ++i)
+            {
+                JoypadWin pad = m_connectedProviders[i] as JoypadWin;
+                bool pressed = pad != null ? pad.GetButtonDown(c_padStartButton) : m_connectedProviders[i] is KeyboardWin && Input.GetKeyDown(KeyCode.Return);
+                if (pressed)
+                {
+                    return m_connectedProviders[i];
                 }
             }
             return null;

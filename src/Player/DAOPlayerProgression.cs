@@ -12,6 +12,8 @@ namespace Player
             AddProperty("ProgressionOwnerId", DataAccessPropertyFlags.CloudAuthored, () => OwnerId, value => OwnerId = value);
             AddProperty("Level", DataAccessPropertyFlags.CloudAuthored, () => Level, value => Level = value);
             AddProperty("XP", DataAccessPropertyFlags.CloudAuthored, () => XP, value => XP = value);
+            AddProperty("Boxes", DataAccessPropertyFlags.CloudAuthored, () => Boxes, value => Boxes = value);
+            AddProperty("TutorialComplete", DataAccessPropertyFlags.CloudAuthored, () => TutorialComplete, value => TutorialComplete = value);
         }
 
         /// <summary>
@@ -23,6 +25,16 @@ namespace Player
         /// The player's total XP.
         /// </summary>
         public int XP { get; set; }
+
+        /// <summary>
+        /// The loot boxes the player has still to open.
+        /// </summary>
+        public int Boxes { get; set; }
+
+        /// <summary>
+        /// True once the player has been through the tutorial.
+        /// </summary>
+        public bool TutorialComplete { get; set; }
 
         /// <summary>
         /// The platform id the saved data belongs to.

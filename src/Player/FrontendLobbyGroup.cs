@@ -16,6 +16,33 @@ namespace Player
         }
 
         /// <summary>
+        /// The players in the group; none when the lead is in no group.
+        /// </summary>
+        public int MemberCount
+        {
+            get { return m_group != null ? m_group.GetGroupMembers().Count : 0; }
+        }
+
+        /// <summary>
+        /// The group's platform lobby; 0 when there is none.
+        /// </summary>
+        public ulong LobbyID
+        {
+            get { return m_group != null ? m_group.GetLobbyID() : 0; }
+        }
+
+        /// <summary>
+        /// The lead leaves the group, which is gone for this machine at once.
+        /// </summary>
+        public void LeaveGroup()
+        {
+            if (m_group != null)
+            {
+                m_group.LeaveAndDestroyGroupImmediately(null);
+            }
+        }
+
+        /// <summary>
         /// True when the player leads the front-end group.
         /// </summary>
         public bool IsLobbyLeader(PlatformID platformId)

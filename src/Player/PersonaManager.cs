@@ -123,6 +123,19 @@ namespace Player
         }
 
         /// <summary>
+        /// Drops every local persona, the lead too: the next lead is made afresh.
+        /// </summary>
+        public void Clean()
+        {
+            for (int i = 0; i < m_localPersonas.Count; ++i)
+            {
+                m_localPersonas[i].OnDestroy();
+            }
+            m_localPersonas.Clear();
+            m_leadPersona = null;
+        }
+
+        /// <summary>
         /// Takes every device off the local multiplayer lists of the local personas, as when local
         /// play ends.
         /// </summary>

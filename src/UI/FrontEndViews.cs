@@ -47,6 +47,57 @@ namespace UI
             keys.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Action(UiInput.EInputType.A, "OnSelect", "lng_select"), Action(UiInput.EInputType.Y, "OnResetAction", "lng_reset"), Action(UiInput.EInputType.B, "OnBack", "lng_back")));
             keys.m_actionSets.Add(new UiActionSet("during_read", Action(UiInput.EInputType.B, "OnKeybindingCancelled", "lng_cancel")));
             menus.AddPage(keys);
+
+            // The front-end flow: the title, Home and the play menu, with the spinner overlay.
+            MP_PressStart pressStart = UiViewBuilder.CreatePage<MP_PressStart>(parent);
+            menus.AddPage(pressStart);
+
+            MP_Home home = UiViewBuilder.CreatePage<MP_Home>(parent);
+            home.m_buttonPlay.m_actionName = "OnPlayPressed";
+            home.m_buttonRankings.m_actionName = "OnRankingsPressed";
+            home.m_buttonQuit.m_actionName = "OnQuitPressed";
+            home.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Action(UiInput.EInputType.B, "OnBackPressed", "lng_back")));
+            home.m_actionSets.Add(new UiActionSet("offline", Action(UiInput.EInputType.Y, "OnSignIn", "lng_connect"), Action(UiInput.EInputType.B, "OnBackPressed", "lng_back")));
+            menus.AddPage(home);
+
+            MP_Play play = UiViewBuilder.CreatePage<MP_Play>(parent);
+            play.m_popupTriggerTutorial = new PopupTrigger("lng_popup_tutorial_title", "lng_popup_tutorial_body");
+            play.m_popupTriggerTutorial.m_buttons.Add(new PopupTrigger.Button("lng_ok", UiInput.EInputType.A, string.Empty));
+            // Each tile needs its requirement; the quick and ranked tiles play a random match and
+            // their sub-buttons race, battle and elimination; the other tiles have no sub-buttons.
+            UiButtonEvent[] tiles = { play.m_buttonSpecialEvent, play.m_buttonQuickPlay, play.m_buttonRankedPlay, play.m_buttonSkirmish };
+            UiButtonEvent.ERequirement[] requirements = { UiButtonEvent.ERequirement.Event, UiButtonEvent.ERequirement.Online, UiButtonEvent.ERequirement.Season, UiButtonEvent.ERequirement.None };
+            string[] prefixes = { null, "OnQuick", "OnRanked", null };
+            string[] playlists = { "Race", "Battle", "Elimination" };
+            for (int t = 0; t < tiles.Length; ++t)
+            {
+                tiles[t].m_requirement = requirements[t];
+                UiButton[] subButtons = { tiles[t].m_buttonRace, tiles[t].m_buttonBattle, tiles[t].m_buttonElimination };
+                for (int i = 0; i < subButtons.Length; ++i)
+                {
+                    if (prefixes[t] != null)
+                    {
+                        subButtons[i].m_actionName = prefixes[t] + playlists[i];
+                    }
+                    else
+                    {
+                        subButtons[i].gameObject.SetActive(false);
+                    }
+                }
+                if (prefixes[t] != null)
+                {
+                    tiles[t].m_actionName = prefixes[t] + "Random";
+                }
+            }
+            play.m_buttonSkirmish.m_actionName = "OnSkirmish";
+            play.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Back()));
+            play.m_actionSets.Add(new UiActionSet("offline", Action(UiInput.EInputType.Y, "OnSignIn", "lng_connect"), Back()));
+            menus.AddPage(play);
+
+            OverlaySystem.Instance().AddPage(UiViewBuilder.CreatePage<OP_Spinner>(parent));
+
+            // The front end opens on the title.
+            menus.Forward(MP_PressStart.c_pageId);
         }
 
         private static UiActionSet.Action Action(UiInput.EInputType input, string handler, string promptKey)

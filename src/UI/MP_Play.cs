@@ -355,7 +355,7 @@ namespace UI
 				if (frontendLobby.MemberCount >= 2)
 				{
 					PopupData popupData = PopupSystem.GetError(EPopupSize.Small, EErrorId.LeaveGroupToPressStart);
-					popupData.SetFlags(PopupData.Flags.Exitable | PopupData.Flags.FreezeUi);
+					popupData.SetFlags(PopupData.EFlags.Exitable | PopupData.EFlags.FreezeUi);
 					popupData.SetButton(0, "lng_cancel", UiInput.EInputType.B, PopupSystem.OnSimpleCancel);
 					// Continue leaves the group before starting skirmish. Cancel only closes the
 					// popup.

@@ -170,6 +170,7 @@ namespace Game.Tests
                 new List<Binding> { new Binding("lng_accelerate", 'W'), new Binding("lng_brake", 'S'), new Binding("lng_boost", 162) });
             Persona lead = Lead();
             KeyboardWin old = Keyboard();
+            Open<MP_Settings_Controls>(MP_Settings_Controls.c_pageId);
             MP_Settings_Controls_Keybinds page = Open<MP_Settings_Controls_Keybinds>(MP_Settings_Controls_Keybinds.c_pageId);
             UiListEntry[] rows = page.m_uiListDescription.ListEntries;
             Assert.Equal(new[] { "W", "S", "LeftControl", "" }, rows.Take(4).Select(r => r.m_value.text));

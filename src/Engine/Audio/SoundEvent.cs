@@ -58,5 +58,14 @@ namespace Engine.Audio
         {
             m_isPlaying = false;
         }
+
+        /// <summary>
+        /// Lets go of the sound: it ends, and the event plays nothing from then on.
+        /// </summary>
+        public void Unlink()
+        {
+            Stop(true);
+            m_description = new SoundEventDescription();
+        }
     }
 }

@@ -33,6 +33,14 @@ namespace Engine.Audio
             get { return m_duration; }
         }
 
+        /// <summary>
+        /// True when the description names a sound.
+        /// </summary>
+        public bool IsValid()
+        {
+            return !string.IsNullOrEmpty(m_eventName);
+        }
+
         public override bool Equals(object obj)
         {
             SoundEventDescription other = obj as SoundEventDescription;

@@ -81,6 +81,17 @@ namespace Engine.UI
             }
         }
 
+        /// <summary>
+        /// Closes every open overlay.
+        /// </summary>
+        public void CloseAll()
+        {
+            foreach (int pageId in new List<int>(m_pages.Keys))
+            {
+                Close(pageId);
+            }
+        }
+
         void Update()
         {
             PopupSystem popups = PopupSystem.Instance();

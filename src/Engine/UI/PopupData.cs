@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Engine.UI
 {
     /// <summary>
@@ -12,6 +14,9 @@ namespace Engine.UI
             None = 0,
             /// <summary>B closes the popup even without a B button.</summary>
             Exitable = 1,
+            /// <summary>The pages under the popup take no input while it is up (the menu and
+            /// overlay systems hold their input back for every popup).</summary>
+            FreezeUi = 32,
         }
 
         /// <summary>
@@ -20,28 +25,80 @@ namespace Engine.UI
         public delegate void ContentsDelegate(UiText title, UiText body, bool transitioningOff);
 
         private readonly PopupTrigger m_trigger;
+        private readonly List<PopupTrigger.Button> m_buttons;
+        private readonly List<SimpleCallback> m_callbacks = new List<SimpleCallback>();
 
         /// <summary>
-        /// The trigger's popup, with the trigger's flags.
+        /// The trigger's popup, with the trigger's flags and buttons.
         /// </summary>
         public PopupData(PopupTrigger trigger)
         {
             m_trigger = trigger;
             Flags = trigger.m_flags;
+            m_buttons = new List<PopupTrigger.Button>(trigger.m_buttons);
+            for (int i = 0; i < m_buttons.Count; ++i)
+            {
+                m_callbacks.Add(null);
+            }
         }
 
         /// <summary>
-        /// The trigger's buttons.
+        /// The trigger's buttons, with those set by SetButton.
         /// </summary>
         public int ButtonCount
         {
-            get { return m_trigger.m_buttons.Count; }
+            get { return m_buttons.Count; }
         }
 
         public PopupTrigger.Button GetButton(int index)
         {
-            return m_trigger.m_buttons[index];
+            return m_buttons[index];
         }
+
+        /// <summary>
+        /// The code handler of the button; null for a button that runs a page's handler by name.
+        /// </summary>
+        public SimpleCallback GetCallback(int index)
+        {
+            return m_callbacks[index];
+        }
+
+        /// <summary>
+        /// The button of that index shows the text key, is given by the input and runs the callback.
+        /// </summary>
+        public void SetButton(int index, string textKey, UiInput.EInputType input, SimpleCallback callback)
+        {
+            while (m_buttons.Count <= index)
+            {
+                m_buttons.Add(new PopupTrigger.Button(string.Empty, UiInput.EInputType.A, string.Empty));
+                m_callbacks.Add(null);
+            }
+            m_buttons[index] = new PopupTrigger.Button(textKey, input, string.Empty);
+            m_callbacks[index] = callback;
+        }
+
+        public void SetFlags(EFlags flags)
+        {
+            Flags = flags;
+        }
+
+        /// <summary>
+        /// The flags as their number (33 = Exitable | FreezeUi).
+        /// </summary>
+        public void SetFlags(int flags)
+        {
+            Flags = (EFlags)flags;
+        }
+
+        /// <summary>
+        /// The size of the popup's panel.
+        /// </summary>
+        public EPopupSize Size { get; set; }
+
+        /// <summary>
+        /// The page whose handlers the buttons run by name; null for the menu page on show.
+        /// </summary>
+        public UiPage Page { get; set; }
 
         public PopupTrigger Trigger { get { return m_trigger; } }
 

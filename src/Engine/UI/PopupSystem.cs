@@ -30,10 +30,11 @@ namespace Engine.UI
         }
 
         /// <summary>
-        /// Queues the popup (it opens at once when none is shown).
+        /// Queues the popup for the page (it opens at once when none is shown).
         /// </summary>
-        public static void Trigger(PopupData data)
+        public static void Trigger(PopupData data, UiPage page = null)
         {
+            data.Page = page;
             s_instance.m_queue.Add(data);
             if (s_instance.m_queue.Count == 1)
             {
@@ -41,9 +42,35 @@ namespace Engine.UI
             }
         }
 
-        public static void Trigger(PopupTrigger trigger)
+        public static void Trigger(PopupTrigger trigger, UiPage page = null)
         {
-            Trigger(new PopupData(trigger));
+            Trigger(new PopupData(trigger), page);
+        }
+
+        /// <summary>
+        /// An error popup of that size: its title, and the body text of the error, without buttons.
+        /// </summary>
+        public static PopupData GetError(EPopupSize size, EErrorId errorId)
+        {
+            PopupData data = new PopupData(new PopupTrigger("lng_error_title", "lng_error_" + errorId));
+            data.Size = size;
+            return data;
+        }
+
+        /// <summary>
+        /// The size as its number (10 = Small).
+        /// </summary>
+        public static PopupData GetError(int size, EErrorId errorId)
+        {
+            return GetError((EPopupSize)size, errorId);
+        }
+
+        /// <summary>
+        /// A popup button's handler that only closes the popup shown.
+        /// </summary>
+        public static void OnSimpleCancel()
+        {
+            s_instance.Close(s_instance.OpenPopup);
         }
 
         public PopupTrigger InactivityWarningTrigger { get { return m_inactivityWarningTrigger; } }
@@ -98,7 +125,7 @@ namespace Engine.UI
 
         /// <summary>
         /// The persona's input to the popup shown: the first button whose input was given runs,
-        /// then the popup closes; B closes an exitable popup.
+        /// a code handler, else the page's handler of its name, then the popup closes; B closes an exitable popup.
         /// </summary>
         public void HandleInput(Persona persona)
         {
@@ -112,8 +139,12 @@ namespace Engine.UI
                 PopupTrigger.Button button = popup.GetButton(i);
                 if (UiInput.WasPressed(persona, button.m_input))
                 {
-                    UiPage page = MenuSystem.Instance() != null ? MenuSystem.Instance().ActivePage : null;
-                    if (page != null && !string.IsNullOrEmpty(button.m_actionName))
+                    UiPage page = popup.Page != null ? popup.Page : (MenuSystem.Instance() != null ? MenuSystem.Instance().ActivePage : null);
+                    if (popup.GetCallback(i) != null)
+                    {
+                        popup.GetCallback(i)();
+                    }
+                    else if (page != null && !string.IsNullOrEmpty(button.m_actionName))
                     {
                         page.InvokeAction(button.m_actionName);
                     }
