@@ -1,14 +1,14 @@
 using Engine.Audio;
 
-namespace UI
+namespace Engine.UI
 {
     /// <summary>
-    /// The sounds the menus play themselves.
+    /// The sounds of the menus.
     /// </summary>
     public static class UiAudio
     {
         /// <summary>
-        /// A sound event of the description, for a page to play when it needs.
+        /// A sound event of the menus for the described sound, ready to play.
         /// </summary>
         public static SoundEvent CreateUISoundEvent(SoundEventDescription description)
         {
