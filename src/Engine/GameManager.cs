@@ -63,6 +63,9 @@ namespace Engine
             root.AddComponent<Gameplay.LevelFlowSystem>();
             root.AddComponent<CameraManager>();
             root.AddComponent<GameDesign.GDEventSystem>();
+            // Vehicle selection: the showroom scene and the vehicles shown in it.
+            root.AddComponent<global::UI.FrontendWorldSceneSystem>();
+            root.AddComponent<Gameplay.AvatarVehicleModule>();
             // Front end: progression, popups, then the pages' views handed to the menu system.
             root.AddComponent<Gameplay.Progression.ProgressionSystem>();
             root.AddComponent<UI.PopupSystem>();

@@ -17,6 +17,7 @@ namespace Engine
         private InputProvider m_lastValidInput;
         private int m_mappingId;
         private GameplayGamePad m_gameplayGamePad;
+        private UiGamePad m_uiGamePad;
 
         /// <summary>
         /// The driving controls, read from this collector's current devices.
@@ -30,6 +31,21 @@ namespace Engine
                     m_gameplayGamePad = new GameplayGamePad(this);
                 }
                 return m_gameplayGamePad;
+            }
+        }
+
+        /// <summary>
+        /// The menu buttons, read from this collector's current devices.
+        /// </summary>
+        public UiGamePad UiGamePad
+        {
+            get
+            {
+                if (m_uiGamePad == null)
+                {
+                    m_uiGamePad = new UiGamePad(this);
+                }
+                return m_uiGamePad;
             }
         }
 

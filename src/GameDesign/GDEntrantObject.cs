@@ -27,6 +27,13 @@ namespace GameDesign
         /// </summary>
         public Player.Persona Persona { get; set; }
 
+        private EntrantRecovery m_recovery;
+
+        /// <summary>
+        /// The recovery of the entrant's vehicle after a wreck.
+        /// </summary>
+        public EntrantRecovery Recovery { get { return m_recovery; } }
+
         private readonly Engine.VehicleInputTransformer m_vehicleInput = new Engine.VehicleInputTransformer();
 
         /// <summary>
@@ -69,11 +76,17 @@ namespace GameDesign
         protected override void Awake()
         {
             base.Awake();
+            m_recovery = new EntrantRecovery(this);
             m_playerFlow = GetComponent<GDPlayerFlowComponent>();
             if (m_playerFlow == null)
             {
                 m_playerFlow = gameObject.AddComponent<GDPlayerFlowComponent>();
             }
+        }
+
+        void Update()
+        {
+            m_recovery.Update(UnityEngine.Time.deltaTime);
         }
     }
 }

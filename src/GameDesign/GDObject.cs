@@ -138,6 +138,11 @@ namespace GameDesign
             SetStatus(status, GDStatusChangeType.SetStatic, GDConstants.DefaultRemoteAffectMode, ref context);
         }
 
+        public void SetStatus(GDObjectStatus status, GDStatusChangeType changeType, ref GDContext context)
+        {
+            SetStatus(status, changeType, GDConstants.DefaultRemoteAffectMode, ref context);
+        }
+
         /// <summary>
         /// Changes the status when the affect mode allows it. A destroyed object is removed at the
         /// end of the frame.

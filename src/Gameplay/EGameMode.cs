@@ -20,6 +20,11 @@ namespace Gameplay
         KingOfTheHill,
 
         /// <summary>
+        /// A race against the clock, which counts up.
+        /// </summary>
+        HotPursuitRace,
+
+        /// <summary>
         /// No mode chosen yet.
         /// </summary>
         Invalid = -1,

@@ -9,7 +9,7 @@ namespace Gameplay
     public static class GameMode
     {
         /// <summary>
-        /// Race, the tutorial race and elimination drive laps on tracks; the debug mode (and no
+        /// Race, the tutorial race, the pursuit race and elimination drive laps on tracks; the debug mode (and no
         /// mode) is the debug archetype; every other mode is fought in an arena.
         /// </summary>
         public static EGameArchetype GetGameArchetype(EGameMode gameMode)
@@ -18,6 +18,7 @@ namespace Gameplay
             {
                 case EGameMode.Race:
                 case EGameMode.TutorialRace:
+                case EGameMode.HotPursuitRace:
                 case EGameMode.Elimination:
                     return EGameArchetype.Racing;
                 case EGameMode.Debug:

@@ -15,6 +15,8 @@ namespace Gameplay
         [SerializeField]
         private GameModeRaceProperties m_tutorialRace = new GameModeRaceProperties();
         [SerializeField]
+        private GameModeRaceProperties m_hotPursuitRace = new GameModeRaceProperties();
+        [SerializeField]
         private BattleModeProperties m_battle = new BattleModeProperties();
         [SerializeField]
         private BattleModeProperties m_tutorialBattle = new BattleModeProperties();
@@ -59,6 +61,7 @@ namespace Gameplay
             {
                 case EGameMode.Race: return m_race;
                 case EGameMode.TutorialRace: return m_tutorialRace;
+                case EGameMode.HotPursuitRace: return m_hotPursuitRace;
                 case EGameMode.Battle: return m_battle;
                 case EGameMode.TutorialBattle: return m_tutorialBattle;
                 case EGameMode.TeamDeathmatch: return m_teamDeathmatch;

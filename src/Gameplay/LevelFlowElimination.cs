@@ -170,6 +170,7 @@ namespace Gameplay
         {
             LevelFlowProperties properties = GameAssetSystem.GetAsset<LevelFlowProperties>();
             RegisterState(ELevelFlowState.Init, new LevelFlowStateCommonInit(this));
+            RegisterState(ELevelFlowState.VehicleSelection, new LevelFlowStateCommonVehicleSelection(this));
             RegisterState(ELevelFlowState.Intro, new LevelFlowStateCommonIntro(this, properties.IntroSequence));
             RegisterState(ELevelFlowState.Starting, new LevelFlowStateEliminationStarting(this, properties.CountdownDuration));
             RegisterState(ELevelFlowState.Playing, new LevelFlowStateEliminationPlaying(this));

@@ -1,8 +1,8 @@
 namespace Gameplay
 {
     /// <summary>
-    /// The level is setting up: the host starts the intro once the local lead's entrant is in the
-    /// level.
+    /// The level is setting up: the host starts the vehicle selection once the local lead's
+    /// entrant is in the level.
     /// </summary>
     public class LevelFlowStateCommonInit : LevelFlowState
     {
@@ -14,7 +14,7 @@ namespace Gameplay
         {
             if (IsHost && EntrantSystem.Instance().LocalLeadEntrant != null)
             {
-                m_levelFlow.RequestStateChange(ELevelFlowState.Intro);
+                m_levelFlow.RequestStateChange(ELevelFlowState.VehicleSelection);
             }
         }
     }

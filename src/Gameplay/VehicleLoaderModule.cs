@@ -59,6 +59,15 @@ namespace Gameplay
             return false;
         }
 
+        /// <summary>
+        /// The index of the vehicle; false (and -1) when it is not one of the loader's.
+        /// </summary>
+        public bool GetVehicleIndex(VehicleProperties vehicle, out int index)
+        {
+            index = vehicle != null ? Vehicles.IndexOf(vehicle) : -1;
+            return index >= 0;
+        }
+
         private static List<VehicleProperties> Vehicles
         {
             get { return GameAssetSystem.GetAsset<VehicleLoaderProperties>().Vehicles; }

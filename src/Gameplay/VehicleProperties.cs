@@ -11,6 +11,9 @@ namespace Gameplay
         [SerializeField, Tooltip("The name the vehicle is chosen by")]
         private string m_vehicleName;
 
+        [SerializeField, Tooltip("The localisation key of the vehicle's name as shown")]
+        private string m_localisationTag;
+
         [SerializeField, Tooltip("Whether the vehicle is part of the released game")]
         private bool m_availableInMaster = true;
 
@@ -21,6 +24,7 @@ namespace Gameplay
         private bool m_availableInSkirmishAuto = true;
 
         public string VehicleName { get { return m_vehicleName; } }
+        public string LocalisationTag { get { return m_localisationTag; } }
         public bool AvailableInMaster { get { return m_availableInMaster; } }
         public bool AvailableInDLC { get { return m_availableInDLC; } }
         public bool AvailableInSkirmishAuto { get { return m_availableInSkirmishAuto; } }

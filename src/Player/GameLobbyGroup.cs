@@ -157,6 +157,14 @@ namespace Player
         }
 
         /// <summary>
+        /// The member in that lobby slot, or null when the slot is empty.
+        /// </summary>
+        public Persona GetMemberByLobbyIndex(int lobbyIndex)
+        {
+            return m_members.Find(member => member.LobbyIndex == lobbyIndex);
+        }
+
+        /// <summary>
         /// A proxy spawned on this machine: the local player's own proxy binds to the local persona
         /// of its platform id; any other makes a new remote persona, which joins the lobby. The
         /// proxy's creation data decide the persona's ids and whether it becomes an NPC.

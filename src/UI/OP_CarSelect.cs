@@ -9,6 +9,7 @@ using Gameplay;
 using Gameplay.Progression;
 using Player;
 using UnityEngine;
+using DataAccessSystem = Engine.DataAccessSystem;
 
 namespace UI
 {

@@ -16,7 +16,14 @@ namespace UI
         [SerializeField]
         private SoundEventDescription[] m_events = new SoundEventDescription[0];
 
+        /// <summary>
+        /// The names of the global sound parameters the menus set.
+        /// </summary>
+        [SerializeField]
+        private string[] m_parameters = new string[0];
+
         private readonly Dictionary<int, SoundEvent> m_soundEvents = new Dictionary<int, SoundEvent>();
+        private readonly Dictionary<string, SoundParameter> m_soundParameters = new Dictionary<string, SoundParameter>();
 
         /// <summary>
         /// The event whose name hashes (HashUtils.HashString) to the value, or null when none does.
@@ -36,6 +43,21 @@ namespace UI
                 }
             }
             return soundEvent;
+        }
+
+        /// <summary>
+        /// The global parameter of that name (one for the name, made the first time), or null when
+        /// the cache names no such parameter.
+        /// </summary>
+        public SoundParameter GetSoundParameter(string name)
+        {
+            SoundParameter parameter;
+            if (!m_soundParameters.TryGetValue(name, out parameter) && System.Array.IndexOf(m_parameters, name) >= 0)
+            {
+                parameter = new SoundParameter();
+                m_soundParameters[name] = parameter;
+            }
+            return parameter;
         }
     }
 }

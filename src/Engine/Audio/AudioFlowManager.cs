@@ -6,6 +6,7 @@ namespace Engine.Audio
     public class AudioFlowManager
     {
         private int m_resultsEventCount;
+        private readonly System.Collections.Generic.List<FlowType> m_activeFlows = new System.Collections.Generic.List<FlowType>();
 
         /// <summary>
         /// How many times the results music has been started.
@@ -18,6 +19,27 @@ namespace Engine.Audio
         public void OnEventResults()
         {
             ++m_resultsEventCount;
+        }
+
+        /// <summary>
+        /// The flow's music starts (a flow already going goes on).
+        /// </summary>
+        public void StartFlow(FlowType flow)
+        {
+            if (!m_activeFlows.Contains(flow))
+            {
+                m_activeFlows.Add(flow);
+            }
+        }
+
+        public void StopFlow(FlowType flow)
+        {
+            m_activeFlows.Remove(flow);
+        }
+
+        public bool IsFlowActive(FlowType flow)
+        {
+            return m_activeFlows.Contains(flow);
         }
     }
 }

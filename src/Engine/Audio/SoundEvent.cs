@@ -25,9 +25,13 @@ namespace Engine.Audio
             m_description = description;
         }
 
+        /// <summary>
+        /// The sound the event plays; a new one takes effect at the next Play.
+        /// </summary>
         public SoundEventDescription Description
         {
             get { return m_description; }
+            set { m_description = value; }
         }
         public bool IsALoop
         {
@@ -57,6 +61,15 @@ namespace Engine.Audio
         public void Stop(bool immediate)
         {
             m_isPlaying = false;
+        }
+
+        /// <summary>
+        /// Lets the event go: it stops at once and names no sound any more.
+        /// </summary>
+        public void Unlink()
+        {
+            Stop(true);
+            m_description = new SoundEventDescription();
         }
     }
 }

@@ -20,6 +20,17 @@ namespace Engine.Audio
         [SerializeField]
         private float m_duration;
 
+        public SoundEventDescription()
+        {
+        }
+
+        public SoundEventDescription(string eventName, bool isALoop, float duration)
+        {
+            m_eventName = eventName;
+            m_isALoop = isALoop;
+            m_duration = duration;
+        }
+
         public string EventName
         {
             get { return m_eventName; }

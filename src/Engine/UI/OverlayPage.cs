@@ -6,5 +6,10 @@ namespace Engine.UI
     /// </summary>
     public abstract class OverlayPage : UiPage
     {
+        /// <summary>
+        /// While an open overlay has the focus, only the overlays with the focus take the players'
+        /// input.
+        /// </summary>
+        public bool Focus { get; set; }
     }
 }

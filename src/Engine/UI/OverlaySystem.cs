@@ -8,8 +8,9 @@ namespace Engine.UI
     /// <summary>
     /// The game module of the overlay pages. The button prompts they show depend on the device the
     /// player last used; marking them dirty has them redrawn once, at the end of the frame. Each
-    /// frame the open overlays take the local players' input (unless a popup is up) and are
-    /// updated; an overlay closed is deactivated at the next update.
+    /// frame the open overlays take the local players' input (unless a popup is up; only those
+    /// with the focus while one has it) and are updated; an overlay closed is deactivated at the
+    /// next update.
     /// </summary>
     public class OverlaySystem : MonoBehaviour
     {
@@ -86,6 +87,7 @@ namespace Engine.UI
             PopupSystem popups = PopupSystem.Instance();
             PersonaManager personas = PersonaManager.Instance();
             List<UiPage> pages = new List<UiPage>(m_pages.Values);
+            bool focused = pages.Exists(p => p.State == UiPage.EState.eState_On && HasFocus(p));
             for (int i = 0; i < pages.Count; ++i)
             {
                 UiPage page = pages[i];
@@ -97,13 +99,19 @@ namespace Engine.UI
                     }
                     continue;
                 }
-                int count = personas != null && (popups == null || !popups.IsPopupOpenOrQueued()) ? personas.LocalPersonaCount : 0;
+                int count = personas != null && (popups == null || !popups.IsPopupOpenOrQueued()) && (!focused || HasFocus(page)) ? personas.LocalPersonaCount : 0;
                 for (int p = 0; p < count; ++p)
                 {
                     page.GameHandleInput(personas.GetPersonaByIndex(p));
                 }
                 page.GameUpdate(new UiTimeDelta(Time.deltaTime));
             }
+        }
+
+        private static bool HasFocus(UiPage page)
+        {
+            OverlayPage overlay = page as OverlayPage;
+            return overlay != null && overlay.Focus;
         }
 
         public void SetPromptDirty()

@@ -1,3 +1,4 @@
+using Engine.Audio;
 using Player;
 using UnityEngine;
 
@@ -19,12 +20,31 @@ namespace Engine.UI
         /// </summary>
         public string m_actionName = string.Empty;
 
+        /// <summary>
+        /// The sound of a press.
+        /// </summary>
+        public SoundEventDescription m_pressAudio = new SoundEventDescription();
+
+        private SoundEvent m_pressSoundEvent;
+
         public void SetNotification(bool show)
         {
             if (m_notification != null && m_notification.activeSelf != show)
             {
                 m_notification.SetActive(show);
             }
+        }
+
+        /// <summary>
+        /// Plays the press sound (made the first time).
+        /// </summary>
+        public void TriggerPressAudio()
+        {
+            if (m_pressSoundEvent == null)
+            {
+                m_pressSoundEvent = UiAudio.CreateUISoundEvent(m_pressAudio);
+            }
+            m_pressSoundEvent.Play();
         }
 
         public override bool _HandleInput(Persona persona)

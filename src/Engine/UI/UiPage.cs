@@ -72,6 +72,14 @@ namespace Engine.UI
         }
 
         /// <summary>
+        /// The camera the page is seen with: the game's, unless the page shows a scene of its own.
+        /// </summary>
+        public virtual CameraID GetCameraId()
+        {
+            return CameraID.GameCamera0;
+        }
+
+        /// <summary>
         /// Called by the page's system before a move opens or closes it.
         /// </summary>
         public void SetTransitionDirection(bool forward)
@@ -163,16 +171,11 @@ namespace Engine.UI
             }
         }
 
-        public bool SetSelected(UiSelectable item, bool force = true)
-        {
-            return SetSelected(0, item, force);
-        }
-
         /// <summary>
-        /// Moves the selection of the player (id) to the item, one of the page's widgets or null.
-        /// Without force a greyed-out item is refused. True when the selection changed.
+        /// Moves the page's selection to the item, one of the page's widgets or null. Without
+        /// force a greyed-out item is refused. True when the selection changed.
         /// </summary>
-        public virtual bool SetSelected(int id, UiSelectable item, bool force = true)
+        public bool SetSelected(UiSelectable item, bool force = true)
         {
             if (item != null && (item.GetOwnerPage() != this || (!force && !item.interactable)))
             {
@@ -193,6 +196,15 @@ namespace Engine.UI
                 item.OnSelect(force);
             }
             return true;
+        }
+
+        /// <summary>
+        /// Moves the selection of the player (id) to the item; pages with one cursor per player
+        /// keep their own, the others have the one selection of the page.
+        /// </summary>
+        public virtual bool SetSelected(int id, UiSelectable item, bool force = true)
+        {
+            return SetSelected(item, force);
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Engine.UI
         /// Shows the translated text. With keepRawText the raw text (the key) is kept, so the text
         /// can be translated again from it; otherwise the translation becomes the raw text too.
         /// </summary>
-        public void SetTranslation(string translation, bool keepRawText)
+        public void SetTranslation(string translation, bool keepRawText = false)
         {
             m_text = translation;
             if (!keepRawText)
