@@ -96,7 +96,7 @@ namespace Game.Tests
             Assert.False(PopupSystem.Instance().IsPopupOpenOrQueued());
             Assert.True(Server.IsUninitailsed() && !Server.IsBusy());
             Assert.Equal(MusicType.Boot, AudioSystem.Instance().m_musicManager.CurrentMusic);
-            Assert.Equal(FlowType.PressStartScreen, AudioSystem.Instance().m_flowManager.CurrentFlow);
+            Assert.True(AudioSystem.Instance().m_flowManager.IsFlowActive(FlowType.PressStartScreen));
 
             LaunchThroughSteam();
             Press(KeyCode.Return);
@@ -112,7 +112,7 @@ namespace Game.Tests
             Assert.False(title.m_objectPressStart.activeSelf);
             Assert.False(OverlaySystem.Instance().IsPageOpen(OP_Spinner.c_pageId));
             Assert.Equal(MusicType.FrontEnd, AudioSystem.Instance().m_musicManager.CurrentMusic);
-            Assert.Equal(FlowType.FrontEnd, AudioSystem.Instance().m_flowManager.CurrentFlow);
+            Assert.True(AudioSystem.Instance().m_flowManager.IsFlowActive(FlowType.FrontEnd));
         }
 
         [Fact]

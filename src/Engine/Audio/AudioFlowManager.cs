@@ -6,7 +6,7 @@ namespace Engine.Audio
     public class AudioFlowManager
     {
         private int m_resultsEventCount;
-        private FlowType m_currentFlow;
+        private readonly System.Collections.Generic.List<FlowType> m_activeFlows = new System.Collections.Generic.List<FlowType>();
 
         /// <summary>
         /// How many times the results music has been started.
@@ -14,21 +14,32 @@ namespace Engine.Audio
         public int ResultsEventCount { get { return m_resultsEventCount; } }
 
         /// <summary>
-        /// The flow of the part of the game shown, as last started.
-        /// </summary>
-        public FlowType CurrentFlow { get { return m_currentFlow; } }
-
-        public void StartFlow(FlowType flow)
-        {
-            m_currentFlow = flow;
-        }
-
-        /// <summary>
         /// The local player's result is in: the results music starts.
         /// </summary>
         public void OnEventResults()
         {
             ++m_resultsEventCount;
+        }
+
+        /// <summary>
+        /// The flow's music starts (a flow already going goes on).
+        /// </summary>
+        public void StartFlow(FlowType flow)
+        {
+            if (!m_activeFlows.Contains(flow))
+            {
+                m_activeFlows.Add(flow);
+            }
+        }
+
+        public void StopFlow(FlowType flow)
+        {
+            m_activeFlows.Remove(flow);
+        }
+
+        public bool IsFlowActive(FlowType flow)
+        {
+            return m_activeFlows.Contains(flow);
         }
     }
 }

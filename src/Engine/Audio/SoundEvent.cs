@@ -25,9 +25,13 @@ namespace Engine.Audio
             m_description = description;
         }
 
+        /// <summary>
+        /// The sound the event plays; a new one takes effect at the next Play.
+        /// </summary>
         public SoundEventDescription Description
         {
             get { return m_description; }
+            set { m_description = value; }
         }
         public bool IsALoop
         {

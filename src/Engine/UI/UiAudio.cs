@@ -3,16 +3,16 @@ using Engine.Audio;
 namespace Engine.UI
 {
     /// <summary>
-    /// The sounds of the menus.
+    /// The sounds of the menus: played flat, not placed in the world.
     /// </summary>
     public static class UiAudio
     {
         /// <summary>
-        /// A sound event of the menus for the described sound, ready to play.
+        /// A new event of the described sound, ready to play.
         /// </summary>
         public static SoundEvent CreateUISoundEvent(SoundEventDescription description)
         {
-            return new SoundEvent(description);
+            return new SoundEvent(description != null ? description : new SoundEventDescription());
         }
     }
 }
