@@ -241,6 +241,10 @@ namespace Game.Tests
             Play(ELobbyType.Local);
             RunFrames(1);
             Assert.True(Page.m_vehicleButtons[0].m_playerCursors[0].activeSelf && Page.m_vehicleButtons[2].m_playerCursors[1].activeSelf);
+            Press(KeyCode.DownArrow);
+            RunFrames(1);
+            Assert.True(Page.m_vehicleButtons[1].m_playerCursors[0].activeSelf);
+            Press(KeyCode.UpArrow);
 
             Press(KeyCode.Return);
             Assert.Equal(new object[] { 0, -1, "local" }, new object[] { Lobby.VehicleLockedIndex, second.GetDAO<DAOLobby>().VehicleLockedIndex, Page.CurrentActions.m_name });

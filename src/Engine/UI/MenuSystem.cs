@@ -7,8 +7,9 @@ namespace Engine.UI
     /// <summary>
     /// The game module of the menu pages: the active page and the history of the pages passed
     /// through to reach it, by page id. A move closes the page left (it is deactivated at the next
-    /// update) and opens the page reached. Each frame the local players' input goes to the popup
-    /// on show, else to the active page, which is then updated.
+    /// update) and opens the page reached. Each frame the lead player's input goes to the popup on
+    /// show, else to the active page (a page may read the other players itself), which is then
+    /// updated.
     /// </summary>
     public class MenuSystem : MonoBehaviour
     {
@@ -112,11 +113,9 @@ namespace Engine.UI
                 return;
             }
             PopupSystem popups = PopupSystem.Instance();
-            PersonaManager personas = PersonaManager.Instance();
-            int count = personas != null ? personas.LocalPersonaCount : 0;
-            for (int i = 0; i < count && ActivePage == page; ++i)
+            Persona persona = PersonaManager.Instance() != null ? PersonaManager.Instance().LocalLeadPersona : null;
+            if (persona != null)
             {
-                Persona persona = personas.GetPersonaByIndex(i);
                 if (popups != null && popups.IsPopupOpenOrQueued())
                 {
                     popups.HandleInput(persona);

@@ -8,7 +8,7 @@ namespace Engine.UI
     /// <summary>
     /// The game module of the overlay pages. The button prompts they show depend on the device the
     /// player last used; marking them dirty has them redrawn once, at the end of the frame. Each
-    /// frame the open overlays take the local players' input (unless a popup is up; only those
+    /// frame the open overlays take the lead player's input (unless a popup is up; only those
     /// with the focus while one has it) and are updated; an overlay closed is deactivated at the
     /// next update.
     /// </summary>
@@ -110,10 +110,9 @@ namespace Engine.UI
                     }
                     continue;
                 }
-                int count = personas != null && (popups == null || !popups.IsPopupOpenOrQueued()) && (!focused || HasFocus(page)) ? personas.LocalPersonaCount : 0;
-                for (int p = 0; p < count; ++p)
+                if (personas != null && personas.LocalLeadPersona != null && (popups == null || !popups.IsPopupOpenOrQueued()) && (!focused || HasFocus(page)))
                 {
-                    page.GameHandleInput(personas.GetPersonaByIndex(p));
+                    page.GameHandleInput(personas.LocalLeadPersona);
                 }
                 page.GameUpdate(new UiTimeDelta(Time.deltaTime));
             }
