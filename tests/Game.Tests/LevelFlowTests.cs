@@ -49,18 +49,6 @@ namespace Game.Tests
             entrant.Vehicle.SetStatus(GDObjectStatus.Inactive, ref context);
         }
 
-        // Runs frames until done; gives the seconds it took.
-        private static float Until(Func<bool> done)
-        {
-            float start = Time.time;
-            for (int i = 0; i < 1000 && !done(); i++)
-            {
-                RunFrames(1);
-            }
-            Assert.True(done());
-            return Time.time - start;
-        }
-
         private static float Until(S state)
         {
             return Until(() => Flow != null && Flow.CurrentState == state);

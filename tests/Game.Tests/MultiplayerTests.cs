@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using Engine;
 using Multiplayer;
 using Multiplayer.ControlSignals;
@@ -232,7 +231,7 @@ namespace Game.Tests
             other.broadcastPort = port;
             other.broadcastData = "Arena 2/6";
             Assert.True(other.Initialize() && other.StartAsServer());
-            RunUntil(() => browser.GetAvailableGames().Count == 1);
+            Pump(() => browser.GetAvailableGames().Count == 1);
             IAvailableGame game = browser.GetAvailableGames()[0];
             Assert.Equal(new[] { "127.0.0.1", "Arena 2/6" }, new[] { game.Host, game.Description });
             other.StopBroadcast();
@@ -243,19 +242,9 @@ namespace Game.Tests
 
             Assert.True(other.Initialize() && other.StartAsClient());
             Assert.True(browser.StartAdvertisingGame(null, "Mine", "Battle"));
-            RunUntil(() => other.broadcastsReceived.Count == 1);
+            Pump(() => other.broadcastsReceived.Count == 1);
             Assert.Equal("Mine", Encoding.Unicode.GetString(other.broadcastsReceived["127.0.0.1"].broadcastData));
             browser.StopAdvertisingGame();
-        }
-
-        private static void RunUntil(Func<bool> done)
-        {
-            for (int i = 0; i < 500 && !done(); i++)
-            {
-                RunFrames(1);
-                Thread.Sleep(2);
-            }
-            Assert.True(done());
         }
 
         [Fact]

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using Engine;
 using OnlineServer;
@@ -36,20 +34,6 @@ namespace Game.Tests
             m_server = fixture.Server;
             ServiceURLs.Port = m_server.Port;
             GameManager.LoadRootScene(true);
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds, 10 s at most.
-        /// </summary>
-        private static void Pump(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.Elapsed.TotalSeconds < 10)
-            {
-                RunFrames(1);
-                Thread.Sleep(1);
-            }
-            Assert.True(done(), "no answer within 10 s");
         }
 
         private static void LaunchThroughSteam()

@@ -65,17 +65,6 @@ namespace Game.Tests
             return car;
         }
 
-        private static float Until(Func<bool> done)
-        {
-            float start = Time.time;
-            for (int i = 0; i < 1000 && !done(); i++)
-            {
-                RunFrames(1);
-            }
-            Assert.True(done());
-            return Time.time - start;
-        }
-
         private static float Until(S state)
         {
             return Until(() => Flow != null && Flow.CurrentState == state);

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -31,17 +30,6 @@ namespace Game.Tests
 
         private static MenuSystem Menus { get { return MenuSystem.Instance(); } }
         private static UiServer Server { get { return UiServer.Instance(); } }
-
-        private static void Pump(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.Elapsed.TotalSeconds < 10)
-            {
-                RunFrames(1);
-                Thread.Sleep(1);
-            }
-            Assert.True(done(), "no answer within 10 s");
-        }
 
         private static void Press(params KeyCode[] keys)
         {
