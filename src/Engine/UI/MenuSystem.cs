@@ -11,14 +11,13 @@ namespace Engine.UI
     /// show, else to the active page (a page may read the other players itself), which is then
     /// updated.
     /// </summary>
-    public class MenuSystem : MonoBehaviour
+    public class MenuSystem : UiPageSystem
     {
         private const int c_noPage = 0;
 
         private static MenuSystem s_instance = null;
 
         private readonly List<int> m_history = new List<int>();
-        private readonly Dictionary<int, UiPage> m_pages = new Dictionary<int, UiPage>();
         private readonly List<UiPage> m_leaving = new List<UiPage>();
         private int m_activePage = c_noPage;
 
@@ -33,22 +32,6 @@ namespace Engine.UI
         public UiPage ActivePage
         {
             get { return GetPageById(m_activePage); }
-        }
-
-        /// <summary>
-        /// Takes the page (hidden until opened) and initialises it.
-        /// </summary>
-        public void AddPage(UiPage page)
-        {
-            m_pages[page.GetPageId()] = page;
-            page.gameObject.SetActive(false);
-            page.Initialise();
-        }
-
-        public UiPage GetPageById(int pageId)
-        {
-            UiPage page;
-            return m_pages.TryGetValue(pageId, out page) ? page : null;
         }
 
         /// <summary>

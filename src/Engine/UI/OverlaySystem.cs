@@ -12,12 +12,11 @@ namespace Engine.UI
     /// with the focus while one has it) and are updated; an overlay closed is deactivated at the
     /// next update.
     /// </summary>
-    public class OverlaySystem : MonoBehaviour
+    public class OverlaySystem : UiPageSystem
     {
         private static OverlaySystem s_instance = null;
 
         private bool m_promptDirty;
-        private readonly Dictionary<int, UiPage> m_pages = new Dictionary<int, UiPage>();
 
         /// <summary>
         /// Raised when the prompts are redrawn; the pages showing prompts listen to it.
@@ -27,22 +26,6 @@ namespace Engine.UI
         public static OverlaySystem Instance()
         {
             return s_instance;
-        }
-
-        /// <summary>
-        /// Takes the overlay (hidden until opened) and initialises it.
-        /// </summary>
-        public void AddPage(UiPage page)
-        {
-            m_pages[page.GetPageId()] = page;
-            page.gameObject.SetActive(false);
-            page.Initialise();
-        }
-
-        public UiPage GetPageById(int pageId)
-        {
-            UiPage page;
-            return m_pages.TryGetValue(pageId, out page) ? page : null;
         }
 
         public bool IsPageOpen(int pageId)
