@@ -8,8 +8,8 @@ namespace Engine
     /// <summary>
     /// Holds the game assets, one per type marked with <see cref="GameAssetAttribute"/>. An asset is
     /// loaded the first time it is asked for: the saved asset of its friendly name or type name, else
-    /// an instance holding the defaults. Those marked to load at startup are loaded when the root
-    /// starts.
+    /// an instance holding the defaults, with the fields of its shipped file (<see cref="GameAssetFile"/>)
+    /// when it has one. Those marked to load at startup are loaded when the root starts.
     /// </summary>
     public static class GameAssetSystem
     {
@@ -76,6 +76,7 @@ namespace Engine
             {
                 loaded = ScriptableObject.CreateInstance<T>();
                 loaded.name = name;
+                GameAssetFile.Read(loaded);
             }
             s_assets[typeof(T)] = loaded;
             return loaded;

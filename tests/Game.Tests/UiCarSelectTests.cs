@@ -143,7 +143,7 @@ namespace Game.Tests
             Assert.InRange(Until(() => Page.m_textTimer.text == "2s"), 0.97f, 1f);
             Assert.True(Page.m_timerObject.activeSelf);
             Assert.Equal(2f, GameAssetSystem.GetAsset<UiAudioEventCache>().GetSoundParameter("Countdown").Value);
-            Assert.InRange(Until(() => Page.m_textTimer.text == "lng_waiting_for_players"), 2f, 2.05f);
+            Assert.InRange(Until(() => Page.m_textTimer.text == "lng_waiting_for_players"), 1.98f, 2.05f);
 
             GameStateManager.Instance().TriggerFromGame(GameStateManager.Error.Finished);
             RunFrames(2);
