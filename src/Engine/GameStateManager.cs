@@ -4,9 +4,9 @@ namespace Engine
 {
     /// <summary>
     /// The game module that runs the game's states: the front end, then the level when a game
-    /// starts, and back. It keeps the match setup (the level loading context) for the session: a
-    /// launcher fills it and asks for the game; a level left with the next one to load goes
-    /// straight on to it.
+    /// starts, and back, with the loading page shown on the way. It keeps the match setup (the
+    /// level loading context) for the session: a launcher fills it and asks for the game; a level
+    /// left with the next one to load goes straight on to it.
     /// </summary>
     public class GameStateManager : MonoBehaviour
     {
@@ -64,13 +64,23 @@ namespace Engine
         }
 
         /// <summary>
+        /// Raised with the reason once a level has been left for the front end.
+        /// </summary>
+        public event System.Action<Error> OnLevelLeft;
+
+        /// <summary>
         /// Leaves the level for the front end.
         /// </summary>
         public void TriggerFromGame(Error reason)
         {
             LastExitReason = reason;
             m_levelLoadingContext.LoadingToLevel = false;
+            bool inLevel = m_currentState == m_levelState;
             ChangeState(m_frontendState);
+            if (inLevel && OnLevelLeft != null)
+            {
+                OnLevelLeft(reason);
+            }
         }
 
         void Awake()
@@ -114,6 +124,7 @@ namespace Engine
             }
             m_currentState.Deactivate();
             m_currentState = state;
+            UI.MenuSystem.Instance().Forward(global::UI.MP_Loading.c_pageId);
             m_currentState.Activate();
         }
     }

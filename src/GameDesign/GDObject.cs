@@ -86,6 +86,16 @@ namespace GameDesign
             return m_cachedRotation * direction;
         }
 
+        /// <summary>
+        /// Gives an object made in code, before it wakes, what its prefab would: its kind, and
+        /// whether this machine controls it.
+        /// </summary>
+        public void Configure(GDObjectType objectType, bool isLocallyControlled)
+        {
+            m_objectType = objectType;
+            m_isLocallyControlled = isLocallyControlled;
+        }
+
         public GDObjectType GetObjectType()
         {
             return m_objectType;

@@ -16,9 +16,9 @@ namespace GameDesign
         private VehicleAILogic m_aiLogic;
 
         /// <summary>
-        /// Whether the AI drives the vehicle (an NPC's), rather than a player.
+        /// Whether the AI drives the vehicle (an NPC's), rather than a player; set before it wakes.
         /// </summary>
-        public bool IsAIControlled { get { return m_isAIControlled; } }
+        public bool IsAIControlled { get { return m_isAIControlled; } set { m_isAIControlled = value; } }
 
         /// <summary>
         /// The driving logic; null for a vehicle the AI does not drive.

@@ -1,14 +1,24 @@
 using System.Collections.Generic;
 using GameDesign;
+using Player;
 using UnityEngine;
 
 namespace Gameplay
 {
     /// <summary>
     /// The game module that knows the entrants of the level: the game-design entrant objects alive.
+    /// It brings them into the level, one per member of the game lobby, and their vehicles once
+    /// the vehicles are chosen; they go with the level's scene.
     /// </summary>
     public class EntrantSystem : MonoBehaviour
     {
+        /// <summary>
+        /// Metres between the spawn points of a team's row, and between the rows of the two teams,
+        /// which face each other.
+        /// </summary>
+        public const float c_spawnSpacing = 5f;
+        public const float c_teamRowDistance = 40f;
+
         private static EntrantSystem s_instance = null;
 
         public static EntrantSystem Instance()
@@ -87,6 +97,73 @@ namespace Gameplay
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// One entrant per member of the game lobby, at the member's spawn point: it stands for the
+        /// member, in the member's team when the match is played in teams; this machine controls
+        /// those of its own players and AI.
+        /// </summary>
+        public void BringInEntrants()
+        {
+            bool teams = LevelLoadingContext.Instance().TeamsEnabled;
+            GameLobbyGroup lobby = PersonaManager.Instance().GameLobby;
+            for (int i = 0; i < lobby.MemberCount; ++i)
+            {
+                Persona member = lobby.GetMemberByArrayIndex(i);
+                DAOLobby daoLobby = member.GetDAO<DAOLobby>();
+                GameObject go = new GameObject("Entrant" + daoLobby.LobbyIndex);
+                go.SetActive(false);
+                go.transform.position = GetSpawnPosition(daoLobby);
+                go.transform.rotation = GetSpawnRotation(daoLobby);
+                GDEntrantObject entrant = go.AddComponent<GDEntrantObject>();
+                entrant.Configure(0, member.IsLocal);
+                entrant.Persona = member;
+                entrant.Team = teams ? new Team(daoLobby.TeamChoice) : null;
+                go.SetActive(true);
+            }
+        }
+
+        /// <summary>
+        /// Each entrant without a vehicle gets the vehicle its member chose, at its spawn point: a
+        /// blank placeholder of the vehicle's name (no vehicle art or driving model is part of
+        /// the game's code), with its body and collider, driven by the AI for an AI member.
+        /// </summary>
+        public void BringInVehicles()
+        {
+            for (int i = 0, count = GetEntrantCount(); i < count; ++i)
+            {
+                GDEntrantObject entrant = GetEntrant(i);
+                if (entrant.Vehicle != null || entrant.Persona == null)
+                {
+                    continue;
+                }
+                DAOLobby daoLobby = entrant.Persona.GetDAO<DAOLobby>();
+                VehicleProperties properties = VehicleLoaderModule.Instance().GetVehicleProperties(daoLobby.VehicleIndex);
+                GameObject go = new GameObject(properties.name);
+                go.SetActive(false);
+                go.transform.position = GetSpawnPosition(daoLobby);
+                go.transform.rotation = GetSpawnRotation(daoLobby);
+                go.AddComponent<Rigidbody>();
+                go.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 4f);
+                go.AddComponent<GDVehicleAIComponent>().IsAIControlled = entrant.Persona.IsNPC;
+                go.AddComponent<GDVehicleObject>().Configure(GDObjectType.Vehicle, entrant.IsLocallyControlled);
+                go.SetActive(true);
+                go.GetComponent<GDVehicleObject>().SetOwner(entrant);
+            }
+        }
+
+        /// <summary>
+        /// The member's spawn point: its spawn index along its team's row.
+        /// </summary>
+        public static Vector3 GetSpawnPosition(DAOLobby daoLobby)
+        {
+            return new Vector3(daoLobby.SpawnIndex * c_spawnSpacing, 0f, (int)daoLobby.TeamChoice * c_teamRowDistance);
+        }
+
+        private static Quaternion GetSpawnRotation(DAOLobby daoLobby)
+        {
+            return Quaternion.Euler(0f, (int)daoLobby.TeamChoice * 180f, 0f);
         }
 
         private static bool IsAIDriven(GDEntrantObject entrant)

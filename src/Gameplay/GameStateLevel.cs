@@ -1,15 +1,18 @@
 using System;
 using System.Collections.Generic;
 using Engine;
+using UnityEngine.SceneManagement;
 
 namespace Gameplay
 {
     /// <summary>
-    /// The game state of a level being played. Activating it starts the level: OnAfterStartedActivating
-    /// is raised at once, the level flow of the match's mode is made and the game subsystems
-    /// (the inactivity checker) are initialised; the level is fully active from the state's next
-    /// update, which starts the flow. Each update runs the subsystems. It can be paused; leaving
-    /// the level unpauses it and ends its flow and subsystems.
+    /// The game state of a level being played. Activating it starts the level: the scene of the
+    /// match's level is loaded beside the root and made active, OnAfterStartedActivating is raised,
+    /// the entrants are brought in, the level flow of the match's mode is made and the game
+    /// subsystems (the inactivity checker) are initialised; the level is fully active from the
+    /// state's next update, which closes the loading page and starts the flow. Each update runs
+    /// the subsystems. It can be paused; leaving the level unpauses it, ends its flow and
+    /// subsystems and unloads its scene with what it holds.
     /// </summary>
     public class GameStateLevel : GameState
     {
@@ -18,6 +21,7 @@ namespace Gameplay
         private bool m_activating;
         private bool m_fullyActive;
         private bool m_paused;
+        private string m_levelName;
         private readonly List<GameSubsystem> m_subsystems = new List<GameSubsystem>();
 
         /// <summary>
@@ -74,11 +78,15 @@ namespace Gameplay
         {
             m_activating = true;
             m_fullyActive = false;
+            m_levelName = LevelLoadingContext.Instance().LevelName;
+            SceneManager.LoadScene(m_levelName, LoadSceneMode.Additive);
+            SceneManager.SetActiveScene(SceneManager.GetSceneByName(m_levelName));
             Action handler = OnAfterStartedActivating;
             if (handler != null)
             {
                 handler();
             }
+            EntrantSystem.Instance().BringInEntrants();
             LevelFlowSystem.Instance().CreateLevelFlow();
             m_subsystems.Add(new InactivityChecker());
             for (int i = 0; i < m_subsystems.Count; ++i)
@@ -93,6 +101,7 @@ namespace Gameplay
             {
                 m_activating = false;
                 m_fullyActive = true;
+                Engine.UI.MenuSystem.Instance().CloseActivePage();
                 LevelFlowSystem.Instance().StartLevelFlow();
             }
             // A subsystem may leave the level (which ends the subsystems), so the rest are skipped.
@@ -116,6 +125,7 @@ namespace Gameplay
             }
             m_subsystems.Clear();
             LevelFlowSystem.Instance().DestroyLevelFlow();
+            SceneManager.UnloadScene(m_levelName);
         }
     }
 }

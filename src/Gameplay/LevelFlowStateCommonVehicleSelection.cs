@@ -7,7 +7,7 @@ namespace Gameplay
     /// The players of the lobby choose their vehicles on the vehicle selection overlay, opened as
     /// the state is entered; the host starts the intro once the overlay is complete (at once when
     /// the lobby has nobody to choose). The overlay is closed, and the screen faded back in, on
-    /// leaving.
+    /// leaving; the entrants then get the vehicles chosen.
     /// </summary>
     public class LevelFlowStateCommonVehicleSelection : LevelFlowState
     {
@@ -18,16 +18,20 @@ namespace Gameplay
         }
 
         /// <summary>
-        /// True once every member of the game lobby has a vehicle, the players' locked in.
+        /// True once every member of the game lobby has a vehicle, the players' locked in (in a
+        /// local match where all drive the same car, the lead's).
         /// </summary>
         public bool IsReady()
         {
+            LevelLoadingContext context = LevelLoadingContext.Instance();
+            bool leadChoosesForAll = context.LobbyType == ELobbyType.Local && context.CarSelection == ECarSelection.Same;
             GameLobbyGroup lobby = PersonaManager.Instance().GameLobby;
             for (int i = 0; i < lobby.MemberCount; ++i)
             {
                 Persona member = lobby.GetMemberByArrayIndex(i);
                 DAOLobby daoLobby = member.GetDAO<DAOLobby>();
-                if (daoLobby.VehicleIndex < 0 || (!member.IsNPC && daoLobby.VehicleLockedIndex == -1))
+                bool chooses = !member.IsNPC && (!leadChoosesForAll || member.IsLocalLead);
+                if (daoLobby.VehicleIndex < 0 || (chooses && daoLobby.VehicleLockedIndex == -1))
                 {
                     return false;
                 }
@@ -64,6 +68,10 @@ namespace Gameplay
                 OverlaySystem.Instance().Close(UI.OP_CarSelect.c_pageId);
                 EngineUiModule.Instance().TriggerUIFadeOff();
                 m_overlayOpened = false;
+            }
+            if (GameStateLevel.Instance().IsFullyActive)
+            {
+                EntrantSystem.Instance().BringInVehicles();
             }
         }
     }

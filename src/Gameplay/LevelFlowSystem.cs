@@ -73,10 +73,19 @@ namespace Gameplay
             }
         }
 
+        /// <summary>
+        /// Ends the flow; a started flow first leaves its state (the vehicle selection closes its
+        /// overlay).
+        /// </summary>
         public void DestroyLevelFlow()
         {
             if (m_levelFlow != null)
             {
+                LevelFlowState state = m_started ? m_levelFlow.GetState(m_levelFlow.CurrentState) : null;
+                if (state != null)
+                {
+                    state.OnLeave();
+                }
                 m_levelFlow.OnDestroy();
                 m_levelFlow = null;
             }
@@ -165,8 +174,12 @@ namespace Gameplay
             }
         }
 
+        /// <summary>
+        /// At the end of the program the flow ends without leaving its state.
+        /// </summary>
         void OnDestroy()
         {
+            m_started = false;
             DestroyLevelFlow();
             if (s_instance == this)
             {

@@ -104,6 +104,11 @@ namespace Player
             }
         }
 
+        public void RemoveLobbyMember(Persona persona)
+        {
+            m_members.Remove(persona);
+        }
+
         /// <summary>
         /// Makes an AI player in the lobby slot of that index, run by this machine; the slot also
         /// picks its NPC description (name).

@@ -108,18 +108,29 @@ namespace Player
         }
 
         /// <summary>
-        /// Makes another local player (an NPC with a description index other than -1), playing with
-        /// the device in local multiplayer.
+        /// Makes another local player (an NPC with a description index other than -1, or a guest
+        /// named by it), playing with the device in local multiplayer.
         /// </summary>
-        public Persona NewLocalPersona(PlatformID platformId, InputProvider inputProvider, int npcDescriptionIndex)
+        public Persona NewLocalPersona(PlatformID platformId, InputProvider inputProvider, int npcDescriptionIndex, bool isGuest = false)
         {
-            Persona persona = new Persona(platformId, true, npcDescriptionIndex);
+            Persona persona = new Persona(platformId, true, npcDescriptionIndex, isGuest);
             if (inputProvider != null)
             {
                 persona.AddInputProvider(inputProvider, GameInputModule.eInputType.Multiplayer);
             }
             m_localPersonas.Add(persona);
             return persona;
+        }
+
+        /// <summary>
+        /// Drops a local player other than the lead.
+        /// </summary>
+        public void RemoveLocalPersona(Persona persona)
+        {
+            if (persona != m_leadPersona && m_localPersonas.Remove(persona))
+            {
+                persona.OnDestroy();
+            }
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace UI
 
             MP_Play play = UiViewBuilder.CreatePage<MP_Play>(parent);
             play.m_popupTriggerTutorial = new PopupTrigger("lng_popup_tutorial_title", "lng_popup_tutorial_body");
-            play.m_popupTriggerTutorial.m_buttons.Add(new PopupTrigger.Button("lng_ok", UiInput.EInputType.A, string.Empty));
+            play.m_popupTriggerTutorial.m_buttons.Add(new PopupTrigger.Button("lng_ok", UiInput.EInputType.A, string.Empty) { m_callback = Tutorials.TutorialModule.Instance().StartTutorial });
             // Each tile needs its requirement; the quick and ranked tiles play a random match and
             // their sub-buttons race, battle and elimination; the other tiles have no sub-buttons.
             UiButtonEvent[] tiles = { play.m_buttonSpecialEvent, play.m_buttonQuickPlay, play.m_buttonRankedPlay, play.m_buttonSkirmish };
@@ -107,6 +107,11 @@ namespace UI
             play.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Back()));
             play.m_actionSets.Add(new UiActionSet("offline", Action(UiInput.EInputType.Y, "OnSignIn", "lng_connect"), Back()));
             menus.AddPage(play);
+
+            // Local play: a row per local player.
+            MP_Local_Play_Sign_In localSignIn = UiViewBuilder.CreatePage<MP_Local_Play_Sign_In>(parent, "m_rows", 4);
+            localSignIn.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Action(UiInput.EInputType.A, "OnLaunch", "lng_start"), Action(UiInput.EInputType.B, "OnBack", "lng_back")));
+            menus.AddPage(localSignIn);
 
             OverlaySystem.Instance().AddPage(UiViewBuilder.CreatePage<OP_Spinner>(parent));
 

@@ -1010,7 +1010,7 @@ namespace UI
         public bool IsSelected()
         {
             bool allPlayersSelected = true;
-            if (LevelLoadingContext.Instance().LobbyType == ELobbyType.Local)
+            if (m_useLocalSelection)
             {
                 int count = m_lobby.MemberCount;
                 for (int i = 0; i < count; i++)
@@ -1028,6 +1028,10 @@ namespace UI
                         }
                     }
                 }
+            }
+            else if (LevelLoadingContext.Instance().LobbyType == ELobbyType.Local)
+            {
+                allPlayersSelected = m_hasSelected;
             }
             else
             {

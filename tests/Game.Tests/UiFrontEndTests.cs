@@ -192,7 +192,7 @@ namespace Game.Tests
 
             Press(KeyCode.Return);
             Assert.True(PopupSystem.Instance().IsPopupOpenOrQueued(play.m_popupTriggerTutorial));
-            Press(KeyCode.Return);
+            Press(KeyCode.Escape);
             Assert.False(PopupSystem.Instance().IsPopupOpenOrQueued());
 
             lead.GetDAO<DAOPlayerProgression>().TutorialComplete = true;

@@ -35,12 +35,13 @@ namespace Engine.UI
         }
 
         /// <summary>
-        /// Shows the page; the page shown before goes into the history.
+        /// Shows the page; the page shown before goes into the history (the page on show is opened
+        /// again).
         /// </summary>
         public void Forward(int pageId)
         {
             int from = m_activePage;
-            if (m_activePage != c_noPage)
+            if (m_activePage != c_noPage && m_activePage != pageId)
             {
                 m_history.Add(m_activePage);
             }
@@ -62,6 +63,16 @@ namespace Engine.UI
             m_activePage = m_history[m_history.Count - 1];
             m_history.RemoveAt(m_history.Count - 1);
             ChangePage(from, m_activePage, false);
+        }
+
+        /// <summary>
+        /// Closes the page on show and shows none, as in a level; Back shows the last page of the
+        /// history again.
+        /// </summary>
+        public void CloseActivePage()
+        {
+            ChangePage(m_activePage, c_noPage, true);
+            m_activePage = c_noPage;
         }
 
         /// <summary>

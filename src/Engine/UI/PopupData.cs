@@ -29,7 +29,7 @@ namespace Engine.UI
         private readonly List<SimpleCallback> m_callbacks = new List<SimpleCallback>();
 
         /// <summary>
-        /// The trigger's popup, with the trigger's flags and buttons.
+        /// The trigger's popup, with the trigger's flags and buttons (and their wired handlers).
         /// </summary>
         public PopupData(PopupTrigger trigger)
         {
@@ -38,7 +38,7 @@ namespace Engine.UI
             m_buttons = new List<PopupTrigger.Button>(trigger.m_buttons);
             for (int i = 0; i < m_buttons.Count; ++i)
             {
-                m_callbacks.Add(null);
+                m_callbacks.Add(m_buttons[i].m_callback);
             }
         }
 

@@ -21,6 +21,11 @@ namespace Engine.UI
             /// </summary>
             public string m_actionName;
 
+            /// <summary>
+            /// A handler outside the page that the view wires to the button instead; null for none.
+            /// </summary>
+            public SimpleCallback m_callback;
+
             public Button(string textKey, UiInput.EInputType input, string actionName)
             {
                 m_textKey = textKey;

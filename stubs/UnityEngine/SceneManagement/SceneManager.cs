@@ -80,6 +80,25 @@ namespace UnityEngine.SceneManagement
             }
         }
 
+        /// <summary>
+        /// Unloads the scene of that name, destroying its objects; when it was active, the first
+        /// scene loaded becomes active. False when no such scene is loaded.
+        /// </summary>
+        public static bool UnloadScene(string sceneName)
+        {
+            Scene scene = GetSceneByName(sceneName);
+            if (!scene.IsValid())
+            {
+                return false;
+            }
+            UnloadHandle(scene.handle);
+            if (s_activeHandle == scene.handle && s_loadOrder.Count > 0)
+            {
+                s_activeHandle = s_loadOrder[0];
+            }
+            return true;
+        }
+
         internal static void MoveToDontDestroyOnLoad(GameObject go)
         {
             if (s_dontDestroyOnLoadHandle == 0)
