@@ -84,9 +84,17 @@ namespace Multiplayer
             return MMNetworkDiscovery.Instance().running;
         }
 
+        /// <summary>
+        /// The broadcast message is made when discovery starts, so a running advertisement starts
+        /// again with the new data.
+        /// </summary>
         public void UpdateBroadcastData(string info)
         {
             MMNetworkDiscovery.Instance().broadcastData = info;
+            if (MMNetworkDiscovery.Instance().running && MMNetworkDiscovery.Instance().isServer)
+            {
+                MMNetworkDiscovery.Instance().Initialize();
+            }
         }
 
         /// <summary>

@@ -726,8 +726,9 @@ namespace Steam
 		
 		public bool HandleLobbyCreated(LobbyCreated_t lobbyDetails)
 		{
-			// Creation results outside WaitingToCreate are left for other handlers.
-			if (m_currentState != GroupNetworkState.WaitingToCreate)
+			// Creation results outside WaitingToCreate are left for other handlers, and so are those
+			// that come after this group took its own (its new state is set until its next update).
+			if (m_currentState != GroupNetworkState.WaitingToCreate || m_newState != GroupNetworkState.WaitingToCreate)
 			{
 				return false;
 			}

@@ -83,6 +83,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TwoGroupsCreatedInOneFrameEachTakeTheirOwnLobby()
+        {
+            Groups_Steam groups = Boot();
+            groups.FrontendGroup.CreateGroupIfNecessary(Done);
+            groups.GameGroup.CreateGroupIfNecessary(Done);
+            RunFrames(3);
+            Assert.Equal(new[] { "ok", "ok" }, m_done);
+            Assert.Equal(ELobbyType.k_ELobbyTypePrivate, SteamHost.GetLobbyType(new CSteamID(groups.FrontendGroup.LobbyID)));
+            Assert.Equal(ELobbyType.k_ELobbyTypeInvisible, SteamHost.GetLobbyType(new CSteamID(groups.GameGroup.LobbyID)));
+        }
+
+        [Fact]
         public void ChannelsMapToSendTypesAndAKickedMemberIsNoLongerApprovedNorHeard()
         {
             SteamGroupInstance group = LeadWithOther(Boot().GameGroup);
@@ -244,6 +256,8 @@ namespace Game.Tests
             Assert.True(browser.StartAdvertisingGame(null, "Mine", "Battle"));
             Pump(() => other.broadcastsReceived.Count == 1);
             Assert.Equal("Mine", Encoding.Unicode.GetString(other.broadcastsReceived["127.0.0.1"].broadcastData));
+            browser.UpdateBroadcastData("Mine 2/6");
+            Pump(() => Encoding.Unicode.GetString(other.broadcastsReceived["127.0.0.1"].broadcastData) == "Mine 2/6");
             browser.StopAdvertisingGame();
         }
 
