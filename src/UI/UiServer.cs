@@ -220,9 +220,34 @@ namespace UI
                 }
                 --m_requestsInFlight;
                 m_sessionStatus.Status = success ? OnlineStatus.StatusType.Online : OnlineStatus.StatusType.Offline;
+                if (success)
+                {
+                    GetPlaylists(generation);
+                }
                 if (onComplete != null)
                 {
                     onComplete();
+                }
+            });
+        }
+
+        /// <summary>
+        /// Asks for the playlists the server offers, which the level loading context keeps; busy
+        /// until they are in.
+        /// </summary>
+        private void GetPlaylists(int generation)
+        {
+            ++m_requestsInFlight;
+            PlaylistService.GetPlaylists(Account.SessionToken, (success, error, playlists) =>
+            {
+                if (generation != m_generation)
+                {
+                    return;
+                }
+                --m_requestsInFlight;
+                if (success)
+                {
+                    LevelLoadingContext.Instance().Playlists = playlists;
                 }
             });
         }

@@ -1,5 +1,6 @@
 // Stand-in for the game's web server: matchmaking (a queue per game type, rule set, ranking and
-// network version, answered as a long poll), the started games and the browser of registered games.
+// network version, answered as a long poll), the playlists offered, the started games and the browser
+// of registered games.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,6 +78,8 @@ namespace OnlineServer
                     return Task.FromResult(RegisterServer(request));
                 case "GetGames":
                     return Task.FromResult(GetGames(request));
+                case "GetPlaylists":
+                    return Task.FromResult(Reply.Ok(new XElement("GetPlaylistsResult", new XElement("Playlists", Playlists()))));
             }
             return Task.FromResult(WebServer.NotFound("Matchmaking", method));
         }
@@ -195,6 +198,38 @@ namespace OnlineServer
                 }
             }
             return new Reply(200, "");
+        }
+
+        /// <summary>
+        /// Quick and ranked playlists of each kind of match (race and elimination on the tracks,
+        /// battle on the arenas, random on both) and one battle event with a mutator, of the shipped
+        /// levels, modes and vehicles.
+        /// </summary>
+        private static List<XElement> Playlists()
+        {
+            string[] tracks = { "Track1", "Track2" };
+            string[] arenas = { "Arena1", "Arena2" };
+            List<XElement> playlists = new List<XElement>();
+            foreach (string type in new[] { "quick", "ranked" })
+            {
+                playlists.Add(Playlist(type, "race", new[] { "Race" }, tracks));
+                playlists.Add(Playlist(type, "battle", new[] { "CaptureTheFlag", "TeamDeathmatch", "KingOfTheHill" }, arenas));
+                playlists.Add(Playlist(type, "elimination", new[] { "Elimination" }, tracks));
+                playlists.Add(Playlist(type, "random", new[] { "Race", "Elimination", "CaptureTheFlag", "TeamDeathmatch" }, tracks.Concat(arenas).ToArray()));
+            }
+            playlists.Add(Playlist("event", "random", new[] { "Bounty", "BombDelivery" }, arenas,
+                new XElement("PlaylistMutator", new XElement("Name", "UltimateChargeModifier"), new XElement("Parameter1", 2))));
+            return playlists;
+        }
+
+        private static XElement Playlist(string type, string subType, string[] modes, string[] levels, params XElement[] mutators)
+        {
+            string[] vehicles = { "Vehicle1", "Vehicle2", "Vehicle3", "Vehicle4", "Vehicle5", "Vehicle6" };
+            return new XElement("Playlist", new XElement("Type", type), new XElement("SubType", subType),
+                new XElement("GameModes", modes.Select(m => new XElement("string", m))),
+                new XElement("Levels", levels.Select(l => new XElement("string", l))),
+                new XElement("Vehicles", vehicles.Select(v => new XElement("string", v))),
+                new XElement("Mutators", mutators));
         }
 
         private Reply RegisterServer(XElement request)

@@ -165,11 +165,12 @@ namespace Game.Tests
             Press(KeyCode.Return);
             MP_Play play = Assert.IsType<MP_Play>(Menus.ActivePage);
             Assert.Same(play.m_buttonQuickPlay, play.CurrentSelectable);
-            Assert.False(play.m_buttonRankedPlay.interactable || play.m_buttonRankedPlay.m_buttonRace.interactable || play.m_buttonSpecialEvent.interactable);
+            Assert.True(play.m_buttonRankedPlay.interactable && play.m_buttonRankedPlay.m_buttonRace.interactable && play.m_buttonSpecialEvent.interactable);
 
             Press(KeyCode.Return);
             Assert.True(UiMatchmaking.Instance().IsBusy());
             Assert.Equal(ELobbyType.Quick, LevelLoadingContext.Instance().LobbyType);
+            Assert.Equal(new[] { "quick", "random", "Track1" }, new[] { LevelLoadingContext.Instance().CurrentPlaylist.Type, LevelLoadingContext.Instance().CurrentPlaylist.SubType, LevelLoadingContext.Instance().CurrentPlaylist.Levels[0] });
             Pump(() => m_server.Matchmaking.WaitingGroups == 1);
             Assert.True(UiMatchmaking.Instance().TriggerMatchmakingCancel());
 
@@ -231,7 +232,7 @@ namespace Game.Tests
             Pump(() => !Server.IsBusy());
             Assert.Equal(OnlineStatus.StatusType.Offline, Server.ConnectionStatus.Status);
 
-            Assert.False(Server.IsEventActive() || Server.IsSeasonActive());
+            Assert.True(Server.IsEventActive() && Server.IsSeasonActive());
             LevelLoadingContext.Instance().Playlists = new GetPlaylistsResult();
             LevelLoadingContext.Instance().Playlists.Playlists.Add(new Playlist() { Type = "event" });
             Assert.True(Server.IsEventActive());

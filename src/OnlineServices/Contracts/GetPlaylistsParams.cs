@@ -1,0 +1,7 @@
+namespace OnlineServices.Contracts
+{
+    public class GetPlaylistsParams
+    {
+        public string SessionToken;
+    }
+}
