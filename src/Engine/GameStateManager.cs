@@ -64,13 +64,19 @@ namespace Engine
         }
 
         /// <summary>
-        /// Leaves the level for the front end.
+        /// Leaves the level for the front end, and the network game with it (a quit tells the
+        /// others).
         /// </summary>
         public void TriggerFromGame(Error reason)
         {
             LastExitReason = reason;
             m_levelLoadingContext.LoadingToLevel = false;
             ChangeState(m_frontendState);
+            Multiplayer.MMNetworkManager network = GetComponent<Multiplayer.MMNetworkManager>();
+            if (network != null)
+            {
+                network.LeaveGame(reason == Error.Quit);
+            }
         }
 
         void Awake()

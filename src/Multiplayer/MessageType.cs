@@ -9,5 +9,11 @@ namespace Multiplayer
         /// A client's persona sends its network-shared data to the host.
         /// </summary>
         ClientPersonaUpdated_NetShared = 48,
+
+        /// <summary>
+        /// The host sends the match settings (the level loading context's network-shared data) to
+        /// a client whose player joins.
+        /// </summary>
+        HostLevelLoadingUpdated_NetShared = 49,
     }
 }

@@ -161,11 +161,15 @@ namespace Player
             s_instance = this;
         }
 
+        /// <summary>
+        /// Each local persona updates, then sends its network-shared data to the host when it changed.
+        /// </summary>
         void Update()
         {
             for (int i = 0; i < m_localPersonas.Count; ++i)
             {
                 m_localPersonas[i].Update();
+                m_localPersonas[i].TriggerNetworkSync();
             }
         }
 

@@ -5,14 +5,17 @@ using Multiplayer;
 using OnlineServices;
 using OnlineServices.Contracts;
 using Player;
+using Steam;
 using UnityEngine;
 
 namespace UI
 {
     /// <summary>
-    /// The game module of matchmaking in the menus: it asks the matchmaking web service for a
-    /// match of the lobby type and playlist chosen, and is busy until the service answers or the
-    /// request is cancelled; it decides whether a match may be filled up with AI players.
+    /// The game module of matchmaking in the menus: it makes the game lobby, asks the matchmaking
+    /// web service for a match of the lobby type and playlist chosen, and is busy until the service
+    /// answers or the request is cancelled, then while the match found is being joined. The lead of
+    /// the host group hosts the match; the others join the host's game lobby. It decides whether a
+    /// match may be filled up with AI players.
     /// </summary>
     public class UiMatchmaking : MonoBehaviour
     {
@@ -26,6 +29,9 @@ namespace UI
         private IServerBrowserProvider m_serverBrowser;
         private RequestWrapper m_request;
         private MatchmakingResult m_result;
+        private string m_groupLobbyId;
+        private bool m_creatingGameLobby;
+        private bool m_joiningGame;
 
         public static UiMatchmaking Instance()
         {
@@ -73,7 +79,7 @@ namespace UI
         /// </summary>
         public bool IsBusy()
         {
-            return m_request != null || m_result != null;
+            return m_request != null || m_result != null || m_creatingGameLobby;
         }
 
         /// <summary>
@@ -82,9 +88,10 @@ namespace UI
         public MatchmakingResult Result { get { return m_result; } }
 
         /// <summary>
-        /// Asks for a match: the lobby type and playlist go into the level loading context, and
-        /// the lead's group (its front-end lobby, else the lead alone) enters matchmaking for the
-        /// lobby type's queue with the playlist's rule set, ranked for ranked lobbies, at the
+        /// Asks for a match: the lobby type and playlist go into the level loading context, the
+        /// game lobby is made, then the lead's group (its front-end lobby, else the lead alone,
+        /// whose players carry that group's id) enters matchmaking with the game lobby's id, for
+        /// the lobby type's queue with the playlist's rule set, ranked for ranked lobbies, at the
         /// lead's division.
         /// </summary>
         public void BeginMatchMaking(ELobbyType lobbyType, EPlaylistType playlistType)
@@ -99,17 +106,37 @@ namespace UI
             FrontendLobbyGroup group = personas.FrontendLobby;
             Persona lead = personas.LocalLeadPersona;
             string groupLobbyId = group.LobbyID != 0 ? group.LobbyID.ToString() : lead.PlatformID.Value;
+            lead.GetDAO<DAOLobby>().FELobbyGroupID = group.LobbyID != 0 ? group.LobbyID : lead.PlatformID.ToULong();
             GameRuleSet ruleSet = (GameRuleSet)Enum.Parse(typeof(GameRuleSet), playlistType.ToString());
             RankingType ranking = lobbyType == ELobbyType.Ranked ? RankingType.Ranked : RankingType.NonRanked;
+            int groupSize = Math.Max(1, group.MemberCount);
+            int division = lead.GetDAO<DAOPlayerSeason>().Division;
             m_result = null;
-            m_request = Matchmaking.Matchmake(Account.SessionToken, groupLobbyId, personas.GameLobby.LobbyID.ToString(), lobbyType.ToString(), ruleSet, ranking,
-                Math.Max(1, group.MemberCount), lead.GetDAO<DAOPlayerSeason>().Division, false, HostAssignmentType.Default, TimeoutOverrideType.Default, OnMatchmakingResult);
+            m_groupLobbyId = groupLobbyId;
+            m_creatingGameLobby = true;
+            SteamGroupInstance gameGroup = Groups_Steam.Instance().GameGroup;
+            gameGroup.LeaveAndDestroyGroupImmediately(null);
+            gameGroup.CreateGroupIfNecessary((error, gameLobby) =>
+            {
+                if (!m_creatingGameLobby)
+                {
+                    return;
+                }
+                m_creatingGameLobby = false;
+                if (error != null)
+                {
+                    MPDebug.LogWarning("Matchmaking could not make the game lobby: " + error);
+                    return;
+                }
+                m_request = Matchmaking.Matchmake(Account.SessionToken, groupLobbyId, gameLobby.GetLobbyID().ToString(), lobbyType.ToString(), ruleSet, ranking,
+                    groupSize, division, false, HostAssignmentType.Default, TimeoutOverrideType.Default, OnMatchmakingResult);
+            });
         }
 
         /// <summary>
-        /// Stops matchmaking: the request waiting is dropped and the service told, then the
-        /// callback (when given) is called. Once a match has been found it is being joined and
-        /// cannot be cancelled (false) unless forced.
+        /// Stops matchmaking: the request waiting is dropped and the service told, the game lobby
+        /// (with a game being joined) is left, then the callback (when given) is called. Once a
+        /// match has been found it is being joined and cannot be cancelled (false) unless forced.
         /// </summary>
         public bool TriggerMatchmakingCancel(SimpleCallback onCancelled = null, bool force = false)
         {
@@ -118,6 +145,10 @@ namespace UI
                 return false;
             }
             m_result = null;
+            m_creatingGameLobby = false;
+            m_joiningGame = false;
+            GetComponent<MMNetworkManager>().LeaveGame(false);
+            Groups_Steam.Instance().GameGroup.LeaveAndDestroyGroupImmediately(null);
             if (m_request != null)
             {
                 m_request.Cancel();
@@ -144,12 +175,70 @@ namespace UI
         {
             m_request = null;
             m_result = null;
+            m_creatingGameLobby = false;
+            m_joiningGame = false;
         }
 
+        /// <summary>
+        /// An answer with an error ends matchmaking, and its game lobby is left. A match found is
+        /// hosted by the lead of the host group; the other groups join the host's game lobby.
+        /// </summary>
         private void OnMatchmakingResult(bool success, string error, MatchmakingResult details)
         {
             m_request = null;
-            m_result = success ? details : null;
+            if (!success || details.Error != null)
+            {
+                MPDebug.LogWarning("Matchmaking ended without a match: " + (success ? details.Error : error));
+                Groups_Steam.Instance().GameGroup.LeaveAndDestroyGroupImmediately(null);
+                return;
+            }
+            m_result = details;
+            PersonaManager personas = PersonaManager.Instance();
+            MatchmakingGroup host = details.Groups.Find(group => group.IsHost);
+            bool leadsGroup = personas.FrontendLobby.LobbyID == 0 || personas.FrontendLobby.IsLobbyLeader(personas.LocalLeadPersona.PlatformID);
+            if (host.GroupLobbyId == m_groupLobbyId && leadsGroup)
+            {
+                HostMatch(details);
+            }
+            else
+            {
+                JoinMatch(Convert.ToUInt64(host.GameLobbyId));
+            }
+        }
+
+        /// <summary>
+        /// The playlist gives the match its mode and level, the game lobby opens, the network game
+        /// is hosted in it and the match is launched.
+        /// </summary>
+        private void HostMatch(MatchmakingResult result)
+        {
+            SteamGroupInstance gameGroup = Groups_Steam.Instance().GameGroup;
+            LevelLoadingContext context = LevelLoadingContext.Instance();
+            context.SetGameModeAndLevelBasedOnPlaylist();
+            PersonaManager.Instance().GameLobby.ActivateLobby(null, gameGroup.LobbyID, true);
+            GetComponent<MMNetworkManager>().StartHostGame(gameGroup);
+            m_result = null;
+            context.LaunchPlaylistAsHost(result);
+        }
+
+        /// <summary>
+        /// Joins the host's game lobby, then its network game; the match is launched once the host
+        /// has added the lead player (Update).
+        /// </summary>
+        private void JoinMatch(ulong gameLobbyId)
+        {
+            Groups_Steam.Instance().GameGroup.JoinGroup(gameLobbyId, (error, gameGroup) =>
+            {
+                if (error != null)
+                {
+                    MPDebug.LogWarning("Joining the match's game lobby failed: " + error);
+                    m_result = null;
+                    return;
+                }
+                PersonaManager.Instance().GameLobby.ActivateLobby(null, gameGroup.GetLobbyID(), true);
+                GetComponent<MMNetworkManager>().StartClientGame(gameGroup);
+                m_joiningGame = true;
+            });
         }
 
         void Awake()
@@ -165,6 +254,13 @@ namespace UI
             if (m_serverBrowser != null)
             {
                 m_serverBrowser.Update(Time.deltaTime);
+            }
+            Persona lead = PersonaManager.Instance().LocalLeadPersona;
+            if (m_joiningGame && lead != null && lead.NetworkProxy != null)
+            {
+                m_joiningGame = false;
+                m_result = null;
+                LevelLoadingContext.Instance().LaunchPlaylistAsClient();
             }
         }
 

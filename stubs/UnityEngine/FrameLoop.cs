@@ -40,6 +40,7 @@ namespace UnityEngine
             }
             Send("Update");
             Networking.NetworkClient.UpdateClients();
+            Networking.NetworkServer.Update();
             Networking.NetworkDiscovery.UpdateAll();
             Send("LateUpdate");
             Render();
@@ -204,6 +205,7 @@ namespace UnityEngine
             Application.Reset();
             Camera.current = null;
             Networking.NetworkClient.ShutdownAll();
+            Networking.NetworkServer.Shutdown();
             Networking.ClientScene.Shutdown();
             Networking.NetworkDiscovery.ShutdownAll();
         }

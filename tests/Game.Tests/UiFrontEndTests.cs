@@ -1,19 +1,28 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Collections.Generic;
 using System.Threading;
 using Engine;
 using Engine.Audio;
+using Engine.DataAccessSystem;
 using Engine.UI;
 using Gameplay;
 using Gameplay.Progression;
+using Multiplayer;
+using Multiplayer.ControlSignals;
 using OnlineServer;
 using OnlineServices;
 using OnlineServices.Contracts;
 using Player;
+using Steam;
+using Steamworks;
 using UI;
 using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.Networking.NetworkSystem;
 using Xunit;
+using ELobbyType = Gameplay.ELobbyType;
 using PlatformID = Player.PlatformID;
 
 namespace Game.Tests
@@ -240,22 +249,206 @@ namespace Game.Tests
             Assert.Equal(DateTime.MinValue, Server.GetActiveSeasonEnd());
         }
 
-        [Fact]
-        public void AFoundMatchCannotBeCancelledFromHomeUnlessForced()
-        {
-            string platformId = OnlineLead().PlatformID.Value;
-            Menus.Forward(MP_Home.c_pageId);
-            UiMatchmaking.Instance().BeginMatchMaking(ELobbyType.Quick, EPlaylistType.Race);
-            Matchmaking.Matchmake(Account.SessionToken, "other", "2", "Quick", GameRuleSet.Race, RankingType.NonRanked, 1, 0, false,
-                HostAssignmentType.Default, TimeoutOverrideType.Default, (success, error, details) => { });
-            Pump(() => UiMatchmaking.Instance().Result != null);
-            Assert.Contains(UiMatchmaking.Instance().Result.Groups, g => g.GroupLobbyId == platformId);
+        private const string c_approved = "HostConfirmedMembers";
+        private SteamRemoteUser m_other;
 
+        private static CSteamID Self { get { return SteamUser.GetSteamID(); } }
+
+        /// <summary>
+        /// Quick Play from Play, while the other machine's group waits in the same queue with its game lobby.
+        /// </summary>
+        private MatchmakingResult QuickPlayAgainstOther(string otherGameLobby, bool otherFirst)
+        {
+            MatchmakingResult result = null;
+            Menus.Forward(MP_Home.c_pageId);
+            Press(KeyCode.Return);
+            if (!otherFirst)
+            {
+                Press(KeyCode.Return);
+                Pump(() => m_server.Matchmaking.WaitingGroups == 1);
+            }
+            Matchmaking.Matchmake(Account.SessionToken, "other", otherGameLobby, "Quick", GameRuleSet.Random, RankingType.NonRanked, 1, 0, false,
+                HostAssignmentType.Default, TimeoutOverrideType.Default, (success, error, details) => result = details);
+            if (otherFirst)
+            {
+                Pump(() => m_server.Matchmaking.WaitingGroups == 1);
+                Press(KeyCode.Return);
+            }
+            Pump(() => result != null);
+            return result;
+        }
+
+        /// <summary>
+        /// This machine hosts a quick match, which the other machine's player joins.
+        /// </summary>
+        private ulong HostWithOther()
+        {
+            OnlineLead();
+            QuickPlayAgainstOther("2", false);
+            ulong gameLobby = Groups_Steam.Instance().GameGroup.LobbyID;
+            m_other = SteamHost.AddRemoteUser("Other");
+            m_other.JoinLobby(new CSteamID(gameLobby));
+            RunFrames(2);
+            SendFromOther(MsgType.Ready, new EmptyMessage());
+            SendFromOther(MsgType.AddPlayer, AddPlayer(m_other.SteamID.ToString()));
+            RunFrames(2);
+            return gameLobby;
+        }
+
+        private static AddPlayerMessage AddPlayer(string platformId)
+        {
+            NetworkWriter writer = new NetworkWriter();
+            new MMNetworkProxy.CreationParams { m_newPlatformId = platformId, m_oldPlatformId = platformId, m_parentPlatformId = platformId, m_npcDescriptionIndex = -1 }.Serialize(writer);
+            byte[] data = writer.ToArray();
+            return new AddPlayerMessage { msgData = data, msgSize = data.Length };
+        }
+
+        /// <summary>
+        /// The other machine sends a message to this one over the P2P transport.
+        /// </summary>
+        private void SendFromOther(short msgType, MessageBase message)
+        {
+            NetworkWriter body = new NetworkWriter();
+            message.Serialize(body);
+            byte[] bytes = body.ToArray();
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((ushort)bytes.Length);
+            writer.Write(msgType);
+            writer.Write(bytes, bytes.Length);
+            SendPacketFromOther(writer.ToArray(), MMNetworkManager.Reliable);
+        }
+
+        private void SendPacketFromOther(byte[] packet, int channel)
+        {
+            TransportTransform.TransformForSend(packet, packet.Length);
+            m_other.SendP2PPacket(Self, packet, EP2PSend.k_EP2PSendReliable, channel);
+        }
+
+        /// <summary>
+        /// The messages this machine sent to the other on the reliable game channel, as id and body.
+        /// </summary>
+        private List<KeyValuePair<short, NetworkReader>> ReceivedAtOther()
+        {
+            List<KeyValuePair<short, NetworkReader>> messages = new List<KeyValuePair<short, NetworkReader>>();
+            CSteamID sender;
+            EP2PSend type;
+            byte[] packet;
+            while ((packet = m_other.ReadP2PPacket(MMNetworkManager.Reliable, out sender, out type)) != null)
+            {
+                TransportTransform.TransformForReceive(packet, packet.Length);
+                NetworkReader reader = new NetworkReader(packet);
+                for (int at = 0; at < packet.Length; )
+                {
+                    ushort size = reader.ReadUInt16();
+                    messages.Add(new KeyValuePair<short, NetworkReader>(reader.ReadInt16(), new NetworkReader(reader.ReadBytes(size))));
+                    at += 4 + size;
+                }
+            }
+            return messages;
+        }
+
+        private static T Read<T>(List<KeyValuePair<short, NetworkReader>> messages, short msgType, int index = 0) where T : MessageBase, new()
+        {
+            T message = new T();
+            message.Deserialize(messages.FindAll(m => m.Key == msgType)[index].Value);
+            return message;
+        }
+
+        [Fact]
+        public void AQuickMatchFoundFirstIsHostedInItsGameLobbyOnAPlaylistLevel()
+        {
+            Persona lead = OnlineLead();
+            MatchmakingResult other = QuickPlayAgainstOther("2", false);
+            Pump(() => GameStateManager.Instance().InGame);
+
+            ulong gameLobby = Groups_Steam.Instance().GameGroup.LobbyID;
+            Assert.Equal(gameLobby.ToString(), other.Groups.Find(g => g.IsHost).GameLobbyId);
+            Assert.Equal(gameLobby, Personas.GameLobby.LobbyID);
+            Assert.True(MMNetworkManager.IsHost && lead.NetworkProxy.hasAuthority);
+            Assert.Contains(LevelLoadingContext.Instance().LevelName, LevelLoadingContext.Instance().CurrentPlaylist.Levels);
+            Assert.Equal(GameMode.GetCompatibleLevelType(LevelLoadingContext.Instance().GameMode), ((LevelProperties)LevelManager.Instance().GetPropertiesByLevelName(LevelLoadingContext.Instance().LevelName)).LevelType);
+            Assert.False(UiMatchmaking.Instance().IsBusy());
+        }
+
+        [Fact]
+        public void AnAnswerWithAnErrorEndsMatchmakingAndTheGameLobby()
+        {
+            OnlineLead();
+            m_server.Matchmaking.Timeout = TimeSpan.FromSeconds(0.2);
+            try
+            {
+                Menus.Forward(MP_Home.c_pageId);
+                UiMatchmaking.Instance().BeginMatchMaking(ELobbyType.Quick, EPlaylistType.Race);
+                Pump(() => !UiMatchmaking.Instance().IsBusy());
+            }
+            finally
+            {
+                m_server.Matchmaking.Timeout = TimeSpan.FromSeconds(50);
+            }
+            Assert.Equal(0UL, Groups_Steam.Instance().GameGroup.LobbyID);
+            Press(KeyCode.Escape);
+            Assert.False(PopupSystem.Instance().IsPopupOpenOrQueued());
+        }
+
+        [Fact]
+        public void TheHostAddsAndSpawnsTheOthersPlayerTakesItsDataAndSendsItTheFlow()
+        {
+            ulong gameLobby = HostWithOther();
+            Persona remote = Personas.GameLobby.GetMemberByArrayIndex(1);
+            Assert.Equal(m_other.SteamID.ToString(), remote.PlatformID.Value);
+            Assert.Same(remote, remote.NetworkProxy.BoundPersona);
+            List<KeyValuePair<short, NetworkReader>> received = ReceivedAtOther();
+            Assert.Equal(LevelLoadingContext.Instance().LevelName, Read<DONetworked.NetworkDataMessage>(received, (short)MessageType.HostLevelLoadingUpdated_NetShared).Values["LevelName"]);
+            ObjectSpawnMessage hostPlayer = Read<ObjectSpawnMessage>(received, MsgType.ObjectSpawn);
+            ObjectSpawnMessage ownPlayer = Read<ObjectSpawnMessage>(received, MsgType.ObjectSpawn, 1);
+            Assert.Equal(new object[] { false, true, remote.NetworkInstanceId.Value }, new object[] { hostPlayer.isOwner, ownPlayer.isOwner, ownPlayer.netId });
+
+            SendFromOther((short)MessageType.ClientPersonaUpdated_NetShared, new DONetworked.NetworkDataMessage { NetId = ownPlayer.netId, Values = { { "TeamChoice", "TeamB" } } });
+            LevelFlowSystem flow = LevelFlowSystem.Instance();
+            flow.SendLevelFlowStateChange(flow.StartLevelFlowStateChangeMessage(ELevelFlowState.Playing));
+            RunFrames(1);
+            Assert.Equal(TeamManager.TeamID.TeamB, remote.GetDAO<DAOLobby>().TeamChoice);
+            Assert.Equal((int)ELevelFlowState.Playing, BitConverter.ToInt32(Read<LevelFlowMessage>(ReceivedAtOther(), LevelFlowSystem.c_stateChangeMessage).Data, 0));
+
+            GameStateManager.Instance().TriggerFromGame(GameStateManager.Error.Quit);
+            Assert.False(MMNetworkManager.IsHost || NetworkManager.singleton.isNetworkActive);
+            Assert.Equal(0UL, Personas.GameLobby.LobbyID);
+        }
+
+        [Fact]
+        public void AnotherHostsMatchIsJoinedUncancellablyThenPlayedWithItsSettingsAndFlow()
+        {
+            Persona lead = OnlineLead();
+            m_other = SteamHost.AddRemoteUser("Host");
+            CSteamID gameLobby = m_other.CreateLobby(Steamworks.ELobbyType.k_ELobbyTypeInvisible, 6);
+            m_other.SetLobbyData(gameLobby, c_approved, m_other.SteamID + ":");
+            QuickPlayAgainstOther(gameLobby.ToString(), true);
+            Press(KeyCode.Escape);
+            RunFrames(1);
             Press(KeyCode.Escape, KeyCode.Return);
             Assert.Equal("lng_error_FailedToCancelMatchmaking", PopupBody());
-            Assert.IsType<MP_Home>(Menus.ActivePage);
-            Assert.True(UiMatchmaking.Instance().TriggerMatchmakingCancel(null, true));
-            Assert.False(UiMatchmaking.Instance().IsBusy());
+            Press(KeyCode.Return);
+
+            m_other.SetLobbyData(gameLobby, c_approved, m_other.SteamID + ":" + Self + ":");
+            RunFrames(3);
+            MMNetworkProxy.CreationParams asked = new MMNetworkProxy.CreationParams();
+            asked.Deserialize(new NetworkReader(Read<AddPlayerMessage>(ReceivedAtOther(), MsgType.AddPlayer).msgData));
+            Assert.Equal(lead.PlatformID.Value, asked.m_newPlatformId);
+            SendFromOther((short)MessageType.HostLevelLoadingUpdated_NetShared, new DONetworked.NetworkDataMessage { Values = { { "LevelName", "Arena2" }, { "GameMode", "KingOfTheHill" }, { "AllowedVehicles", "Vehicle3" } } });
+            SendFromOther(MsgType.ObjectSpawn, Spawn(1, false, AddPlayer(m_other.SteamID.ToString()).msgData));
+            SendFromOther(MsgType.ObjectSpawn, Spawn(2, true, AddPlayer(lead.PlatformID.Value).msgData));
+            RunFrames(2);
+            Assert.True(GameStateManager.Instance().InGame && lead.NetworkProxy.isLocalPlayer);
+            Assert.Equal(new object[] { "Arena2", EGameMode.KingOfTheHill, 2, false }, new object[] { LevelLoadingContext.Instance().LevelName, LevelLoadingContext.Instance().GameMode, Personas.GameLobby.MemberCount, UiMatchmaking.Instance().IsBusy() });
+
+            SendFromOther(LevelFlowSystem.c_stateChangeMessage, new LevelFlowMessage(BitConverter.GetBytes((int)ELevelFlowState.Playing)));
+            RunFrames(1);
+            Assert.Equal(ELevelFlowState.Playing, LevelFlowSystem.Instance().LevelFlow.CurrentState);
+        }
+
+        private static ObjectSpawnMessage Spawn(uint netId, bool isOwner, byte[] payload)
+        {
+            return new ObjectSpawnMessage { netId = netId, assetId = typeof(MMNetworkProxy).FullName, isOwner = isOwner, payload = payload };
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: NetworkClient, a client over one connection, updated by the frame
-// loop after the scripts' Update (as UNET's own static update did).
+// Stand-in for the Unity engine: NetworkClient, a client over one connection (which takes the host's
+// spawns), updated by the frame loop after the scripts' Update (as UNET's own static update did).
 using System.Collections.Generic;
 
 namespace UnityEngine.Networking
@@ -29,10 +29,13 @@ namespace UnityEngine.Networking
         public NetworkClient(NetworkConnection conn)
         {
             m_Connection = conn;
+            ClientScene.RegisterSystemHandlers(conn);
             m_AsyncConnect = ConnectState.Connected;
             s_clients.Add(this);
             s_isActive = true;
         }
+
+        public NetworkConnection connection { get { return m_Connection; } }
 
         /// <summary>
         /// True once a client was made, until ShutdownAll.
