@@ -1,4 +1,5 @@
 using Engine.DataAccessSystem;
+using Multiplayer.ControlSignals;
 using Player;
 using Steam;
 using UnityEngine;
@@ -86,8 +87,9 @@ namespace Multiplayer
         }
 
         /// <summary>
-        /// Leaves the network game (the level was left): the network stops, and the game lobby and
-        /// its group are left.
+        /// Leaves the network game (the level was left). A host or a front-end group lead who quits
+        /// first tells the others, with the game lobby's id: the host its game group, the lead its
+        /// front-end group. Then the network stops, and the game lobby and its group are left.
         /// </summary>
         public void LeaveGame(bool quit)
         {
@@ -96,6 +98,16 @@ namespace Multiplayer
                 return;
             }
             PersonaManager personas = PersonaManager.Instance();
+            Persona lead = personas.LocalLeadPersona;
+            QuitGameSignal signal = new QuitGameSignal(personas.GameLobby.LobbyID);
+            if (quit && IsHost)
+            {
+                Groups_Steam.SendControlSignalToAll(m_gameGroup, signal);
+            }
+            if (quit && lead != null && personas.FrontendLobby.IsLobbyLeader(lead.PlatformID))
+            {
+                Groups_Steam.SendControlSignalToAll(Groups_Steam.Instance().FrontendGroup, signal);
+            }
             if (IsHost)
             {
                 StopHost();

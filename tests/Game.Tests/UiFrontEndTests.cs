@@ -391,7 +391,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheHostAddsAndSpawnsTheOthersPlayerTakesItsDataAndSendsItTheFlow()
+        public void TheHostAddsAndSpawnsTheOthersPlayerTakesItsDataSendsTheFlowAndTellsItWhenQuitting()
         {
             ulong gameLobby = HostWithOther();
             Persona remote = Personas.GameLobby.GetMemberByArrayIndex(1);
@@ -411,12 +411,17 @@ namespace Game.Tests
             Assert.Equal((int)ELevelFlowState.Playing, BitConverter.ToInt32(Read<LevelFlowMessage>(ReceivedAtOther(), LevelFlowSystem.c_stateChangeMessage).Data, 0));
 
             GameStateManager.Instance().TriggerFromGame(GameStateManager.Error.Quit);
+            CSteamID sender;
+            EP2PSend type;
+            byte[] quit = m_other.ReadP2PPacket(SteamNetworkConnection.GroupControlChannel, out sender, out type);
+            TransportTransform.TransformForReceive(quit, quit.Length);
+            Assert.Equal(gameLobby, ((QuitGameSignal)BaseControlSignal.FromPacket(quit)).m_gameLobbyId);
             Assert.False(MMNetworkManager.IsHost || NetworkManager.singleton.isNetworkActive);
             Assert.Equal(0UL, Personas.GameLobby.LobbyID);
         }
 
         [Fact]
-        public void AnotherHostsMatchIsJoinedUncancellablyThenPlayedWithItsSettingsAndFlow()
+        public void AnotherHostsMatchIsJoinedUncancellablyThenPlayedUntilTheHostQuits()
         {
             Persona lead = OnlineLead();
             m_other = SteamHost.AddRemoteUser("Host");
@@ -444,6 +449,10 @@ namespace Game.Tests
             SendFromOther(LevelFlowSystem.c_stateChangeMessage, new LevelFlowMessage(BitConverter.GetBytes((int)ELevelFlowState.Playing)));
             RunFrames(1);
             Assert.Equal(ELevelFlowState.Playing, LevelFlowSystem.Instance().LevelFlow.CurrentState);
+            SendPacketFromOther(new QuitGameSignal(gameLobby.m_SteamID).ToPacket(), SteamNetworkConnection.GroupControlChannel);
+            RunFrames(2);
+            Assert.False(GameStateManager.Instance().InGame);
+            Assert.Equal(UiServer.AutoQuitReason.eGameHostHasQuit, Server.PendingAutoQuitReason);
         }
 
         private static ObjectSpawnMessage Spawn(uint netId, bool isOwner, byte[] payload)
