@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Engine.UI;
 using Gameplay;
 using Multiplayer;
@@ -26,6 +27,14 @@ namespace UI
         /// </summary>
         [SerializeField]
         private int m_lanDiscoveryPort = 47777;
+        /// <summary>
+        /// How long LAN matchmaking listens for a game before it hosts its own (seconds; games
+        /// broadcast every second).
+        /// </summary>
+        [SerializeField]
+        private float m_lanSearchTime = 2f;
+        private string m_lanGameType;
+        private float m_lanSearchEnd;
         private IServerBrowserProvider m_serverBrowser;
         private RequestWrapper m_request;
         private MatchmakingResult m_result;
@@ -79,7 +88,7 @@ namespace UI
         /// </summary>
         public bool IsBusy()
         {
-            return m_request != null || m_result != null || m_creatingGameLobby;
+            return m_request != null || m_result != null || m_creatingGameLobby || m_lanSearchEnd > 0;
         }
 
         /// <summary>
@@ -92,7 +101,8 @@ namespace UI
         /// game lobby is made, then the lead's group (its front-end lobby, else the lead alone,
         /// whose players carry that group's id) enters matchmaking with the game lobby's id, for
         /// the lobby type's queue with the playlist's rule set, ranked for ranked lobbies, at the
-        /// lead's division.
+        /// lead's division. With LAN matchmaking the LAN is searched for a game of that lobby type
+        /// and playlist instead (Update).
         /// </summary>
         public void BeginMatchMaking(ELobbyType lobbyType, EPlaylistType playlistType)
         {
@@ -128,6 +138,13 @@ namespace UI
                     MPDebug.LogWarning("Matchmaking could not make the game lobby: " + error);
                     return;
                 }
+                if (ServerBrowser != null)
+                {
+                    m_lanGameType = lobbyType + "/" + playlistType;
+                    m_lanSearchEnd = Time.realtimeSinceStartup + m_lanSearchTime;
+                    ServerBrowser.StartGameSearch(m_lanGameType);
+                    return;
+                }
                 m_request = Matchmaking.Matchmake(Account.SessionToken, groupLobbyId, gameLobby.GetLobbyID().ToString(), lobbyType.ToString(), ruleSet, ranking,
                     groupSize, division, false, HostAssignmentType.Default, TimeoutOverrideType.Default, OnMatchmakingResult);
             });
@@ -147,6 +164,11 @@ namespace UI
             m_result = null;
             m_creatingGameLobby = false;
             m_joiningGame = false;
+            if (m_lanSearchEnd > 0)
+            {
+                m_lanSearchEnd = 0;
+                m_serverBrowser.StopGameSearch();
+            }
             GetComponent<MMNetworkManager>().LeaveGame(false);
             Groups_Steam.Instance().GameGroup.LeaveAndDestroyGroupImmediately(null);
             if (m_request != null)
@@ -177,6 +199,7 @@ namespace UI
             m_result = null;
             m_creatingGameLobby = false;
             m_joiningGame = false;
+            m_lanSearchEnd = 0;
         }
 
         /// <summary>
@@ -241,6 +264,54 @@ namespace UI
             });
         }
 
+        /// <summary>
+        /// LAN matchmaking joins the first game of its type that it hears (the description names
+        /// its game lobby); none heard in the search time, it hosts its own game, advertised with
+        /// its type, game lobby and players while this machine leads its game lobby.
+        /// </summary>
+        private void SearchLan()
+        {
+            IAvailableGame found = m_serverBrowser.GetAvailableGames().Find(game => game.Description.StartsWith(m_lanGameType + " "));
+            if (found == null && Time.realtimeSinceStartup < m_lanSearchEnd)
+            {
+                return;
+            }
+            m_lanSearchEnd = 0;
+            m_serverBrowser.StopGameSearch();
+            SteamGroupInstance gameGroup = Groups_Steam.Instance().GameGroup;
+            MatchmakingGroup host = new MatchmakingGroup { IsHost = true };
+            host.GroupLobbyId = found != null ? found.Host : m_groupLobbyId;
+            host.GameLobbyId = found != null ? found.Description.Split(' ')[1] : gameGroup.LobbyID.ToString();
+            m_result = new MatchmakingResult { Groups = new List<MatchmakingGroup> { host } };
+            if (found != null)
+            {
+                JoinMatch(Convert.ToUInt64(host.GameLobbyId));
+                return;
+            }
+            m_serverBrowser.StartAdvertisingGame(null, LanDescription(gameGroup), m_lanGameType);
+            gameGroup.OnGroupMembersChanged += OnLanGameMembersChanged;
+            HostMatch(m_result);
+        }
+
+        private string LanDescription(SteamGroupInstance gameGroup)
+        {
+            return m_lanGameType + " " + gameGroup.LobbyID + " " + gameGroup.GetGroupMembers().Count + "/" + Groups_Steam.c_gameGroupMaxMembers;
+        }
+
+        private void OnLanGameMembersChanged()
+        {
+            SteamGroupInstance gameGroup = Groups_Steam.Instance().GameGroup;
+            if (gameGroup.GetMembershipStatus() == GroupState.IsLeader)
+            {
+                m_serverBrowser.UpdateBroadcastData(LanDescription(gameGroup));
+            }
+            else
+            {
+                gameGroup.OnGroupMembersChanged -= OnLanGameMembersChanged;
+                m_serverBrowser.StopAdvertisingGame();
+            }
+        }
+
         void Awake()
         {
             s_instance = this;
@@ -254,6 +325,10 @@ namespace UI
             if (m_serverBrowser != null)
             {
                 m_serverBrowser.Update(Time.deltaTime);
+            }
+            if (m_lanSearchEnd > 0)
+            {
+                SearchLan();
             }
             Persona lead = PersonaManager.Instance().LocalLeadPersona;
             if (m_joiningGame && lead != null && lead.NetworkProxy != null)

@@ -455,6 +455,62 @@ namespace Game.Tests
             Assert.Equal(UiServer.AutoQuitReason.eGameHostHasQuit, Server.PendingAutoQuitReason);
         }
 
+        /// <summary>
+        /// Matchmaking on the LAN, whose discovery port is free, where the other machine advertises a game.
+        /// </summary>
+        private static NetworkDiscovery LanMatchmakingAndOther(string advertised)
+        {
+            BootConfig.Initialise();
+            BootConfig.Instance.UseLANMatchmaking = true;
+            NetworkDiscovery other = new GameObject("OtherMachine").AddComponent<NetworkDiscovery>();
+            using (UdpClient probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                other.broadcastPort = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+            }
+            SetField(UiMatchmaking.Instance(), "m_lanDiscoveryPort", other.broadcastPort);
+            other.broadcastData = advertised;
+            Assert.True(other.Initialize() && other.StartAsServer());
+            return other;
+        }
+
+        private static string Heard(NetworkDiscovery listener)
+        {
+            NetworkBroadcastResult result;
+            return listener.broadcastsReceived.TryGetValue("127.0.0.1", out result) ? System.Text.Encoding.Unicode.GetString(result.broadcastData) : null;
+        }
+
+        [Fact]
+        public void LanMatchmakingJoinsTheGameOfItsTypeThatItHears()
+        {
+            OnlineLead();
+            m_other = SteamHost.AddRemoteUser("Host");
+            CSteamID gameLobby = m_other.CreateLobby(Steamworks.ELobbyType.k_ELobbyTypeInvisible, 6);
+            LanMatchmakingAndOther("Quick/Random " + gameLobby + " 1/6");
+            Menus.Forward(MP_Home.c_pageId);
+            Press(KeyCode.Return, KeyCode.Return);
+            Pump(() => Groups_Steam.Instance().GameGroup.LobbyID == gameLobby.m_SteamID);
+            Assert.True(UiMatchmaking.Instance().IsBusy() && !GameStateManager.Instance().InGame);
+        }
+
+        [Fact]
+        public void WithNoLanGameOfItsTypeLanMatchmakingHostsAndAdvertisesItsPlayers()
+        {
+            OnlineLead();
+            NetworkDiscovery other = LanMatchmakingAndOther("Ranked/Race 5 1/6");
+            Menus.Forward(MP_Home.c_pageId);
+            Press(KeyCode.Return, KeyCode.Return);
+            Pump(() => GameStateManager.Instance().InGame);
+            other.StopBroadcast();
+            string advertised = "Quick/Random " + Groups_Steam.Instance().GameGroup.LobbyID;
+            Assert.True(MMNetworkManager.IsHost);
+
+            Assert.True(other.Initialize() && other.StartAsClient());
+            Pump(() => Heard(other) == advertised + " 1/6");
+            m_other = SteamHost.AddRemoteUser("Other");
+            m_other.JoinLobby(new CSteamID(Groups_Steam.Instance().GameGroup.LobbyID));
+            Pump(() => Heard(other) == advertised + " 2/6");
+        }
+
         private static ObjectSpawnMessage Spawn(uint netId, bool isOwner, byte[] payload)
         {
             return new ObjectSpawnMessage { netId = netId, assetId = typeof(MMNetworkProxy).FullName, isOwner = isOwner, payload = payload };
