@@ -445,6 +445,7 @@ namespace Game.Tests
             RunFrames(2);
             Assert.True(GameStateManager.Instance().InGame && lead.NetworkProxy.isLocalPlayer);
             Assert.Equal(new object[] { "Arena2", EGameMode.KingOfTheHill, 2, false }, new object[] { LevelLoadingContext.Instance().LevelName, LevelLoadingContext.Instance().GameMode, Personas.GameLobby.MemberCount, UiMatchmaking.Instance().IsBusy() });
+            Assert.Equal(2u, Read<DONetworked.NetworkDataMessage>(ReceivedAtOther(), (short)MessageType.ClientPersonaUpdated_NetShared).NetId);
 
             SendFromOther(LevelFlowSystem.c_stateChangeMessage, new LevelFlowMessage(BitConverter.GetBytes((int)ELevelFlowState.Playing)));
             RunFrames(1);
