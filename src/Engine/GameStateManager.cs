@@ -69,7 +69,8 @@ namespace Engine
         public event System.Action<Error> OnLevelLeft;
 
         /// <summary>
-        /// Leaves the level for the front end.
+        /// Leaves the level for the front end, and the network game with it (a quit tells the
+        /// others).
         /// </summary>
         public void TriggerFromGame(Error reason)
         {
@@ -77,6 +78,11 @@ namespace Engine
             m_levelLoadingContext.LoadingToLevel = false;
             bool inLevel = m_currentState == m_levelState;
             ChangeState(m_frontendState);
+            Multiplayer.MMNetworkManager network = GetComponent<Multiplayer.MMNetworkManager>();
+            if (network != null)
+            {
+                network.LeaveGame(reason == Error.Quit);
+            }
             if (inLevel && OnLevelLeft != null)
             {
                 OnLevelLeft(reason);

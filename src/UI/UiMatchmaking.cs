@@ -1,18 +1,22 @@
 using System;
+using System.Collections.Generic;
 using Engine.UI;
 using Gameplay;
 using Multiplayer;
 using OnlineServices;
 using OnlineServices.Contracts;
 using Player;
+using Steam;
 using UnityEngine;
 
 namespace UI
 {
     /// <summary>
-    /// The game module of matchmaking in the menus: it asks the matchmaking web service for a
-    /// match of the lobby type and playlist chosen, and is busy until the service answers or the
-    /// request is cancelled; it decides whether a match may be filled up with AI players.
+    /// The game module of matchmaking in the menus: it makes the game lobby, asks the matchmaking
+    /// web service for a match of the lobby type and playlist chosen, and is busy until the service
+    /// answers or the request is cancelled, then while the match found is being joined. The lead of
+    /// the host group hosts the match; the others join the host's game lobby. It decides whether a
+    /// match may be filled up with AI players.
     /// </summary>
     public class UiMatchmaking : MonoBehaviour
     {
@@ -23,9 +27,20 @@ namespace UI
         /// </summary>
         [SerializeField]
         private int m_lanDiscoveryPort = 47777;
+        /// <summary>
+        /// How long LAN matchmaking listens for a game before it hosts its own (seconds; games
+        /// broadcast every second).
+        /// </summary>
+        [SerializeField]
+        private float m_lanSearchTime = 2f;
+        private string m_lanGameType;
+        private float m_lanSearchEnd;
         private IServerBrowserProvider m_serverBrowser;
         private RequestWrapper m_request;
         private MatchmakingResult m_result;
+        private string m_groupLobbyId;
+        private bool m_creatingGameLobby;
+        private bool m_joiningGame;
 
         public static UiMatchmaking Instance()
         {
@@ -73,7 +88,7 @@ namespace UI
         /// </summary>
         public bool IsBusy()
         {
-            return m_request != null || m_result != null;
+            return m_request != null || m_result != null || m_creatingGameLobby || m_lanSearchEnd > 0;
         }
 
         /// <summary>
@@ -82,10 +97,12 @@ namespace UI
         public MatchmakingResult Result { get { return m_result; } }
 
         /// <summary>
-        /// Asks for a match: the lobby type and playlist go into the level loading context, and
-        /// the lead's group (its front-end lobby, else the lead alone) enters matchmaking for the
-        /// lobby type's queue with the playlist's rule set, ranked for ranked lobbies, at the
-        /// lead's division.
+        /// Asks for a match: the lobby type and playlist go into the level loading context, the
+        /// game lobby is made, then the lead's group (its front-end lobby, else the lead alone,
+        /// whose players carry that group's id) enters matchmaking with the game lobby's id, for
+        /// the lobby type's queue with the playlist's rule set, ranked for ranked lobbies, at the
+        /// lead's division. With LAN matchmaking the LAN is searched for a game of that lobby type
+        /// and playlist instead (Update).
         /// </summary>
         public void BeginMatchMaking(ELobbyType lobbyType, EPlaylistType playlistType)
         {
@@ -99,17 +116,44 @@ namespace UI
             FrontendLobbyGroup group = personas.FrontendLobby;
             Persona lead = personas.LocalLeadPersona;
             string groupLobbyId = group.LobbyID != 0 ? group.LobbyID.ToString() : lead.PlatformID.Value;
+            lead.GetDAO<DAOLobby>().FELobbyGroupID = group.LobbyID != 0 ? group.LobbyID : lead.PlatformID.ToULong();
             GameRuleSet ruleSet = (GameRuleSet)Enum.Parse(typeof(GameRuleSet), playlistType.ToString());
             RankingType ranking = lobbyType == ELobbyType.Ranked ? RankingType.Ranked : RankingType.NonRanked;
+            int groupSize = Math.Max(1, group.MemberCount);
+            int division = lead.GetDAO<DAOPlayerSeason>().Division;
             m_result = null;
-            m_request = Matchmaking.Matchmake(Account.SessionToken, groupLobbyId, personas.GameLobby.LobbyID.ToString(), lobbyType.ToString(), ruleSet, ranking,
-                Math.Max(1, group.MemberCount), lead.GetDAO<DAOPlayerSeason>().Division, false, HostAssignmentType.Default, TimeoutOverrideType.Default, OnMatchmakingResult);
+            m_groupLobbyId = groupLobbyId;
+            m_creatingGameLobby = true;
+            SteamGroupInstance gameGroup = Groups_Steam.Instance().GameGroup;
+            gameGroup.LeaveAndDestroyGroupImmediately(null);
+            gameGroup.CreateGroupIfNecessary((error, gameLobby) =>
+            {
+                if (!m_creatingGameLobby)
+                {
+                    return;
+                }
+                m_creatingGameLobby = false;
+                if (error != null)
+                {
+                    MPDebug.LogWarning("Matchmaking could not make the game lobby: " + error);
+                    return;
+                }
+                if (ServerBrowser != null)
+                {
+                    m_lanGameType = lobbyType + "/" + playlistType;
+                    m_lanSearchEnd = Time.realtimeSinceStartup + m_lanSearchTime;
+                    ServerBrowser.StartGameSearch(m_lanGameType);
+                    return;
+                }
+                m_request = Matchmaking.Matchmake(Account.SessionToken, groupLobbyId, gameLobby.GetLobbyID().ToString(), lobbyType.ToString(), ruleSet, ranking,
+                    groupSize, division, false, HostAssignmentType.Default, TimeoutOverrideType.Default, OnMatchmakingResult);
+            });
         }
 
         /// <summary>
-        /// Stops matchmaking: the request waiting is dropped and the service told, then the
-        /// callback (when given) is called. Once a match has been found it is being joined and
-        /// cannot be cancelled (false) unless forced.
+        /// Stops matchmaking: the request waiting is dropped and the service told, the game lobby
+        /// (with a game being joined) is left, then the callback (when given) is called. Once a
+        /// match has been found it is being joined and cannot be cancelled (false) unless forced.
         /// </summary>
         public bool TriggerMatchmakingCancel(SimpleCallback onCancelled = null, bool force = false)
         {
@@ -118,6 +162,15 @@ namespace UI
                 return false;
             }
             m_result = null;
+            m_creatingGameLobby = false;
+            m_joiningGame = false;
+            if (m_lanSearchEnd > 0)
+            {
+                m_lanSearchEnd = 0;
+                m_serverBrowser.StopGameSearch();
+            }
+            GetComponent<MMNetworkManager>().LeaveGame(false);
+            Groups_Steam.Instance().GameGroup.LeaveAndDestroyGroupImmediately(null);
             if (m_request != null)
             {
                 m_request.Cancel();
@@ -144,12 +197,119 @@ namespace UI
         {
             m_request = null;
             m_result = null;
+            m_creatingGameLobby = false;
+            m_joiningGame = false;
+            m_lanSearchEnd = 0;
         }
 
+        /// <summary>
+        /// An answer with an error ends matchmaking, and its game lobby is left. A match found is
+        /// hosted by the lead of the host group; the other groups join the host's game lobby.
+        /// </summary>
         private void OnMatchmakingResult(bool success, string error, MatchmakingResult details)
         {
             m_request = null;
-            m_result = success ? details : null;
+            if (!success || details.Error != null)
+            {
+                MPDebug.LogWarning("Matchmaking ended without a match: " + (success ? details.Error : error));
+                Groups_Steam.Instance().GameGroup.LeaveAndDestroyGroupImmediately(null);
+                return;
+            }
+            m_result = details;
+            PersonaManager personas = PersonaManager.Instance();
+            MatchmakingGroup host = details.Groups.Find(group => group.IsHost);
+            bool leadsGroup = personas.FrontendLobby.LobbyID == 0 || personas.FrontendLobby.IsLobbyLeader(personas.LocalLeadPersona.PlatformID);
+            if (host.GroupLobbyId == m_groupLobbyId && leadsGroup)
+            {
+                HostMatch(details);
+            }
+            else
+            {
+                JoinMatch(Convert.ToUInt64(host.GameLobbyId));
+            }
+        }
+
+        /// <summary>
+        /// The playlist gives the match its mode and level, the game lobby opens, the network game
+        /// is hosted in it and the match is launched.
+        /// </summary>
+        private void HostMatch(MatchmakingResult result)
+        {
+            SteamGroupInstance gameGroup = Groups_Steam.Instance().GameGroup;
+            LevelLoadingContext context = LevelLoadingContext.Instance();
+            context.SetGameModeAndLevelBasedOnPlaylist();
+            PersonaManager.Instance().GameLobby.ActivateLobby(null, gameGroup.LobbyID, true);
+            GetComponent<MMNetworkManager>().StartHostGame(gameGroup);
+            m_result = null;
+            context.LaunchPlaylistAsHost(result);
+        }
+
+        /// <summary>
+        /// Joins the host's game lobby, then its network game; the match is launched once the host
+        /// has added the lead player (Update).
+        /// </summary>
+        private void JoinMatch(ulong gameLobbyId)
+        {
+            Groups_Steam.Instance().GameGroup.JoinGroup(gameLobbyId, (error, gameGroup) =>
+            {
+                if (error != null)
+                {
+                    MPDebug.LogWarning("Joining the match's game lobby failed: " + error);
+                    m_result = null;
+                    return;
+                }
+                PersonaManager.Instance().GameLobby.ActivateLobby(null, gameGroup.GetLobbyID(), true);
+                GetComponent<MMNetworkManager>().StartClientGame(gameGroup);
+                m_joiningGame = true;
+            });
+        }
+
+        /// <summary>
+        /// LAN matchmaking joins the first game of its type that it hears (the description names
+        /// its game lobby); none heard in the search time, it hosts its own game, advertised with
+        /// its type, game lobby and players while this machine leads its game lobby.
+        /// </summary>
+        private void SearchLan()
+        {
+            IAvailableGame found = m_serverBrowser.GetAvailableGames().Find(game => game.Description.StartsWith(m_lanGameType + " "));
+            if (found == null && Time.realtimeSinceStartup < m_lanSearchEnd)
+            {
+                return;
+            }
+            m_lanSearchEnd = 0;
+            m_serverBrowser.StopGameSearch();
+            SteamGroupInstance gameGroup = Groups_Steam.Instance().GameGroup;
+            MatchmakingGroup host = new MatchmakingGroup { IsHost = true };
+            host.GroupLobbyId = found != null ? found.Host : m_groupLobbyId;
+            host.GameLobbyId = found != null ? found.Description.Split(' ')[1] : gameGroup.LobbyID.ToString();
+            m_result = new MatchmakingResult { Groups = new List<MatchmakingGroup> { host } };
+            if (found != null)
+            {
+                JoinMatch(Convert.ToUInt64(host.GameLobbyId));
+                return;
+            }
+            m_serverBrowser.StartAdvertisingGame(null, LanDescription(gameGroup), m_lanGameType);
+            gameGroup.OnGroupMembersChanged += OnLanGameMembersChanged;
+            HostMatch(m_result);
+        }
+
+        private string LanDescription(SteamGroupInstance gameGroup)
+        {
+            return m_lanGameType + " " + gameGroup.LobbyID + " " + gameGroup.GetGroupMembers().Count + "/" + Groups_Steam.c_gameGroupMaxMembers;
+        }
+
+        private void OnLanGameMembersChanged()
+        {
+            SteamGroupInstance gameGroup = Groups_Steam.Instance().GameGroup;
+            if (gameGroup.GetMembershipStatus() == GroupState.IsLeader)
+            {
+                m_serverBrowser.UpdateBroadcastData(LanDescription(gameGroup));
+            }
+            else
+            {
+                gameGroup.OnGroupMembersChanged -= OnLanGameMembersChanged;
+                m_serverBrowser.StopAdvertisingGame();
+            }
         }
 
         void Awake()
@@ -165,6 +325,17 @@ namespace UI
             if (m_serverBrowser != null)
             {
                 m_serverBrowser.Update(Time.deltaTime);
+            }
+            if (m_lanSearchEnd > 0)
+            {
+                SearchLan();
+            }
+            Persona lead = PersonaManager.Instance().LocalLeadPersona;
+            if (m_joiningGame && lead != null && lead.NetworkProxy != null)
+            {
+                m_joiningGame = false;
+                m_result = null;
+                LevelLoadingContext.Instance().LaunchPlaylistAsClient();
             }
         }
 
