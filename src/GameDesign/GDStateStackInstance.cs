@@ -54,7 +54,7 @@ namespace GameDesign
 
 			if (stateStack.Duration > 0)
 			{
-				if (stateStack.SharedTimer)
+				if (stateStack.SharedTimer && count > 0)
 				{
 					// Newest stack holds the shared countdown, since each new stack starts at the
 					// full duration.

@@ -95,20 +95,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StacksCountOncePerSourceUpToTheLimit()
+        public void StacksCountOncePerSourceUpToTheLimitAndTheStateEndsWithNoneLeft()
         {
             GDStateStack state = Asset<GDStateStack>("m_duration", 0.25f, "m_maxStacks", 2, "m_oneStackPerSource", true);
+            GDStateStack refused = Asset<GDStateStack>("m_duration", 0.25f, "m_maxStacks", 0, "m_sharedTimer", true);
             GDObject[] sources = { m_car, m_car, m_mine, m_rivalCar };
             foreach (GDObject source in sources)
             {
                 Apply(state, source, m_rivalCar);
             }
+            Apply(refused, m_car, m_rivalCar);
 
             GDStateStackInstance instance = (GDStateStackInstance)States(m_rivalCar).GetStateInstance(state);
             Assert.Equal(2, instance.StackCount);
             Assert.Equal(new[] { m_car, m_mine }, instance.AggressorList);
             RunFrames(20);
-            Assert.False(States(m_rivalCar).IsStateActive(state));
+            Assert.False(States(m_rivalCar).IsStateActive(state) || States(m_rivalCar).IsStateActive(refused));
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
 
         [Fact]
