@@ -18,7 +18,7 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get { return m_sharedMaterials.Length > 0 ? m_sharedMaterials[0] : null; }
-            set { SetMaterial(0, value, false); }
+            set { SetMaterial(0, value); }
         }
 
         /// <summary>A copy of the array; setting it replaces every slot.</summary>
@@ -34,12 +34,12 @@ namespace UnityEngine
 
         /// <summary>
         /// This renderer's own copy of the first material, "&lt;name&gt; (Instance)", made on the first
-        /// get; later gets return the same copy. A set makes the given material the one returned.
+        /// get; later gets return the same copy. A set gives the shared material, copied on the next get.
         /// </summary>
         public Material material
         {
             get { return Instance(0); }
-            set { SetMaterial(0, value, true); }
+            set { SetMaterial(0, value); }
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace UnityEngine
             return m_instances[index];
         }
 
-        private void SetMaterial(int index, Material value, bool owned)
+        private void SetMaterial(int index, Material value)
         {
             if (index >= m_sharedMaterials.Length)
             {
@@ -88,7 +88,7 @@ namespace UnityEngine
                 System.Array.Resize(ref m_instances, index + 1);
             }
             m_sharedMaterials[index] = value;
-            m_instances[index] = owned ? value : null;
+            m_instances[index] = null;
         }
     }
 }

@@ -151,7 +151,7 @@ namespace Game.Tests
             }
             Assert.True(box.enabled && renderer.enabled);
             Assert.Same(opened, gate.GetComponent<MeshFilter>().sharedMesh);
-            Assert.Same(materialFX.Material, renderer.material);
+            Assert.Same(materialFX.Material, renderer.sharedMaterial);
             Assert.False(all[4].gameObject.activeSelf);
 
 
@@ -161,7 +161,7 @@ namespace Game.Tests
             }
             Assert.False(box.enabled || renderer.enabled);
             Assert.Same(closed, gate.GetComponent<MeshFilter>().sharedMesh);
-            Assert.Same(ownPaint, renderer.material);
+            Assert.Same(ownPaint, renderer.sharedMaterial);
             Assert.True(all[4].gameObject.activeSelf);
 
             box.enabled = true;

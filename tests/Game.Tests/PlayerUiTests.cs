@@ -93,6 +93,7 @@ namespace Game.Tests
             }
             GameObject boost = Inactive("Boost");
             MeshRenderer start = Tile("start", boost.transform);
+            MeshRenderer tile = Tile("trackTile_flexibletrack_a_1", boost.transform);
             TrackBoostAnimator animator = boost.AddComponent<TrackBoostAnimator>();
             object teamProperties = typeof(TrackBoostAnimator).GetField("m_teamProperties", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(animator);
             Set(teamProperties, "m_valid", true, "m_teamId", TeamManager.TeamID.TeamB, "m_enemyMaterials", Materials("enemyBoost"));
@@ -102,7 +103,8 @@ namespace Game.Tests
             GameStateManager.Instance().TriggerToGame();
             Assert.Equal(new[] { "friendly2", "enemy2" }, new[] { renderers[0].sharedMaterial.name, renderers[1].sharedMaterial.name });
             RunFrames(1);
-            Assert.Equal("enemyBoost2", start.sharedMaterial.name);
+            Assert.Equal(new[] { "enemyBoost2 (Instance)", "enemyBoost2 (Instance)" }, new[] { start.sharedMaterial.name, tile.sharedMaterial.name });
+            Assert.NotSame(start.sharedMaterial, tile.sharedMaterial);
 
             lead.GetDAO<DAOLobby>().TeamChoice = TeamManager.TeamID.TeamB;
             GameStateManager.Instance().TriggerFromGame(GameStateManager.Error.Finished);
