@@ -13,11 +13,13 @@ namespace Gameplay
         }
 
         /// <summary>
-        /// True in a team match while both teams have the same score.
+        /// True in a team match while both teams have the same score, other than none at all (the
+        /// 0 of a flow that keeps no team score).
         /// </summary>
         public virtual bool IsScoreTied()
         {
-            return LevelLoadingContext.Instance().TeamsEnabled && GetTeamScore(TeamManager.TeamID.TeamA) == GetTeamScore(TeamManager.TeamID.TeamB);
+            int score = GetTeamScore(TeamManager.TeamID.TeamA);
+            return LevelLoadingContext.Instance().TeamsEnabled && score != 0 && score == GetTeamScore(TeamManager.TeamID.TeamB);
         }
 
         protected override void RegisterLevelFlowStates()

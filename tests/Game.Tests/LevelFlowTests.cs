@@ -62,7 +62,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATiedTeamMatchRunsItsStatesAndCamerasIntoOvertimeAndOut()
+        public void ATeamMatchWithoutAScoreRunsItsStatesAndCamerasToItsTimeLimitWithoutOvertime()
         {
             SetField(new GameObject("Art_Game_Camera").AddComponent<SceneCamera>(), "m_postProcessLogic", new PostProcessLogic(new Engine.Graphics.PostProcessSetting[0]));
             Match.TeamsEnabled = true;
@@ -82,8 +82,8 @@ namespace Game.Tests
             Until(S.Starting);
             Assert.Equal(EStartSequenceLights.One, Flow.GetCountdownState());
             Until(S.Playing);
-            Assert.InRange(Until(S.Finishing), 1.48f, 1.52f);
-            Assert.True(Flow.OvertimeActive && overtime.Count == 1);
+            Assert.InRange(Until(S.Finishing), 0.98f, 1.02f);
+            Assert.False(Flow.OvertimeActive || overtime.Count > 0);
             RunFrames(1);
             Assert.Same(lead, finished[0].Entrant);
             Until(() => !GameStateManager.Instance().GetCurrentGameState().InGame());
