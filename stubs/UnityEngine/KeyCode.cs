@@ -11,6 +11,7 @@ namespace UnityEngine
         Space = 32,
         Alpha0 = 48,
         A = 97,
+        Y = 121,
         Z = 122,
         UpArrow = 273,
         DownArrow = 274,

@@ -117,6 +117,7 @@ namespace Game.Tests
             MP_Home home = (MP_Home)Menus.ActivePage;
             Assert.True(home.m_buttonGarage.m_notification.activeSelf && home.m_buttonLootBoxes.m_notification.activeSelf);
             Assert.False(home.m_buttonPlayerInfo.m_notification.activeSelf);
+            Assert.False(home.m_buttonPlay.m_notification.activeSelf || home.m_buttonRankings.m_notification.activeSelf || home.m_buttonSettings.m_notification.activeSelf || home.m_buttonQuit.m_notification.activeSelf);
             Assert.True(home.m_lootBoxThreeDigits.activeSelf && !home.m_lootBoxTwoDigits.activeSelf);
             Assert.True(home.m_panelLarge.activeSelf && !home.m_panelSmall.activeSelf && home.m_buttonQuit.gameObject.activeSelf);
             Assert.False(home.m_buttonDebug.gameObject.activeSelf);
@@ -155,6 +156,16 @@ namespace Game.Tests
             Assert.IsType<MP_PressStart>(Menus.ActivePage);
             Assert.False(UiMatchmaking.Instance().IsBusy());
             Pump(() => m_server.Matchmaking.WaitingGroups == 0);
+        }
+
+        [Fact]
+        public void TheKeyboardsYConnectsFromHome()
+        {
+            Lead();
+            Menus.Forward(MP_Home.c_pageId);
+            LaunchThroughSteam();
+            Press(KeyCode.Y);
+            Pump(() => Server.IsOnline() && !Server.IsBusy());
         }
 
         [Fact]

@@ -5,7 +5,7 @@ namespace Engine.UI
 {
     /// <summary>
     /// The menu inputs and the keys and pad buttons that give them: on the keyboard Return is A,
-    /// Escape is B and the arrows move; on a pad the face buttons.
+    /// Escape is B, the Y key is Y and the arrows move; on a pad the face buttons.
     /// </summary>
     public class UiInput
     {
@@ -65,6 +65,8 @@ namespace Engine.UI
                         return Input.GetKeyDown(KeyCode.Return);
                     case EInputType.B:
                         return Input.GetKeyDown(KeyCode.Escape);
+                    case EInputType.Y:
+                        return Input.GetKeyDown(KeyCode.Y);
                     case EInputType.Up:
                         return Input.GetKeyDown(KeyCode.UpArrow);
                     case EInputType.Down:

@@ -9,7 +9,8 @@ namespace Engine.UI
     /// Makes the plainest view of a page, in place of its prefab: the page object with a blank
     /// placeholder for each [ShowInUiEditor] field left empty (a child object named after the
     /// field, holding the field's widget, itself filled the same way), fixed arrays made as long
-    /// as asked, and serialisable settings made with their defaults.
+    /// as asked, and serialisable settings made with their defaults. Buttons' badges start hidden,
+    /// as nothing new waits behind them until their page says so.
     /// </summary>
     public static class UiViewBuilder
     {
@@ -124,6 +125,10 @@ namespace Engine.UI
             }
             Component widget = go.AddComponent(type);
             Fill(widget, lengths);
+            if (widget is UiButton)
+            {
+                ((UiButton)widget).SetNotification(false);
+            }
             return widget;
         }
     }
