@@ -220,9 +220,28 @@ namespace UI
                 }
                 --m_requestsInFlight;
                 m_sessionStatus.Status = success ? OnlineStatus.StatusType.Online : OnlineStatus.StatusType.Offline;
+                if (success)
+                {
+                    FetchServerValues(generation);
+                }
                 if (onComplete != null)
                 {
                     onComplete();
+                }
+            });
+        }
+
+        /// <summary>
+        /// Fetches the server-driven settings into ServerConfiguration, as part of the flow.
+        /// </summary>
+        private void FetchServerValues(int generation)
+        {
+            ++m_requestsInFlight;
+            ServerConfigurationService.GetServerValues(Account.SessionToken, (success, error, values) =>
+            {
+                if (generation == m_generation)
+                {
+                    --m_requestsInFlight;
                 }
             });
         }

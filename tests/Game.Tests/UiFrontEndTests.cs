@@ -159,13 +159,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheKeyboardsYConnectsFromHome()
+        public void TheKeyboardsYConnectsFromHomeAndTheSignInFetchesTheServerSettings()
         {
+            ServerConfiguration.Initialise(new ServerValues() { Entries = new System.Collections.Generic.List<GameConfigEntry>() });
             Lead();
             Menus.Forward(MP_Home.c_pageId);
             LaunchThroughSteam();
             Press(KeyCode.Y);
             Pump(() => Server.IsOnline() && !Server.IsBusy());
+            int value;
+            Assert.True(ServerConfiguration.GetValue(ServerConfiguration.KnowValues.Config_DLCSkin1Available_Steam, out value));
         }
 
         [Fact]
