@@ -69,6 +69,8 @@ namespace UI
             MP_Home home = UiViewBuilder.CreatePage<MP_Home>(parent);
             home.m_buttonPlay.m_actionName = "OnPlayPressed";
             home.m_buttonRankings.m_actionName = "OnRankingsPressed";
+            home.m_buttonPlayerInfo.m_forwardPageId = MP_Player_Profile.c_pageId;
+            home.m_buttonSettings.m_forwardPageId = MP_Settings_Controls.c_pageId;
             home.m_buttonQuit.m_actionName = "OnQuitPressed";
             home.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Action(UiInput.EInputType.B, "OnBackPressed", "lng_back")));
             home.m_actionSets.Add(new UiActionSet("offline", Action(UiInput.EInputType.Y, "OnSignIn", "lng_connect"), Action(UiInput.EInputType.B, "OnBackPressed", "lng_back")));

@@ -131,6 +131,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HomesPlayerInfoAndSettingsOpenTheProfileAndTheControlSettings()
+        {
+            Lead();
+            Menus.Forward(MP_Home.c_pageId);
+            Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+            Assert.IsType<MP_Player_Profile>(Menus.ActivePage);
+            Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.Return);
+            Assert.IsType<MP_Settings_Controls>(Menus.ActivePage);
+        }
+
+        [Fact]
         public void HomeSignsInFromItsOfflineActionsAndBackCancelsMatchmakingThroughThePopup()
         {
             Input.ConnectJoystick("Pad");

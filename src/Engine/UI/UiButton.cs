@@ -5,7 +5,8 @@ using UnityEngine;
 namespace Engine.UI
 {
     /// <summary>
-    /// A button: pressing A on it runs the handler of its page that its view names.
+    /// A button: pressing A on it runs the handler of its page that its view names, or opens the
+    /// page that its view names.
     /// </summary>
     public class UiButton : UiSelectable
     {
@@ -19,6 +20,11 @@ namespace Engine.UI
         /// The name of the page's [UiActionable] handler the button runs.
         /// </summary>
         public string m_actionName = string.Empty;
+
+        /// <summary>
+        /// The id of the menu page the button opens when it names no handler; 0 for none.
+        /// </summary>
+        public int m_forwardPageId;
 
         /// <summary>
         /// The sound of a press.
@@ -58,7 +64,7 @@ namespace Engine.UI
         }
 
         /// <summary>
-        /// Runs the button's handler.
+        /// Runs the button's handler, or opens its page.
         /// </summary>
         public virtual void Press()
         {
@@ -66,6 +72,10 @@ namespace Engine.UI
             if (page != null && !string.IsNullOrEmpty(m_actionName))
             {
                 page.InvokeAction(m_actionName);
+            }
+            else if (m_forwardPageId != 0)
+            {
+                MenuSystem.Instance().Forward(m_forwardPageId);
             }
         }
     }
