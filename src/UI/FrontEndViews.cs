@@ -33,6 +33,11 @@ namespace UI
             profile.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Back()));
             menus.AddPage(profile);
 
+            // Ten rows: the top of the elite leaderboard.
+            MP_Rankings_Your_Rank rankings = UiViewBuilder.CreatePage<MP_Rankings_Your_Rank>(parent, "m_eliteRows", 10);
+            rankings.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Back()));
+            menus.AddPage(rankings);
+
             // Three option rows: all the control settings of the front end.
             MP_Settings_Controls controls = UiViewBuilder.CreatePage<MP_Settings_Controls>(parent, "m_uiToggleArray", 3);
             for (int i = 0; i < controls.m_uiToggleArray.Length; ++i)

@@ -142,6 +142,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnlineRankingsShowTheLeadsRankAndTheElitePageAndBackReturnsHome()
+        {
+            OnlineLead();
+            bool added = false;
+            GameProgression.AddPoints(new AddPointsParams() { SessionToken = Account.SessionToken, Points = 40 }, (success, error, result) => added = success);
+            Pump(() => added);
+            Menus.Forward(MP_Home.c_pageId);
+            Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+            MP_Rankings_Your_Rank rankings = Assert.IsType<MP_Rankings_Your_Rank>(Menus.ActivePage);
+            Pump(() => rankings.m_rank.text != "" && rankings.m_eliteRows[0].gameObject.activeSelf);
+            Assert.Equal(new[] { "1", "40", "1  1001  40" }, new[] { rankings.m_rank.text, rankings.m_points.text, rankings.m_eliteRows[0].text });
+            Assert.False(rankings.m_eliteRows[1].gameObject.activeSelf);
+            Press(KeyCode.Escape);
+            Assert.IsType<MP_Home>(Menus.ActivePage);
+        }
+
+        [Fact]
         public void HomeSignsInFromItsOfflineActionsAndBackCancelsMatchmakingThroughThePopup()
         {
             Input.ConnectJoystick("Pad");
