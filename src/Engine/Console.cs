@@ -1,15 +1,17 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Engine
 {
     /// <summary>
     /// The debug console: commands registered by name, each run with the words that follow its
-    /// name and answering with the text it prints.
+    /// name and answering with the text it prints. The lines typed are run on the frame loop.
     /// </summary>
     public static class Console
     {
         private static readonly Dictionary<string, Func<string[], string>> s_handlers = new Dictionary<string, Func<string[], string>>();
+        private static string s_typedLine = string.Empty;
 
         /// <summary>
         /// Makes the handler run the command of that name, in place of any handler before.
@@ -34,6 +36,25 @@ namespace Engine
             string[] args = new string[words.Length - 1];
             Array.Copy(words, 1, args, 0, args.Length);
             return handler(args);
+        }
+
+        /// <summary>
+        /// Called each frame: each line whose typing ends this frame is run, and its answer logged.
+        /// </summary>
+        public static void Update()
+        {
+            foreach (char c in Input.inputString)
+            {
+                if (c != '\n' && c != '\r')
+                {
+                    s_typedLine += c;
+                }
+                else if (s_typedLine.Length > 0)
+                {
+                    Debug.Log(Execute(s_typedLine));
+                    s_typedLine = string.Empty;
+                }
+            }
         }
     }
 }

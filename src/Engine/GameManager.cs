@@ -85,6 +85,7 @@ namespace Engine
             GameTime.Update();
             Steam.SteamModule.Update();
             OnlineServices.ServiceCaller.Update();
+            Console.Update();
         }
     }
 }

@@ -9,6 +9,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_keysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<int> s_mouseButtonsDown = new HashSet<int>();
         private static readonly List<string> s_joystickNames = new List<string>();
+        private static string s_inputString = string.Empty;
 
         /// <summary>
         /// True when any key or mouse button went down this frame.
@@ -16,6 +17,14 @@ namespace UnityEngine
         public static bool anyKeyDown
         {
             get { return s_keysDown.Count > 0 || s_mouseButtonsDown.Count > 0; }
+        }
+
+        /// <summary>
+        /// The text typed this frame; a line typed in full ends with "\n".
+        /// </summary>
+        public static string inputString
+        {
+            get { return s_inputString; }
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -62,6 +71,14 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Host side: the text is typed in the coming frame.
+        /// </summary>
+        public static void TypeText(string text)
+        {
+            s_inputString += text;
+        }
+
+        /// <summary>
         /// Host side: the mouse button goes down in the coming frame.
         /// </summary>
         public static void PressMouseButton(int button)
@@ -97,10 +114,11 @@ namespace UnityEngine
         {
             s_keysDown.Clear();
             s_mouseButtonsDown.Clear();
+            s_inputString = string.Empty;
         }
 
         /// <summary>
-        /// Clears the keys, the mouse buttons and the joystick slots.
+        /// Clears the keys, the mouse buttons, the typed text and the joystick slots.
         /// </summary>
         internal static void Reset()
         {

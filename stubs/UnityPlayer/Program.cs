@@ -1,8 +1,11 @@
 // Stand-in for the Unity player (the host): loads the game assembly, calls its
 // [RuntimeInitializeOnLoadMethod] methods as Unity does after the first scene loads, then runs
 // frames until Application.Quit is called, or until the frame limit given as the first argument.
+// The lines typed on its standard input are handed to the game as text typed at the keyboard.
 using System;
+using System.Collections.Concurrent;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
@@ -27,9 +30,26 @@ public static class Program
             }
         }
 
+        ConcurrentQueue<string> typedLines = new ConcurrentQueue<string>();
+        Thread reader = new Thread(() =>
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                typedLines.Enqueue(line);
+            }
+        });
+        reader.IsBackground = true;
+        reader.Start();
+
         int frames = 0;
         while (!Application.QuitRequested && frames != frameLimit)
         {
+            string typed;
+            while (typedLines.TryDequeue(out typed))
+            {
+                Input.TypeText(typed + "\n");
+            }
             FrameLoop.RunFrame();
             frames++;
         }

@@ -180,6 +180,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LinesTypedAtTheConsoleRunOnTheFrameLoopAndTheirAnswersArePrinted()
+        {
+            Input.TypeText("mutators_add RaceLapCount 5\nmutators_add Bogus 7\n");
+            RunFrames(1);
+            Assert.Equal(5f, m_context.GetMutator(MutatorType.RaceLapCount));
+            Assert.Equal(new[] { "Log: Added Mutator RaceLapCount with value 5", "Log: Failed to add Mutator" }, Log.Where(line => line.Contains("Mutator")));
+        }
+
+        [Fact]
         public void AiBackfillsToTheLimitOfTheLobbyOrMode()
         {
             (ELobbyType, EGameMode)[] matches = { (ELobbyType.Local, EGameMode.Race), (ELobbyType.Quick, EGameMode.Race), (ELobbyType.Quick, EGameMode.Elimination), (ELobbyType.Ranked, EGameMode.Race), (ELobbyType.Quick, EGameMode.Debug) };
