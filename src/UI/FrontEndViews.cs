@@ -33,6 +33,11 @@ namespace UI
             profile.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Back()));
             menus.AddPage(profile);
 
+            // Ten rows: the top of the elite leaderboard.
+            MP_Rankings_Your_Rank rankings = UiViewBuilder.CreatePage<MP_Rankings_Your_Rank>(parent, "m_eliteRows", 10);
+            rankings.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Back()));
+            menus.AddPage(rankings);
+
             // Three option rows: all the control settings of the front end.
             MP_Settings_Controls controls = UiViewBuilder.CreatePage<MP_Settings_Controls>(parent, "m_uiToggleArray", 3);
             for (int i = 0; i < controls.m_uiToggleArray.Length; ++i)
@@ -69,6 +74,8 @@ namespace UI
             MP_Home home = UiViewBuilder.CreatePage<MP_Home>(parent);
             home.m_buttonPlay.m_actionName = "OnPlayPressed";
             home.m_buttonRankings.m_actionName = "OnRankingsPressed";
+            home.m_buttonPlayerInfo.m_forwardPageId = MP_Player_Profile.c_pageId;
+            home.m_buttonSettings.m_forwardPageId = MP_Settings_Controls.c_pageId;
             home.m_buttonQuit.m_actionName = "OnQuitPressed";
             home.m_actionSets.Add(new UiActionSet(UiPage.c_defaultActions, Action(UiInput.EInputType.B, "OnBackPressed", "lng_back")));
             home.m_actionSets.Add(new UiActionSet("offline", Action(UiInput.EInputType.Y, "OnSignIn", "lng_connect"), Action(UiInput.EInputType.B, "OnBackPressed", "lng_back")));

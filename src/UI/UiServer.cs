@@ -223,6 +223,7 @@ namespace UI
                 if (success)
                 {
                     GetPlaylists(generation);
+                    FetchServerValues(generation);
                 }
                 if (onComplete != null)
                 {
@@ -248,6 +249,21 @@ namespace UI
                 if (success)
                 {
                     LevelLoadingContext.Instance().Playlists = playlists;
+                }
+            });
+        }
+
+        /// <summary>
+        /// Fetches the server-driven settings into ServerConfiguration, as part of the flow.
+        /// </summary>
+        private void FetchServerValues(int generation)
+        {
+            ++m_requestsInFlight;
+            ServerConfigurationService.GetServerValues(Account.SessionToken, (success, error, values) =>
+            {
+                if (generation == m_generation)
+                {
+                    --m_requestsInFlight;
                 }
             });
         }

@@ -126,6 +126,7 @@ namespace Game.Tests
             MP_Home home = (MP_Home)Menus.ActivePage;
             Assert.True(home.m_buttonGarage.m_notification.activeSelf && home.m_buttonLootBoxes.m_notification.activeSelf);
             Assert.False(home.m_buttonPlayerInfo.m_notification.activeSelf);
+            Assert.False(home.m_buttonPlay.m_notification.activeSelf || home.m_buttonRankings.m_notification.activeSelf || home.m_buttonSettings.m_notification.activeSelf || home.m_buttonQuit.m_notification.activeSelf);
             Assert.True(home.m_lootBoxThreeDigits.activeSelf && !home.m_lootBoxTwoDigits.activeSelf);
             Assert.True(home.m_panelLarge.activeSelf && !home.m_panelSmall.activeSelf && home.m_buttonQuit.gameObject.activeSelf);
             Assert.False(home.m_buttonDebug.gameObject.activeSelf);
@@ -136,6 +137,34 @@ namespace Game.Tests
             Menus.Back();
             Assert.False(home.m_buttonGarage.m_notification.activeSelf || home.m_buttonLootBoxes.m_notification.activeSelf);
             Assert.True(home.m_buttonPlayerInfo.m_notification.activeSelf);
+        }
+
+        [Fact]
+        public void HomesPlayerInfoAndSettingsOpenTheProfileAndTheControlSettings()
+        {
+            Lead();
+            Menus.Forward(MP_Home.c_pageId);
+            Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+            Assert.IsType<MP_Player_Profile>(Menus.ActivePage);
+            Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.Return);
+            Assert.IsType<MP_Settings_Controls>(Menus.ActivePage);
+        }
+
+        [Fact]
+        public void OnlineRankingsShowTheLeadsRankAndTheElitePageAndBackReturnsHome()
+        {
+            OnlineLead();
+            bool added = false;
+            GameProgression.AddPoints(new AddPointsParams() { SessionToken = Account.SessionToken, Points = 40 }, (success, error, result) => added = success);
+            Pump(() => added);
+            Menus.Forward(MP_Home.c_pageId);
+            Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+            MP_Rankings_Your_Rank rankings = Assert.IsType<MP_Rankings_Your_Rank>(Menus.ActivePage);
+            Pump(() => rankings.m_rank.text != "" && rankings.m_eliteRows[0].gameObject.activeSelf);
+            Assert.Equal(new[] { "1", "40", "1  1001  40" }, new[] { rankings.m_rank.text, rankings.m_points.text, rankings.m_eliteRows[0].text });
+            Assert.False(rankings.m_eliteRows[1].gameObject.activeSelf);
+            Press(KeyCode.Escape);
+            Assert.IsType<MP_Home>(Menus.ActivePage);
         }
 
         [Fact]
@@ -164,6 +193,19 @@ namespace Game.Tests
             Assert.IsType<MP_PressStart>(Menus.ActivePage);
             Assert.False(UiMatchmaking.Instance().IsBusy());
             Pump(() => m_server.Matchmaking.WaitingGroups == 0);
+        }
+
+        [Fact]
+        public void TheKeyboardsYConnectsFromHomeAndTheSignInFetchesTheServerSettings()
+        {
+            ServerConfiguration.Initialise(new ServerValues() { Entries = new System.Collections.Generic.List<GameConfigEntry>() });
+            Lead();
+            Menus.Forward(MP_Home.c_pageId);
+            LaunchThroughSteam();
+            Press(KeyCode.Y);
+            Pump(() => Server.IsOnline() && !Server.IsBusy());
+            int value;
+            Assert.True(ServerConfiguration.GetValue(ServerConfiguration.KnowValues.Config_DLCSkin1Available_Steam, out value));
         }
 
         [Fact]
