@@ -21,6 +21,8 @@ namespace Gameplay
 
         private static EntrantSystem s_instance = null;
 
+        private readonly List<GDEntrantObject> m_entrants = new List<GDEntrantObject>();
+
         public static EntrantSystem Instance()
         {
             return s_instance;
@@ -100,46 +102,70 @@ namespace Gameplay
         }
 
         /// <summary>
-        /// One entrant per member of the game lobby, at the member's spawn point: it stands for the
-        /// member, in the member's team when the match is played in teams; this machine controls
-        /// those of its own players and AI.
+        /// One entrant per member of the game lobby, at the member's spawn point: members without
+        /// one (those who join a network game late too) are brought in, and the entrant of a member
+        /// who left goes with its vehicle. An entrant stands for its member, in the member's team
+        /// when the match is played in teams; this machine controls those of its own players and AI.
         /// </summary>
         public void BringInEntrants()
         {
-            bool teams = LevelLoadingContext.Instance().TeamsEnabled;
             GameLobbyGroup lobby = PersonaManager.Instance().GameLobby;
+            List<Persona> members = new List<Persona>();
             for (int i = 0; i < lobby.MemberCount; ++i)
             {
-                Persona member = lobby.GetMemberByArrayIndex(i);
-                DAOLobby daoLobby = member.GetDAO<DAOLobby>();
+                members.Add(lobby.GetMemberByArrayIndex(i));
+            }
+            for (int i = m_entrants.Count - 1; i >= 0; --i)
+            {
+                GDEntrantObject entrant = m_entrants[i];
+                if (entrant != null && members.Remove(entrant.Persona))
+                {
+                    continue;
+                }
+                if (entrant != null && entrant.Vehicle != null)
+                {
+                    Destroy(entrant.Vehicle.gameObject);
+                }
+                if (entrant != null)
+                {
+                    Destroy(entrant.gameObject);
+                }
+                m_entrants.RemoveAt(i);
+            }
+            bool teams = LevelLoadingContext.Instance().TeamsEnabled;
+            for (int i = 0; i < members.Count; ++i)
+            {
+                DAOLobby daoLobby = members[i].GetDAO<DAOLobby>();
                 GameObject go = new GameObject("Entrant" + daoLobby.LobbyIndex);
                 go.SetActive(false);
                 go.transform.position = GetSpawnPosition(daoLobby);
                 go.transform.rotation = GetSpawnRotation(daoLobby);
                 GDEntrantObject entrant = go.AddComponent<GDEntrantObject>();
-                entrant.Configure(0, member.IsLocal);
-                entrant.Persona = member;
+                entrant.Configure(0, members[i].IsLocal);
+                entrant.Persona = members[i];
                 entrant.Team = teams ? new Team(daoLobby.TeamChoice) : null;
                 go.SetActive(true);
+                m_entrants.Add(entrant);
             }
         }
 
         /// <summary>
-        /// Each entrant without a vehicle gets the vehicle its member chose, at its spawn point: a
-        /// blank placeholder of the vehicle's name (no vehicle art or driving model is part of
-        /// the game's code), with its body and collider, driven by the AI for an AI member.
+        /// Each entrant brought in without a vehicle gets the vehicle its member chose (once the
+        /// choice is known), at its spawn point: a blank placeholder of the vehicle's name (no
+        /// vehicle art or driving model is part of the game's code), with its body and collider,
+        /// driven by the AI for an AI member.
         /// </summary>
         public void BringInVehicles()
         {
-            for (int i = 0, count = GetEntrantCount(); i < count; ++i)
+            for (int i = 0; i < m_entrants.Count; ++i)
             {
-                GDEntrantObject entrant = GetEntrant(i);
-                if (entrant.Vehicle != null || entrant.Persona == null)
+                GDEntrantObject entrant = m_entrants[i];
+                DAOLobby daoLobby = entrant.Persona.GetDAO<DAOLobby>();
+                VehicleProperties properties = VehicleLoaderModule.Instance().GetVehicleProperties(daoLobby.VehicleIndex);
+                if (entrant.Vehicle != null || properties == null)
                 {
                     continue;
                 }
-                DAOLobby daoLobby = entrant.Persona.GetDAO<DAOLobby>();
-                VehicleProperties properties = VehicleLoaderModule.Instance().GetVehicleProperties(daoLobby.VehicleIndex);
                 GameObject go = new GameObject(properties.name);
                 go.SetActive(false);
                 go.transform.position = GetSpawnPosition(daoLobby);
@@ -175,6 +201,24 @@ namespace Gameplay
         void Awake()
         {
             s_instance = this;
+        }
+
+        /// <summary>
+        /// While a level is played the entrants follow the game lobby, and once the vehicles are
+        /// chosen they get theirs.
+        /// </summary>
+        void Update()
+        {
+            if (!GameStateLevel.Instance().IsFullyActive)
+            {
+                return;
+            }
+            BringInEntrants();
+            LevelFlow flow = LevelFlow.Instance();
+            if (flow != null && flow.CurrentState > ELevelFlowState.VehicleSelection && flow.CurrentState != ELevelFlowState.Invalid)
+            {
+                BringInVehicles();
+            }
         }
 
         void OnDestroy()

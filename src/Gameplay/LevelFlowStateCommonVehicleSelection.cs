@@ -7,7 +7,7 @@ namespace Gameplay
     /// The players of the lobby choose their vehicles on the vehicle selection overlay, opened as
     /// the state is entered; the host starts the intro once the overlay is complete (at once when
     /// the lobby has nobody to choose). The overlay is closed, and the screen faded back in, on
-    /// leaving; the entrants then get the vehicles chosen.
+    /// leaving.
     /// </summary>
     public class LevelFlowStateCommonVehicleSelection : LevelFlowState
     {
@@ -68,10 +68,6 @@ namespace Gameplay
                 OverlaySystem.Instance().Close(UI.OP_CarSelect.c_pageId);
                 EngineUiModule.Instance().TriggerUIFadeOff();
                 m_overlayOpened = false;
-            }
-            if (GameStateLevel.Instance().IsFullyActive)
-            {
-                EntrantSystem.Instance().BringInVehicles();
             }
         }
     }

@@ -24,6 +24,7 @@ namespace Gameplay
         private bool m_started;
         private readonly NetworkUtils.Writer m_messageWriter = new NetworkUtils.Writer();
         private NetworkConnection m_hostConnection;
+        private byte[] m_pendingStateChange;
 
         public static LevelFlowSystem Instance()
         {
@@ -70,6 +71,11 @@ namespace Gameplay
             {
                 m_levelFlow.Start();
                 m_started = true;
+                if (m_pendingStateChange != null)
+                {
+                    ApplyStateChange(m_pendingStateChange);
+                    m_pendingStateChange = null;
+                }
             }
         }
 
@@ -88,6 +94,7 @@ namespace Gameplay
                 }
                 m_levelFlow.OnDestroy();
                 m_levelFlow = null;
+                m_pendingStateChange = null;
             }
             m_started = false;
         }
@@ -149,19 +156,41 @@ namespace Gameplay
             NetworkConnection connection = lead != null && lead.NetworkProxy != null ? lead.NetworkProxy.connectionToServer : null;
             if (connection != null && connection != m_hostConnection)
             {
-                connection.RegisterHandler(c_stateChangeMessage, OnStateChangeMessage);
-                connection.RegisterHandler(c_overtimeActivateMessage, OnOvertimeActivateMessage);
+                ListenTo(connection);
             }
+        }
+
+        /// <summary>
+        /// Takes the flow's messages from the host on that connection (a client does from the
+        /// start of its network game, so that none sent on its arrival is missed).
+        /// </summary>
+        public void ListenTo(NetworkConnection connection)
+        {
+            connection.RegisterHandler(c_stateChangeMessage, OnStateChangeMessage);
+            connection.RegisterHandler(c_overtimeActivateMessage, OnOvertimeActivateMessage);
             m_hostConnection = connection;
         }
 
+        /// <summary>
+        /// A state change from the host; one that comes before the flow has started (a client
+        /// joining late is told the host's state) is applied once it starts.
+        /// </summary>
         private void OnStateChangeMessage(NetworkMessage message)
         {
-            if (m_levelFlow == null)
+            byte[] data = message.ReadMessage<LevelFlowMessage>().Data;
+            if (m_started)
             {
-                return;
+                ApplyStateChange(data);
             }
-            NetworkUtils.Reader reader = new NetworkUtils.Reader(message.ReadMessage<LevelFlowMessage>().Data);
+            else
+            {
+                m_pendingStateChange = data;
+            }
+        }
+
+        private void ApplyStateChange(byte[] data)
+        {
+            NetworkUtils.Reader reader = new NetworkUtils.Reader(data);
             ELevelFlowState newState = (ELevelFlowState)reader.ReadInt32();
             m_levelFlow.OnReceiveLevelFlowStateChange(newState, reader);
         }

@@ -82,6 +82,8 @@ namespace Multiplayer
             NetworkConnection toHost = group.GetConnection(group.GetGroupLeader().PlatformId);
             toHost.Initialize(string.Empty, -1, 0, HostTopology);
             toHost.RegisterHandler((short)MessageType.HostLevelLoadingUpdated_NetShared, OnHostLevelLoadingUpdated);
+            toHost.RegisterHandler((short)MessageType.ClientPersonaUpdated_NetShared, OnClientPersonaUpdated);
+            Gameplay.LevelFlowSystem.Instance().ListenTo(toHost);
             UseExternalClient(new SteamNetworkClient(toHost));
             AddLocalPlayers(toHost);
         }
@@ -123,7 +125,8 @@ namespace Multiplayer
 
         /// <summary>
         /// A client's player asks to join: a remote client first gets the match settings; then a
-        /// proxy holding the creation data it sent is added for its connection.
+        /// proxy holding the creation data it sent is added for its connection, and the client is
+        /// told the data of the players already there and the level flow's state.
         /// </summary>
         public override void OnServerAddPlayer(NetworkConnection conn, short playerControllerId, NetworkReader extraMessageReader)
         {
@@ -137,6 +140,24 @@ namespace Multiplayer
             player.SetActive(true);
             player.GetComponent<MMNetworkProxy>().ServerInitialise(playerControllerId, extraMessageReader);
             NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);
+            if (conn != NetworkServer.localConnection)
+            {
+                GameLobbyGroup lobby = PersonaManager.Instance().GameLobby;
+                for (int i = 0; i < lobby.MemberCount; ++i)
+                {
+                    Persona member = lobby.GetMemberByArrayIndex(i);
+                    if (member.NetworkProxy != null && member.NetworkProxy.connectionToClient != conn)
+                    {
+                        member.DataManager.Write(DataAccessPropertyFlags.NetworkShared, false);
+                        conn.Send((short)MessageType.ClientPersonaUpdated_NetShared, NetworkShared(member.DataManager).NetworkDataBlob);
+                    }
+                }
+                Gameplay.LevelFlow flow = Gameplay.LevelFlow.Instance();
+                if (flow != null && flow.CurrentState != Gameplay.ELevelFlowState.Invalid)
+                {
+                    conn.Send(Gameplay.LevelFlowSystem.c_stateChangeMessage, new Gameplay.LevelFlowMessage(Gameplay.LevelFlowSystem.Instance().StartLevelFlowStateChangeMessage(flow.CurrentState).ToArray()));
+                }
+            }
         }
 
         /// <summary>
@@ -153,8 +174,8 @@ namespace Multiplayer
         }
 
         /// <summary>
-        /// A client's persona sent its network-shared data: the remote member of that network id
-        /// takes it.
+        /// A persona sent its network-shared data from its machine: the remote member of that
+        /// network id takes it; the host passes it on to its other clients.
         /// </summary>
         private static void OnClientPersonaUpdated(NetworkMessage message)
         {
@@ -166,6 +187,14 @@ namespace Multiplayer
                 if (!member.IsLocal && member.NetworkInstanceId.Value == data.NetId)
                 {
                     NetworkShared(member.DataManager).Receive(data);
+                }
+            }
+            for (int i = 0; IsHost && i < NetworkServer.connections.Count; ++i)
+            {
+                NetworkConnection client = NetworkServer.connections[i];
+                if (client != null && client != message.conn && client != NetworkServer.localConnection)
+                {
+                    client.Send((short)MessageType.ClientPersonaUpdated_NetShared, data);
                 }
             }
         }

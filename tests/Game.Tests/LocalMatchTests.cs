@@ -37,17 +37,7 @@ namespace Game.Tests
             nobody.Start();
             ServiceURLs.Port = ((IPEndPoint)nobody.LocalEndpoint).Port;
             nobody.Stop();
-            LevelFlowProperties timing = GameAssetSystem.GetAsset<LevelFlowProperties>();
-            Set(timing, "m_countdownDuration", 0.2f, "m_finishingDuration", 0.1f, "m_outroDuration", 0.1f);
-            SetField(timing.IntroSequence, "m_duration", 0.2f);
-            GameModeSpecificProperties modes = GameAssetSystem.GetAsset<GameModeSpecificProperties>();
-            SetField(modes.GetProperties(EGameMode.Race), "m_defaultTimeLimit", 1);
-            SetField(modes.GetProperties(EGameMode.TutorialRace), "m_defaultTimeLimit", 1);
-            SetField(modes.GetProperties(EGameMode.TutorialBattle), "m_timeLimit", 1);
-            SetField(modes.GetProperties(EGameMode.Battle), "m_timeLimit", 1);
-            OP_CarSelect carSelect = (OP_CarSelect)OverlaySystem.Instance().GetPageById(OP_CarSelect.c_pageId);
-            carSelect.m_selectionTimeLength = 0.5f;
-            carSelect.m_minimumWaitAfterTimer = 0.1f;
+            ShortMatches();
             Input.ConnectJoystick("Pad");
             RunFrames(1);
         }
@@ -83,9 +73,13 @@ namespace Game.Tests
             return Assert.IsType<MP_Local_Play_Sign_In>(Menus.ActivePage);
         }
 
+        /// <summary>
+        /// Runs until the flow is in the state, and one frame more (the entrants follow it).
+        /// </summary>
         private static void Until(S state)
         {
             Until(() => Flow != null && Flow.CurrentState == state);
+            RunFrames(1);
         }
 
         [Fact]

@@ -54,6 +54,28 @@ namespace Game.Tests
         {
             return (KeyboardWin)GameInputModule.Instance().AllInputProviders[0];
         }
+
+        /// <summary>
+        /// Matches of a few seconds: short flow timings, one-second time limits, half a second of
+        /// vehicle selection.
+        /// </summary>
+        protected static void ShortMatches()
+        {
+            LevelFlowProperties timing = GameAssetSystem.GetAsset<LevelFlowProperties>();
+            Set(timing, "m_countdownDuration", 0.2f, "m_finishingDuration", 0.1f, "m_outroDuration", 0.1f);
+            SetField(timing.IntroSequence, "m_duration", 0.2f);
+            foreach (EGameMode mode in Enum.GetValues(typeof(EGameMode)))
+            {
+                GameModeProperties properties = GameAssetSystem.GetAsset<GameModeSpecificProperties>().GetProperties(mode);
+                if (properties is GameModeRaceProperties || properties is BattleModeProperties || properties is GameModeEliminationProperties)
+                {
+                    SetField(properties, properties is GameModeRaceProperties ? "m_defaultTimeLimit" : "m_timeLimit", 1);
+                }
+            }
+            OP_CarSelect carSelect = (OP_CarSelect)OverlaySystem.Instance().GetPageById(OP_CarSelect.c_pageId);
+            carSelect.m_selectionTimeLength = 0.5f;
+            carSelect.m_minimumWaitAfterTimer = 0.1f;
+        }
     }
 
     public class PersonaTests : PlayerTest

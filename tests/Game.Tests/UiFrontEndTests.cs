@@ -462,6 +462,44 @@ namespace Game.Tests
             Assert.Equal(0UL, Personas.GameLobby.LobbyID);
         }
 
+        private static ELevelFlowState FlowState(List<KeyValuePair<short, NetworkReader>> messages, int index)
+        {
+            return (ELevelFlowState)BitConverter.ToInt32(Read<LevelFlowMessage>(messages, LevelFlowSystem.c_stateChangeMessage, index).Data, 0);
+        }
+
+        [Fact]
+        public void AQuickMatchRunsFromPlayToTheLevelAndBackAsHostWithTheOthersPlayerJoiningLate()
+        {
+            ShortMatches();
+            // The random playlist's draw falls on a race (an elimination only ends once players are wrecked).
+            UnityEngine.Random.InitState(6);
+            HostWithOther();
+            Assert.Equal(EGameMode.Race, LevelLoadingContext.Instance().GameMode);
+            Persona lead = Personas.LocalLeadPersona, remote = Personas.GameLobby.GetMemberByArrayIndex(1);
+            List<KeyValuePair<short, NetworkReader>> received = ReceivedAtOther();
+            uint leadNetId = lead.NetworkInstanceId.Value;
+            Assert.Equal(leadNetId, Read<DONetworked.NetworkDataMessage>(received, (short)MessageType.ClientPersonaUpdated_NetShared).NetId);
+            Assert.Equal(ELevelFlowState.VehicleSelection, FlowState(received, 0));
+            Assert.Equal(2, EntrantSystem.Instance().GetEntrantCount());
+
+            SendFromOther((short)MessageType.ClientPersonaUpdated_NetShared, new DONetworked.NetworkDataMessage { NetId = remote.NetworkInstanceId.Value, Values = { { "VehicleIndex", "2" }, { "VehicleLockedIndex", "2" } } });
+            Until(() => LevelFlow.Instance().CurrentState == ELevelFlowState.Intro);
+            RunFrames(1);
+            GameDesign.GDEntrantObject other = EntrantSystem.Instance().GetEntrant(1);
+            Assert.Same(remote, other.Persona);
+            Assert.Equal(new object[] { "Vehicle3", false, false }, new object[] { other.Vehicle.name, other.IsLocallyControlled, other.Vehicle.IsLocallyControlled });
+            Assert.True(EntrantSystem.Instance().GetLeadEntrant().Vehicle.IsLocallyControlled);
+
+            Until(() => !GameStateManager.Instance().InGame);
+            RunFrames(1);
+            Assert.IsType<MP_Play>(Menus.ActivePage);
+            received = ReceivedAtOther();
+            Assert.Equal(ELevelFlowState.Outro, FlowState(received, 4));
+            DONetworked.NetworkDataMessage leadLocked = Read<DONetworked.NetworkDataMessage>(received, (short)MessageType.ClientPersonaUpdated_NetShared);
+            Assert.Equal(new object[] { leadNetId, lead.GetDAO<DAOLobby>().VehicleIndex.ToString() }, new object[] { leadLocked.NetId, leadLocked.Values["VehicleLockedIndex"] });
+            Assert.False(NetworkManager.singleton.isNetworkActive);
+        }
+
         [Fact]
         public void AnotherHostsMatchIsJoinedUncancellablyThenPlayedUntilTheHostQuits()
         {
@@ -484,18 +522,29 @@ namespace Game.Tests
             SendFromOther((short)MessageType.HostLevelLoadingUpdated_NetShared, new DONetworked.NetworkDataMessage { Values = { { "LevelName", "Arena2" }, { "GameMode", "KingOfTheHill" }, { "AllowedVehicles", "Vehicle3" } } });
             SendFromOther(MsgType.ObjectSpawn, Spawn(1, false, AddPlayer(m_other.SteamID.ToString()).msgData));
             SendFromOther(MsgType.ObjectSpawn, Spawn(2, true, AddPlayer(lead.PlatformID.Value).msgData));
-            RunFrames(2);
+            SendFromOther((short)MessageType.ClientPersonaUpdated_NetShared, new DONetworked.NetworkDataMessage { NetId = 1, Values = { { "VehicleIndex", "3" }, { "VehicleLockedIndex", "3" } } });
+            SendFromOther(LevelFlowSystem.c_stateChangeMessage, new LevelFlowMessage(BitConverter.GetBytes((int)ELevelFlowState.VehicleSelection)));
+            RunFrames(3);
             Assert.True(GameStateManager.Instance().InGame && lead.NetworkProxy.isLocalPlayer);
             Assert.Equal(new object[] { "Arena2", EGameMode.KingOfTheHill, 2, false }, new object[] { LevelLoadingContext.Instance().LevelName, LevelLoadingContext.Instance().GameMode, Personas.GameLobby.MemberCount, UiMatchmaking.Instance().IsBusy() });
             Assert.Equal(2u, Read<DONetworked.NetworkDataMessage>(ReceivedAtOther(), (short)MessageType.ClientPersonaUpdated_NetShared).NetId);
 
+            Assert.True(OverlaySystem.Instance().IsPageOpen(OP_CarSelect.c_pageId));
+            Press(KeyCode.Return);
+            RunFrames(2);
+            List<KeyValuePair<short, NetworkReader>> sent = ReceivedAtOther();
+            Assert.Equal("2", Read<DONetworked.NetworkDataMessage>(sent, (short)MessageType.ClientPersonaUpdated_NetShared, sent.FindAll(m => m.Key == (short)MessageType.ClientPersonaUpdated_NetShared).Count - 1).Values["VehicleLockedIndex"]);
             SendFromOther(LevelFlowSystem.c_stateChangeMessage, new LevelFlowMessage(BitConverter.GetBytes((int)ELevelFlowState.Playing)));
-            RunFrames(1);
+            RunFrames(2);
             Assert.Equal(ELevelFlowState.Playing, LevelFlowSystem.Instance().LevelFlow.CurrentState);
+            Assert.False(OverlaySystem.Instance().IsPageOpen(OP_CarSelect.c_pageId));
+            GameDesign.GDEntrantObject hostEntrant = EntrantSystem.Instance().GetEntrant(1);
+            Assert.Equal(new object[] { "Vehicle4", false, "Vehicle3" }, new object[] { hostEntrant.Vehicle.name, hostEntrant.IsLocallyControlled, EntrantSystem.Instance().GetLeadEntrant().Vehicle.name });
             SendPacketFromOther(new QuitGameSignal(gameLobby.m_SteamID).ToPacket(), SteamNetworkConnection.GroupControlChannel);
             RunFrames(2);
             Assert.False(GameStateManager.Instance().InGame);
             Assert.Equal(UiServer.AutoQuitReason.eGameHostHasQuit, Server.PendingAutoQuitReason);
+            Assert.IsType<MP_Home>(Menus.ActivePage);
         }
 
         /// <summary>
