@@ -152,7 +152,7 @@ namespace Game.Tests
             Assert.All(missiles.Where(missile => missile != aimed), missile =>
             {
                 Vector3 position = missile.transform.position;
-                float radius = new Vector2(position.x, position.z).magnitude;
+                float radius = new Vector3(position.x, 0, position.z).magnitude;
                 Assert.True(position.y == 100 && radius >= 10 && radius <= 50, "dropped at " + position);
             });
 

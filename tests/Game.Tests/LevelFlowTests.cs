@@ -294,7 +294,7 @@ namespace Game.Tests
             Assert.Equal(Color.red, pedestal.material.GetColor("_EmissionColor"));
 
             SetField(flag, "m_state", GDContraptionObjectiveObject.EState.eDropped);
-            Assert.InRange(Until(() => pedestal.material.GetColor("_EmissionColor") == Color.blue), 0.45f, 0.55f);
+            Assert.InRange(Until(() => pedestal.material.GetColor("_EmissionColor").Equals(Color.blue)), 0.45f, 0.55f);
         }
     }
 }

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// An RGBA colour of floats (0..1 for ordinary colours, above 1 for HDR), with Unity's
-    /// operators and its implicit conversions to and from Vector4.
+    /// implicit conversions to and from Vector4.
     /// </summary>
     [Serializable]
     public struct Color : IEquatable<Color>
@@ -43,48 +43,6 @@ namespace UnityEngine
                 a.g + (b.g - a.g) * t,
                 a.b + (b.b - a.b) * t,
                 a.a + (b.a - a.a) * t);
-        }
-
-        public static Color operator +(Color a, Color b)
-        {
-            return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        }
-
-        public static Color operator -(Color a, Color b)
-        {
-            return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        }
-
-        /// <summary>Channel by channel product (tinting).</summary>
-        public static Color operator *(Color a, Color b)
-        {
-            return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        }
-
-        public static Color operator *(Color a, float f)
-        {
-            return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        }
-
-        public static Color operator *(float f, Color a)
-        {
-            return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        }
-
-        public static Color operator /(Color a, float f)
-        {
-            return new Color(a.r / f, a.g / f, a.b / f, a.a / f);
-        }
-
-        /// <summary>Approximate, as Vector4's <c>==</c>.</summary>
-        public static bool operator ==(Color a, Color b)
-        {
-            return (Vector4)a == (Vector4)b;
-        }
-
-        public static bool operator !=(Color a, Color b)
-        {
-            return !(a == b);
         }
 
         /// <summary>(r, g, b, a) as (x, y, z, w).</summary>

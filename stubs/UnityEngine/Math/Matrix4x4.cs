@@ -28,15 +28,6 @@ namespace UnityEngine
         public float m23;
         public float m33;
 
-        /// <summary>Builds the matrix from its four columns.</summary>
-        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-        {
-            m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
-            m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
-            m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
-            m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
-        }
-
         public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
         public static Matrix4x4 identity
@@ -282,20 +273,6 @@ namespace UnityEngine
                 m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
                 m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
                 m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-        }
-
-        /// <summary>Approximate: columns compared with Vector4's <c>==</c>.</summary>
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b)
-        {
-            return a.GetColumn(0) == b.GetColumn(0)
-                && a.GetColumn(1) == b.GetColumn(1)
-                && a.GetColumn(2) == b.GetColumn(2)
-                && a.GetColumn(3) == b.GetColumn(3);
-        }
-
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b)
-        {
-            return !(a == b);
         }
 
         /// <summary>Exact comparison.</summary>

@@ -5,15 +5,12 @@ using System.Globalization;
 namespace UnityEngine
 {
     /// <summary>
-    /// A 4D vector of floats (homogeneous points, shader parameters), with Unity's operators and
-    /// its implicit conversions to and from Vector2 and Vector3.
+    /// A 4D vector of floats (homogeneous points, shader parameters), with Unity's implicit
+    /// conversions to and from Vector3 and to Vector2.
     /// </summary>
     [Serializable]
     public struct Vector4 : IEquatable<Vector4>
     {
-        /// <summary>Tolerance used by <c>==</c> and <see cref="normalized"/>.</summary>
-        public const float kEpsilon = 1e-5f;
-
         public float x;
         public float y;
         public float z;
@@ -27,12 +24,6 @@ namespace UnityEngine
             this.w = w;
         }
 
-        /// <summary>w becomes 0.</summary>
-        public Vector4(float x, float y, float z)
-            : this(x, y, z, 0f)
-        {
-        }
-
         /// <summary>z and w become 0.</summary>
         public Vector4(float x, float y)
             : this(x, y, 0f, 0f)
@@ -40,108 +31,6 @@ namespace UnityEngine
         }
 
         public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
-        public static Vector4 one { get { return new Vector4(1f, 1f, 1f, 1f); } }
-
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Vector4 index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector4 index!");
-                }
-            }
-        }
-
-        public float sqrMagnitude { get { return x * x + y * y + z * z + w * w; } }
-
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z + w * w); } }
-
-        /// <summary>This vector with length 1, or zero when its length is below kEpsilon.</summary>
-        public Vector4 normalized
-        {
-            get
-            {
-                float length = magnitude;
-                if (length > kEpsilon)
-                {
-                    return this / length;
-                }
-                return zero;
-            }
-        }
-
-        public static float Dot(Vector4 a, Vector4 b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        }
-
-        /// <summary>Linear blend from a to b; t is clamped to 0..1.</summary>
-        public static Vector4 Lerp(Vector4 a, Vector4 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector4(
-                a.x + (b.x - a.x) * t,
-                a.y + (b.y - a.y) * t,
-                a.z + (b.z - a.z) * t,
-                a.w + (b.w - a.w) * t);
-        }
-
-        public static Vector4 operator +(Vector4 a, Vector4 b)
-        {
-            return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
-        }
-
-        public static Vector4 operator -(Vector4 a, Vector4 b)
-        {
-            return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
-        }
-
-        public static Vector4 operator -(Vector4 a)
-        {
-            return new Vector4(-a.x, -a.y, -a.z, -a.w);
-        }
-
-        public static Vector4 operator *(Vector4 a, float d)
-        {
-            return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-        }
-
-        public static Vector4 operator *(float d, Vector4 a)
-        {
-            return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-        }
-
-        public static Vector4 operator /(Vector4 a, float d)
-        {
-            return new Vector4(a.x / d, a.y / d, a.z / d, a.w / d);
-        }
-
-        /// <summary>Approximate: true when the two vectors are closer than kEpsilon.</summary>
-        public static bool operator ==(Vector4 a, Vector4 b)
-        {
-            return (a - b).sqrMagnitude < kEpsilon * kEpsilon;
-        }
-
-        public static bool operator !=(Vector4 a, Vector4 b)
-        {
-            return !(a == b);
-        }
 
         /// <summary>w becomes 0.</summary>
         public static implicit operator Vector4(Vector3 v)
@@ -153,12 +42,6 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector4 v)
         {
             return new Vector3(v.x, v.y, v.z);
-        }
-
-        /// <summary>z and w become 0.</summary>
-        public static implicit operator Vector4(Vector2 v)
-        {
-            return new Vector4(v.x, v.y, 0f, 0f);
         }
 
         /// <summary>Drops z and w.</summary>
