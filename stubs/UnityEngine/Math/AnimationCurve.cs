@@ -63,10 +63,6 @@ namespace UnityEngine
             }
         }
 
-        public int length { get { return m_keys.Length; } }
-
-        public Keyframe this[int index] { get { return m_keys[index]; } }
-
         /// <summary>
         /// The curve's value at the time: cubic Hermite between the two keys around it, using the
         /// first key's outTangent and the second's inTangent; the end values outside the keys, 0

@@ -27,13 +27,6 @@ namespace UnityEngine
             set { m_Center = value; }
         }
 
-        /// <summary>Full size: twice the extents.</summary>
-        public Vector3 size
-        {
-            get { return m_Extents * 2f; }
-            set { m_Extents = value * 0.5f; }
-        }
-
         /// <summary>Half the size.</summary>
         public Vector3 extents
         {
@@ -45,7 +38,6 @@ namespace UnityEngine
 
         public Vector3 max { get { return m_Center + m_Extents; } }
 
-        /// <summary>True when point is inside the box or on its surface.</summary>
         /// <summary>
         /// Grows the box to hold the point.
         /// </summary>
@@ -55,15 +47,6 @@ namespace UnityEngine
             Vector3 max = Vector3.Max(this.max, point);
             m_Center = (min + max) * 0.5f;
             m_Extents = (max - min) * 0.5f;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            return point.x >= lo.x && point.x <= hi.x
-                && point.y >= lo.y && point.y <= hi.y
-                && point.z >= lo.z && point.z <= hi.z;
         }
 
         public override string ToString()

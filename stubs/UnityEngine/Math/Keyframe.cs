@@ -15,12 +15,6 @@ namespace UnityEngine
         private float m_InTangent;
         private float m_OutTangent;
 
-        /// <summary>Key with flat tangents.</summary>
-        public Keyframe(float time, float value)
-            : this(time, value, 0f, 0f)
-        {
-        }
-
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             m_Time = time;

@@ -151,14 +151,6 @@ namespace UnityEngine
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
 
-        /// <summary>Multiplies this vector component-wise by scale.</summary>
-        public void Scale(Vector3 scale)
-        {
-            x *= scale.x;
-            y *= scale.y;
-            z *= scale.z;
-        }
-
         /// <summary>Component-wise minimum.</summary>
         public static Vector3 Min(Vector3 a, Vector3 b)
         {
