@@ -25,6 +25,5 @@ namespace UnityEngine
         LeftWindows = 311,
         RightWindows = 312,
         JoystickButton0 = 330,
-        Joystick1Button0 = 350,
     }
 }

@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         None,
         ScriptOnly,
-        Full,
     }
 }
