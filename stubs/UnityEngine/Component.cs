@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Component.
-using System;
-
 namespace UnityEngine
 {
     /// <summary>
@@ -26,19 +24,9 @@ namespace UnityEngine
             set { m_gameObject.name = value; }
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_gameObject.GetComponent(type);
-        }
-
         public T GetComponent<T>()
         {
             return m_gameObject.GetComponent<T>();
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return m_gameObject.GetComponents<T>();
         }
 
         public T[] GetComponentsInChildren<T>()

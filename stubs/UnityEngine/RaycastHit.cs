@@ -42,11 +42,5 @@ namespace UnityEngine
         {
             get { return m_Collider; }
         }
-
-        /// <summary>The hit collider's transform (there are no rigidbodies to report instead).</summary>
-        public Transform transform
-        {
-            get { return m_Collider == null ? null : m_Collider.transform; }
-        }
     }
 }
