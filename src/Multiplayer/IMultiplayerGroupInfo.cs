@@ -10,39 +10,15 @@ namespace Multiplayer
     /// </summary>
     public interface IMultiplayerGroupInfo
     {
-        event IMultiplayerGroupEvents.OnGroupMembersChangedDelegate OnGroupMembersChanged;
-
-        void CreateGroupIfNecessary(IMultiplayerGroupEvents.OnCompletionDelegate onConnectDelegate);
-
         void LeaveAndDestroyGroupImmediately(IMultiplayerGroupEvents.OnCompletionDelegate onCompletionDelegate);
-
-        void JoinGroup(ulong lobbyID, IMultiplayerGroupEvents.OnCompletionDelegate onCompletionDelegate);
-
-        void RefreshLobbyMembers(LobbyRefreshReason reason);
 
         ulong GetLobbyID();
 
-        void EstablishConnections(bool thisIsTheHost);
-
         void ForAllConnections(ConnectionCallback callback);
-
-        int GetNumConnections();
-
-        NetworkConnection GetConnection(ulong platformID);
 
         NetworkConnection GetConnection(string platformID);
 
-        void OpenInvitePrompt();
-
-        void KickPersona(PlatformID platformId);
-
-        void ViewProfile(PlatformID platformId);
-
-        void MakeLeader(PlatformID platformId);
-
         bool IsGroupLeader(PlatformID platformId);
-
-        GroupState GetMembershipStatus();
 
         GroupMember GetGroupMember(string platformIdString);
 

@@ -17,8 +17,6 @@ namespace Multiplayer
 
         void StopGameSearch();
 
-        bool IsRunning();
-
         void UpdateBroadcastData(string info);
 
         /// <summary>

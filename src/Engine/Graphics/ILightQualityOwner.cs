@@ -5,6 +5,5 @@ namespace Engine.Graphics
     /// </summary>
     public interface ILightQualityOwner
     {
-        LightQuality GetLightQuality();
     }
 }
