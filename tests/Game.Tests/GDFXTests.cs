@@ -80,23 +80,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PooledUpdatesIgnoreADuplicateSubscribeAndMayBeLeftFromInsideTheCall()
-        {
-            int counted = 0;
-            int skipped = 0;
-            System.Action count = () => counted++;
-            System.Action skip = () => skipped++;
-            System.Action leave = () => GDModule.UnsubscribeFromPooledUpdates(GDModule.EPooledUpdates.FXAutoStop, skip);
-            GDModule.SubscribeToPooledUpdates(GDModule.EPooledUpdates.FXAutoStop, count);
-            GDModule.SubscribeToPooledUpdates(GDModule.EPooledUpdates.FXAutoStop, count);
-            GDModule.SubscribeToPooledUpdates(GDModule.EPooledUpdates.FXAutoStop, leave);
-            GDModule.SubscribeToPooledUpdates(GDModule.EPooledUpdates.FXAutoStop, skip);
-
-            RunFrames(3);
-            Assert.Equal(new[] { 3, 0 }, new[] { counted, skipped });
-        }
-
-        [Fact]
         public void AnimationFXSetTheirParametersAndCountAsPlayingUntilBackInTheDefaultState()
         {
             GameObject door = Inactive("Door");

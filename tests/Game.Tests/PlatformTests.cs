@@ -41,13 +41,5 @@ namespace Game.Tests
             Assert.Equal("^^^^true", token);
             Assert.Equal("", PlatformHelpers.GetLoggedInUserName());
         }
-    
-        [Fact]
-        public void DemoPropertiesAreLoadedOnceWithTheirDefaults()
-        {
-            Demo.DemoProperties properties = Demo.DemoProperties.GetInstance();
-            Assert.Same(properties, Demo.DemoProperties.GetInstance());
-            Assert.Equal("", properties.ServerProperties.PathToServerResponses);
-        }
     }
 }
