@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Engine;
 using Engine.UI;
 using GameDesign;
@@ -33,10 +31,7 @@ namespace Game.Tests
 
         public LocalMatchTests()
         {
-            TcpListener nobody = new TcpListener(IPAddress.Loopback, 0);
-            nobody.Start();
-            ServiceURLs.Port = ((IPEndPoint)nobody.LocalEndpoint).Port;
-            nobody.Stop();
+            ServiceURLs.Port = FreePort();
             ShortMatches();
             Input.ConnectJoystick("Pad");
             RunFrames(1);

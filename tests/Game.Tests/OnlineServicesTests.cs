@@ -226,10 +226,7 @@ namespace Game.Tests
         public void ReplyThatDoesNotConvertIsABadResponse()
         {
             HttpListener garbage = new HttpListener();
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = FreePort();
             garbage.Prefixes.Add("http://127.0.0.1:" + port + "/");
             garbage.Start();
             Task.Run(async () =>

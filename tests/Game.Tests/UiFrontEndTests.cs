@@ -275,10 +275,7 @@ namespace Game.Tests
             RunFrames(3);
             Assert.True(Server.IsUninitailsed() && !Server.IsBusy() && !Server.IsOnline());
 
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            ServiceURLs.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            ServiceURLs.Port = FreePort();
             Server.TriggerStart(null, true);
             Pump(() => !Server.IsBusy());
             Assert.Equal(OnlineStatus.StatusType.Offline, Server.ConnectionStatus.Status);
