@@ -5,7 +5,8 @@ namespace Engine.UI
 {
     /// <summary>
     /// The menu inputs and the keys and pad buttons that give them: on the keyboard Return is A,
-    /// Escape is B, the Y key is Y and the arrows move; on a pad the face buttons.
+    /// Escape is B and pauses, the Y key is Y and the arrows move; on a pad the face buttons and
+    /// start.
     /// </summary>
     public class UiInput
     {
@@ -18,13 +19,14 @@ namespace Engine.UI
             Down,
             Left,
             Right,
+            Pause,
         }
 
         /// <summary>
         /// The pad button of each input, by EInputType; -1 where a pad has none (moves come from
         /// the keyboard).
         /// </summary>
-        private static readonly int[] s_padButtons = { 0, 1, 3, -1, -1, -1, -1 };
+        private static readonly int[] s_padButtons = { 0, 1, 3, -1, -1, -1, -1, 7 };
 
         /// <summary>
         /// True when one of the persona's current devices gave the input this frame.
@@ -64,6 +66,7 @@ namespace Engine.UI
                     case EInputType.A:
                         return Input.GetKeyDown(KeyCode.Return);
                     case EInputType.B:
+                    case EInputType.Pause:
                         return Input.GetKeyDown(KeyCode.Escape);
                     case EInputType.Y:
                         return Input.GetKeyDown(KeyCode.Y);
