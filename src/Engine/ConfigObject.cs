@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Engine
 {
     /// <summary>
-    /// Base of the settings assets: each is loaded by name, or made with its defaults when no
-    /// saved asset exists.
+    /// Base of the settings assets: each is loaded by name, or made with its defaults and the
+    /// values of its shipped file (named after its game asset) when no saved asset exists.
     /// </summary>
     public class ConfigObject : ScriptableObject
     {
@@ -13,7 +13,8 @@ namespace Engine
 
         /// <summary>
         /// The asset of that name: the one already loaded or created, else the saved asset, else a
-        /// new instance holding the defaults, which then stands as that asset.
+        /// new instance holding the defaults and its shipped file's values, which then stands as
+        /// that asset.
         /// </summary>
         protected static T LoadOrCreate<T>(string name) where T : ConfigObject
         {
@@ -26,7 +27,9 @@ namespace Engine
             if (config == null)
             {
                 config = CreateInstance<T>();
-                config.name = name;
+                GameAssetAttribute asset = (GameAssetAttribute)System.Attribute.GetCustomAttribute(typeof(T), typeof(GameAssetAttribute));
+                config.name = asset != null ? asset.FriendlyName : name;
+                GameAssetFile.Read(config);
             }
             s_loaded[name] = config;
             return config;

@@ -9,9 +9,10 @@ namespace Gameplay
     /// The game state of a level being played. Activating it starts the level: the scene of the
     /// match's level is loaded beside the root and made active, OnAfterStartedActivating is raised,
     /// the entrants are brought in, the level flow of the match's mode is made and the game
-    /// subsystems (the inactivity checker) are initialised; the level is fully active from the
-    /// state's next update, which closes the loading page and starts the flow. Each update runs
-    /// the subsystems. It can be paused; leaving the level unpauses it, ends its flow and
+    /// subsystems (the inactivity checker, when the boot settings enable it) are initialised; the
+    /// level is fully active from the state's next update, which puts the game page in place of the
+    /// loading page and starts the flow. Each update runs the subsystems. It can be paused; leaving
+    /// the level closes the game page and the pages over it, unpauses it, ends its flow and
     /// subsystems and unloads its scene with what it holds.
     /// </summary>
     public class GameStateLevel : GameState
@@ -88,7 +89,10 @@ namespace Gameplay
             }
             EntrantSystem.Instance().BringInEntrants();
             LevelFlowSystem.Instance().CreateLevelFlow();
-            m_subsystems.Add(new InactivityChecker());
+            if (BootConfig.Instance != null && BootConfig.Instance.EnablePlayerInactivity)
+            {
+                m_subsystems.Add(new InactivityChecker());
+            }
             for (int i = 0; i < m_subsystems.Count; ++i)
             {
                 m_subsystems[i].Initialise();
@@ -102,6 +106,7 @@ namespace Gameplay
                 m_activating = false;
                 m_fullyActive = true;
                 Engine.UI.MenuSystem.Instance().CloseActivePage();
+                Engine.UI.MenuSystem.Instance().Forward(UI.MP_Game.c_pageId);
                 LevelFlowSystem.Instance().StartLevelFlow();
             }
             // A subsystem may leave the level (which ends the subsystems), so the rest are skipped.
@@ -116,6 +121,16 @@ namespace Gameplay
 
         public override void Deactivate()
         {
+            // The pages opened over the game page go back to it (which unpauses), then it closes.
+            Engine.UI.MenuSystem menus = Engine.UI.MenuSystem.Instance();
+            while (menus.ActivePage != null && menus.ActivePage.GetPageId() != UI.MP_Game.c_pageId && menus.GetPageIsActiveOrInHistory(UI.MP_Game.c_pageId))
+            {
+                menus.Back();
+            }
+            if (menus.ActivePage is UI.MP_Game)
+            {
+                menus.CloseActivePage();
+            }
             SetGamePaused(false);
             m_activating = false;
             m_fullyActive = false;

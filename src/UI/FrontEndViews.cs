@@ -53,6 +53,8 @@ namespace UI
             keys.m_actionSets.Add(new UiActionSet("during_read", Action(UiInput.EInputType.B, "OnKeybindingCancelled", "lng_cancel")));
             menus.AddPage(keys);
 
+            menus.AddPage(UiViewBuilder.CreatePage<MP_Game>(parent));
+
             // Tables of six rows: the players of the largest online match.
             MP_Loading loading = UiViewBuilder.CreatePage<MP_Loading>(parent, "m_rows", 6);
             menus.AddPage(loading);

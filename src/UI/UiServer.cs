@@ -223,6 +223,7 @@ namespace UI
                 if (success)
                 {
                     GetPlaylists(generation);
+                    GetCurrentEvent(generation);
                     FetchServerValues(generation);
                 }
                 if (onComplete != null)
@@ -249,6 +250,27 @@ namespace UI
                 if (success)
                 {
                     LevelLoadingContext.Instance().Playlists = playlists;
+                }
+            });
+        }
+
+        /// <summary>
+        /// Asks for the special event running now, which the progression settings keep; busy until
+        /// it is in.
+        /// </summary>
+        private void GetCurrentEvent(int generation)
+        {
+            ++m_requestsInFlight;
+            EventService.GetCurrentEvent(Account.SessionToken, (success, error, currentEvent) =>
+            {
+                if (generation != m_generation)
+                {
+                    return;
+                }
+                --m_requestsInFlight;
+                if (success)
+                {
+                    Gameplay.Progression.ProgressionSystem.Instance().ConfigurationData.CurrentEvent = currentEvent;
                 }
             });
         }

@@ -222,6 +222,17 @@ namespace OnlineServer
             return playlists;
         }
 
+        /// <summary>
+        /// The special event that the event playlist plays: the localisation keys of its title and
+        /// description.
+        /// </summary>
+        internal static XElement CurrentEvent()
+        {
+            return new XElement("GetCurrentEventResult", new XElement("CurrentEvent",
+                new XElement("TitleLocString", "lng_event_ultimate_charge_title"),
+                new XElement("DescriptionLocString", "lng_event_ultimate_charge_description")));
+        }
+
         private static XElement Playlist(string type, string subType, string[] modes, string[] levels, params XElement[] mutators)
         {
             string[] vehicles = { "Vehicle1", "Vehicle2", "Vehicle3", "Vehicle4", "Vehicle5", "Vehicle6" };

@@ -1,6 +1,6 @@
 // Stand-in for the game's web server: a small HTTP server on 127.0.0.1 that answers each route the
 // game calls (http://127.0.0.1:<port>/<service>/<method or file>) from what it was sent: server
-// status, the CDN's environment file, sign-in, the server-driven settings, and through its parts the
+// status, the CDN's environment file, sign-in, the server-driven settings, the current event, and through its parts the
 // matchmaking, the leaderboards and EgoNet analytics. Requests are XML (EgoNet: its binary encoding)
 // and replies are XML named like the game's contract classes.
 using System;
@@ -222,6 +222,11 @@ namespace OnlineServer
                 case "Configuration":
                     return Task.FromResult(method == "GetServerValues" ? ServerValues() : NotFound(service, method));
                 case "GameProgression":
+                    if (method == "GetCurrentEvent")
+                    {
+                        return Task.FromResult(Reply.Ok(Matchmaker.CurrentEvent()));
+                    }
+                    return Task.FromResult(Leaderboards.Call(method, player, request));
                 case "Leaderboard":
                     return Task.FromResult(Leaderboards.Call(method, player, request));
                 case "Matchmaking":

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Engine;
 using Engine.UI;
 using GameDesign;
@@ -131,9 +132,27 @@ namespace Game.Tests
             Assert.True(Flow.CurrentState == S.Playing && Flow.OvertimeActive);
         }
 
+        /// <summary>
+        /// Boots with the inactivity check that the boot settings' file turns on.
+        /// </summary>
+        private static void EnablePlayerInactivity()
+        {
+            string bootFile = Path.Combine(GameAssetFile.Folder, "Boot.json");
+            File.WriteAllText(bootFile, "{ \"m_enablePlayerInactivity\": true }");
+            try
+            {
+                BootConfig.Initialise();
+            }
+            finally
+            {
+                File.Delete(bootFile);
+            }
+        }
+
         [Fact]
         public void EliminationPlaysRoundsIntoOvertimeWithAZoomingCameraAndWarnsAfterTwoIdleRounds()
         {
+            EnablePlayerInactivity();
             GameModeEliminationProperties mode = (GameModeEliminationProperties)GameAssetSystem.GetAsset<GameModeSpecificProperties>().GetProperties(EGameMode.Elimination);
             CountingAction zoom = Counter();
             Set(mode, "m_twoPlayerPointsIncrements", new[] { 0, 2 }, "m_targetPointsPerEntrantCount", new List<int> { 0, 10 }, "m_roundRestartDuration", 0.2f, "m_timeLimit", 1);
@@ -216,6 +235,7 @@ namespace Game.Tests
         public void AnIdlePlayerInAQuickMatchIsWarnedWithACountdownThenRemoved()
         {
             Set(GameAssetSystem.GetAsset<GameplaySettingsProperties>(), "m_inactivityWarningTime", 0.5f, "m_inactivityKickTime", 2f);
+            EnablePlayerInactivity();
             Localisation.SetTranslation("lng_popup_inactivity_warning_body", "Out in [0] s");
             Racer("Lead", 0, m_lead);
             Play(EGameMode.Battle, ELobbyType.Quick);

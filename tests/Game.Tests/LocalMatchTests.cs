@@ -120,7 +120,7 @@ namespace Game.Tests
             Assert.True(((MP_Loading)Menus.ActivePage).m_loadToGame.activeSelf);
             Assert.Equal(new object[] { ELobbyType.Local, EGameMode.Race, "Track1", 4, 4 }, new object[] { Match.LobbyType, Match.GameMode, Match.LevelName, Lobby.MemberCount, Entrants.GetEntrantCount() });
             RunFrames(1);
-            Assert.Null(Menus.ActivePage);
+            Assert.IsType<MP_Game>(Menus.ActivePage);
             Until(S.VehicleSelection);
             Assert.Null(Entrants.GetLeadEntrant().Vehicle);
             RunFrames(20);
@@ -199,6 +199,30 @@ namespace Game.Tests
             Assert.Equal(0, Entrants.GetEntrantCount());
             Assert.IsType<MP_Local_Play_Sign_In>(Menus.ActivePage);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void EscapeInAMatchPausesIntoThatPlayersControlSettingsAndTheirBackPlaysOn()
+        {
+            ToSignIn();
+            Press(KeyCode.Return);
+            Until(S.VehicleSelection);
+            RunFrames(20);
+            Press(KeyCode.Return);
+            Until(S.Playing);
+            Assert.IsType<MP_Game>(Menus.ActivePage);
+            System.Collections.Generic.List<bool> pauses = new System.Collections.Generic.List<bool>();
+            GameStateLevel.Instance().OnGamePauseStateChanged += pauses.Add;
+
+            Press(KeyCode.Escape);
+            MP_Settings_Controls settings = Assert.IsType<MP_Settings_Controls>(Menus.ActivePage);
+            Assert.Same(Personas.LocalLeadPersona, EngineUiModule.Instance().CurrentPlayer);
+            Assert.True(settings.m_panelGame.activeSelf);
+            Assert.Equal(new[] { true, false }, new[] { settings.m_uiToggleArray[0].gameObject.activeSelf, settings.m_uiToggleArray[1].gameObject.activeSelf });
+            Press(KeyCode.Escape);
+            Assert.IsType<MP_Game>(Menus.ActivePage);
+            Assert.Null(EngineUiModule.Instance().CurrentPlayer);
+            Assert.Equal(new[] { true, false }, pauses);
         }
 
         [Fact]

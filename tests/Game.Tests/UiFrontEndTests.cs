@@ -410,6 +410,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEventMatchLoadsWithTheServersEventOnItsLoadingPage()
+        {
+            OnlineLead();
+            Menus.Forward(MP_Home.c_pageId);
+            Press(KeyCode.Return, KeyCode.UpArrow, KeyCode.Return);
+            Pump(() => m_server.Matchmaking.WaitingGroups == 1);
+            Matchmaking.Matchmake(Account.SessionToken, "other", "2", "Event", GameRuleSet.Random, RankingType.NonRanked, 1, 0, false,
+                HostAssignmentType.Default, TimeoutOverrideType.Default, (success, error, details) => { });
+            Pump(() => GameStateManager.Instance().InGame);
+            RunFrames(2);
+
+            Event current = ProgressionSystem.Instance().ConfigurationData.CurrentEvent.CurrentEvent;
+            MP_Loading loading = (MP_Loading)Menus.GetPageById(MP_Loading.c_pageId);
+            Assert.Equal(new[] { current.TitleLocString, current.DescriptionLocString }, new[] { loading.m_textEventTitle.text, loading.m_textEventDescription.text });
+            Assert.StartsWith("lng_event", current.TitleLocString);
+            Assert.Equal(ELobbyType.Event, LevelLoadingContext.Instance().LobbyType);
+            Assert.Equal(ELevelFlowState.VehicleSelection, LevelFlow.Instance().CurrentState);
+        }
+
+        [Fact]
         public void AnAnswerWithAnErrorEndsMatchmakingAndTheGameLobby()
         {
             OnlineLead();

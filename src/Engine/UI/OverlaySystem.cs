@@ -81,7 +81,7 @@ namespace Engine.UI
             PopupSystem popups = PopupSystem.Instance();
             PersonaManager personas = PersonaManager.Instance();
             List<UiPage> pages = new List<UiPage>(m_pages.Values);
-            bool focused = pages.Exists(p => p.State == UiPage.EState.eState_On && HasFocus(p));
+            bool focused = HasFocusedPage();
             for (int i = 0; i < pages.Count; ++i)
             {
                 UiPage page = pages[i];
@@ -99,6 +99,21 @@ namespace Engine.UI
                 }
                 page.GameUpdate(new UiTimeDelta(Time.deltaTime));
             }
+        }
+
+        /// <summary>
+        /// True while an open overlay holds the focus: only such overlays take the input.
+        /// </summary>
+        public bool HasFocusedPage()
+        {
+            foreach (UiPage page in m_pages.Values)
+            {
+                if (page.State == UiPage.EState.eState_On && HasFocus(page))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static bool HasFocus(UiPage page)

@@ -1,0 +1,7 @@
+namespace OnlineServices.Contracts
+{
+    public class GetCurrentEventParams
+    {
+        public string SessionToken;
+    }
+}
