@@ -15,6 +15,10 @@ namespace Engine
         /// </summary>
         public enum EControlsKeybindingsSettings
         {
+            Up,
+            Down,
+            Left,
+            Right,
         }
 
         [Serializable]

@@ -18,7 +18,25 @@ namespace Engine
         private const int c_buttonsPerJoystick = 20;
         private const int c_maxJoysticks = 8;
 
+        /// <summary>
+        /// The Input Manager's axes of joystick n (from 1) are "Joy n X" and "Joy n Y", by
+        /// CommonAxes: the left stick, right and up positive (Y inverted from the device's).
+        /// </summary>
+        private static readonly string[] s_axisNames = { "X", "Y" };
+
+        /// <summary>
+        /// How far the stick goes along an axis before it counts as a menu move.
+        /// </summary>
+        private const float c_stickMoveThreshold = 0.5f;
+
         private readonly int m_slot;
+        /// <summary>
+        /// The stick's side along each axis (-1, 0 or 1) when last read (in frame m_stickFrame)
+        /// and when read before that.
+        /// </summary>
+        private readonly int[] m_stickSide = new int[2];
+        private readonly int[] m_lastStickSide = new int[2];
+        private int m_stickFrame = -1;
 
         public JoypadWin(int slot)
         {
@@ -67,6 +85,30 @@ namespace Engine
         public bool GetButtonDown(int button)
         {
             return !IsDisconnected() && Input.GetKeyDown((KeyCode)(c_firstJoystickButton + m_slot * c_buttonsPerJoystick + button));
+        }
+
+        public override float GetAxisValue(CommonGamePad.CommonAxes axis)
+        {
+            return IsDisconnected() ? 0f : Input.GetAxis("Joy " + (m_slot + 1) + " " + s_axisNames[(int)axis]);
+        }
+
+        /// <summary>
+        /// The stick went past the move threshold toward that side (1 or -1) of the axis this
+        /// frame: a stick held there gives it once.
+        /// </summary>
+        public bool StickMovedThisFrame(CommonGamePad.CommonAxes axis, int side)
+        {
+            if (m_stickFrame != Time.frameCount)
+            {
+                m_stickFrame = Time.frameCount;
+                for (int i = 0; i < m_stickSide.Length; ++i)
+                {
+                    float value = GetAxisValue((CommonGamePad.CommonAxes)i);
+                    m_lastStickSide[i] = m_stickSide[i];
+                    m_stickSide[i] = value >= c_stickMoveThreshold ? 1 : (value <= -c_stickMoveThreshold ? -1 : 0);
+                }
+            }
+            return m_stickSide[(int)axis] == side && m_lastStickSide[(int)axis] != side;
         }
 
         /// <summary>

@@ -45,19 +45,45 @@ namespace Engine
         }
 
         /// <summary>
-        /// The arrow keys stand for the left stick: right and up give 1, left and down -1.
+        /// The keys of the four direction actions stand for the left stick: right and up give 1,
+        /// left and down -1.
         /// </summary>
         public override float GetAxisValue(CommonGamePad.CommonAxes axis)
         {
             switch (axis)
             {
                 case CommonGamePad.CommonAxes.AXIS_LEFT_STICK_X:
-                    return (Input.GetKey(KeyCode.RightArrow) ? 1f : 0f) - (Input.GetKey(KeyCode.LeftArrow) ? 1f : 0f);
+                    return ActionHeld(ControlsKeybindingsSettingsProperties.EControlsKeybindingsSettings.Right) - ActionHeld(ControlsKeybindingsSettingsProperties.EControlsKeybindingsSettings.Left);
                 case CommonGamePad.CommonAxes.AXIS_LEFT_STICK_Y:
-                    return (Input.GetKey(KeyCode.UpArrow) ? 1f : 0f) - (Input.GetKey(KeyCode.DownArrow) ? 1f : 0f);
+                    return ActionHeld(ControlsKeybindingsSettingsProperties.EControlsKeybindingsSettings.Up) - ActionHeld(ControlsKeybindingsSettingsProperties.EControlsKeybindingsSettings.Down);
                 default:
                     return 0f;
             }
+        }
+
+        /// <summary>
+        /// 1 while the action's key is held, else 0.
+        /// </summary>
+        private float ActionHeld(ControlsKeybindingsSettingsProperties.EControlsKeybindingsSettings action)
+        {
+            return Input.GetKey(GetKeyCode(GetKeyForAction((int)action))) ? 1f : 0f;
+        }
+
+        /// <summary>
+        /// Unity's key code of a virtual-key code; None for a key without one here.
+        /// </summary>
+        private static KeyCode GetKeyCode(int virtualKey)
+        {
+            if (virtualKey >= 'A' && virtualKey <= 'Z')
+            {
+                return KeyCode.A + (virtualKey - 'A');
+            }
+            if (virtualKey >= '0' && virtualKey <= '9')
+            {
+                return (KeyCode)virtualKey;
+            }
+            int index = System.Array.IndexOf(s_virtualKeys, virtualKey);
+            return index >= 0 ? s_keyCodes[index] : KeyCode.None;
         }
 
         public void SetCustomKeyBindings(int[] keys)

@@ -47,7 +47,7 @@ namespace Player
         public float MasterVolume { get; set; } = 1f;
 
         /// <summary>
-        /// Gives the custom keys to the keyboards of the input module.
+        /// Gives the custom keys to the keyboards of the input module, which then read them.
         /// </summary>
         public void SetupCustomkeybindings()
         {
@@ -63,6 +63,8 @@ namespace Player
                 if (keyboard != null)
                 {
                     keyboard.SetCustomKeyBindings(CustomKeyBindings);
+                    keyboard.UpdateCustomBindingSet();
+                    keyboard.SwitchToCustomBindingSet();
                 }
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input holds what the host side presses and plugs in (nothing by default).
+// Stand-in for the Unity engine: Input holds what the host side presses, pushes and plugs in (nothing by default).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,6 +9,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_keysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<int> s_mouseButtonsDown = new HashSet<int>();
         private static readonly List<string> s_joystickNames = new List<string>();
+        private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
         private static string s_inputString = string.Empty;
 
         /// <summary>
@@ -40,6 +41,15 @@ namespace UnityEngine
             return s_keysHeld.Contains(key);
         }
 
+        /// <summary>
+        /// The value of the named axis of the Input Manager, -1 to 1; 0 for an axis nobody set.
+        /// </summary>
+        public static float GetAxis(string axisName)
+        {
+            float value;
+            return s_axes.TryGetValue(axisName, out value) ? value : 0f;
+        }
+
         public static bool GetMouseButtonDown(int button)
         {
             return s_mouseButtonsDown.Contains(button);
@@ -68,6 +78,14 @@ namespace UnityEngine
         public static void ReleaseKey(KeyCode key)
         {
             s_keysHeld.Remove(key);
+        }
+
+        /// <summary>
+        /// Host side: the named axis stays at that value until set again.
+        /// </summary>
+        public static void SetAxis(string axisName, float value)
+        {
+            s_axes[axisName] = value;
         }
 
         /// <summary>
@@ -118,12 +136,13 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Clears the keys, the mouse buttons, the typed text and the joystick slots.
+        /// Clears the keys, the mouse buttons, the typed text, the axes and the joystick slots.
         /// </summary>
         internal static void Reset()
         {
             EndFrame();
             s_keysHeld.Clear();
+            s_axes.Clear();
             s_joystickNames.Clear();
         }
     }

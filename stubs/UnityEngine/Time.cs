@@ -16,6 +16,11 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float fixedTime { get; internal set; }
 
+        /// <summary>
+        /// The number of frames begun so far.
+        /// </summary>
+        public static int frameCount { get; private set; }
+
         public static float realtimeSinceStartup
         {
             get { return (float)s_realTime.Elapsed.TotalSeconds; }
@@ -25,6 +30,7 @@ namespace UnityEngine
         {
             deltaTime = frameDuration * timeScale;
             time += deltaTime;
+            ++frameCount;
         }
 
         internal static void Reset()
@@ -32,6 +38,7 @@ namespace UnityEngine
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
             deltaTime = time = fixedTime = 0f;
+            frameCount = 0;
         }
     }
 }

@@ -162,6 +162,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APadGuestMovesItsCursorOnePerStickPushLocksThatCarAndDrivesWithTheStick()
+        {
+            ToSignIn();
+            Press(PadA);
+            Press(KeyCode.Return);
+            Until(S.VehicleSelection);
+            RunFrames(20);
+            UiButtonVehicle[] tiles = OverlaySystem.Instance().GetPageById(OP_CarSelect.c_pageId).GetComponentsInChildren<UiButtonVehicle>();
+            System.Func<int> cursor = () => System.Array.FindIndex(tiles, tile => tile.m_playerCursors[1].activeSelf);
+            int start = cursor();
+            Input.SetAxis("Joy 1 X", 1f);
+            RunFrames(5);
+            Input.SetAxis("Joy 1 X", 0f);
+            Input.SetAxis("Joy 1 Y", -0.8f);
+            RunFrames(5);
+            Assert.Equal(start + 2, cursor());
+
+            Press(PadA);
+            Press(KeyCode.Return);
+            Until(S.Intro);
+            Assert.Equal(tiles[start + 2].m_vehicleProperties.VehicleName, Entrants.GetEntrant(1).Vehicle.name);
+            Persona guest = Lobby.GetMemberByArrayIndex(1);
+            Assert.Equal(-0.8f, guest.InputCollector.GameplayGamePad.GetAxisValue(CommonGamePad.CommonAxes.AXIS_LEFT_STICK_Y));
+            Input.DisconnectJoystick(0);
+            Assert.Equal(0f, guest.InputCollector.GameplayGamePad.GetAxisValue(CommonGamePad.CommonAxes.AXIS_LEFT_STICK_Y));
+        }
+
+        [Fact]
         public void WithTheSameCarForAllTheLeadsPickIsEveryonesAndATeamBattleSpawnsEachTeamInItsRow()
         {
             MP_Local_Play_Sign_In signIn = ToSignIn();

@@ -97,6 +97,7 @@ namespace Game.Tests
             Assert.Equal(2, lead.GetDAO<DAOPlayerStats>().NumberOfSaves);
             Assert.Equal(2, lead.InputCollector.MappingId);
             Assert.Equal(new[] { 32, -1 }, Keyboard().CustomKeyBindings);
+            Assert.Equal(new[] { 32, 40 }, new[] { Keyboard().GetKeyForAction(0), Keyboard().GetKeyForAction(1) });
             Assert.Equal(0.5f, AudioListener.volume);
             lead.SetPadRumbleActive(true);
             Assert.False(lead.IsPadRumbleActive());

@@ -164,6 +164,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UpReboundFromTheTitlesSettingsToZIsTheKeyOfTheStickUp()
+        {
+            OnlineServices.ServiceURLs.Port = FreePort();
+            Steamworks.SteamAPI.MarkLaunchedThroughSteam(true);
+            Assert.True(Steam.SteamModule.BootCheck());
+            Press(KeyCode.Return);
+            Pump(() => Menus.ActivePage is MP_Home);
+            Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+            Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+            MP_Settings_Controls_Keybinds page = Assert.IsType<MP_Settings_Controls_Keybinds>(Menus.ActivePage);
+            Assert.Equal(new[] { "lng_keybind_up", "UpArrow" }, new[] { page.m_uiListDescription.ListEntries[0].m_label.text, page.m_uiListDescription.ListEntries[0].m_value.text });
+            Press(KeyCode.Return, KeyCode.Z, KeyCode.Escape);
+
+            Input.PressKey(KeyCode.Z);
+            Assert.Equal(1f, Keyboard().GetAxisValue(CommonGamePad.CommonAxes.AXIS_LEFT_STICK_Y));
+            Input.ReleaseKey(KeyCode.Z);
+            Input.PressKey(KeyCode.UpArrow);
+            Assert.Equal(0f, Keyboard().GetAxisValue(CommonGamePad.CommonAxes.AXIS_LEFT_STICK_Y));
+        }
+
+        [Fact]
         public void KeyBindingsRebindClearClashesRefuseUnboundRowsStoreANewKeyboardAndReset()
         {
             SetField(GameAssetSystem.GetAsset<ControlsKeybindingsSettingsProperties>(), "m_keybindings",

@@ -5,8 +5,8 @@ namespace Engine.UI
 {
     /// <summary>
     /// The menu inputs and the keys and pad buttons that give them: on the keyboard Return is A,
-    /// Escape is B and pauses, the Y key is Y and the arrows move; on a pad the face buttons and
-    /// start.
+    /// Escape is B and pauses, the Y key is Y and the arrows move; on a pad the face buttons,
+    /// start and the left stick.
     /// </summary>
     public class UiInput
     {
@@ -23,8 +23,8 @@ namespace Engine.UI
         }
 
         /// <summary>
-        /// The pad button of each input, by EInputType; -1 where a pad has none (moves come from
-        /// the keyboard).
+        /// The pad button of each input, by EInputType; -1 for the moves, which come from the
+        /// left stick.
         /// </summary>
         private static readonly int[] s_padButtons = { 0, 1, 3, -1, -1, -1, -1, 7 };
 
@@ -56,8 +56,18 @@ namespace Engine.UI
             JoypadWin pad = provider as JoypadWin;
             if (pad != null)
             {
-                int button = s_padButtons[(int)input];
-                return button >= 0 && pad.GetButtonDown(button);
+                switch (input)
+                {
+                    case EInputType.Up:
+                        return pad.StickMovedThisFrame(CommonGamePad.CommonAxes.AXIS_LEFT_STICK_Y, 1);
+                    case EInputType.Down:
+                        return pad.StickMovedThisFrame(CommonGamePad.CommonAxes.AXIS_LEFT_STICK_Y, -1);
+                    case EInputType.Left:
+                        return pad.StickMovedThisFrame(CommonGamePad.CommonAxes.AXIS_LEFT_STICK_X, -1);
+                    case EInputType.Right:
+                        return pad.StickMovedThisFrame(CommonGamePad.CommonAxes.AXIS_LEFT_STICK_X, 1);
+                }
+                return pad.GetButtonDown(s_padButtons[(int)input]);
             }
             if (provider is KeyboardWin)
             {
