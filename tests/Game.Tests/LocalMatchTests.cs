@@ -177,12 +177,13 @@ namespace Game.Tests
             Input.SetAxis("Joy 1 X", 0f);
             Input.SetAxis("Joy 1 Y", -0.8f);
             RunFrames(5);
-            Assert.Equal(start + 2, cursor());
+            int chosen = (start + 2) % tiles.Length;
+            Assert.Equal(chosen, cursor());
 
             Press(PadA);
             Press(KeyCode.Return);
             Until(S.Intro);
-            Assert.Equal(tiles[start + 2].m_vehicleProperties.VehicleName, Entrants.GetEntrant(1).Vehicle.name);
+            Assert.Equal(tiles[chosen].m_vehicleProperties.VehicleName, Entrants.GetEntrant(1).Vehicle.name);
             Persona guest = Lobby.GetMemberByArrayIndex(1);
             Assert.Equal(-0.8f, guest.InputCollector.GameplayGamePad.GetAxisValue(CommonGamePad.CommonAxes.AXIS_LEFT_STICK_Y));
             Input.DisconnectJoystick(0);
