@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Engine.UI;
 using Gameplay;
 using Multiplayer;
@@ -15,8 +16,9 @@ namespace UI
     /// The game module of matchmaking in the menus: it makes the game lobby, asks the matchmaking
     /// web service for a match of the lobby type and playlist chosen, and is busy until the service
     /// answers or the request is cancelled, then while the match found is being joined. The lead of
-    /// the host group hosts the match; the others join the host's game lobby. It decides whether a
-    /// match may be filled up with AI players.
+    /// the host group hosts the match and registers it with its players; the others join the host's
+    /// game lobby, as does a group given a game in progress. It decides whether a match may be filled
+    /// up with AI players.
     /// </summary>
     public class UiMatchmaking : MonoBehaviour
     {
@@ -39,6 +41,10 @@ namespace UI
         private RequestWrapper m_request;
         private MatchmakingResult m_result;
         private string m_groupLobbyId;
+        private string m_gameType;
+        private GameRuleSet m_ruleSet;
+        private RankingType m_ranking;
+        private float m_matchmakingStart;
         private bool m_creatingGameLobby;
         private bool m_joiningGame;
 
@@ -123,6 +129,10 @@ namespace UI
             int division = lead.GetDAO<DAOPlayerSeason>().Division;
             m_result = null;
             m_groupLobbyId = groupLobbyId;
+            m_gameType = lobbyType.ToString();
+            m_ruleSet = ruleSet;
+            m_ranking = ranking;
+            m_matchmakingStart = Time.realtimeSinceStartup;
             m_creatingGameLobby = true;
             SteamGroupInstance gameGroup = Groups_Steam.Instance().GameGroup;
             gameGroup.LeaveAndDestroyGroupImmediately(null);
@@ -145,7 +155,7 @@ namespace UI
                     ServerBrowser.StartGameSearch(m_lanGameType);
                     return;
                 }
-                m_request = Matchmaking.Matchmake(Account.SessionToken, groupLobbyId, gameLobby.GetLobbyID().ToString(), lobbyType.ToString(), ruleSet, ranking,
+                m_request = Matchmaking.Matchmake(Account.SessionToken, groupLobbyId, gameLobby.GetLobbyID().ToString(), m_gameType, ruleSet, ranking,
                     groupSize, division, false, HostAssignmentType.Default, TimeoutOverrideType.Default, OnMatchmakingResult);
             });
         }
@@ -204,7 +214,8 @@ namespace UI
 
         /// <summary>
         /// An answer with an error ends matchmaking, and its game lobby is left. A match found is
-        /// hosted by the lead of the host group; the other groups join the host's game lobby.
+        /// hosted by the lead of the host group, who registers it; the other groups join the host's
+        /// game lobby. A game in progress is joined on the team given (1-based).
         /// </summary>
         private void OnMatchmakingResult(bool success, string error, MatchmakingResult details)
         {
@@ -217,11 +228,21 @@ namespace UI
             }
             m_result = details;
             PersonaManager personas = PersonaManager.Instance();
+            if (details.InProgressGameToJoin != null)
+            {
+                for (int i = 0; i < personas.GetPersonaCount(); ++i)
+                {
+                    personas.GetPersonaByIndex(i).GetDAO<DAOLobby>().TeamChoice = (TeamManager.TeamID)(details.InProgressGameToJoin.Team - 1);
+                }
+                JoinMatch(Convert.ToUInt64(details.InProgressGameToJoin.GameLobbyId));
+                return;
+            }
             MatchmakingGroup host = details.Groups.Find(group => group.IsHost);
             bool leadsGroup = personas.FrontendLobby.LobbyID == 0 || personas.FrontendLobby.IsLobbyLeader(personas.LocalLeadPersona.PlatformID);
             if (host.GroupLobbyId == m_groupLobbyId && leadsGroup)
             {
                 HostMatch(details);
+                RegisterHostedGame(details);
             }
             else
             {
@@ -242,6 +263,26 @@ namespace UI
             GetComponent<MMNetworkManager>().StartHostGame(gameGroup);
             m_result = null;
             context.LaunchPlaylistAsHost(result);
+        }
+
+        /// <summary>
+        /// Tells the matchmaking service the game hosted, its teams' sizes and its players, so that
+        /// later groups of its type may join it.
+        /// </summary>
+        private void RegisterHostedGame(MatchmakingResult result)
+        {
+            GameLobbyGroup gameLobby = PersonaManager.Instance().GameLobby;
+            List<string> players = new List<string>();
+            for (int i = 0; i < gameLobby.MemberCount; ++i)
+            {
+                if (!gameLobby.GetMemberByArrayIndex(i).IsNPC)
+                {
+                    players.Add(gameLobby.GetMemberByArrayIndex(i).PlatformID.Value);
+                }
+            }
+            Matchmaking.RegisterActiveGameWithPlayers(Account.SessionToken, result.RaceKey, PersonaManager.Instance().LocalLeadPersona.PlatformID.Value, gameLobby.LobbyID.ToString(),
+                m_gameType, m_ruleSet, m_ranking, result.Groups.Where(group => group.Team == 1).Sum(group => group.GroupSize), result.Groups.Where(group => group.Team == 2).Sum(group => group.GroupSize),
+                (int)(Time.realtimeSinceStartup - m_matchmakingStart), players);
         }
 
         /// <summary>

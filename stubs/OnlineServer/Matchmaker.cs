@@ -10,10 +10,11 @@ using System.Xml.Linq;
 namespace OnlineServer
 {
     /// <summary>
-    /// A group waits in its queue until the waiting groups hold MinimumPlayers players, or one of
-    /// them accepts fewer; then all of them are matched into one game: the group that waited longest
-    /// hosts, each group joins the team with fewer players. A group still waiting after Timeout gets
-    /// an error, and so does a cancelled one.
+    /// A group whose queue has a started game with room for it joins that game, on the team with
+    /// fewer players. Otherwise it waits in its queue until the waiting groups hold MinimumPlayers
+    /// players, or one of them accepts fewer; then all of them are matched into one game: the group
+    /// that waited longest hosts, each group joins the team with fewer players. A group still waiting
+    /// after Timeout gets an error, and so does a cancelled one.
     /// </summary>
     public sealed class Matchmaker
     {
@@ -38,12 +39,18 @@ namespace OnlineServer
         public int MinimumPlayers = 2;
 
         /// <summary>
+        /// The players a game holds at most (the game lobby's maximum).
+        /// </summary>
+        public int MaximumPlayers = 6;
+
+        /// <summary>
         /// Under the game's 60 s request timeout, so that a long wait ends with the server's answer.
         /// </summary>
         public TimeSpan Timeout = TimeSpan.FromSeconds(50);
 
         /// <summary>
-        /// The started games as registered (the request's fields by name), and the debug messages.
+        /// The started games as registered (the request's fields by name; the team sizes count the
+        /// groups that joined since), and the debug messages.
         /// </summary>
         public readonly List<Dictionary<string, string>> ActiveGames = new List<Dictionary<string, string>>();
 
@@ -99,9 +106,11 @@ namespace OnlineServer
             }
         }
 
+        private static readonly string[] s_queueFields = { "GameType", "RuleSet", "Ranking", "NetworkVersion" };
+
         private static string QueueOf(XElement request)
         {
-            return (string)request.Element("GameType") + "|" + (string)request.Element("RuleSet") + "|" + (string)request.Element("Ranking") + "|" + (string)request.Element("NetworkVersion");
+            return string.Join("|", s_queueFields.Select(name => (string)request.Element(name)));
         }
 
         private async Task<Reply> Enter(XElement request)
@@ -116,6 +125,11 @@ namespace OnlineServer
             entry.Entered = DateTime.UtcNow;
             lock (m_lock)
             {
+                XElement joined = JoinActiveGame(entry);
+                if (joined != null)
+                {
+                    return Reply.Ok(joined);
+                }
                 m_waiting.Add(entry);
                 TryMatch(entry.Queue);
             }
@@ -163,6 +177,33 @@ namespace OnlineServer
                     new XElement("Groups", groupElements),
                     AverageWaits()));
             }
+        }
+
+        /// <summary>
+        /// The first started game of the group's queue with room for it takes the group into its team
+        /// with fewer players; null when none has room.
+        /// </summary>
+        private XElement JoinActiveGame(Entry entry)
+        {
+            foreach (Dictionary<string, string> game in ActiveGames)
+            {
+                int team1 = int.Parse(game["Team1Size"]), team2 = int.Parse(game["Team2Size"]);
+                if (string.Join("|", s_queueFields.Select(name => game[name])) != entry.Queue || team1 + team2 + entry.GroupSize > MaximumPlayers)
+                {
+                    continue;
+                }
+                int team = team2 < team1 ? 2 : 1;
+                game["Team" + team + "Size"] = ((team == 1 ? team1 : team2) + entry.GroupSize).ToString();
+                return new XElement("MatchmakingResult",
+                    new XElement("RaceKey", game["RaceKey"]),
+                    new XElement("InProgressGameToJoin",
+                        new XElement("HostPlatformID", game["HostPlatformID"]),
+                        new XElement("RaceKey", game["RaceKey"]),
+                        new XElement("GameLobbyId", game["GameLobbyId"]),
+                        new XElement("Team", team)),
+                    AverageWaits());
+            }
+            return null;
         }
 
         /// <summary>

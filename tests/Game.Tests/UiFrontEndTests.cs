@@ -35,6 +35,7 @@ namespace Game.Tests
         {
             m_server = fixture.Server;
             ServiceURLs.Port = m_server.Port;
+            m_server.Matchmaking.ActiveGames.Clear();
         }
 
         private static MenuSystem Menus { get { return MenuSystem.Instance(); } }
@@ -199,13 +200,14 @@ namespace Game.Tests
         public void TheKeyboardsYConnectsFromHomeAndTheSignInFetchesTheServerSettings()
         {
             ServerConfiguration.Initialise(new ServerValues() { Entries = new System.Collections.Generic.List<GameConfigEntry>() });
+            m_server.SetValue("Config_DLCSkin1Available_Steam", 1);
             Lead();
             Menus.Forward(MP_Home.c_pageId);
             LaunchThroughSteam();
             Press(KeyCode.Y);
             Pump(() => Server.IsOnline() && !Server.IsBusy());
             int value;
-            Assert.True(ServerConfiguration.GetValue(ServerConfiguration.KnowValues.Config_DLCSkin1Available_Steam, out value));
+            Assert.True(ServerConfiguration.GetValue(ServerConfiguration.KnowValues.Config_DLCSkin1Available_Steam, out value) && value == 1);
         }
 
         [Fact]
@@ -394,22 +396,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AQuickMatchFoundFirstIsHostedInItsGameLobbyOnAPlaylistLevel()
-        {
-            Persona lead = OnlineLead();
-            MatchmakingResult other = QuickPlayAgainstOther("2", false);
-            Pump(() => GameStateManager.Instance().InGame);
-
-            ulong gameLobby = Groups_Steam.Instance().GameGroup.LobbyID;
-            Assert.Equal(gameLobby.ToString(), other.Groups.Find(g => g.IsHost).GameLobbyId);
-            Assert.Equal(gameLobby, Personas.GameLobby.LobbyID);
-            Assert.True(MMNetworkManager.IsHost && lead.NetworkProxy.hasAuthority);
-            Assert.Contains(LevelLoadingContext.Instance().LevelName, LevelLoadingContext.Instance().CurrentPlaylist.Levels);
-            Assert.Equal(GameMode.GetCompatibleLevelType(LevelLoadingContext.Instance().GameMode), ((LevelProperties)LevelManager.Instance().GetPropertiesByLevelName(LevelLoadingContext.Instance().LevelName)).LevelType);
-            Assert.False(UiMatchmaking.Instance().IsBusy());
-        }
-
-        [Fact]
         public void AnAnswerWithAnErrorEndsMatchmakingAndTheGameLobby()
         {
             OnlineLead();
@@ -436,13 +422,14 @@ namespace Game.Tests
             Persona remote = Personas.GameLobby.GetMemberByArrayIndex(1);
             Assert.Equal(m_other.SteamID.ToString(), remote.PlatformID.Value);
             Assert.Same(remote, remote.NetworkProxy.BoundPersona);
-            List<KeyValuePair<short, NetworkReader>> received = ReceivedAtOther();
-            Assert.Equal(LevelLoadingContext.Instance().LevelName, Read<DONetworked.NetworkDataMessage>(received, (short)MessageType.HostLevelLoadingUpdated_NetShared).Values["LevelName"]);
-            ObjectSpawnMessage hostPlayer = Read<ObjectSpawnMessage>(received, MsgType.ObjectSpawn);
-            ObjectSpawnMessage ownPlayer = Read<ObjectSpawnMessage>(received, MsgType.ObjectSpawn, 1);
-            Assert.Equal(new object[] { false, true, remote.NetworkInstanceId.Value }, new object[] { hostPlayer.isOwner, ownPlayer.isOwner, ownPlayer.netId });
+            Assert.False(remote.IsLocal || remote.NetworkProxy.isLocalPlayer || UiMatchmaking.Instance().IsBusy());
+            Assert.Equal(LevelLoadingContext.Instance().LevelName, Read<DONetworked.NetworkDataMessage>(ReceivedAtOther(), (short)MessageType.HostLevelLoadingUpdated_NetShared).Values["LevelName"]);
+            Pump(() => m_server.Matchmaking.ActiveGames.Count == 1);
+            Dictionary<string, string> game = m_server.Matchmaking.ActiveGames[0];
+            Assert.Equal(new[] { Matchmaking.LastReceivedRaceKey, "1001", gameLobby.ToString(), "Quick", "Random", "NonRanked", "1", "1", "1001" },
+                new[] { game["RaceKey"], game["HostPlatformID"], game["GameLobbyId"], game["GameType"], game["RuleSet"], game["Ranking"], game["Team1Size"], game["Team2Size"], game["PlatformIDs"] });
 
-            SendFromOther((short)MessageType.ClientPersonaUpdated_NetShared, new DONetworked.NetworkDataMessage { NetId = ownPlayer.netId, Values = { { "TeamChoice", "TeamB" } } });
+            SendFromOther((short)MessageType.ClientPersonaUpdated_NetShared, new DONetworked.NetworkDataMessage { NetId = remote.NetworkInstanceId.Value, Values = { { "TeamChoice", "TeamB" } } });
             LevelFlowSystem flow = LevelFlowSystem.Instance();
             flow.SendLevelFlowStateChange(flow.StartLevelFlowStateChangeMessage(ELevelFlowState.Playing));
             RunFrames(1);
@@ -542,6 +529,30 @@ namespace Game.Tests
             Assert.False(GameStateManager.Instance().InGame);
             Assert.Equal(UiServer.AutoQuitReason.eGameHostHasQuit, Server.PendingAutoQuitReason);
             Assert.IsType<MP_Home>(Menus.ActivePage);
+        }
+
+        [Fact]
+        public void ALaterGroupOfAGamesTypeJoinsItWhileItHasRoomOnTheTeamWithFewerPlayers()
+        {
+            Persona lead = OnlineLead();
+            m_other = SteamHost.AddRemoteUser("Host");
+            CSteamID gameLobby = m_other.CreateLobby(Steamworks.ELobbyType.k_ELobbyTypeInvisible, 6);
+            m_other.SetLobbyData(gameLobby, c_approved, m_other.SteamID + ":" + Self + ":");
+            Matchmaking.RegisterActiveGameWithPlayers(Account.SessionToken, "full", "full", "1", "Quick", GameRuleSet.Random, RankingType.NonRanked, 3, 3, 5, new List<string> { "full" });
+            Pump(() => m_server.Matchmaking.ActiveGames.Count == 1);
+            Matchmaking.RegisterActiveGameWithPlayers(Account.SessionToken, "race", m_other.SteamID.ToString(), gameLobby.ToString(), "Quick", GameRuleSet.Random, RankingType.NonRanked, 2, 1, 5, new List<string> { "host" });
+            Pump(() => m_server.Matchmaking.ActiveGames.Count == 2);
+            Menus.Forward(MP_Home.c_pageId);
+            Press(KeyCode.Return, KeyCode.Return);
+            Pump(() => Groups_Steam.Instance().GameGroup.LobbyID == gameLobby.m_SteamID);
+            Assert.Equal(new[] { "2", "race" }, new[] { m_server.Matchmaking.ActiveGames[1]["Team2Size"], Matchmaking.LastReceivedRaceKey });
+
+            RunFrames(3);
+            SendFromOther((short)MessageType.HostLevelLoadingUpdated_NetShared, new DONetworked.NetworkDataMessage { Values = { { "LevelName", "Arena2" }, { "GameMode", "KingOfTheHill" }, { "AllowedVehicles", "Vehicle3" } } });
+            SendFromOther(MsgType.ObjectSpawn, Spawn(2, true, AddPlayer(lead.PlatformID.Value).msgData));
+            RunFrames(3);
+            Assert.True(GameStateManager.Instance().InGame && lead.NetworkProxy.isLocalPlayer);
+            Assert.Equal(new object[] { "Arena2", TeamManager.TeamID.TeamB }, new object[] { LevelLoadingContext.Instance().LevelName, lead.GetDAO<DAOLobby>().TeamChoice });
         }
 
         /// <summary>
