@@ -19,9 +19,6 @@ namespace Multiplayer
 
         void UpdateBroadcastData(string info);
 
-        /// <summary>
-        /// Once a frame, with the frame's duration.
-        /// </summary>
         void Update(float deltaTime);
     }
 }

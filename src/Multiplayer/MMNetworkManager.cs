@@ -52,9 +52,6 @@ namespace Multiplayer
             }
         }
 
-        /// <summary>
-        /// True when this machine hosts the network game (its server runs here).
-        /// </summary>
         public static bool IsHost
         {
             get { return NetworkServer.active; }

@@ -28,9 +28,6 @@ namespace Player
 
         public bool PadRumbleEnabled { get; set; } = true;
 
-        /// <summary>
-        /// The pad button layout chosen.
-        /// </summary>
         public int joypadConfigurationID { get; set; }
 
         public EColourBlindMode ColourBlindMode { get; set; }

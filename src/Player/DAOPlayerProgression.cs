@@ -21,9 +21,6 @@ namespace Player
         /// </summary>
         public int Level { get; set; } = 1;
 
-        /// <summary>
-        /// The player's total XP.
-        /// </summary>
         public int XP { get; set; }
 
         /// <summary>
@@ -31,9 +28,6 @@ namespace Player
         /// </summary>
         public int Boxes { get; set; }
 
-        /// <summary>
-        /// True once the player has been through the tutorial.
-        /// </summary>
         public bool TutorialComplete { get; set; }
 
         /// <summary>

@@ -2,9 +2,6 @@ using Engine.DataAccessSystem;
 
 namespace Player
 {
-    /// <summary>
-    /// A player's saved counters.
-    /// </summary>
     public class DAOPlayerStats : DataAccessObject
     {
         public DAOPlayerStats()
@@ -13,9 +10,6 @@ namespace Player
             AddProperty("HighestDivision", DataAccessPropertyFlags.CloudAuthored, () => HighestDivision, value => HighestDivision = value);
         }
 
-        /// <summary>
-        /// The highest ranked division the player has reached.
-        /// </summary>
         public int HighestDivision { get; set; }
 
         /// <summary>

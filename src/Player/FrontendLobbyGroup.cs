@@ -42,9 +42,6 @@ namespace Player
             }
         }
 
-        /// <summary>
-        /// True when the player leads the front-end group.
-        /// </summary>
         public bool IsLobbyLeader(PlatformID platformId)
         {
             return platformId != null && m_group != null && m_group.IsGroupLeader(platformId);

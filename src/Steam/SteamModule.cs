@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace Steam
 {
-    /// <summary>
-    /// The game's access to the Steam client.
-    /// </summary>
     public static class SteamModule
     {
         /// <summary>

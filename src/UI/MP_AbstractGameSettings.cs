@@ -133,19 +133,10 @@ namespace UI
             }
         }
 
-        /// <summary>
-        /// The kind of level the lobby plays.
-        /// </summary>
         protected abstract ELevelType GetActiveLevelType();
 
-        /// <summary>
-        /// Whether the lobby's matches are played in teams.
-        /// </summary>
         protected abstract bool GetTeamsEnabled();
 
-        /// <summary>
-        /// Whether AI players fill the lobby's matches.
-        /// </summary>
         public abstract bool HasAi();
     }
 }

@@ -16,9 +16,6 @@ namespace UI
 
         private StatusType m_status = StatusType.Offline;
 
-        /// <summary>
-        /// Raised with the new status each time it changes.
-        /// </summary>
         public event Action<StatusType> OnStatusChanged;
 
         /// <summary>

@@ -3,9 +3,6 @@ using Engine;
 
 namespace UI
 {
-    /// <summary>
-    /// A fixed array of player name tags.
-    /// </summary>
     [Serializable]
     public class PlayerPillFixedArray : ExtendedArray<UiPlayerPill>
     {

@@ -3,9 +3,6 @@ using Engine;
 
 namespace UI
 {
-    /// <summary>
-    /// A fixed array of vehicle buttons.
-    /// </summary>
     [Serializable]
     public class UiButtonVehicleExtendedArray : ExtendedArray<UiButtonVehicle>
     {

@@ -61,9 +61,6 @@ namespace UI
             return m_cameras[(int)layout];
         }
 
-        /// <summary>
-        /// The place of the slot's car in the layout.
-        /// </summary>
         public GameObject GetCarPosition(EPosition layout, int slot)
         {
             return m_carPositions[(int)layout][slot];

@@ -9,9 +9,6 @@ namespace UI
     {
         private int m_layoutId;
 
-        /// <summary>
-        /// The layout shown.
-        /// </summary>
         public int LayoutId { get { return m_layoutId; } }
 
         public void Set(int layoutId)

@@ -20,9 +20,6 @@ namespace UI
             return s_instance;
         }
 
-        /// <summary>
-        /// True while the prompt shows.
-        /// </summary>
         public bool IsShowing { get { return m_providers.Count > 0; } }
 
         /// <summary>

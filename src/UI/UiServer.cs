@@ -290,9 +290,6 @@ namespace UI
             });
         }
 
-        /// <summary>
-        /// The flows the server runs.
-        /// </summary>
         public enum EFlow
         {
             None,

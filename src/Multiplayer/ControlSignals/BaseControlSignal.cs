@@ -19,9 +19,6 @@ namespace Multiplayer.ControlSignals
         {
         }
 
-        /// <summary>
-        /// The signal arrived over the connection, which belongs to the group.
-        /// </summary>
         public virtual void OnReceived(NetworkConnection networkConnection, IMultiplayerGroupInfo groupOwner)
         {
         }
