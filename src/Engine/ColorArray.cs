@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Engine
 {
-    /// <summary>
-    /// A serialisable list of colours.
-    /// </summary>
     [Serializable]
     public class ColorArray : ExtendedArray<Color>
     {

@@ -1,13 +1,7 @@
 namespace Engine
 {
-    /// <summary>
-    /// What every pad of the game has in common.
-    /// </summary>
     public class CommonGamePad
     {
-        /// <summary>
-        /// The axes of a pad.
-        /// </summary>
         public enum CommonAxes
         {
             AXIS_LEFT_STICK_X,

@@ -1,8 +1,5 @@
 namespace Engine
 {
-    /// <summary>
-    /// Arithmetic helpers on floats.
-    /// </summary>
     public static class FloatExtensions
     {
         /// <summary>

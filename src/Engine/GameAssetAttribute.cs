@@ -13,9 +13,6 @@ namespace Engine
             LoadType = loadType;
         }
 
-        /// <summary>
-        /// An asset category given by number.
-        /// </summary>
         public GameAssetAttribute(int assetType)
         {
             AssetType = assetType;

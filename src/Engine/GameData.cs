@@ -6,9 +6,6 @@ namespace Engine
     /// </summary>
     public abstract class GameData
     {
-        /// <summary>
-        /// Sets the data up once it is made.
-        /// </summary>
         public abstract void Initialise();
     }
 }

@@ -27,9 +27,6 @@ namespace Engine
             SteamPad,
         }
 
-        /// <summary>
-        /// The pad's Start button.
-        /// </summary>
         private const int c_padStartButton = 7;
 
         private static GameInputModule s_instance = null;

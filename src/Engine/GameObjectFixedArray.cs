@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Engine
 {
-    /// <summary>
-    /// A fixed array of objects (markers, positions).
-    /// </summary>
     [Serializable]
     public class GameObjectFixedArray : ExtendedArray<GameObject>
     {

@@ -36,17 +36,11 @@ namespace Engine
             return m_currentState;
         }
 
-        /// <summary>
-        /// True while a level is being played.
-        /// </summary>
         public bool InGame
         {
             get { return m_currentState.InGame(); }
         }
 
-        /// <summary>
-        /// Why the last level was left.
-        /// </summary>
         public Error LastExitReason { get; private set; }
 
         /// <summary>

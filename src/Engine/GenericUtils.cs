@@ -2,9 +2,6 @@ using System;
 
 namespace Engine
 {
-    /// <summary>
-    /// Small helpers for any comparable type, and for arrays.
-    /// </summary>
     public static class GenericUtils
     {
         /// <summary>

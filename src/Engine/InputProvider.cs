@@ -28,9 +28,6 @@ namespace Engine
             return false;
         }
 
-        /// <summary>
-        /// True while the device can be used (it is not unplugged).
-        /// </summary>
         public bool IsConnected()
         {
             return !IsDisconnected();

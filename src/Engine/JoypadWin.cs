@@ -79,9 +79,6 @@ namespace Engine
             return false;
         }
 
-        /// <summary>
-        /// The pad's button of that number went down this frame.
-        /// </summary>
         public bool GetButtonDown(int button)
         {
             return !IsDisconnected() && Input.GetKeyDown((KeyCode)(c_firstJoystickButton + m_slot * c_buttonsPerJoystick + button));
@@ -111,9 +108,6 @@ namespace Engine
             return m_stickSide[(int)axis] == side && m_lastStickSide[(int)axis] != side;
         }
 
-        /// <summary>
-        /// A button of any pad went down this frame.
-        /// </summary>
         public static bool AnyJoystickButtonDown()
         {
             int last = c_firstJoystickButton + c_maxJoysticks * c_buttonsPerJoystick;

@@ -12,9 +12,6 @@ namespace Engine
         [SerializeField, Tooltip("The design layers this level is built with")]
         private LevelLayer[] m_layers = new LevelLayer[0];
 
-        /// <summary>
-        /// True when the level is built with that design layer.
-        /// </summary>
         public bool HasLayer(LevelLayer layer)
         {
             return System.Array.IndexOf(m_layers, layer) >= 0;

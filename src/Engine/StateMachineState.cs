@@ -1,8 +1,5 @@
 namespace Engine
 {
-    /// <summary>
-    /// A state of a <see cref="StateMachine"/>.
-    /// </summary>
     public class StateMachineState
     {
         public StateMachineState()

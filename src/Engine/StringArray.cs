@@ -2,9 +2,6 @@ using System;
 
 namespace Engine
 {
-    /// <summary>
-    /// A serialisable list of strings.
-    /// </summary>
     [Serializable]
     public class StringArray : ExtendedArray<string>
     {

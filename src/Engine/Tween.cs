@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Engine
 {
-    /// <summary>
-    /// Easing of values over time.
-    /// </summary>
     public static class Tween
     {
         /// <summary>

@@ -8,9 +8,6 @@ namespace Engine.Audio
     {
         private MusicType m_currentMusic = MusicType.Boot;
 
-        /// <summary>
-        /// The track playing.
-        /// </summary>
         public MusicType CurrentMusic { get { return m_currentMusic; } }
 
         /// <summary>

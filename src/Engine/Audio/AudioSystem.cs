@@ -14,9 +14,6 @@ namespace Engine.Audio
         /// </summary>
         public readonly AudioFlowManager m_flowManager = new AudioFlowManager();
 
-        /// <summary>
-        /// The music track playing.
-        /// </summary>
         public readonly AudioMusicManager m_musicManager = new AudioMusicManager();
 
         public static AudioSystem Instance()

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 
 namespace Engine.Common
 {
-    /// <summary>
-    /// Helpers for enum types.
-    /// </summary>
     public static class EnumUtils
     {
         /// <summary>

@@ -22,9 +22,7 @@ namespace Engine.DataAccessSystem
         private readonly Dictionary<DataObjectTypes, DataObject.OnDataObjectDelegate> m_pendingHandlers = new Dictionary<DataObjectTypes, DataObject.OnDataObjectDelegate>();
 
         /// <param name="id">The owner's unique name, which its saved data is kept under.</param>
-        /// <param name="netId">The owner's network id.</param>
         /// <param name="authority">True when this machine owns the data (its authored values are written here).</param>
-        /// <param name="platformId">The owner's platform account id.</param>
         public DataAccessManager(DataOwnerType ownerType, Func<string> id, Func<uint> netId, Func<bool> authority, Func<string> platformId)
         {
             OwnerType = ownerType;

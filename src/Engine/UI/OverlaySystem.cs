@@ -52,9 +52,6 @@ namespace Engine.UI
             Close(pageId, null, false);
         }
 
-        /// <summary>
-        /// Closes the overlay, if open, for the causative page.
-        /// </summary>
         public void Close(int pageId, UiPage causativePage, bool force)
         {
             if (IsPageOpen(pageId))
@@ -65,9 +62,6 @@ namespace Engine.UI
             }
         }
 
-        /// <summary>
-        /// Closes every open overlay.
-        /// </summary>
         public void CloseAll()
         {
             foreach (int pageId in new List<int>(m_pages.Keys))

@@ -90,9 +90,6 @@ namespace Engine.UI
             Flags = (EFlags)flags;
         }
 
-        /// <summary>
-        /// The size of the popup's panel.
-        /// </summary>
         public EPopupSize Size { get; set; }
 
         /// <summary>

@@ -2,9 +2,6 @@ using System;
 
 namespace Engine.UI
 {
-    /// <summary>
-    /// A fixed array of labels.
-    /// </summary>
     [Serializable]
     public class UITextArray : ExtendedArray<UiText>
     {

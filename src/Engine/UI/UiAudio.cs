@@ -7,9 +7,6 @@ namespace Engine.UI
     /// </summary>
     public static class UiAudio
     {
-        /// <summary>
-        /// A new event of the described sound, ready to play.
-        /// </summary>
         public static SoundEvent CreateUISoundEvent(SoundEventDescription description)
         {
             return new SoundEvent(description != null ? description : new SoundEventDescription());

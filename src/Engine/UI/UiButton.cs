@@ -26,9 +26,6 @@ namespace Engine.UI
         /// </summary>
         public int m_forwardPageId;
 
-        /// <summary>
-        /// The sound of a press.
-        /// </summary>
         public SoundEventDescription m_pressAudio = new SoundEventDescription();
 
         private SoundEvent m_pressSoundEvent;

@@ -63,9 +63,6 @@ namespace Engine.UI
 
         public abstract int GetPageId();
 
-        /// <summary>
-        /// True for pages that pause the game while they are open.
-        /// </summary>
         public virtual bool IsPauseable()
         {
             return false;

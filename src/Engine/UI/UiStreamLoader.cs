@@ -21,7 +21,6 @@ namespace Engine.UI
                 Loading,
                 /// <summary>Read and ready to be shown.</summary>
                 On,
-                /// <summary>The file could not be read.</summary>
                 Failed,
             }
 
