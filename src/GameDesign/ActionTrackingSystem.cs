@@ -6,9 +6,6 @@ namespace GameDesign
     /// </summary>
     public static class ActionTrackingSystem
     {
-        /// <summary>
-        /// The kinds of tracked action.
-        /// </summary>
         public enum ActionType
         {
             /// <summary>

@@ -1,8 +1,5 @@
 namespace GameDesign
 {
-    /// <summary>
-    /// The ids of the game's design events.
-    /// </summary>
     public class EventId
     {
         /// <summary>

@@ -20,9 +20,6 @@ namespace GameDesign
             LastDeath,
         }
 
-        /// <summary>
-        /// One recorded action.
-        /// </summary>
         public class TrackedAction
         {
             public ActionTrackingSystem.ActionType Type;

@@ -32,9 +32,6 @@ namespace GameDesign
         {
         }
 
-        /// <summary>
-        /// A bool parameter with that value.
-        /// </summary>
         public GDAnimationParameter(bool value)
         {
             m_type = EType.Bool;

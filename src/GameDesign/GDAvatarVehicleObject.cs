@@ -11,9 +11,6 @@ namespace GameDesign
     {
         private GDAvatarAnimations m_animations;
 
-        /// <summary>
-        /// The vehicle shown.
-        /// </summary>
         public VehicleChoice VehicleChoice { get; set; }
 
         public GDAvatarAnimations Animations { get { return m_animations; } }

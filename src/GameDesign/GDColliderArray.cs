@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace GameDesign
 {
-    /// <summary>
-    /// A serialisable list of colliders.
-    /// </summary>
     [Serializable]
     public class GDColliderArray : ExtendedArray<Collider>
     {

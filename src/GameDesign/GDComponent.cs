@@ -13,9 +13,6 @@ namespace GameDesign
         /// </summary>
         protected GDObject m_self;
 
-        /// <summary>
-        /// Called when the owning object is destroyed.
-        /// </summary>
         public virtual void OnDestroyComponent()
         {
         }

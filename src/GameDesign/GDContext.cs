@@ -51,9 +51,6 @@ namespace GameDesign
 
         // Vehicles and contraptions
 
-        /// <summary>
-        /// The vehicle of the owner, or null.
-        /// </summary>
         public GDVehicleObject OwnerVehicle { get { return m_owner != null ? m_owner.Vehicle : null; } }
 
         // Locators

@@ -11,9 +11,6 @@ namespace GameDesign
     /// </summary>
     public class GDContraptionPressurePadObject : GDContraptionObject
     {
-        /// <summary>
-        /// The phases of the pad's timer.
-        /// </summary>
         public enum ETimerState
         {
             Idle,

@@ -21,9 +21,6 @@ namespace GameDesign
             return ContraptionAsset as GDContraptionTransporter;
         }
 
-        /// <summary>
-        /// The transporter carrying the object, or null.
-        /// </summary>
         public GDTransporter GetTransporter(GDObject obj)
         {
             for (int i = 0; i < m_transporters.Count; ++i)

@@ -12,9 +12,6 @@ namespace GameDesign
     /// </summary>
     public class GDDeployableObject : GDObject
     {
-        /// <summary>
-        /// Where the deployable is in its life.
-        /// </summary>
         private enum EPhase
         {
             Pooled,
@@ -169,16 +166,10 @@ namespace GameDesign
         {
         }
 
-        /// <summary>
-        /// Called each frame while the deployable is out, with the frame's time.
-        /// </summary>
         protected virtual void UpdateDeployed(float deltaTime)
         {
         }
 
-        /// <summary>
-        /// Called when the deployable goes back to its pool.
-        /// </summary>
         protected virtual void OnRecycled()
         {
         }

@@ -3,9 +3,6 @@ using Engine;
 
 namespace GameDesign
 {
-    /// <summary>
-    /// Deployables named by their asset names.
-    /// </summary>
     [Serializable]
     public class GDDeployableReferenceNameArray : ExtendedArray<GDDeployableReferenceName>
     {

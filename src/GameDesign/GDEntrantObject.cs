@@ -29,9 +29,6 @@ namespace GameDesign
 
         private EntrantRecovery m_recovery;
 
-        /// <summary>
-        /// The recovery of the entrant's vehicle after a wreck.
-        /// </summary>
         public EntrantRecovery Recovery { get { return m_recovery; } }
 
         private readonly Engine.VehicleInputTransformer m_vehicleInput = new Engine.VehicleInputTransformer();

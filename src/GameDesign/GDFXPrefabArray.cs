@@ -3,9 +3,6 @@ using Engine;
 
 namespace GameDesign
 {
-    /// <summary>
-    /// The effect prefabs an object carries.
-    /// </summary>
     [Serializable]
     public class GDFXPrefabArray : ExtendedArray<GDFX>
     {

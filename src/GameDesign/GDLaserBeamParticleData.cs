@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace GameDesign
 {
-    /// <summary>
-    /// Settings of the particles that flow along a laser beam.
-    /// </summary>
     [Serializable]
     public class GDLaserBeamParticleData
     {

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace GameDesign
 {
-    /// <summary>
-    /// Settings of a laser's plane.
-    /// </summary>
     [Serializable]
     public class GDLaserBillboardedPlaneData
     {

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace GameDesign
 {
-    /// <summary>
-    /// How a laser beam looks.
-    /// </summary>
     [Serializable]
     public class GDLaserRenderData
     {

@@ -53,9 +53,6 @@ namespace GameDesign
         {
         }
 
-        /// <summary>
-        /// The object the locator moves is destroyed.
-        /// </summary>
         public virtual void OnOwnerDestroyed()
         {
         }

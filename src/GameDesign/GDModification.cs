@@ -6,9 +6,6 @@ namespace GameDesign
     /// </summary>
     public enum GDModification
     {
-        /// <summary>
-        /// The vehicle is not drawn.
-        /// </summary>
         HideVehicle,
 
         /// <summary>
@@ -26,9 +23,6 @@ namespace GameDesign
         /// </summary>
         FiringRateMultiplier,
 
-        /// <summary>
-        /// The vehicle cannot be eliminated.
-        /// </summary>
         EliminationImmunity,
     }
 }

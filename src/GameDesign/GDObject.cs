@@ -186,9 +186,6 @@ namespace GameDesign
         private GDStatesComponent m_states;
         private GDModificationComponent m_modifications;
 
-        /// <summary>
-        /// The modifications held on the object.
-        /// </summary>
         public GDModificationComponent Modifications { get { return m_modifications; } }
 
         /// <summary>
@@ -196,9 +193,6 @@ namespace GameDesign
         /// </summary>
         public bool IsValid { get { return this != null && m_status != GDObjectStatus.Destroyed; } }
 
-        /// <summary>
-        /// The gameplay component of that type on the object, or null.
-        /// </summary>
         public T GetGameplayComponent<T>() where T : GDComponent
         {
             return GetComponent<T>();
@@ -250,9 +244,6 @@ namespace GameDesign
             m_states.DeactivateStateType(type, removeMode, ref context);
         }
 
-        /// <summary>
-        /// The frame's update of the active states.
-        /// </summary>
         public void UpdateStates()
         {
             if (m_states != null)
@@ -261,9 +252,6 @@ namespace GameDesign
             }
         }
 
-        /// <summary>
-        /// The physics step of the active states.
-        /// </summary>
         public void PhysicalTickStates()
         {
             if (m_states != null)
@@ -303,9 +291,6 @@ namespace GameDesign
             m_continuingActions.RemoveAll(instance => !instance.IsRunning);
         }
 
-        /// <summary>
-        /// The physics step of the running continuing actions.
-        /// </summary>
         public void PhysicalTickContinuingActions()
         {
             for (int i = 0, count = m_continuingActions.Count; i < count; ++i)
@@ -369,9 +354,6 @@ namespace GameDesign
         private readonly List<Game.CameraShakeEffect> m_cameraShakes = new List<Game.CameraShakeEffect>();
         private readonly List<Game.PadRumbleEffect> m_padRumbles = new List<Game.PadRumbleEffect>();
 
-        /// <summary>
-        /// The object's sound emitter, or null when it has none.
-        /// </summary>
         public GDAudioComponent AudioComponent { get { return m_audioComponent; } }
 
         /// <summary>
@@ -810,9 +792,6 @@ namespace GameDesign
 
         // Level flow
 
-        /// <summary>
-        /// The object's right at its cached pose.
-        /// </summary>
         public Vector3 CachedRight { get { return m_cachedRotation * Vector3.right; } }
 
         /// <summary>

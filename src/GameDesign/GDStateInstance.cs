@@ -174,9 +174,6 @@ namespace GameDesign
         {
         }
 
-        /// <summary>
-        /// Runs the tick actions.
-        /// </summary>
         protected virtual void OnTick()
         {
             GDContext actionContext = CreateActionContext();

@@ -102,9 +102,6 @@ namespace GameDesign
             }
         }
 
-        /// <summary>
-        /// Deactivates every active state of that type.
-        /// </summary>
         public void DeactivateStateType(GDStateType type, GDRemoveStateMode removeMode, ref GDContext context)
         {
             // A list of its own: the deactivations may run while the states are being updated.

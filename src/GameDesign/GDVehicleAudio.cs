@@ -1,8 +1,5 @@
 namespace GameDesign
 {
-    /// <summary>
-    /// The sounds of a vehicle.
-    /// </summary>
     public class GDVehicleAudio : GDElement
     {
     }

@@ -29,9 +29,6 @@ namespace GameDesign
         /// </summary>
         public bool IsDestroyed { get { return Status == GDObjectStatus.Inactive; } }
 
-        /// <summary>
-        /// Gives the vehicle's body that velocity.
-        /// </summary>
         public void SetVelocity(Vector3 velocity, ref GDContext context)
         {
             m_vehiclePhysics.Rigidbody.velocity = velocity;

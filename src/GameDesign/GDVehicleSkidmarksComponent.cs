@@ -1,8 +1,5 @@
 namespace GameDesign
 {
-    /// <summary>
-    /// The skidmarks that a vehicle's wheels leave.
-    /// </summary>
     public class GDVehicleSkidmarksComponent : GDComponent
     {
         /// <summary>

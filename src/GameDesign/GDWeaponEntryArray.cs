@@ -3,9 +3,6 @@ using Engine;
 
 namespace GameDesign
 {
-    /// <summary>
-    /// The weapon slots of a carrier.
-    /// </summary>
     [Serializable]
     public class GDWeaponEntryArray : ExtendedArray<GDWeaponEntry>
     {

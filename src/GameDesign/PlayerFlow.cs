@@ -21,9 +21,6 @@ namespace GameDesign
 
         public EPlayerFlowState CurrentState { get { return m_currentState; } }
 
-        /// <summary>
-        /// The entrant whose flow this is.
-        /// </summary>
         public GDEntrantObject Entrant { get { return m_component.Entrant; } }
 
         /// <summary>

@@ -1,8 +1,5 @@
 namespace GameDesign
 {
-    /// <summary>
-    /// A state of an entrant's player flow.
-    /// </summary>
     public class PlayerFlowState
     {
         protected PlayerFlow m_playerFlow;
