@@ -54,9 +54,6 @@ public class DAOLevelLoading : DataAccessObject
         set { m_allowedVehicles = value ?? new List<string>(); }
     }
 
-    /// <summary>
-    /// The matchmaking server's key of the match.
-    /// </summary>
     public string MatchmakingKey { get; set; }
 
     /// <summary>

@@ -15,9 +15,6 @@ public class VehicleAILogicBattle : VehicleAILogic
         m_locomotionState = m_locStateDefault;
     }
 
-    /// <summary>
-    /// The state the vehicle moves in now.
-    /// </summary>
     public VehicleAILocomotionState LocomotionState { get { return m_locomotionState; } }
 
     public VehicleAILocomotionStateFleeing LocStateFleeing { get { return m_locStateFleeing; } }

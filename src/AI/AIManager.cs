@@ -79,9 +79,6 @@ namespace AI
             return m_ignoredVehicles.Contains(vehicle);
         }
 
-        /// <summary>
-        /// The number of the team's AI vehicles in each role.
-        /// </summary>
         public void GetRolesCountForTeam(TeamManager.TeamID team, out int offensiveCount, out int defensiveCount, out int neutralCount)
         {
             offensiveCount = 0;

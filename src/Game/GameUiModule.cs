@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Game
 {
-    /// <summary>
-    /// The game module of the user interface; it gives the UI settings.
-    /// </summary>
     public class GameUiModule : MonoBehaviour
     {
         private static GameUiModule s_instance = null;

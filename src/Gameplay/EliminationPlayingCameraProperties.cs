@@ -21,9 +21,6 @@ namespace Gameplay
             DistanceBetweenFirstAndLast,
         }
 
-        /// <summary>
-        /// One entry per game archetype.
-        /// </summary>
         [Serializable]
         public class GameArchetypeSpecificProperties : EnumeratedProperties<EGameArchetype, EliminationPlayingCameraPropertiesGameArchetypeSpecific>
         {

@@ -67,9 +67,6 @@ namespace Gameplay
             return null;
         }
 
-        /// <summary>
-        /// The number of entrants alive.
-        /// </summary>
         public int GetEntrantCount()
         {
             int count = 0;

@@ -25,14 +25,8 @@ namespace Gameplay
         private string m_levelName;
         private readonly List<GameSubsystem> m_subsystems = new List<GameSubsystem>();
 
-        /// <summary>
-        /// Raised with the new pause state when the game is paused or unpaused.
-        /// </summary>
         public event Action<bool> OnGamePauseStateChanged;
 
-        /// <summary>
-        /// Raised when the level starts activating.
-        /// </summary>
         public event Action OnAfterStartedActivating;
 
         /// <summary>

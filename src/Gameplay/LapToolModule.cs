@@ -9,9 +9,6 @@ namespace Gameplay
     /// </summary>
     public class LapToolModule : MonoBehaviour
     {
-        /// <summary>
-        /// The state of a lap tool run.
-        /// </summary>
         public class State
         {
             /// <summary>

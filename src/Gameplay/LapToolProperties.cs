@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Gameplay
 {
-    /// <summary>
-    /// The lap tool's settings.
-    /// </summary>
     [GameAsset(GameAssetLoadType.eLoadOnDemand, FriendlyName = "Lap Tool Properties")]
     public class LapToolProperties : ScriptableObject
     {

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Gameplay
 {
-    /// <summary>
-    /// A level's own camera settings.
-    /// </summary>
     [Serializable]
     public class LevelCameraProperties
     {

@@ -99,9 +99,6 @@ namespace Gameplay
             m_started = false;
         }
 
-        /// <summary>
-        /// How long the flow's current state has been running.
-        /// </summary>
         public double GetCurrentStateTime()
         {
             return m_levelFlow.CurrentStateTime;

@@ -30,9 +30,6 @@ namespace Gameplay
             return s_instance;
         }
 
-        /// <summary>
-        /// The number of teams a team game is played by.
-        /// </summary>
         public static int GetNumTeams()
         {
             return System.Enum.GetValues(typeof(TeamID)).Length;

@@ -3,9 +3,6 @@ using Engine;
 
 namespace Gameplay
 {
-    /// <summary>
-    /// A serialisable list of vehicle choices.
-    /// </summary>
     [Serializable]
     public class VehicleChoiceArray : ExtendedArray<VehicleChoice>
     {

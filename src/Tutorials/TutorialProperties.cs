@@ -11,9 +11,6 @@ namespace Tutorials
     [GameAsset(GameAssetLoadType.eLoadOnDemand, FriendlyName = "Tutorial Properties")]
     public class TutorialProperties : ScriptableObject
     {
-        /// <summary>
-        /// One stage settings asset per stage, indexed by the stage.
-        /// </summary>
         [Serializable]
         public class StageProperties : EnumeratedProperties<TutorialModule.ETutorialStage, TutorialStageProperties>
         {

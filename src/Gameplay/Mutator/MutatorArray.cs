@@ -3,9 +3,6 @@ using Engine;
 
 namespace Gameplay.Mutator
 {
-    /// <summary>
-    /// A serialisable list of rule overrides.
-    /// </summary>
     [Serializable]
     public class MutatorArray : ExtendedArray<MutatorEntry>
     {
