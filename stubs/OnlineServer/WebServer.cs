@@ -16,9 +16,6 @@ using System.Xml.Linq;
 
 namespace OnlineServer
 {
-    /// <summary>
-    /// A reply: HTTP status and text body.
-    /// </summary>
     public struct Reply
     {
         public int Status;

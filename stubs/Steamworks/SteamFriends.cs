@@ -39,9 +39,6 @@ namespace Steamworks
             return lobby != null && lobby.Members.Contains(steamIDUser);
         }
 
-        /// <summary>
-        /// Opens the overlay's dialog to invite friends to the lobby.
-        /// </summary>
         public static void ActivateGameOverlayInviteDialog(CSteamID steamIDLobby)
         {
             if (SteamAPI.Initialised)

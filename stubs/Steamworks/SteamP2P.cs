@@ -77,9 +77,6 @@ namespace Steamworks
             s_packets.Remove(packet);
         }
 
-        /// <summary>
-        /// The receiver takes packets from the sender from now on.
-        /// </summary>
         public static bool Accept(CSteamID receiver, CSteamID sender)
         {
             if (receiver == CSteamID.Nil || sender == CSteamID.Nil)

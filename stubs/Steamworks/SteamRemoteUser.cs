@@ -17,9 +17,6 @@ namespace Steamworks
 
         public string PersonaName { get { return m_personaName; } }
 
-        /// <summary>
-        /// A new lobby that this user owns.
-        /// </summary>
         public CSteamID CreateLobby(ELobbyType type, int maxMembers)
         {
             return SteamLobbies.Create(m_id, type, maxMembers).Id;

@@ -9,9 +9,6 @@ namespace UnityEngine
         RFloat = 18,
     }
 
-    /// <summary>
-    /// A 2D texture of the size and format given.
-    /// </summary>
     public sealed class Texture2D : Texture
     {
         private readonly TextureFormat m_format;

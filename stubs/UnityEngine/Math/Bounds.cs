@@ -38,9 +38,6 @@ namespace UnityEngine
 
         public Vector3 max { get { return m_Center + m_Extents; } }
 
-        /// <summary>
-        /// Grows the box to hold the point.
-        /// </summary>
         public void Encapsulate(Vector3 point)
         {
             Vector3 min = Vector3.Min(this.min, point);

@@ -144,7 +144,6 @@ namespace UnityEngine
             return m;
         }
 
-        /// <summary>A scaling matrix.</summary>
         public static Matrix4x4 Scale(Vector3 v)
         {
             Matrix4x4 m = new Matrix4x4();

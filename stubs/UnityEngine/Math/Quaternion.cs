@@ -98,7 +98,6 @@ namespace UnityEngine
             return new Quaternion((z.x + x.z) / t, (z.y + y.z) / t, 0.25f * t, (x.y - y.x) / t);
         }
 
-        /// <summary>The opposite rotation.</summary>
         public static Quaternion Inverse(Quaternion q)
         {
             float sqrNorm = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;

@@ -31,7 +31,6 @@ namespace UnityEngine
             set { m_Direction = value.normalized; }
         }
 
-        /// <summary>The point distance units along the ray.</summary>
         public Vector3 GetPoint(float distance)
         {
             return m_Origin + m_Direction * distance;

@@ -87,9 +87,6 @@ namespace UnityEngine.Networking
             return m_Channels[channelId].SendBytes(bytes, bytes.Length);
         }
 
-        /// <summary>
-        /// Sends what every channel has gathered.
-        /// </summary>
         public void FlushChannels()
         {
             if (m_Channels == null)

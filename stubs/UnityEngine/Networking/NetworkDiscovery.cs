@@ -115,9 +115,6 @@ namespace UnityEngine.Networking
             isClient = false;
         }
 
-        /// <summary>
-        /// A client heard a broadcast: the sender's address and its data.
-        /// </summary>
         public virtual void OnReceivedBroadcast(string fromAddress, string data)
         {
         }

@@ -17,9 +17,6 @@ namespace UnityEngine.Networking
         /// </summary>
         public bool isNetworkActive;
 
-        /// <summary>
-        /// The object each player is made from.
-        /// </summary>
         public GameObject playerPrefab;
 
         /// <summary>

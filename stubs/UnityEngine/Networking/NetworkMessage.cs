@@ -7,9 +7,6 @@ namespace UnityEngine.Networking
         public NetworkConnection conn;
         public NetworkReader reader;
 
-        /// <summary>
-        /// A new message of that type, read from the reader.
-        /// </summary>
         public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
         {
             TMsg msg = new TMsg();

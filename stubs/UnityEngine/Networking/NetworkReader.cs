@@ -66,9 +66,6 @@ namespace UnityEngine.Networking
             return m_reader.ReadUInt64();
         }
 
-        /// <summary>
-        /// The next count bytes.
-        /// </summary>
         public byte[] ReadBytes(int count)
         {
             byte[] bytes = m_reader.ReadBytes(count);

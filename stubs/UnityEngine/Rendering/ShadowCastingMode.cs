@@ -1,9 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Rendering.ShadowCastingMode (nothing casts shadows here).
 namespace UnityEngine.Rendering
 {
-    /// <summary>
-    /// How a renderer casts shadows.
-    /// </summary>
     public enum ShadowCastingMode
     {
         Off = 0,
