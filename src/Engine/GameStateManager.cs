@@ -48,9 +48,6 @@ namespace Engine
         /// </summary>
         public global::UI.UiServer.EFlow FlowId { get; set; }
 
-        /// <summary>
-        /// Leaves the front end for the level.
-        /// </summary>
         public void TriggerToGame()
         {
             m_levelLoadingContext.LoadingToLevel = true;

@@ -114,9 +114,6 @@ namespace Gameplay
             return m_messageWriter;
         }
 
-        /// <summary>
-        /// Sends the state change to every client.
-        /// </summary>
         public void SendLevelFlowStateChange(NetworkUtils.Writer writer)
         {
             MMNetworkProxy.SendToAllButHost(c_stateChangeMessage, new LevelFlowMessage(writer.ToArray()));

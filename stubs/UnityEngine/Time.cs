@@ -16,9 +16,6 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float fixedTime { get; internal set; }
 
-        /// <summary>
-        /// The number of frames begun so far.
-        /// </summary>
         public static int frameCount { get; private set; }
 
         public static float realtimeSinceStartup

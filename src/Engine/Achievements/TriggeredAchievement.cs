@@ -1,8 +1,5 @@
 namespace Engine.Achievements
 {
-    /// <summary>
-    /// One trigger of an achievement for a player.
-    /// </summary>
     public struct TriggeredAchievement
     {
         public AchievementMonitor Monitor;

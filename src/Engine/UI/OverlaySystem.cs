@@ -34,9 +34,6 @@ namespace Engine.UI
             return page != null && page.State == UiPage.EState.eState_On;
         }
 
-        /// <summary>
-        /// Opens the overlay unless it is open.
-        /// </summary>
         public void Open(int pageId)
         {
             UiPage page = GetPageById(pageId);

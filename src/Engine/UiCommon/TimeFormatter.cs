@@ -7,9 +7,6 @@ namespace Engine.UiCommon
     /// </summary>
     public static class TimeFormatter
     {
-        /// <summary>
-        /// The current UTC time of this machine.
-        /// </summary>
         public static DateTime ForceGetUTCTime()
         {
             return DateTime.UtcNow;
