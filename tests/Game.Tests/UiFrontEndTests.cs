@@ -326,6 +326,8 @@ namespace Game.Tests
         {
             OnlineLead();
             QuickPlayAgainstOther("2", false);
+            // Registered before the test ends, so that the next test's stand-in offers no stale game.
+            Pump(() => GameStateManager.Instance().InGame && m_server.Matchmaking.ActiveGames.Count == 1);
             ulong gameLobby = Groups_Steam.Instance().GameGroup.LobbyID;
             m_other = SteamHost.AddRemoteUser("Other");
             m_other.JoinLobby(new CSteamID(gameLobby));
@@ -404,7 +406,7 @@ namespace Game.Tests
             Pump(() => m_server.Matchmaking.WaitingGroups == 1);
             Matchmaking.Matchmake(Account.SessionToken, "other", "2", "Event", GameRuleSet.Random, RankingType.NonRanked, 1, 0, false,
                 HostAssignmentType.Default, TimeoutOverrideType.Default, (success, error, details) => { });
-            Pump(() => GameStateManager.Instance().InGame);
+            Pump(() => GameStateManager.Instance().InGame && m_server.Matchmaking.ActiveGames.Count == 1);
             RunFrames(2);
 
             Event current = ProgressionSystem.Instance().ConfigurationData.CurrentEvent.CurrentEvent;
@@ -444,7 +446,6 @@ namespace Game.Tests
             Assert.Same(remote, remote.NetworkProxy.BoundPersona);
             Assert.False(remote.IsLocal || remote.NetworkProxy.isLocalPlayer || UiMatchmaking.Instance().IsBusy());
             Assert.Equal(LevelLoadingContext.Instance().LevelName, Read<DONetworked.NetworkDataMessage>(ReceivedAtOther(), (short)MessageType.HostLevelLoadingUpdated_NetShared).Values["LevelName"]);
-            Pump(() => m_server.Matchmaking.ActiveGames.Count == 1);
             Dictionary<string, string> game = m_server.Matchmaking.ActiveGames[0];
             Assert.Equal(new[] { Matchmaking.LastReceivedRaceKey, "1001", gameLobby.ToString(), "Quick", "Random", "NonRanked", "1", "1", "1001" },
                 new[] { game["RaceKey"], game["HostPlatformID"], game["GameLobbyId"], game["GameType"], game["RuleSet"], game["Ranking"], game["Team1Size"], game["Team2Size"], game["PlatformIDs"] });
