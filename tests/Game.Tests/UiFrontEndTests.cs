@@ -72,6 +72,17 @@ namespace Game.Tests
             return lead;
         }
 
+        /// <summary>
+        /// Return on the title page: the lead is made and signed in, and Home opens.
+        /// </summary>
+        private static Persona FromTitleSignedIn()
+        {
+            LaunchThroughSteam();
+            Press(KeyCode.Return);
+            Pump(() => Menus.ActivePage is MP_Home && !Server.IsBusy());
+            return Personas.LocalLeadPersona;
+        }
+
         private static string PopupBody()
         {
             return PopupSystem.Instance().OpenPopup.Trigger.BodyKey;
@@ -400,8 +411,7 @@ namespace Game.Tests
         [Fact]
         public void AnEventMatchLoadsWithTheServersEventOnItsLoadingPage()
         {
-            OnlineLead();
-            Menus.Forward(MP_Home.c_pageId);
+            FromTitleSignedIn();
             Press(KeyCode.Return, KeyCode.UpArrow, KeyCode.Return);
             Pump(() => m_server.Matchmaking.WaitingGroups == 1);
             Matchmaking.Matchmake(Account.SessionToken, "other", "2", "Event", GameRuleSet.Random, RankingType.NonRanked, 1, 0, false,
@@ -508,7 +518,7 @@ namespace Game.Tests
         [Fact]
         public void AnotherHostsMatchIsJoinedUncancellablyThenPlayedUntilTheHostQuits()
         {
-            Persona lead = OnlineLead();
+            Persona lead = FromTitleSignedIn();
             m_other = SteamHost.AddRemoteUser("Host");
             CSteamID gameLobby = m_other.CreateLobby(Steamworks.ELobbyType.k_ELobbyTypeInvisible, 6);
             m_other.SetLobbyData(gameLobby, c_approved, m_other.SteamID + ":");
@@ -563,7 +573,6 @@ namespace Game.Tests
             Pump(() => m_server.Matchmaking.ActiveGames.Count == 1);
             Matchmaking.RegisterActiveGameWithPlayers(Account.SessionToken, "race", m_other.SteamID.ToString(), gameLobby.ToString(), "Quick", GameRuleSet.Random, RankingType.NonRanked, 2, 1, 5, new List<string> { "host" });
             Pump(() => m_server.Matchmaking.ActiveGames.Count == 2);
-            Menus.Forward(MP_Home.c_pageId);
             Press(KeyCode.Return, KeyCode.Return);
             Pump(() => Groups_Steam.Instance().GameGroup.LobbyID == gameLobby.m_SteamID);
             Assert.Equal(new[] { "2", "race" }, new[] { m_server.Matchmaking.ActiveGames[1]["Team2Size"], Matchmaking.LastReceivedRaceKey });
