@@ -27,8 +27,7 @@ namespace Engine
             if (config == null)
             {
                 config = CreateInstance<T>();
-                GameAssetAttribute asset = (GameAssetAttribute)System.Attribute.GetCustomAttribute(typeof(T), typeof(GameAssetAttribute));
-                config.name = asset != null ? asset.FriendlyName : name;
+                config.name = GameAssetSystem.GetAssetName(typeof(T)) ?? name;
                 GameAssetFile.Read(config);
             }
             s_loaded[name] = config;

@@ -56,6 +56,20 @@ namespace Engine
         }
 
         /// <summary>
+        /// The name of the type's asset and shipped file: its friendly name, else the type's name;
+        /// null when the type is not a game asset.
+        /// </summary>
+        public static string GetAssetName(Type type)
+        {
+            GameAssetAttribute attribute = (GameAssetAttribute)Attribute.GetCustomAttribute(type, typeof(GameAssetAttribute));
+            if (attribute == null)
+            {
+                return null;
+            }
+            return string.IsNullOrEmpty(attribute.FriendlyName) ? type.Name : attribute.FriendlyName;
+        }
+
+        /// <summary>
         /// The asset of that type, or null when the type is not a game asset.
         /// </summary>
         public static T GetAsset<T>() where T : ScriptableObject
@@ -65,12 +79,11 @@ namespace Engine
             {
                 return (T)asset;
             }
-            GameAssetAttribute attribute = (GameAssetAttribute)Attribute.GetCustomAttribute(typeof(T), typeof(GameAssetAttribute));
-            if (attribute == null)
+            string name = GetAssetName(typeof(T));
+            if (name == null)
             {
                 return null;
             }
-            string name = string.IsNullOrEmpty(attribute.FriendlyName) ? typeof(T).Name : attribute.FriendlyName;
             T loaded = Resources.Load<T>(name);
             if (loaded == null)
             {
