@@ -22,6 +22,8 @@ namespace Gameplay
         private bool m_activating;
         private bool m_fullyActive;
         private bool m_paused;
+        private bool m_timeStopped;
+        private float m_unpausedTimeScale;
         private string m_levelName;
         private readonly List<GameSubsystem> m_subsystems = new List<GameSubsystem>();
 
@@ -53,7 +55,8 @@ namespace Gameplay
         }
 
         /// <summary>
-        /// Raises OnGamePauseStateChanged when the pause state changes.
+        /// Raises OnGamePauseStateChanged when the pause state changes. A match that runs on this
+        /// machine alone stands (time scale 0) while paused; one with another machine in it goes on.
         /// </summary>
         public void SetGamePaused(bool paused)
         {
@@ -62,6 +65,17 @@ namespace Gameplay
                 return;
             }
             m_paused = paused;
+            if (paused && !LevelLoadingContext.IsNetworkActive)
+            {
+                m_timeStopped = true;
+                m_unpausedTimeScale = UnityEngine.Time.timeScale;
+                UnityEngine.Time.timeScale = 0f;
+            }
+            else if (!paused && m_timeStopped)
+            {
+                m_timeStopped = false;
+                UnityEngine.Time.timeScale = m_unpausedTimeScale;
+            }
             Action<bool> handler = OnGamePauseStateChanged;
             if (handler != null)
             {

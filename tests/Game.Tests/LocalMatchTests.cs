@@ -248,10 +248,16 @@ namespace Game.Tests
             Assert.Same(Personas.LocalLeadPersona, EngineUiModule.Instance().CurrentPlayer);
             Assert.True(settings.m_panelGame.activeSelf);
             Assert.Equal(new[] { true, false }, new[] { settings.m_uiToggleArray[0].gameObject.activeSelf, settings.m_uiToggleArray[1].gameObject.activeSelf });
+            double pausedAt = Flow.CurrentStateTime;
+            RunFrames(30);
+            Assert.Equal(pausedAt, Flow.CurrentStateTime);
             Press(KeyCode.Escape);
             Assert.IsType<MP_Game>(Menus.ActivePage);
             Assert.Null(EngineUiModule.Instance().CurrentPlayer);
             Assert.Equal(new[] { true, false }, pauses);
+            Assert.Equal(1f, Time.timeScale);
+            RunFrames(30);
+            Assert.True(Flow.CurrentStateTime > pausedAt + 0.4);
         }
 
         [Fact]
