@@ -204,16 +204,16 @@ namespace Game.Tests
 
             Press(KeyCode.Escape);
             Assert.True(PopupSystem.Instance().IsPopupOpenOrQueued(PopupSystem.Instance().VideoSettingsNulledTrigger));
-            Press(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.A);
+            Press(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.UpArrow);
             Assert.False(PopupSystem.Instance().IsPopupOpenOrQueued());
-            Assert.Equal("A", rows[2].m_value.text);
+            Assert.Equal(new[] { "RightControl", "S", "UpArrow" }, rows.Take(3).Select(r => r.m_value.text));
 
             Press(KeyCode.Escape);
             KeyboardWin stored = Keyboard();
             Assert.NotSame(old, stored);
             Assert.Contains(stored, GameInputModule.Instance().ConnectedInputProviders);
             Assert.True(lead.HasInputProvider(stored) && !lead.HasInputProvider(old));
-            Assert.Equal(new[] { 163, 'S', 'A' }, lead.GetDAO<DAOPlayerOptions>().CustomKeyBindings);
+            Assert.Equal(new[] { 163, 'S', 38 }, lead.GetDAO<DAOPlayerOptions>().CustomKeyBindings);
             Assert.Equal(163, stored.GetKeyForAction(0));
 
             page.InvokeAction("OnResetAction");

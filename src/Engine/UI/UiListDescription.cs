@@ -4,7 +4,8 @@ namespace Engine.UI
 {
     /// <summary>
     /// A list widget: its row views and the scrolling list that fills them. Selected, it takes up
-    /// and down to move through its rows.
+    /// and down to move through its rows while its page is on its default actions; an override set
+    /// (a key-binding page waiting for a key) holds it still.
     /// </summary>
     public class UiListDescription : UiSelectable
     {
@@ -26,7 +27,8 @@ namespace Engine.UI
         /// </summary>
         public object GetListInstance()
         {
-            if (m_list == null)
+            UiActionSet actions = GetOwnerPage().CurrentActions;
+            if (m_list == null || (actions != null && actions.m_name != UiPage.c_defaultActions))
             {
                 m_list = new ScrollingList(this);
             }
@@ -35,7 +37,8 @@ namespace Engine.UI
 
         public override bool _HandleInput(Persona persona)
         {
-            if (m_list == null)
+            UiActionSet actions = GetOwnerPage().CurrentActions;
+            if (m_list == null || (actions != null && actions.m_name != UiPage.c_defaultActions))
             {
                 return false;
             }
