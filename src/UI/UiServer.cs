@@ -139,12 +139,13 @@ namespace UI
         }
 
         /// <summary>
-        /// True when the server offers a special event: a playlist of the event lobby type (none
-        /// is offered until playlists are received).
+        /// True when the server offers a special event: it has sent a playlist of the event lobby
+        /// type and the current event.
         /// </summary>
         public bool IsEventActive()
         {
-            return IsPlaylistOffered(ELobbyType.Event);
+            GetCurrentEventResult currentEvent = Gameplay.Progression.ProgressionSystem.Instance().ConfigurationData.CurrentEvent;
+            return IsPlaylistOffered(ELobbyType.Event) && currentEvent != null && currentEvent.CurrentEvent != null;
         }
 
         /// <summary>

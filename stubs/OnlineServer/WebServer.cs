@@ -110,6 +110,11 @@ namespace OnlineServer
         public string Message = null;
 
         /// <summary>
+        /// For tests only: the current-event request fails.
+        /// </summary>
+        public bool CurrentEventFails = false;
+
+        /// <summary>
         /// For tests only: sets a server-driven setting.
         /// </summary>
         public void SetValue(string name, int value)
@@ -221,7 +226,7 @@ namespace OnlineServer
                 case "GameProgression":
                     if (method == "GetCurrentEvent")
                     {
-                        return Task.FromResult(Reply.Ok(Matchmaker.CurrentEvent()));
+                        return Task.FromResult(CurrentEventFails ? new Reply(500, "The current event is unavailable") : Reply.Ok(Matchmaker.CurrentEvent()));
                     }
                     return Task.FromResult(Leaderboards.Call(method, player, request));
                 case "Leaderboard":

@@ -36,6 +36,7 @@ namespace Game.Tests
             m_server = fixture.Server;
             ServiceURLs.Port = m_server.Port;
             m_server.Matchmaking.ActiveGames.Clear();
+            m_server.CurrentEventFails = false;
         }
 
         private static MenuSystem Menus { get { return MenuSystem.Instance(); } }
@@ -244,6 +245,17 @@ namespace Game.Tests
             RunFrames(1);
             Assert.Equal("offline", play.CurrentActions.m_name);
             Menus.Back();
+        }
+
+        [Fact]
+        public void AFailedCurrentEventRequestGreysTheSpecialEventTile()
+        {
+            m_server.CurrentEventFails = true;
+            FromTitleSignedIn();
+            Press(KeyCode.Return);
+            MP_Play play = Assert.IsType<MP_Play>(Menus.ActivePage);
+            Assert.True(play.m_buttonQuickPlay.interactable);
+            Assert.False(play.m_buttonSpecialEvent.interactable);
         }
 
         [Fact]
