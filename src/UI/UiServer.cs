@@ -187,11 +187,10 @@ namespace UI
             ++m_requestsInFlight;
             ServerStatusService.GetServerStatus((success, error, details) =>
             {
-                if (generation != m_generation)
+                if (!Answered(generation))
                 {
                     return;
                 }
-                --m_requestsInFlight;
                 bool accessible = success && details.ServerStatus.accessible;
                 m_connectionStatus.Status = accessible ? OnlineStatus.StatusType.Online : OnlineStatus.StatusType.Offline;
                 if (!accessible)
@@ -215,11 +214,10 @@ namespace UI
             Player.Persona lead = Player.PersonaManager.Instance().LocalLeadPersona;
             Account.SignIn(lead.PlatformID.Value, (success, error) =>
             {
-                if (generation != m_generation)
+                if (!Answered(generation))
                 {
                     return;
                 }
-                --m_requestsInFlight;
                 m_sessionStatus.Status = success ? OnlineStatus.StatusType.Online : OnlineStatus.StatusType.Offline;
                 if (success)
                 {
@@ -243,11 +241,10 @@ namespace UI
             ++m_requestsInFlight;
             PlaylistService.GetPlaylists(Account.SessionToken, (success, error, playlists) =>
             {
-                if (generation != m_generation)
+                if (!Answered(generation))
                 {
                     return;
                 }
-                --m_requestsInFlight;
                 if (success)
                 {
                     LevelLoadingContext.Instance().Playlists = playlists;
@@ -264,11 +261,10 @@ namespace UI
             ++m_requestsInFlight;
             EventService.GetCurrentEvent(Account.SessionToken, (success, error, currentEvent) =>
             {
-                if (generation != m_generation)
+                if (!Answered(generation))
                 {
                     return;
                 }
-                --m_requestsInFlight;
                 if (success)
                 {
                     Gameplay.Progression.ProgressionSystem.Instance().ConfigurationData.CurrentEvent = currentEvent;
@@ -284,11 +280,22 @@ namespace UI
             ++m_requestsInFlight;
             ServerConfigurationService.GetServerValues(Account.SessionToken, (success, error, values) =>
             {
-                if (generation == m_generation)
-                {
-                    --m_requestsInFlight;
-                }
+                Answered(generation);
             });
+        }
+
+        /// <summary>
+        /// An answer to a request of that generation came: one request fewer is in flight. False,
+        /// and the answer is dropped, when a reset came after the request.
+        /// </summary>
+        private bool Answered(int generation)
+        {
+            if (generation != m_generation)
+            {
+                return false;
+            }
+            --m_requestsInFlight;
+            return true;
         }
 
         public enum EFlow
