@@ -156,7 +156,7 @@ public class BodyState {
 		m_currentHorizontalSpeed = m_currentHorizontalVelocity.magnitude;
 
 		// inv-matrix
-		m_currentInvTransform4x4 = m_comMatrix.inverse;
+		m_currentInvTransform4x4 = m_currentTransform4x4.inverse;
 		
 		// mass
 		m_mass = rigidbody.mass;
@@ -225,7 +225,7 @@ public class BodyState {
 		if ((Mathf.Abs(angularStepMag) > 0.001f)){
 			Vector3 angularAxis = angularStep / angularStepMag;
 			Quaternion deltaQuat = Quaternion.AngleAxis(angularStepMag * Mathf.Rad2Deg, angularAxis);
-			currentOrientation *= deltaQuat; 
+			currentOrientation = deltaQuat * currentOrientation; 
 		}
 		
 		currentOrientation = QuaternionHelper.Normalise(currentOrientation);

@@ -113,9 +113,9 @@ public class BootController : UnityEngine.MonoBehaviour
                 }
                 break;
 
-            // LoadRootScene is called every frame while in eDone, because the state is never
-            // changed afterwards.
+            // The root scene is loaded once: the state goes back to idle before the load.
             case BootState.eDone:
+                m_bootState = BootState.eIdle;
                 LoadRootScene();
                 break;
         }

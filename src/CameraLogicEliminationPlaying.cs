@@ -76,8 +76,8 @@ public class CameraLogicEliminationPlaying : CameraLogic
         }
         // Create a list of cached positions - this is to avoid lots of unity calls this frame within nested loops calculating spread
         var entrantCount = EntrantSystem.Instance().GetEntrantCount();
-        // One slot per entrant at activation time. Entrants added later are never cached, and the
-        // loops that index this list by entrant count would go out of range.
+        // One slot per entrant at activation time. Entrants added later get theirs in
+        // UpdateCachedPositions.
         m_cachedVehiclePositions = new List<Engine.Tuple<bool, Vector3>>(entrantCount);
         for (int i = 0; i < entrantCount; ++i)
         {
@@ -91,11 +91,7 @@ public class CameraLogicEliminationPlaying : CameraLogic
         base.OnDeactivate(nextLogic);
         // The stop event is sent only if the trigger event was sent, so the two always come in
         // pairs.
-        if (m_cameraZoomStarted)
-        {
-            GDContext dummyContext = new GDContext();
-            m_gameModeProperties.EventActions.CameraZoomStopped.Execute(ref dummyContext);
-        }
+        StopCameraZoom();
     }
 
     public override void Update()
@@ -187,14 +183,15 @@ public class CameraLogicEliminationPlaying : CameraLogic
                             {
                                 Vector3 v = cachedWrapper.second - centrePosition;
                                 float weight = GetVehicleWeight(entrant);
-                                // The weight multiplies the squared distance, so a weight of 0.25
-                                // halves the effective distance. Unlike Variance, min and max are
-                                // not squared here.
+                                // The weight multiplies the squared distance, so after the square
+                                // root below a weight of 0.25 halves the effective distance.
+                                // Unlike Variance, min and max are not squared here.
                                 float distSqr = weight * v.sqrMagnitude;
                                 spread = System.Math.Max(spread, distSqr);
                             }
                         }
                     }
+                    spread = Mathf.Sqrt(spread);
                     break;
                 case EliminationPlayingCameraProperties.SpreadMeasurementMethod.MaxDistanceBetweenCars:
                     for (int i = 0; i < entrantCount; ++i)
@@ -308,14 +305,14 @@ public class CameraLogicEliminationPlaying : CameraLogic
                     }
                     else
                     {
-                        m_cameraZoomStarted = false;
+                        StopCameraZoom();
                         m_cameraZoomTween = 1.0f;
                     }
 
                 }
                 else
                 {
-                    m_cameraZoomStarted = false;
+                    StopCameraZoom();
                     // While someone is protected, the spread is forced to max, which gives the
                     // full MaxDistance, and the faster lerp of 4 snaps the camera out.
                     spread = max;
@@ -404,6 +401,16 @@ public class CameraLogicEliminationPlaying : CameraLogic
         }
     }
 
+    private void StopCameraZoom()
+    {
+        if (m_cameraZoomStarted)
+        {
+            m_cameraZoomStarted = false;
+            GDContext dummyContext = new GDContext();
+            m_gameModeProperties.EventActions.CameraZoomStopped.Execute(ref dummyContext);
+        }
+    }
+
     /// <summary>
     /// Defaults to 1 for player flows that are not elimination flows.
     /// </summary>
@@ -421,15 +428,20 @@ public class CameraLogicEliminationPlaying : CameraLogic
     }
 
     /// <summary>
-    /// Refreshes slots up to the list size only. Entrants beyond it keep no cached position. The
-    /// wrapper is changed in place, so the list entry updates without being reassigned.
+    /// Adds a slot for each entrant added since activation, so the loops that index this list by
+    /// entrant count stay in range. The wrapper is changed in place, so the list entry updates
+    /// without being reassigned.
     /// </summary>
     private void UpdateCachedPositions()
     {
         EntrantSystem entrantSystem = EntrantSystem.Instance();
+        int numEntrants = EntrantSystem.Instance().GetEntrantCount();
+        while (m_cachedVehiclePositions.Count < numEntrants)
+        {
+            m_cachedVehiclePositions.Add(new Engine.Tuple<bool, Vector3>(false, Vector3.zero));
+        }
         // Just a size check
         int numCached = m_cachedVehiclePositions.Count;
-        int numEntrants = EntrantSystem.Instance().GetEntrantCount();
         for (int i = 0; i < numEntrants; ++i)
         {
             // Safety against dynamic resizing

@@ -58,7 +58,7 @@ public static class EgoNetSerialiser
             DateTimeOffset dateoff = ((DateTimeOffset)obj);
             // The offset is compared against a DateTime taken as UTC, so the result is UTC seconds
             // regardless of the offset.
-            TimeSpan ts = dateoff - new DateTime(1970, 1, 1);
+            TimeSpan ts = dateoff - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
             uint epochSeconds = (uint)ts.TotalSeconds;
 

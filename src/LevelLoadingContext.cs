@@ -74,6 +74,7 @@ public class LevelLoadingContext : GameData
 
 	public void OnDestroy()
 	{
+		GameAssetSystem.OnGameAssetsLoaded -= OnGameAssetsLoaded;
 		m_dataManager.Shutdown();
 		s_instance = null;
 	}

@@ -70,5 +70,10 @@ namespace Art
                 m_foliageMaterial.SetFloat(c_dynamicMagnitudeName, dynamicMagnitude);
             }
         }
+
+        private void OnDestroy()
+        {
+            Destroy(m_foliageMaterial);
+        }
     }
 }

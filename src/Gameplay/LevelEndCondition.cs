@@ -54,13 +54,13 @@ namespace Gameplay
 
     /// <summary>
     /// Adds the time already spent in earlier playing stretches to the current state time. It never
-    /// ends the round while overtime is active.
+    /// ends the round while overtime is active, nor with a time limit of zero or less.
     /// </summary>
     public override bool CheckRaceEndCondition()
     {
       bool ret = true;
       LevelFlow levelFlow = LevelFlow.Instance();
-      if (levelFlow.OvertimeActive || m_timeLimit > m_playingState.CumulativeStateTime + levelFlow.CurrentStateTime)
+      if (levelFlow.OvertimeActive || m_timeLimit <= 0 || m_timeLimit > m_playingState.CumulativeStateTime + levelFlow.CurrentStateTime)
       {
         ret = false;
       }

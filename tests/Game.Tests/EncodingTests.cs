@@ -52,6 +52,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADateWithAnOffsetIsSentAsUtcSecondsWhateverTheLocalZone()
+        {
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Assert.Equal(Bytes("tutc", BitConverter.GetBytes(3600u)), Encode(new DateTimeOffset(1970, 1, 1, 2, 0, 0, TimeSpan.FromHours(1))));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        [Fact]
         public void UnsupportedTypesAreRefused()
         {
             Assert.Throws<ArgumentException>(() => Encode(new object()));

@@ -68,6 +68,7 @@ namespace Game.Tests
             Rigidbody body = car.VehiclePhysics.Rigidbody;
             body.velocity = new Vector3(0f, 0f, 10f);
             body.angularVelocity = new Vector3(0f, 0.5f, 0f);
+            body.centerOfMass = new Vector3(0f, -0.5f, 0f);
             ModelNode front = car.GetModelNode("Wheel_FL");
             ModelNode back = car.GetModelNode("Wheel_BL");
 
@@ -75,7 +76,9 @@ namespace Game.Tests
             float startZ = car.transform.position.z;
             RunFrames(9);
 
-            Assert.Equal(10f, car.VehiclePhysics.VehicleSimulator.getBodyState().m_currentSpeed, 3);
+            BodyState state = car.VehiclePhysics.VehicleSimulator.getBodyState();
+            Assert.Equal(10f, state.m_currentSpeed, 3);
+            AssertNear(Vector3.zero, state.m_currentInvTransform4x4.MultiplyPoint(state.m_currentPosition));
             GDContext context = car.Context;
             context.CurrentTarget = car;
             Assert.True(Asset<GDConditionObjectIsVehicleOnMovingPlatform>().IsFulfilledInternal(ref context));
@@ -87,6 +90,16 @@ namespace Game.Tests
             // atan(wheel base 3 x yaw 0.5 / speed 10), eased at rate 5 for 9 frames.
             float eased = Mathf.Atan2(0.15f, 1f) * Mathf.Rad2Deg * (1f - Mathf.Exp(-5f * 9f / 60f));
             Assert.Equal(eased, SteeringAngle(front), 1);
+        }
+
+        [Fact]
+        public void ABodyStepTurnsItAboutItsWorldAngularVelocity()
+        {
+            BodyState state = new BodyState { m_maxSpeed = 1f, m_lowSpeedThreshold = 1f };
+            Quaternion yaw = Quaternion.Euler(0f, 90f, 0f);
+            state.m_currentTransform4x4 = Matrix4x4.TRS(Vector3.zero, yaw, Vector3.one);
+            state.applyDeltaV(Vector3.zero, new Vector3(Mathf.PI / 2f, 0f, 0f), 1f);
+            Assert.True(Quaternion.Euler(90f, 0f, 0f) * yaw == MatrixHelper.QuaternionFromMatrix(ref state.m_currentTransform4x4));
         }
 
         [Fact]

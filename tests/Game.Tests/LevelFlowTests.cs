@@ -154,9 +154,9 @@ namespace Game.Tests
         {
             EnablePlayerInactivity();
             GameModeEliminationProperties mode = (GameModeEliminationProperties)GameAssetSystem.GetAsset<GameModeSpecificProperties>().GetProperties(EGameMode.Elimination);
-            CountingAction zoom = Counter();
+            CountingAction zoom = Counter(), zoomStopped = Counter();
             Set(mode, "m_twoPlayerPointsIncrements", new[] { 0, 2 }, "m_targetPointsPerEntrantCount", new List<int> { 0, 10 }, "m_roundRestartDuration", 0.2f, "m_timeLimit", 1);
-            Set(mode.EventActions, "m_cameraZoomTriggered", Actions(zoom), "m_cameraZoomStopped", Actions(), "m_zoomUiAudioParameter", "Zoom");
+            Set(mode.EventActions, "m_cameraZoomTriggered", Actions(zoom), "m_cameraZoomStopped", Actions(zoomStopped), "m_zoomUiAudioParameter", "Zoom");
             Set(mode.CameraZoomProperties, "m_startDelay", 0.2f, "m_duration", 0.4f);
             mode.OnEnable();
             GDEntrantObject lead = Racer("Lead", 0, m_lead), rival = Racer("Rival", 10);
@@ -176,11 +176,24 @@ namespace Game.Tests
             Assert.True(Popups.IsPopupOpenOrQueued(Popups.InactivityWarningTrigger));
             Input.PressKey(KeyCode.Space);
             Assert.InRange(Until(S.Playing), 0.16f, 0.2f);
+            Assert.Equal(1, zoomStopped.Count);
             Until(() => flow.OvertimeActive);
             Assert.InRange(((LevelFlowStateEliminationPlaying)flow.GetState(S.Playing)).CumulativeStateTime + flow.CurrentStateTime, 0.99, 1.02);
             Wreck(rival);
             Until(S.Finishing);
             Assert.Equal(4, flow.GetEntrantPoints(lead));
+        }
+
+        [Fact]
+        public void AnEliminationRoundWithoutATimeLimitNeverGoesIntoOvertime()
+        {
+            SetField(GameAssetSystem.GetAsset<GameModeSpecificProperties>().GetProperties(EGameMode.Elimination), "m_timeLimit", 0);
+            Racer("Lead", 0, m_lead);
+            Racer("Rival", 10);
+            Play(EGameMode.Elimination);
+            Until(S.Playing);
+            RunFrames(120);
+            Assert.False(Flow.OvertimeActive);
         }
 
         [Fact]
@@ -226,9 +239,13 @@ namespace Game.Tests
                 RunFrames(600);
                 distances.Add(Math.Round(Camera0.position.magnitude, 1));
             }
-            // 30 times 1..2: variance 25 of 20²; distance² to the centre (25) of an unsquared 20; 10 apart.
-            Assert.Equal(new[] { 30.3, 60.0, 45.0 }, distances);
+            // 30 times 1..2: variance 25 of 20²; distance 5 to the centre of 20; 10 apart.
+            Assert.Equal(new[] { 30.3, 34.7, 45.0 }, distances);
             AssertNear(Camera0.position * 0.5f, ((GameCamera)Cameras.GetCamera(0)).Listener.transform.position);
+            // A car that comes in later is framed too: 20 apart, around (5, 0, 0).
+            Racer("Late", 15);
+            RunFrames(600);
+            Assert.Equal(60.2, Math.Round(Camera0.position.magnitude, 1));
         }
 
         [Fact]
