@@ -52,9 +52,10 @@ namespace UI
         {
             base.GameUpdate(timeDelta);
 
-            // This is not null-checked, unlike in Open and Close, so a page without a teams
-            // indicator would throw here every frame.
-            m_teamsIndicator.GameUpdate();
+            if (m_teamsIndicator != null)
+            {
+                m_teamsIndicator.GameUpdate();
+            }
 
             // wasHost is compared so that the settings are re-enabled only on the frame the player
             // becomes host, not every frame.

@@ -223,7 +223,8 @@ namespace UI
         {
             // Stored overrides are set back to -1, the custom set is set up again, and the list is
             // rebuilt from it.
-            m_keyboardInput.RevertCustomToDefaultBindingSet();
+            if (m_keyboardInput != null)
+                m_keyboardInput.RevertCustomToDefaultBindingSet();
 
             Player.Persona persona = Player.PersonaManager.Instance().LocalLeadPersona;
             Player.DAOPlayerOptions options = persona.GetDAO<Player.DAOPlayerOptions>();
@@ -244,12 +245,12 @@ namespace UI
             {
                 KeyBindingItemEntryDescription desc = m_scrollingList.CurrentEntry as KeyBindingItemEntryDescription;
 
-                // Only the visible list entries are searched for a clash, not every row in the
-                // provider. A clash in a row scrolled off screen is not cleared.
-                int listLength = m_scrollingList.ListDescription.ListEntries.Length;
+                // Every row in the provider is searched for a clash, including rows scrolled off
+                // screen.
+                int listLength = m_standardContentProvider.GetEntryCount();
                 for (int j = 0; j < listLength; ++j)
                 {
-                    KeyBindingItemEntryDescription entryDesc = m_scrollingList.ListDescription.ListEntries[j].Description as KeyBindingItemEntryDescription;
+                    KeyBindingItemEntryDescription entryDesc = m_standardContentProvider.GetEntry(j) as KeyBindingItemEntryDescription;
 
                     // Is this bound on the keyboard ?
                     if (entryDesc != null)

@@ -163,8 +163,10 @@ namespace Game.Tests
             Assert.Equal(MP_Settings_Credits.c_pageId, Menus.ActivePage.GetPageId());
         }
 
-        [Fact]
-        public void UpReboundFromTheTitlesSettingsToZIsTheKeyOfTheStickUp()
+        /// <summary>
+        /// From the title: start, then Home's Settings and its Key bindings row.
+        /// </summary>
+        private static MP_Settings_Controls_Keybinds KeyBindingsFromTheTitle()
         {
             OnlineServices.ServiceURLs.Port = FreePort();
             Steamworks.SteamAPI.MarkLaunchedThroughSteam(true);
@@ -173,7 +175,13 @@ namespace Game.Tests
             Pump(() => Menus.ActivePage is MP_Home);
             Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
             Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
-            MP_Settings_Controls_Keybinds page = Assert.IsType<MP_Settings_Controls_Keybinds>(Menus.ActivePage);
+            return Assert.IsType<MP_Settings_Controls_Keybinds>(Menus.ActivePage);
+        }
+
+        [Fact]
+        public void UpReboundFromTheTitlesSettingsToZIsTheKeyOfTheStickUp()
+        {
+            MP_Settings_Controls_Keybinds page = KeyBindingsFromTheTitle();
             Assert.Equal(new[] { "lng_keybind_up", "UpArrow" }, new[] { page.m_uiListDescription.ListEntries[0].m_label.text, page.m_uiListDescription.ListEntries[0].m_value.text });
             Press(KeyCode.Return, KeyCode.Z, KeyCode.Escape);
 
@@ -182,6 +190,26 @@ namespace Game.Tests
             Input.ReleaseKey(KeyCode.Z);
             Input.PressKey(KeyCode.UpArrow);
             Assert.Equal(0f, Keyboard().GetAxisValue(CommonGamePad.CommonAxes.AXIS_LEFT_STICK_Y));
+        }
+
+        [Fact]
+        public void AKeyTakenFromARowScrolledOutOfViewLeavesThatRowUnbound()
+        {
+            SetField(GameAssetSystem.GetAsset<ControlsKeybindingsSettingsProperties>(), "m_keybindings", Enumerable.Range(0, 7).Select(i => new Binding("lng_" + i, 'T' + i)).ToList());
+            KeyBindingsFromTheTitle();
+            Press(KeyCode.Return, KeyCode.Z, KeyCode.Escape);
+            Assert.True(PopupSystem.Instance().IsPopupOpenOrQueued(PopupSystem.Instance().VideoSettingsNulledTrigger));
+        }
+
+        [Fact]
+        public void AnArenaLobbyWithoutTeamsIndicatorGoesBackOnceTheGameLobbyHasGone()
+        {
+            Lead();
+            MP_Settings_Controls controls = Open<MP_Settings_Controls>(MP_Settings_Controls.c_pageId);
+            ((MP_LobbyArena)Menus.GetPageById(MP_LobbyArena.c_pageId)).m_teamsIndicator = null;
+            Open<MP_LobbyArena>(MP_LobbyArena.c_pageId);
+            RunFrames(2);
+            Assert.Same(controls, Menus.ActivePage);
         }
 
         [Fact]
