@@ -52,8 +52,8 @@ namespace Multiplayer
             MMNetworkDiscovery.Instance().isClient = true;
             MMNetworkDiscovery.Instance().isServer = false;
             MMNetworkDiscovery.Instance().broadcastPort = m_discoveryPort;
-            // The handler is added on every call; StopGameSearch removes it only while discovery
-            // is running, so repeated starts can subscribe it more than once.
+            // The handler is added on every call; StopGameSearch removes it, also when discovery
+            // did not start.
             MMNetworkDiscovery.Instance().OnGameAdded += OnGameAdded;
 
             if (!MMNetworkDiscovery.Instance().Initialize())
@@ -72,9 +72,9 @@ namespace Multiplayer
 
         public void StopGameSearch()
         {
+            MMNetworkDiscovery.Instance().OnGameAdded -= OnGameAdded;
             if (MMNetworkDiscovery.Instance().running)
             {
-                MMNetworkDiscovery.Instance().OnGameAdded -= OnGameAdded;
                 MMNetworkDiscovery.Instance().StopBroadcast();
             }
         }

@@ -62,12 +62,12 @@ namespace OnlineServices
                     
                     MemoryStream memoryStream = new MemoryStream(1024);
                     EgoNetSerialiser.Encode(memoryStream, args);
+                    // Cleared once sent, so a failed event is dropped and not retried, a send meanwhile
+                    // does not send it again, and an event set meanwhile waits for the next send.
+                    m_pendingData = null;
                     
                     ServiceCaller.CallEgonetServiceMethod("Analytics.DataEvent", memoryStream.ToArray(), (success, result) =>
                                                           {
-                                                              // Cleared on failure too, so a failed event is
-                                                              // dropped and not retried.
-                                                              m_pendingData = null;
                                                           }, PostMethod.POST, 15);
                 }
             }

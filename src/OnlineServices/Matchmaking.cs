@@ -187,6 +187,7 @@ namespace OnlineServices
                     }
                     else 
                     {
+                        m_lastReceivedRaceKey = null;
                         onReceiveDelegate(false, "Bad Response", null);
                     }
                 }

@@ -244,9 +244,7 @@ namespace UI
 
                 // if season is now off, check if previously selected
                 m_hasRankedEventBeenActive = UiServer.Instance().IsSeasonActive();
-				// The timer flag is taken from IsEventActive here, while Open takes it from
-				// IsSeasonActive.
-				m_hasRankedEventBeenActiveTimer = UiServer.Instance().IsEventActive();
+				m_hasRankedEventBeenActiveTimer = UiServer.Instance().IsSeasonActive();
 
 				if (m_hasRankedEventBeenActive == false)
 				{

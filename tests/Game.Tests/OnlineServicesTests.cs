@@ -175,7 +175,8 @@ namespace Game.Tests
 
             EgonetStats.SetPendingData(new EgonetStats.StatsRequest() { EventType = "Ranked", SizeOfGroup = 2, GameType = "Race", Vehicle = "Buggy" });
             EgonetStats.SendPendingData();
-            Pump(() => EgonetStats.m_pendingData == null);
+            Assert.Null(EgonetStats.m_pendingData);
+            Pump(() => m_server.Egonet.Events.Count == 1);
 
             Dictionary<string, object> sent = Assert.Single(m_server.Egonet.Events);
             Assert.Equal(new object[] { "RaceStart", 2, "Buggy", Account.AnalyticsSessionId }, new[] { sent["Name"], sent["SizeOfGroup"], sent["Vehicle"], sent["SessionId"] });
