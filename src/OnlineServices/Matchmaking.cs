@@ -150,6 +150,8 @@ namespace OnlineServices
             parameters.Ranking = rankingType;
 
             parameters.IgnoreMinimumMatchRequirements = ignoreMinimumMatchRequirements;
+            parameters.HostAssignment = hostAssignment;
+            parameters.Timeout = timeout;
 
             // cancel info
             m_lastRequestCancellationData.SessionToken = sessionToken;

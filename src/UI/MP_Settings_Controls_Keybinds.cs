@@ -224,7 +224,9 @@ namespace UI
             // Stored overrides are set back to -1, the custom set is set up again, and the list is
             // rebuilt from it.
             if (m_keyboardInput != null)
+            {
                 m_keyboardInput.RevertCustomToDefaultBindingSet();
+            }
 
             Player.Persona persona = Player.PersonaManager.Instance().LocalLeadPersona;
             Player.DAOPlayerOptions options = persona.GetDAO<Player.DAOPlayerOptions>();

@@ -17,5 +17,7 @@ namespace OnlineServices.Contracts
         public GameRuleSet RuleSet;
         public RankingType Ranking;
         public bool IgnoreMinimumMatchRequirements;
+        public HostAssignmentType HostAssignment;
+        public TimeoutOverrideType Timeout;
     }
 }

@@ -1,8 +1,8 @@
 namespace OnlineServices.Contracts
 {
     /// <summary>
-    /// How the host of a matched game is chosen. Matchmaking.Matchmake takes it but does not put it
-    /// in the request, so the server always picks the group that waited longest.
+    /// How the host of a matched game is chosen, sent with the matchmaking request. Default leaves it
+    /// to the server, which picks the group that waited longest.
     /// </summary>
     public enum HostAssignmentType
     {

@@ -1,8 +1,8 @@
 namespace OnlineServices.Contracts
 {
     /// <summary>
-    /// A matchmaking timeout override. Matchmaking.Matchmake takes it but does not put it in the
-    /// request, so the server's own timeout applies.
+    /// A matchmaking timeout override, sent with the matchmaking request. Default leaves the server's
+    /// own timeout.
     /// </summary>
     public enum TimeoutOverrideType
     {
