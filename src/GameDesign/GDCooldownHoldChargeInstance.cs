@@ -102,7 +102,7 @@ namespace GameDesign
             // if we have no inputs - then charge should decrease if above 0
             else if(m_charge > 0.0f)
             {
-                m_charge -= m_cooldown.ChargeDuration;
+                m_charge -= Time.deltaTime;
                 if(m_charge < 0.0f)
                 {
                     m_charge = 0.0f;

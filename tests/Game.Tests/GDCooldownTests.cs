@@ -165,6 +165,8 @@ namespace Game.Tests
             RunFrames(10);
             input.Held = false;
             RunFrames(1);
+            Assert.InRange(charge.CurrentCharge, 0.14f, 0.16f);
+            RunFrames(10);
             Assert.Equal(0.0f, charge.CurrentCharge);
 
             input.Held = true;
