@@ -38,7 +38,7 @@ namespace GameDesign
 
             GDObject previousCurrentObject = context.CurrentObject;
   
-            Vector3 pos = Vector3.zero;
+            Vector3 pos = context.CurrentPosition;
 
             if (m_sourcePosition == ESourcePosition.Object)
             {

@@ -57,9 +57,11 @@ namespace GameDesign
                     // The selected list is borrowed from the context and must be handed back with
                     // ReleaseSelectedObjects once the loop ends.
                     List<GDObject> list = context.SelectObjects(m_onObject);
+                    GDObject previousObject = context.CurrentObject;
                     for (int i = 0; i < list.Count; ++i)
                     {
                         GDObject vg = list[i];
+                        context.CurrentObject = vg;
 
 
                         GenericTransform worldTransform = new GenericTransform(vg.CachedPosition, vg.CachedRotation, vg.CachedScale);
@@ -67,6 +69,7 @@ namespace GameDesign
                         ApplyTransforms(ref worldTransform, ref context, out attachedToPlatform);
                         fxSys.Play(m_fx, worldTransform, attachedToPlatform);
                     }
+                    context.CurrentObject = previousObject;
                     context.ReleaseSelectedObjects(list);
                 }
                 else
@@ -85,8 +88,8 @@ namespace GameDesign
         {
             attachedToPlatform = null;
 
-            // When the designer transform is set and valid it replaces the default transform
-            // outright rather than being added on top of it.
+            // When the designer transform is set and valid it replaces the default transform; on
+            // objects it is located with each object as the current object.
             if (m_transform != null)
             {
                 bool valid = false;

@@ -72,9 +72,9 @@ namespace GameDesign
             int teamVehiclesCount = teamVehicles.Count;
             for (int i = 0; i < teamVehiclesCount; ++i)
             {
-                // Vehicles that already hold the target role or are carrying a flag are never
-                // reassigned.
-                if(teamVehicles[i].VehicleAI.CTFRole == checkAgainstRole || AIManager.Instance().IsVehicleCarryingObjective(teamVehicles[i]))
+                // The vehicle just given its role, vehicles that already hold the target role and
+                // those carrying a flag are never reassigned.
+                if(teamVehicles[i] == vehicle || teamVehicles[i].VehicleAI.CTFRole == checkAgainstRole || AIManager.Instance().IsVehicleCarryingObjective(teamVehicles[i]))
                 {
                     continue;
                 }

@@ -45,6 +45,9 @@ namespace GameDesign
 
                     GenericTransform targetTransform = new GenericTransform(targetObject.CachedPosition, targetObject.CachedRotation, targetObject.CachedScale);
 
+                    //Apply the override transforms
+                    ApplyTransforms(ref targetTransform, ref context);
+
                     //If the bounds are on, we also want to offset the position on Y, in order not to poor in the floor and so on
                     //Very useful for respawns and that stuff
                     if (m_useBounds)
@@ -55,15 +58,13 @@ namespace GameDesign
                         targetTransform.Position += targetTransform.Up * (b.extents.y - b.center.y);
                     }
 
-                    //Apply the override transforms
-                    ApplyTransforms(ref targetTransform, ref context);
-
                     objectsToModify[i].ResetToTransform(targetTransform, ref context);
                 }
                 else
                 {
                     // Current mode uses unit scale.
                     GenericTransform targetTransform = new GenericTransform(context.CurrentPosition, context.CurrentRotation, Vector3.one);
+                    ApplyTransforms(ref targetTransform, ref context);
 
                     if (m_useBounds)
                     {
@@ -71,7 +72,6 @@ namespace GameDesign
                         targetTransform.Position += targetTransform.Up * (b.extents.y - b.center.y);
                     }
 
-                    ApplyTransforms(ref targetTransform, ref context);
                     objectsToModify[i].ResetToTransform(targetTransform, ref context);
                 }
             }

@@ -62,8 +62,6 @@ namespace GameDesign
             m_isRunning         = true;
             m_tickCoundownTimer = 0;
             Initialise();
-            // Set again after Initialise in case Initialise called Stop.
-            m_isRunning         = true;
         }
 
         public void Update()

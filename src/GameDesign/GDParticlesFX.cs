@@ -82,8 +82,8 @@ namespace GameDesign
             Clear();
         }
         /// <summary>
-        /// Runs once per instance. It activates the object for a moment and plays then clears the
-        /// system at once, so that the first real play has its work already done.
+        /// Runs once per instance. It activates the object for a moment and plays, stops and clears
+        /// the system at once, so that the first real play has its work already done.
         /// </summary>
         public override void Prewarm()
         {
@@ -104,6 +104,7 @@ namespace GameDesign
                 }
 
                 m_particleSystem.Play(true);
+                m_particleSystem.Stop();
                 m_particleSystem.Clear();
 
                 // The object's earlier active state comes back, so prewarming does not show a

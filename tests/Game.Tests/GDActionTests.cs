@@ -1,4 +1,6 @@
+using AI;
 using GameDesign;
+using Gameplay;
 using UnityEngine;
 using Xunit;
 
@@ -74,16 +76,44 @@ namespace Game.Tests
             Assert.Equal(new[] { 3, 3, 1 }, new[] { later.Count, now.Count, once.Count });
         }
 
+        /// <summary>
+        /// A continuing action whose instance cannot run, so stops as it starts; counts the frames it still gets.
+        /// </summary>
+        private class StoppingAction : GDContinuingAction
+        {
+            public int Ticks;
+
+            public override GDContinuingActionInstance CreateInstance()
+            {
+                return new Instance();
+            }
+
+            private class Instance : GDContinuingActionInstance
+            {
+                public override void Initialise()
+                {
+                    Stop();
+                }
+
+                public override void FastTick()
+                {
+                    ((StoppingAction)m_action).Ticks++;
+                }
+            }
+        }
+
         [Fact]
         public void ContinuousActionsTickEachFrameAndPhysicsStepForTheirDuration()
         {
             CountingAction frames = Counter(), steps = Counter(), never = Counter();
+            StoppingAction stopped = Asset<StoppingAction>();
             RunOnCar(Asset<GDActionContinuous>("m_duration", 0.02f, "m_onTick", Actions(frames), "m_onPhysicsTick", Items<GDPhysicalActionArray>(steps)));
             RunOnCar(Asset<GDActionContinuous>("m_duration", 0.0f, "m_onTick", Actions(never)));
+            RunOnCar(stopped);
 
             RunFrames(10);
 
-            Assert.Equal(new[] { 2, 0 }, new[] { frames.Count, never.Count });
+            Assert.Equal(new[] { 2, 0, 0 }, new[] { frames.Count, never.Count, stopped.Ticks });
             int stepsWhileRunning = steps.Count;
             Assert.InRange(stepsWhileRunning, 1, 3);
             RunFrames(10);
@@ -167,8 +197,29 @@ namespace Game.Tests
             Asset<GDActionSetTransform>("m_objectToMove", GDObjectSelectorAny.CurrentObject).Execute(ref context);
             AssertNear(new Vector3(3, 0.25f, 0), car.transform.position);
             Assert.Equal(Vector3.zero, carBody.velocity);
+            Asset<GDActionSetTransform>("m_objectToMove", GDObjectSelectorAny.CurrentObject,
+                "m_transform", Asset<GDTransform>("m_relativeTo", GDObjectSelectorSingle.CurrentTarget, "m_localOffset", Vector3.forward)).Execute(ref context);
+            AssertNear(new Vector3(3, 0.25f, 1), car.transform.position);
         }
     
+        [Fact]
+        public void SetCTFRoleRebalancesWithATeammateNotTheVehicleJustGivenItsRole()
+        {
+            AIManager.Instance().GameMode = EGameMode.CaptureTheFlag;
+            GDVehicleObject[] cars = new GDVehicleObject[2];
+            for (int i = 0; i < 2; i++)
+            {
+                GDEntrantObject npc = Spawn<GDEntrantObject>("Npc" + i, 0, Vector3.zero);
+                npc.Team = new Team(TeamManager.TeamID.TeamA);
+                cars[i] = GDVehicleTests.Vehicle("Npc" + i + "Car", new Vector3(0f, 0f, -10f * i), npc, true);
+            }
+            SetField(Spawn<GDContraptionObjectiveObject>("FlagB", 0, new Vector3(0f, 0f, 100f)), "m_team", TeamManager.TeamID.TeamB);
+            GDContext context = cars[0].Context;
+
+            Asset<GDActionSetCTFRole>("m_roleToApply", AIManager.CTFRole.Defensive).Execute(ref context);
+            Assert.Equal(new[] { AIManager.CTFRole.Defensive, AIManager.CTFRole.Offensive }, new[] { cars[0].VehicleAI.CTFRole, cars[1].VehicleAI.CTFRole });
+        }
+
         [Fact]
         public void NavMeshObstaclesOfTheSelectedObjectsAreSwitched()
         {

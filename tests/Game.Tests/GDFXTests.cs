@@ -161,10 +161,14 @@ namespace Game.Tests
             ParticleSystem particles = Particles(fx, false, 1.0f, 1.0f);
             GDParticlesFX burst = FX<GDParticlesFX>(exhaust, "Burst");
             Particles(burst, false, 0.2f, 0.2f).playOnAwake = true;
+            GDParticlesFX glow = FX<GDParticlesFX>(exhaust, "Glow", "m_manageVisibility", false);
+            Particles(glow, true, 1.0f, 1.0f);
             exhaust.SetActive(true);
 
             fx.Prewarm();
             Assert.False(fx.gameObject.activeSelf);
+            glow.Prewarm();
+            Assert.False(glow.IsPlaying);
 
             RunFrames(31);
             Assert.False(burst.IsPlaying || burst.gameObject.activeSelf);
@@ -289,8 +293,11 @@ namespace Game.Tests
             RunFrames(20);
             Assert.False(onDeck.activeSelf || ashore.activeSelf);
             Assert.Same(system, onDeck.transform.parent);
+            context.CurrentObject = ferry;
+            SetField(play, "m_transform", Asset<GDTransform>("m_relativeTo", GDObjectSelectorSingle.CurrentObject, "m_localOffset", Vector3.forward));
             play.Execute(ref context);
             Assert.Equal(2, GDWorldFXSystem.Instance().GetPool(burst).Count);
+            AssertNear(new Vector3(30, 1.5f, 1), ashore.transform.position);
         }
 
         [Fact]
