@@ -73,6 +73,13 @@ namespace GameDesign
             base.Awake();
         }
 
+        public override void OnDestroy()
+        {
+            Destroy(m_materialCopy);
+
+            base.OnDestroy();
+        }
+
         public override void Start()
         {
             base.Start();
@@ -91,9 +98,9 @@ namespace GameDesign
                 int meshRendererCount = m_meshRenderers.Length;
                 for (int i = 0; i < meshRendererCount; ++i)
                 {
-                    // Reading .material gives each renderer its own instance; that instance is
-                    // what Stop puts back.
-                    m_initialMaterials[i] = m_meshRenderers[i].material;
+                    // The shared material is kept, so no instance is made and Stop puts back
+                    // the original.
+                    m_initialMaterials[i] = m_meshRenderers[i].sharedMaterial;
                 }
             }
             else
@@ -102,7 +109,7 @@ namespace GameDesign
                 m_initialMaterials = new Material[1];
                 // Needs a MeshRenderer on this object; nothing requires one to be there.
                 m_meshRenderers[0] = GetComponent<MeshRenderer>();
-                m_initialMaterials[0] = m_meshRenderers[0].material;
+                m_initialMaterials[0] = m_meshRenderers[0].sharedMaterial;
             }
         }
 
