@@ -232,8 +232,8 @@ namespace GameDesign
 					if(m_locatorAsset.MaxBankingAngle > 0)
 					{
 						// Remote objects get no input, so banking is derived from the replicated
-						// angular velocity.
-						float angularSpeed = m_rigidBody.angularVelocity.y;
+						// angular velocity, turned from radians to degrees per second.
+						float angularSpeed = m_rigidBody.angularVelocity.y * Mathf.Rad2Deg;
 						float normInput = angularSpeed / m_locatorAsset.MaxAngularSpeed;
 						float bankingTarget = normInput * m_locatorAsset.MaxBankingAngle;
 						UpdateBankingValue(bankingTarget);

@@ -34,7 +34,7 @@ namespace GameDesign
                 }
             }
 
-            if(m_closestOnly && objects.Count > 1)
+            if(m_closestOnly && objects.Count > 1 && objectToCompareTo != null)
             {
                 Vector3 position = objectToCompareTo.CachedPosition;
 

@@ -128,6 +128,7 @@ namespace GameDesign
 					else
 					{
 						m_position += deltaPos;
+						m_ignoreCollisionRemainingDistance -= distance;
 					}
 				}
 				break;

@@ -66,6 +66,7 @@ namespace GameDesign
         protected float m_horizontalAngle = 0.0f;
         protected bool m_updateBothAnglesSimultaneously = false;
         protected bool m_isActive = false;
+        protected bool m_alwaysRotateToTarget = false;
         protected Quaternion m_defaultDownRotation;
 
         /// <summary>
@@ -99,11 +100,11 @@ namespace GameDesign
             }
 
             // If the weapon doesn't target anything, it doesn't make sense to "always" rotate towards anything
-            if (m_projectileSystemAsset.AlwaysRotateToTarget && m_weapon.Targetting == null)
+            m_alwaysRotateToTarget = m_projectileSystemAsset.AlwaysRotateToTarget;
+            if (m_alwaysRotateToTarget && m_weapon.Targetting == null)
             {
-                // This writes to the shared asset, so every user of it is affected, not only this
-                // instance.
-                m_projectileSystemAsset.AlwaysRotateToTarget = false;
+                // Only this instance's copy is cleared; the shared asset keeps its setting.
+                m_alwaysRotateToTarget = false;
             }
 
             m_horizontallyRotatingNode = m_self.GetModelNode(m_projectileSystemAsset.HorizontallyRotatingNode);
@@ -182,9 +183,9 @@ namespace GameDesign
         {
             isShootingAngleValid = true;
             
-            // AlwaysRotateToTarget dereferences Targetting; InitialiseNodes clears the flag when
-            // there is no targetting.
-            if (m_isActive || (m_projectileSystemAsset.AlwaysRotateToTarget && m_weapon.Targetting.CurrentTarget != null))
+            // AlwaysRotateToTarget dereferences Targetting; InitialiseNodes clears this instance's
+            // flag when there is no targetting.
+            if (m_isActive || (m_alwaysRotateToTarget && m_weapon.Targetting.CurrentTarget != null))
             {
                 if (m_updateBothAnglesSimultaneously)
                 {

@@ -107,10 +107,10 @@ namespace GameDesign
 
             if( transporterAsset.ExitSpeedMode == GDContraptionSplineTransporter.EExitSpeedMode.Automatic )
             {
-                if( transporterAsset.AlignToVelocityOnExit )
+                if( transporterAsset.AlignToVelocityOnExit && m_currentVelocity != Vector3.zero )
                 {
                     // LookRotation needs a non-zero direction; the measured velocity is zero if
-                    // the object did not move during the last step.
+                    // the object did not move during the last step, and it then keeps its facing.
                     newTransform.Rotation = Quaternion.LookRotation( m_currentVelocity, newTransform.Up );
                 }
             }
@@ -221,7 +221,7 @@ namespace GameDesign
 
             float alpha = 1.0f;
 
-            // During the initial blend, the stored offset is pulled from the object's actual
+            // During the initial blend, the current offset is pulled from the object's actual
             // offset toward the recorded one, which smooths the pickup.
             if( m_initialLerpCountdownTimer > 0.0f )
             {
@@ -234,11 +234,11 @@ namespace GameDesign
                 {
                     Vector3 oldOffset = oldOffsetRaw / offsetAlpha;
 
-                    m_initialOffset = Vector3.Lerp( oldOffset, m_initialOffset, alpha );
+                    m_currentOffset = Vector3.Lerp( oldOffset, m_initialOffset, alpha );
                 }
             }
 
-            Vector3 localOffset = Vector3.Lerp( Vector3.zero, m_initialOffset, offsetAlpha );
+            Vector3 localOffset = Vector3.Lerp( Vector3.zero, m_currentOffset, offsetAlpha );
             Vector3 drivenPosition = splinePosition + localOffset;
 
             Vector3 newPosition = Vector3.Lerp( currentPosition, drivenPosition, transporterAsset.MotionConstraint );

@@ -168,10 +168,10 @@ namespace GameDesign
 			m_finalVelocity = boostPad.TargetSpeed * boostPad.CachedForward;
 			if (boostPad.UseGravity)
 			{
-				// Arc gravity combines the vehicle's extra gravity, a fixed vertical offset and
-				// the scene gravity; it stays zero when the pad turns gravity off.
+				// Arc gravity combines the vehicle's extra gravity and the scene gravity; it stays
+				// zero when the pad turns gravity off.
 				float extraVehicleGravity = -vehiclePhysics.VehicleSimulator.getVehicleConfig().m_ExtraGravity;
-				m_vehicleGravity = new Vector3(0.0f, extraVehicleGravity + 90.19f, 0.0f) + Physics.gravity;
+				m_vehicleGravity = new Vector3(0.0f, extraVehicleGravity, 0.0f) + Physics.gravity;
 			}
 			else
 			{

@@ -68,6 +68,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SplineTransporterBlendsToThePickupOffsetAndAHeldObjectKeepsItsFacing()
+        {
+            CountingAction released = Counter();
+            GDContraptionSplineTransporter asset = Asset<GDContraptionSplineTransporter>("m_motionConstraint", 1f, "m_initialLerpDuration", 0.5f,
+                "m_afterMotionDelay", 0.1f, "m_alignToVelocityOnExit", true, "m_onStopTransportation", Actions(released));
+            Contraption<GDContraptionSplineTransporterObject>(asset, Vector3.zero, 3f, "m_pathSpline", Path(new Vector3(0f, 0f, 20f)));
+            GDVehicleObject car = Car("Car", new Vector3(2f, 0f, 0f));
+            car.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+
+            // The pickup blend does not leave it behind, and held at the end it keeps its facing.
+            RunFrames(120);
+            Assert.Equal(20f, released.ObjectPosition.z, 1);
+            AssertNear(Vector3.right, car.transform.forward);
+        }
+
+        [Fact]
         public void SynchronisedTransporterWaitsThenStaggersTheEjections()
         {
             CountingAction moving = Counter(), stopped = Counter(), released = Counter();
@@ -205,7 +221,7 @@ namespace Game.Tests
             GDObject plate = Spawn("Plate", 0, Vector3.zero);
             plate.LinkedObjects.Add(pad);
             GDVehicleObject car = Car("Car", Vector3.zero);
-            car.VehiclePhysics.VehicleSimulator.getVehicleConfig().m_ExtraGravity = 100f;
+            car.VehiclePhysics.VehicleSimulator.getVehicleConfig().m_ExtraGravity = 9.81f;
             RunFrames(1);
             GDContext context = plate.Context;
             context.CurrentObject = car;
@@ -213,7 +229,7 @@ namespace Game.Tests
             Asset<GDActionBoostObject>().Execute(ref context);
             RunFrames(30);
 
-            // The arc p0 + v0 t + g t² / 2, with g = (0, 90.19 - 100 - 9.81, 0) for this vehicle.
+            // The arc p0 + v0 t + g t² / 2, with g = (0, -9.81 - 9.81, 0) for this vehicle.
             Vector3 launch = 20f * (Quaternion.Euler(-30f, 0f, 0f) * Vector3.forward);
             Vector3 gravity = new Vector3(0f, -19.62f, 0f);
             float t = 0.5f;

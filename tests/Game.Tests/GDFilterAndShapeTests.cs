@@ -69,6 +69,11 @@ namespace Game.Tests
             objects = All();
             Asset<GDObjectFilterCondition>("m_useContextOf", GDObjectSelectorSingle.CurrentTarget).ApplyFilter(objects, ref context);
             Assert.Empty(objects);
+
+            // With no object to measure from, no closest one is picked.
+            objects = All();
+            Asset<GDObjectFilterType>("m_useContextOf", GDObjectSelectorSingle.CurrentTarget, "m_closestOnly", true).ApplyFilter(objects, ref context);
+            Assert.Equal(new[] { m_car, m_rivalCar, m_farCar }, objects);
         }
 
         [Fact]

@@ -204,6 +204,12 @@ namespace Game.Tests
             Assert.Equal(new[] { "HitNonTarget Mine", "HitNonTarget Wall", "HitTarget RivalCar" }, weapon.Events.ToArray().OrderBy(e => e));
             AssertNear(new Vector3(0, 0, 10), mine.GetRigidBody().velocity);
             Assert.Equal(Vector3.zero, rivalCar.GetRigidBody().velocity);
+
+            // Hits within the ignore distance are skipped only until the shot has flown it.
+            Wall("Far", new Vector3(0, 20, 10), new Vector3(4, 4, 1));
+            weapon.Pool.EmitProjectile(new Vector3(0, 20, 3), new Vector3(0, 0, 60), Vector3.forward, 5, 4);
+            RunFrames(10);
+            Assert.Equal("HitNonTarget Far", weapon.Events[3]);
         }
 
         [Fact]

@@ -263,6 +263,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARemoteSmallVehicleBanksByItsTurnRate()
+        {
+            GDObject car = Spawn("RcCar", GDObjectType.Deployable, Vector3.zero, m_player, 0, go =>
+            {
+                go.AddComponent<Rigidbody>().angularVelocity = new Vector3(0, 45f * Mathf.Deg2Rad, 0);
+                GameObject hull = new GameObject("Hull");
+                hull.transform.SetParent(go.transform, false);
+                hull.AddComponent<ModelNode>();
+                go.GetComponent<GDObject>().Configure(GDObjectType.Deployable, false);
+            });
+            car.gameObject.AddComponent<GDLocatorComponent>().SetLocator(Asset<GDLocatorSimpleVehicle>("m_bankingNodeName", "Hull", "m_maxBankingAngle", 20f));
+
+            RunFrames(30);
+            AssertNear(Quaternion.Euler(0, 0, -10f) * Vector3.right, car.transform.Find("Hull").localRotation * Vector3.right);
+        }
+
+        [Fact]
         public void SmallVehicleLocatorIsCarriedByTheMovingPlatformItRestsOn()
         {
             m_player.Persona = new Player.Persona(new Player.PlatformID("1001"), true, -1);

@@ -134,6 +134,8 @@ namespace Game.Tests
                 "m_maxTurretRotationSpeed", 90.0f, "m_aimAssistStrength", 1.0f, "m_recentreSpeed", 10.0f);
             GDTargetting targetting = Asset<GDTargetting>("m_shape", GDShape.CreateSphere(Vector3.zero, 30));
             GDWeaponComponent weapon = Car(Asset<GDWeapon>("m_targetting", targetting, "m_projectileSystem", gun));
+            // The same gun on a car without targetting leaves this one's turret turning.
+            Car(Asset<GDWeapon>("m_projectileSystem", gun)).transform.position = new Vector3(0, 0, -40);
             Transform turret = weapon.transform.Find("Turret");
             GDObject target = Target("Target", new Vector3(20, 1, 0));
 
