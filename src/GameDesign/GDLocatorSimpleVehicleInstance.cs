@@ -43,6 +43,7 @@ namespace GameDesign
 				m_residualVelocity.y = 0;
 				m_residualVelocityCountdownTimer = 1;
 			}
+			m_residualVelocityCountdownTimer = 1;
 		}
 
 		public override bool FixedUpdate()

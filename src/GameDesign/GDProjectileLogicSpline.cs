@@ -131,6 +131,7 @@ namespace GameDesign
             int index = hitCount > 0 ? m_raycastHit.GetClosestIndex(hitCount, m_owner, m_ignoreCollisionRemainingDistance, out go, out isOtherOwner) : -1;
             if (index == -1)
             {
+                m_ignoreCollisionRemainingDistance -= distance;
                 return false;
             }
             RaycastHit hit = m_raycastHit[index];

@@ -284,6 +284,12 @@ namespace Game.Tests
             RunFrames(30);
             Assert.Equal(new[] { "Expired" }, weapon.Events);
             AssertNear(new Vector3(20, 5, -5), weapon.LastPosition);
+
+            // As ballistic shots, hits within the ignore distance are skipped only until it is flown.
+            Wall("Far", new Vector3(6, 20, 0), new Vector3(1, 4, 4));
+            weapon.Pool.EmitProjectile(new Vector3(0, 20, 0), new Vector3(30, 0, 0), Vector3.right, 5, 4);
+            RunFrames(20);
+            Assert.Equal("HitNonTarget Far", weapon.Events[1]);
         }
 
         [Fact]
