@@ -43,7 +43,6 @@ namespace GameDesign
 				m_residualVelocity.y = 0;
 				m_residualVelocityCountdownTimer = 1;
 			}
-			m_residualVelocityCountdownTimer = 1;
 		}
 
 		public override bool FixedUpdate()
