@@ -27,8 +27,7 @@ namespace Engine.UI
         /// </summary>
         public object GetListInstance()
         {
-            UiActionSet actions = GetOwnerPage().CurrentActions;
-            if (m_list == null || (actions != null && actions.m_name != UiPage.c_defaultActions))
+            if (m_list == null)
             {
                 m_list = new ScrollingList(this);
             }
