@@ -52,7 +52,7 @@ namespace Game.Tests
             GDContraptionSplineTransporter asset = Asset<GDContraptionSplineTransporter>("m_baseSpeed", 20f, "m_motionConstraint", 1f, "m_initialLerpDuration", 0f,
                 "m_exitSpeedMode", GDContraptionSplineTransporter.EExitSpeedMode.Custom, "m_exitSpeed", 15f,
                 "m_onStartTransportation", Actions(started), "m_onStopTransportation", Actions(released));
-            GDContraptionSplineTransporterObject tube = Contraption<GDContraptionSplineTransporterObject>(asset, Vector3.zero, 1f,
+            Contraption<GDContraptionSplineTransporterObject>(asset, Vector3.zero, 1f,
                 "m_pathSpline", Path(new Vector3(0f, 0f, 20f)));
             GDVehicleObject car = Car("Car", Vector3.zero);
 

@@ -106,7 +106,7 @@ namespace Game.Tests
         [Fact]
         public void ThePlayersKeyFiresTheCarsWeaponThroughItsCooldownAndProjectileSystem()
         {
-            GDObject target = Target("Target", new Vector3(0, 1, 20));
+            Target("Target", new Vector3(0, 1, 20));
             GDProjectileGameplayData shots = Set(new GDProjectileGameplayData(), "m_speed", 60.0f, "m_onProjectileHitTarget", Notes("Hit"));
             GDProjectileSystemProjectile gun = Asset<GDProjectileSystemProjectile>("m_muzzleNodes", Muzzle(), "m_projectileProperties", shots, "m_onFire", Notes("Fire"));
             GDWeaponComponent weapon = Car(Asset<GDWeapon>(

@@ -193,7 +193,7 @@ namespace Game.Tests
         [Fact]
         public void WithTheSameCarForAllTheLeadsPickIsEveryonesAndATeamBattleSpawnsEachTeamInItsRow()
         {
-            MP_Local_Play_Sign_In signIn = ToSignIn();
+            ToSignIn();
             Press(PadA);
             Press(KeyCode.RightArrow);
             Press(KeyCode.RightArrow);
