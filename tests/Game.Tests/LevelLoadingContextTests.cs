@@ -19,7 +19,7 @@ namespace Game.Tests
     /// </summary>
     public class LevelLoadingContextTests : PlayerTest
     {
-        private static LevelLoadingContext m_context { get { return LevelLoadingContext.Instance(); } }
+        private static LevelLoadingContext Context { get { return LevelLoadingContext.Instance(); } }
         private readonly Persona m_lead;
 
         public LevelLoadingContextTests()
@@ -70,18 +70,18 @@ namespace Game.Tests
         [Fact]
         public void ALocalSkirmishFillsTheMatchAndGoesToTheGame()
         {
-            m_context.StartSkirmishLobby();
-            m_context.LobbyType = ELobbyType.Local;
-            m_context.GameMode = EGameMode.CaptureTheFlag;
-            m_context.TeamsEnabled = true;
-            m_context.LevelIsRandom = true;
+            Context.StartSkirmishLobby();
+            Context.LobbyType = ELobbyType.Local;
+            Context.GameMode = EGameMode.CaptureTheFlag;
+            Context.TeamsEnabled = true;
+            Context.LevelIsRandom = true;
 
-            m_context.LaunchLocalContext();
+            Context.LaunchLocalContext();
 
-            Assert.Equal("Arena1", m_context.LevelName);
+            Assert.Equal("Arena1", Context.LevelName);
             Assert.Equal(new[] { TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamB, TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamB }, Members(dao => dao.TeamChoice));
             Assert.Equal(new byte[] { 0, 0, 1, 1 }, Members(dao => dao.SpawnIndex));
-            Assert.Equal(new[] { "Buggy", "Tank" }, m_context.AllowedVehicles);
+            Assert.Equal(new[] { "Buggy", "Tank" }, Context.AllowedVehicles);
             Assert.All(Members(dao => dao.VehicleIndex), index => Assert.InRange(index, 0, 1));
             Assert.True(GameStateManager.Instance().GetCurrentGameState().InGame());
         }
@@ -96,17 +96,17 @@ namespace Game.Tests
             Set(GameAssetSystem.GetAsset<TutorialProperties>(), "m_raceTrack", "Track1", "m_battleArena", "Arena1", "m_stages", stages);
             Lobby.ActivateLobby(null, 0, false);
 
-            m_context.LaunchTutorialRaceContext();
+            Context.LaunchTutorialRaceContext();
 
-            Assert.Equal(new object[] { ELobbyType.Tutorial, EGameMode.TutorialRace, "Track1", 2, false }, new object[] { m_context.LobbyType, m_context.GameMode, m_context.LevelName, m_context.LapLimit, m_context.TeamsEnabled });
+            Assert.Equal(new object[] { ELobbyType.Tutorial, EGameMode.TutorialRace, "Track1", 2, false }, new object[] { Context.LobbyType, Context.GameMode, Context.LevelName, Context.LapLimit, Context.TeamsEnabled });
             Assert.Equal(new[] { 0, 1, 3 }, Members(dao => dao.VehicleIndex));
 
             TutorialModule.Instance().SetCurrentTutorialStageId(TutorialModule.ETutorialStage.BattleSetup);
             Lobby.ShutdownLobby(null);
             Lobby.ActivateLobby(null, 0, false);
-            m_context.LaunchTutorialBattleContext(true);
+            Context.LaunchTutorialBattleContext(true);
 
-            Assert.Equal(new object[] { EGameMode.TutorialBattle, "Arena1", 10, 60 }, new object[] { m_context.GameMode, m_context.LevelName, m_context.PointsLimit, m_context.TimeLimit });
+            Assert.Equal(new object[] { EGameMode.TutorialBattle, "Arena1", 10, 60 }, new object[] { Context.GameMode, Context.LevelName, Context.PointsLimit, Context.TimeLimit });
             Assert.False(GameStateManager.Instance().GetCurrentGameState().InGame());
             RunFrames(1);
             Assert.True(GameStateManager.Instance().GetCurrentGameState().InGame());
@@ -118,9 +118,9 @@ namespace Game.Tests
             SetField(GameAssetSystem.GetAsset<LapToolProperties>(), "m_lapCount", 5);
             LapToolModule.Instance().CurrentState.m_trackName = "Track1";
 
-            m_context.LaunchLapToolContext(false);
+            Context.LaunchLapToolContext(false);
 
-            Assert.Equal(new object[] { ELobbyType.Debug, EGameMode.Race, "Track1", 5 }, new object[] { m_context.LobbyType, m_context.GameMode, m_context.LevelName, m_context.LapLimit });
+            Assert.Equal(new object[] { ELobbyType.Debug, EGameMode.Race, "Track1", 5 }, new object[] { Context.LobbyType, Context.GameMode, Context.LevelName, Context.LapLimit });
             Assert.Equal(new object[] { 1, "DEBUG" }, new object[] { Lobby.MemberCount, Lobby.GetMemberByArrayIndex(0).PlatformID.Value });
         }
 
@@ -134,19 +134,19 @@ namespace Game.Tests
                 Mutators = { new PlaylistMutator { Name = "FlagPointsLimit", Parameter1 = 4 }, new PlaylistMutator { Name = "Bogus", Parameter1 = 1 }, new PlaylistMutator { Name = "RaceLapCount", Parameter1 = 9 } },
             };
             Playlist eventList = new Playlist { Type = "event", SubType = "any", GameModes = { "Elimination" }, Levels = { "Arena1", "Track1" } };
-            m_context.Playlists = new GetPlaylistsResult { Playlists = { race, battle, eventList } };
+            Context.Playlists = new GetPlaylistsResult { Playlists = { race, battle, eventList } };
 
-            m_context.SetPlaylist(ELobbyType.Quick, EPlaylistType.Battle);
-            m_context.SetGameModeAndLevelBasedOnPlaylist();
+            Context.SetPlaylist(ELobbyType.Quick, EPlaylistType.Battle);
+            Context.SetGameModeAndLevelBasedOnPlaylist();
 
-            Assert.Equal(new object[] { EGameMode.CaptureTheFlag, "Arena1", true, 4, 60 }, new object[] { m_context.GameMode, m_context.LevelName, m_context.TeamsEnabled, m_context.PointsLimit, m_context.TimeLimit });
-            Assert.Equal(new[] { "Tank" }, m_context.AllowedVehicles);
-            Assert.Equal(9f, m_context.GetMutator(MutatorType.RaceLapCount));
+            Assert.Equal(new object[] { EGameMode.CaptureTheFlag, "Arena1", true, 4, 60 }, new object[] { Context.GameMode, Context.LevelName, Context.TeamsEnabled, Context.PointsLimit, Context.TimeLimit });
+            Assert.Equal(new[] { "Tank" }, Context.AllowedVehicles);
+            Assert.Equal(9f, Context.GetMutator(MutatorType.RaceLapCount));
 
-            m_context.SetPlaylist(ELobbyType.Event, EPlaylistType.Random);
-            m_context.SetGameModeAndLevelBasedOnPlaylist();
+            Context.SetPlaylist(ELobbyType.Event, EPlaylistType.Random);
+            Context.SetGameModeAndLevelBasedOnPlaylist();
             Assert.Equal(new object[] { EPlaylistType.Elimination, EGameMode.Elimination, "Track1", false, 6 },
-                new object[] { m_context.PlayListType, m_context.GameMode, m_context.LevelName, m_context.TeamsEnabled, m_context.GetMaxPlayerCount() });
+                new object[] { Context.PlayListType, Context.GameMode, Context.LevelName, Context.TeamsEnabled, Context.GetMaxPlayerCount() });
         }
 
         [Fact]
@@ -154,29 +154,29 @@ namespace Game.Tests
         {
             BootConfig.Instance.MutatorArray = new MutatorArray(1);
             BootConfig.Instance.MutatorArray[0] = new MutatorEntry { m_type = MutatorType.BombTimeLimit, m_value = 90 };
-            m_context.GameMode = EGameMode.BombDelivery;
-            m_context.AddMutator(MutatorType.BombPointsLimit, 3f);
-            m_context.AddMutator(MutatorType.FlagTimeLimit, true);
-            Assert.Equal(new[] { 3f, 1f, 1f }, new[] { m_context.GetMutator(MutatorType.BombPointsLimit), m_context.GetMutator(MutatorType.FlagTimeLimit), m_context.GetMutator(MutatorType.UltimateChargeModifier) });
+            Context.GameMode = EGameMode.BombDelivery;
+            Context.AddMutator(MutatorType.BombPointsLimit, 3f);
+            Context.AddMutator(MutatorType.FlagTimeLimit, true);
+            Assert.Equal(new[] { 3f, 1f, 1f }, new[] { Context.GetMutator(MutatorType.BombPointsLimit), Context.GetMutator(MutatorType.FlagTimeLimit), Context.GetMutator(MutatorType.UltimateChargeModifier) });
 
             Engine.Console.Execute("mutators_add BombPointsLimit 7");
             Assert.Equal("Failed to add Mutator", Engine.Console.Execute("mutators_add Bogus 7"));
 
-            m_context.SetupMutators(true);
-            m_context.SetPropertiesBasedOnLevelType(ELevelType.Arena);
-            Assert.Equal(new[] { 7f, 0f }, new[] { m_context.GetMutator(MutatorType.BombPointsLimit), m_context.GetMutator(MutatorType.FlagTimeLimit) });
-            Assert.Equal(new[] { 7, 90 }, new[] { m_context.PointsLimit, m_context.TimeLimit });
+            Context.SetupMutators(true);
+            Context.SetPropertiesBasedOnLevelType(ELevelType.Arena);
+            Assert.Equal(new[] { 7f, 0f }, new[] { Context.GetMutator(MutatorType.BombPointsLimit), Context.GetMutator(MutatorType.FlagTimeLimit) });
+            Assert.Equal(new[] { 7, 90 }, new[] { Context.PointsLimit, Context.TimeLimit });
 
             // Race settings give 3 laps.
-            m_context.GameMode = EGameMode.Race;
-            m_context.SetPropertiesBasedOnLevelType(ELevelType.Track);
-            Assert.Equal(3, m_context.LapLimit);
+            Context.GameMode = EGameMode.Race;
+            Context.SetPropertiesBasedOnLevelType(ELevelType.Track);
+            Assert.Equal(3, Context.LapLimit);
             Engine.Console.Execute("mutators_add RaceLapCount 5");
-            m_context.SetPropertiesBasedOnLevelType(ELevelType.Track);
-            Assert.Equal(5, m_context.LapLimit);
-            m_context.GameMode = EGameMode.Debug;
-            m_context.SetPropertiesBasedOnLevelType(ELevelType.Debug);
-            Assert.Equal(new[] { 50, 3 }, new[] { m_context.PointsLimit, m_context.LapLimit });
+            Context.SetPropertiesBasedOnLevelType(ELevelType.Track);
+            Assert.Equal(5, Context.LapLimit);
+            Context.GameMode = EGameMode.Debug;
+            Context.SetPropertiesBasedOnLevelType(ELevelType.Debug);
+            Assert.Equal(new[] { 50, 3 }, new[] { Context.PointsLimit, Context.LapLimit });
         }
 
         [Fact]
@@ -184,7 +184,7 @@ namespace Game.Tests
         {
             Input.TypeText("mutators_add RaceLapCount 5\nmutators_add Bogus 7\n");
             RunFrames(1);
-            Assert.Equal(5f, m_context.GetMutator(MutatorType.RaceLapCount));
+            Assert.Equal(5f, Context.GetMutator(MutatorType.RaceLapCount));
             Assert.Equal(new[] { "Log: Added Mutator RaceLapCount with value 5", "Log: Failed to add Mutator" }, Log.Where(line => line.Contains("Mutator")));
         }
 
@@ -195,19 +195,19 @@ namespace Game.Tests
             int[] counts = new int[matches.Length];
             for (int i = 0; i < matches.Length; i++)
             {
-                m_context.StartSkirmishLobby();
-                m_context.LobbyType = matches[i].Item1;
-                m_context.GameMode = matches[i].Item2;
-                m_context.SetupAi();
+                Context.StartSkirmishLobby();
+                Context.LobbyType = matches[i].Item1;
+                Context.GameMode = matches[i].Item2;
+                Context.SetupAi();
                 counts[i] = Lobby.MemberCount;
             }
 
             Assert.Equal(new[] { 4, 12, 6, 1, 1 }, counts);
             BootConfig.Instance.RankedMatchingAlllowsAi = true;
-            m_context.LobbyType = ELobbyType.Ranked;
-            m_context.GameMode = EGameMode.Race;
-            m_context.AllowedVehicles = new List<string> { "Tank" };
-            m_context.LaunchPlaylistAsOffline();
+            Context.LobbyType = ELobbyType.Ranked;
+            Context.GameMode = EGameMode.Race;
+            Context.AllowedVehicles = new List<string> { "Tank" };
+            Context.LaunchPlaylistAsOffline();
             Assert.Equal(Enumerable.Range(0, 12).Select(i => (byte)i), Members(dao => dao.LobbyIndex));
         }
 
@@ -222,26 +222,26 @@ namespace Game.Tests
             Lobby.AddNPC(3);
             m_lead.GetDAO<DAOLobby>().FELobbyGroupID = 77;
             remote.GetDAO<DAOLobby>().FELobbyGroupID = 88;
-            m_context.TeamsEnabled = true;
-            m_context.AllowedVehicles = new List<string> { "Buggy" };
+            Context.TeamsEnabled = true;
+            Context.AllowedVehicles = new List<string> { "Buggy" };
             MatchmakingResult result = new MatchmakingResult { Groups = new List<MatchmakingGroup> { new MatchmakingGroup { GroupLobbyId = "77", Team = 2 }, new MatchmakingGroup { GroupLobbyId = "88", Team = 0 } } };
 
-            m_context.LaunchPlaylistAsHost(result);
+            Context.LaunchPlaylistAsHost(result);
 
             Assert.Equal(new[] { TeamManager.TeamID.TeamB, TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamA, TeamManager.TeamID.TeamB }, Members(dao => dao.TeamChoice));
             Assert.Equal(new[] { 0, -1, -1, 0 }, Members(dao => dao.VehicleIndex));
 
             NetworkManager.singleton.isNetworkActive = true;
-            m_context.LobbyType = ELobbyType.Ranked;
+            Context.LobbyType = ELobbyType.Ranked;
             m_lead.GetDAO<DAOLobby>().TeamChoice = TeamManager.TeamID.TeamA;
             m_lead.GetDAO<DAOLobby>().VehicleIndex = -1;
-            m_context.LaunchPlaylistAsClient();
-            Assert.Equal(ELobbyType.Debug, m_context.LobbyType);
+            Context.LaunchPlaylistAsClient();
+            Assert.Equal(ELobbyType.Debug, Context.LobbyType);
             Assert.Equal(0, m_lead.GetDAO<DAOLobby>().VehicleIndex);
             NetworkServer.active = true;
-            m_context.LobbyType = ELobbyType.Ranked;
+            Context.LobbyType = ELobbyType.Ranked;
             NetworkServer.active = false;
-            Assert.Equal(ELobbyType.Ranked, m_context.LobbyType);
+            Assert.Equal(ELobbyType.Ranked, Context.LobbyType);
         }
     }
 }
