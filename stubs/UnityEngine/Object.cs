@@ -187,12 +187,12 @@ namespace UnityEngine
             {
                 if (!(c is Transform))
                 {
-                    Component cc = copy.CreateComponent(c.GetType());
+                    Component componentCopy = copy.CreateComponent(c.GetType());
                     if (c is Behaviour)
                     {
-                        ((Behaviour)cc).m_enabled = ((Behaviour)c).m_enabled;
+                        ((Behaviour)componentCopy).m_enabled = ((Behaviour)c).m_enabled;
                     }
-                    map[c] = cc;
+                    map[c] = componentCopy;
                 }
             }
             for (int i = 0; i < source.transform.childCount; i++)
