@@ -92,7 +92,7 @@ namespace UnityEngine.Networking
         /// </summary>
         public virtual void OnServerAddPlayer(NetworkConnection conn, short playerControllerId, NetworkReader extraMessageReader)
         {
-            GameObject player = (GameObject)Object.Instantiate(playerPrefab);
+            GameObject player = Object.Instantiate(playerPrefab);
             player.SetActive(true);
             NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);
         }
