@@ -133,8 +133,8 @@ public class CameraLogicEliminationPlaying : CameraLogic
             // calculate our spread
             float spread = 0.0f;
             float distance = 1.0f;
-            float min = (float)m_properties.MinSpreadthreshold;
-            float max = (float)m_properties.MaxSpreadthreshold;
+            float min = m_properties.MinSpreadthreshold;
+            float max = m_properties.MaxSpreadthreshold;
 
             // Set playing camera centre.
 
@@ -266,8 +266,8 @@ public class CameraLogicEliminationPlaying : CameraLogic
                     break;
             }
 
-            float distanceMax = (float)m_properties.MaxDistance;
-            float distanceMin = (float)m_properties.MinDistance;
+            float distanceMax = m_properties.MaxDistance;
+            float distanceMin = m_properties.MinDistance;
             float distanceScalar = 1;
             float distanceLerpSpeed = 1.5f;
             if (levelFlow != null)
@@ -370,7 +370,7 @@ public class CameraLogicEliminationPlaying : CameraLogic
                     m_currentLookAhead = Mathf.Clamp(m_currentLookAhead, 0, m_properties.LookAheadMaxDistance);
                     // Rescales the clamped look-ahead through the Smoother curve so it eases in
                     // and out across 0..LookAheadMaxDistance.
-                    float lookAheadTween = m_properties.LookAheadMaxDistance * Tween.Smoother(m_currentLookAhead / (float)m_properties.LookAheadMaxDistance);
+                    float lookAheadTween = m_properties.LookAheadMaxDistance * Tween.Smoother(m_currentLookAhead / m_properties.LookAheadMaxDistance);
                     float weight = GetVehicleWeight(entrant);
                     Vector2 center = m_properties.CameraCentreOffset;
                     var focus = vehiclePosition + (forward * lookAheadTween);
