@@ -1520,8 +1520,7 @@ public class LevelLoadingContext : GameData
 
 	public LevelProperties GetLevelProperties()
 	{
-		LevelProperties lvlProps = LevelManager.Instance().GetPropertiesByLevelName( LevelName ) as LevelProperties;
-		return lvlProps;
+		return LevelManager.Instance().GetPropertiesByLevelName( LevelName ) as LevelProperties;
 	}
 
 	public bool GetLevelImageLoaded()

@@ -26,8 +26,7 @@ namespace Demo
         /// </summary>
         public static DemoProperties GetInstance()
         {
-            var l_returnValue = Engine.GameAssetSystem.GetAsset<DemoProperties>();
-            return l_returnValue;
+            return Engine.GameAssetSystem.GetAsset<DemoProperties>();
         }
 
         [SerializeField]

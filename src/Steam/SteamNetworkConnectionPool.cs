@@ -24,8 +24,7 @@ namespace Steam
 		{
 			if (sm_registeredConnections.ContainsKey(steamID))
 			{
-				SteamNetworkConnection returnConnection = sm_registeredConnections[steamID];
-				return returnConnection;
+				return sm_registeredConnections[steamID];
 			}
 			else
 			{
