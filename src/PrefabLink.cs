@@ -12,7 +12,7 @@ public class PrefabLink : MonoBehaviour
 		if (m_prefab != null)
 		{
 			// Spawns the linked prefab under this object; nothing happens when no prefab is set.
-			var		instance		= GameObject.Instantiate(m_prefab) as GameObject;
+			var		instance		= GameObject.Instantiate(m_prefab);
 			// DontSave keeps the spawned copy from being written with the scene.
 			instance.hideFlags = HideFlags.DontSave;
 			instance.name = m_prefab.name;		// remove (Clone) from name so nav point lookup works

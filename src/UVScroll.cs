@@ -40,7 +40,7 @@ public class UVScroll: MonoBehaviour {
 			offsetY++;
 		}
 
-		Vector2 vec = new Vector4 (offsetX, offsetY);	
+		Vector2 vec = new Vector2 (offsetX, offsetY);	
 		mat.SetTextureOffset( "_MainTex", vec );
 	}
 }

@@ -18,7 +18,7 @@ public class XB1MultiplayerSessionLookup
         // Result lies in [nMin, nMax). With 10000000000000000000 and ulong.MaxValue the span is
         // 8446744073709551615, so IDs always have 20 digits and never equal ulong.MaxValue.
         nLobbyID = (nLobbyID % (nMax - nMin) + nMin);
-        return (ulong)nLobbyID;
+        return nLobbyID;
     }
 
     static public ulong GetUniqueLobbyID()
