@@ -1,4 +1,3 @@
-using System;
 using Engine;
 using UnityEngine;
 
@@ -149,7 +148,7 @@ public class ModelNodeVerletWheel : ModelNodeVehicle
 		{
 			// Travel is the move of the ground contact point between frames, scaled by timeScale.
 			distanceOffset = (m_groundPos - m_lastGroundPos) * timeScale;
-			float wheelrimference = (m_wheelRadius) * 2.0f * (float) Math.PI;
+			float wheelrimference = (m_wheelRadius) * 2.0f * Mathf.PI;
 			float distanceTravelled = distanceOffset.magnitude;
 			if (distanceTravelled > 0.0f)
 			{
@@ -204,8 +203,6 @@ public class ModelNodeVerletWheel : ModelNodeVehicle
 
 		// Wrapped to 0..1 for use as a texture offset; example: 23 units with factor 0.1 gives
 		// 0.3.
-		float dist = (float) FloatExtensions.Mod(m_wheelDistanceTravelled * this.ScrollingFactor, 1.0f);
-
-		return dist;
+		return FloatExtensions.Mod(m_wheelDistanceTravelled * this.ScrollingFactor, 1.0f);
 	}
 }
