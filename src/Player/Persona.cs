@@ -121,13 +121,13 @@ namespace Player
             // also get the AI title.
             if (isGuest == true)
             {
-                DOPlatformNPC descriptionId = (DOPlatformNPC)m_dataManager.DataObjectArray[(int)DataObjectTypes.Platform];
-                descriptionId.SetCurrentID(m_npcDescriptionIndex);
+                DOPlatformNPC platformObj = (DOPlatformNPC)m_dataManager.DataObjectArray[(int)DataObjectTypes.Platform];
+                platformObj.SetCurrentID(m_npcDescriptionIndex);
             }
             else if (IsNPC)
             {
-                DOPlatformNPC descriptionId = (DOPlatformNPC)m_dataManager.DataObjectArray[(int)DataObjectTypes.Platform];
-                descriptionId.SetCurrentID(m_npcDescriptionIndex);
+                DOPlatformNPC platformObj = (DOPlatformNPC)m_dataManager.DataObjectArray[(int)DataObjectTypes.Platform];
+                platformObj.SetCurrentID(m_npcDescriptionIndex);
 
                 // update the titleid to be the one being now configured on the client currently editing the tag
                 DAOPlayerCustomisation playerCustomisationDAO = GetDAO<DAOPlayerCustomisation>();
@@ -346,13 +346,13 @@ namespace Player
             if (m_inputCollector != null)
             {
                 // The flag is true when the count is zero, which means rumble is currently active.
-                bool previouslyInactive = m_padRumbleInactiveRequestCount == 0;
+                bool previouslyActive = m_padRumbleInactiveRequestCount == 0;
 
                 if ( !active )
                 {
                     m_padRumbleInactiveRequestCount++;
                 }
-                else if ( !previouslyInactive )
+                else if ( !previouslyActive )
                 {
                     m_padRumbleInactiveRequestCount--;
                 }
@@ -362,7 +362,7 @@ namespace Player
                 // The effect player is only switched when the count crosses zero. Nested inactive
                 // requests, such as pause on top of another suppression, need matching active
                 // requests before rumble resumes.
-                if (previouslyInactive != nowActive)
+                if (previouslyActive != nowActive)
                 {
                     m_inputCollector.SetEffectPlayerActive(typeof(Game.PadRumbleEffectPlayer), active);
                 }
@@ -597,7 +597,7 @@ namespace Player
             {
                 if (m_wasConnectedOnce == true && m_isConnected == true)
                 {
-                    DisonnectFromNetwork();
+                    DisconnectFromNetwork();
                 }
             }
         }
@@ -669,7 +669,7 @@ namespace Player
         /// IsNetworkHost is cleared after the proxy is dropped, so the getter already returns
         /// false.
         /// </summary>
-        private void DisonnectFromNetwork()
+        private void DisconnectFromNetwork()
         {
             m_networkDataSynced = false;
             m_isConnected = false;
