@@ -505,7 +505,7 @@ namespace Player
             // The owner type is changed first so the platform object created below is the NPC
             // kind, then cast to DOPlatformNPC.
             m_dataManager.OwnerType = DataOwnerType.PersonaNPC;
-            m_dataManager.DataObjectArray[6] = null;
+            m_dataManager.DataObjectArray[(int)DataObjectTypes.Platform] = null;
             DOPlatformNPC newPlatformDAO = DOPlatform.GetPlatformDataObject(m_dataManager, true, false) as DOPlatformNPC;
             m_dataManager.DataObjectArray[(int)DataObjectTypes.Platform] = newPlatformDAO;
 
@@ -837,7 +837,7 @@ namespace Player
         public UnityEngine.Color GetColorFromGameModeProperties()
         {
             // by default, use white to indicate no teams
-            Color result = new Color(1, 1, 1);
+            Color result = Color.white;
 
             LevelLoadingContext lloadingCtx = LevelLoadingContext.Instance();
             EGameMode gameMode = lloadingCtx.GameMode;
