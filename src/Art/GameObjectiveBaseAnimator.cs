@@ -72,20 +72,20 @@ namespace Art
         /// </summary>
         private void Initialise()
         {
-            Color offColor;
+            Color color;
             switch (m_objectiveContraption.CurrentState)
             {
                 case GDContraptionObjectiveObject.EState.eInBase:
                     m_state = EState.On;
-                    offColor = m_stateOnEmissionColor;
+                    color = m_stateOnEmissionColor;
                     break;
                 default:
                     m_state = EState.Off;
-                    offColor = m_stateOffEmissionColor;
+                    color = m_stateOffEmissionColor;
                     break;
             }
 
-            SetEmissiveColor(offColor);
+            SetEmissiveColor(color);
             // Remembered so a later change of the renderer's material can be detected and the
             // steady colour reapplied to it.
             m_cachedMaterial = m_objectiveBaseRenderer.material;
