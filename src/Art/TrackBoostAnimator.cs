@@ -60,7 +60,7 @@ namespace Art
                 float l_dt = UnityEngine.Time.deltaTime;
                 // The count is cached before the loop. The list is only rebuilt in
                 // RefreshMaterial, which runs before this loop.
-                for (int l_index = m_orderedTrackComponents.Count, l_counter = 0; l_counter < l_index; l_counter++)
+                for (int l_count = m_orderedTrackComponents.Count, l_counter = 0; l_counter < l_count; l_counter++)
                 {
                     TrackComponent l_trackComponent = m_orderedTrackComponents[l_counter];
                     l_trackComponent.StateTimer += l_dt;
@@ -193,7 +193,7 @@ namespace Art
             // The animation runs only if at least one state has a non-zero duration. If all are
             // zero, the state would advance every frame.
             m_isValid = false;
-            for (int l_index = m_emissiveAnimDuration.Count, l_counter = 0; l_counter < l_index; l_counter++)
+            for (int l_count = m_emissiveAnimDuration.Count, l_counter = 0; l_counter < l_count; l_counter++)
             {
                 if (m_emissiveAnimDuration[l_counter] != 0.0f)
                 {
