@@ -272,12 +272,12 @@ public class CameraLogicEliminationPlaying : CameraLogic
             float distanceLerpSpeed = 1.5f;
             if (levelFlow != null)
             {
-                int aliveCount = 0;
+                int firstProtectedIndex = 0;
                 // Finds the first entrant that is still playing and has elimination immunity.
-                // aliveCount equals entrantCount only when no one is protected.
-                for (aliveCount = 0; aliveCount < entrantCount; ++aliveCount)
+                // firstProtectedIndex equals entrantCount only when no one is protected.
+                for (firstProtectedIndex = 0; firstProtectedIndex < entrantCount; ++firstProtectedIndex)
                 {
-                    GDEntrantObject entrant = entrantSystem.GetEntrant(aliveCount);
+                    GDEntrantObject entrant = entrantSystem.GetEntrant(firstProtectedIndex);
                     if ((entrant.Vehicle != null) && (entrant.PlayerFlow.CurrentState == EPlayerFlowState.Playing) && entrant.Vehicle.Modifications.IsEnabled(GDModification.EliminationImmunity))
                     {
                         break;
@@ -288,7 +288,7 @@ public class CameraLogicEliminationPlaying : CameraLogic
                 // from 1 to 0 over Duration and scales the distance down toward
                 // OvertimeZoomMinScalar. For example, with a scalar of 0.5 and a tween of 0.5, the
                 // distance is multiplied by 0.75.
-                if (aliveCount >= entrantCount)
+                if (firstProtectedIndex >= entrantCount)
                 {
                     m_slowZoomTimer += Time.deltaTime;
                     if (m_slowZoomTimer > m_gameModeProperties.CameraZoomProperties.StartDelay)
