@@ -824,17 +824,17 @@ public class LevelLoadingContext : GameData
 
 			for( int i = 0; i < numberOfMutators; ++i )
 			{
-				var host = m_currentPlaylist.Mutators[i];
+				var mutator = m_currentPlaylist.Mutators[i];
 
 				try
 				{
 					// A name that does not parse as a MutatorType throws and is skipped by the
 					// catch; the remaining mutators are still read.
-					MutatorType mutatorType = (MutatorType)Enum.Parse( typeof( MutatorType ), host.Name );
+					MutatorType mutatorType = (MutatorType)Enum.Parse( typeof( MutatorType ), mutator.Name );
 
-					if( host.Parameter1.HasValue ) // this should always exist
+					if( mutator.Parameter1.HasValue ) // this should always exist
 					{
-						AddMutator( mutatorType, (float)host.Parameter1.Value );
+						AddMutator( mutatorType, (float)mutator.Parameter1.Value );
 					}
 				}
 				catch (Exception)
