@@ -3,7 +3,7 @@ using UnityEngine;
 public class LightFlicker : MonoBehaviour {
 
 	float currentTime  = 0;
-	float timeToPeak   = 0;
+	float phaseRate   = 0;
 	float peak_intensity;
 	float min_intensity; 
 
@@ -43,22 +43,22 @@ public class LightFlicker : MonoBehaviour {
 		min_intensity   = Random.Range(min_intensity_Min,min_intensity_Max);
 		// The rate in radians per second is 16 degrees divided by a random life time. For example,
 		// 0.279/0.05 gives about 5.6 rad/s.
-		timeToPeak = (16 * Mathf.Deg2Rad) / Random.Range(life_timeMin,life_timeMax);
+		phaseRate = (16 * Mathf.Deg2Rad) / Random.Range(life_timeMin,life_timeMax);
 	}
 
 	// Update is called once per frame
 	void Update () {
 
 		currentTime += Time.deltaTime;
-		float dot = currentTime * timeToPeak;
-		float amplitude = Mathf.Sin(dot);
+		float phase = currentTime * phaseRate;
+		float amplitude = Mathf.Sin(phase);
 
 		//Checking Has Hit Minima.
 		if (amplitude<=0 && setNewFlameNegative==false)
 		{
 			setNewFlameNegative = true;
 			setNewFlamePositive = false;
-			timeToPeak = (16 * Mathf.Deg2Rad) / Random.Range(life_timeMin,life_timeMax);
+			phaseRate = (16 * Mathf.Deg2Rad) / Random.Range(life_timeMin,life_timeMax);
 			peak_intensity  = Random.Range(peak_intensity_Min,peak_intensity_Max);
 			min_intensity   = Random.Range(min_intensity_Min,min_intensity_Max);
 		}
@@ -68,7 +68,7 @@ public class LightFlicker : MonoBehaviour {
 		{
 			setNewFlamePositive = true;
 			setNewFlameNegative = false;
-			timeToPeak = (16 * Mathf.Deg2Rad) / Random.Range(life_timeMin,life_timeMax);
+			phaseRate = (16 * Mathf.Deg2Rad) / Random.Range(life_timeMin,life_timeMax);
 			peak_intensity  = Random.Range(peak_intensity_Min,peak_intensity_Max);
 			min_intensity   = Random.Range(min_intensity_Min,min_intensity_Max);
 		}
