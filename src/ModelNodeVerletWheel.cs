@@ -73,12 +73,12 @@ public class ModelNodeVerletWheel : ModelNodeVehicle
 		GenericTransform parentTrans = new GenericTransform(m_parentTransform);
 
 		// Floor of 0.01 keeps a zero or tiny parent scale from giving a zero-length ray.
-		float parentLossySacleY = Mathf.Max(0.01f, m_parentTransform.lossyScale.y);
+		float parentLossyScaleY = Mathf.Max(0.01f, m_parentTransform.lossyScale.y);
 
 		GenericTransform localTransform = this.InitialLocalTransform;
 		// Pose built from the start local pose under the current parent, so the ray ignores the
 		// wheel's last travel.
-		GenericTransform worldTransform = new GenericTransform(parentTrans.TransformPoint(localTransform.Position), parentTrans.Rotation * localTransform.Rotation, Vector3.one * parentLossySacleY);
+		GenericTransform worldTransform = new GenericTransform(parentTrans.TransformPoint(localTransform.Position), parentTrans.Rotation * localTransform.Rotation, Vector3.one * parentLossyScaleY);
 
 		float raycastOffset = 2.0f;
 
@@ -87,11 +87,11 @@ public class ModelNodeVerletWheel : ModelNodeVehicle
 
 		// Ray starts 2 units above full upward travel so it starts above ground the wheel is sunk
 		// into.
-		var fl = worldTransform.TransformPoint((this.TravelMax + raycastOffset) * Vector3.up);
+		var rayStart = worldTransform.TransformPoint((this.TravelMax + raycastOffset) * Vector3.up);
 		// Example: travel -0.333..0.333, radius 0.5, scale 1 gives (0.666 + 0.5 + 2) * 1.25 =
 		// 3.96.
-		float raycastLen = ((this.TravelMax - this.TravelMin) + m_wheelRadius + raycastOffset) * parentLossySacleY * 1.25f;
-		m_groundHit = Physics.Raycast(fl, -worldTransform.Up, out hitInfo, raycastLen, m_layerMask, QueryTriggerInteraction.Ignore);
+		float raycastLen = ((this.TravelMax - this.TravelMin) + m_wheelRadius + raycastOffset) * parentLossyScaleY * 1.25f;
+		m_groundHit = Physics.Raycast(rayStart, -worldTransform.Up, out hitInfo, raycastLen, m_layerMask, QueryTriggerInteraction.Ignore);
 
 		m_groundPos = hitInfo.point;
 
