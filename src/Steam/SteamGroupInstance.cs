@@ -138,9 +138,9 @@ namespace Steam
 					// Check how long we've been waiting for...?
 					if (m_lobbyEnteredTimeStamp > -1)
 					{
-						double timeFromFromEntry = GameTime.LocalTime - m_lobbyEnteredTimeStamp;
+						double timeFromEntry = GameTime.LocalTime - m_lobbyEnteredTimeStamp;
 
-						if (timeFromFromEntry > LobbyApprovalTimeOut)
+						if (timeFromEntry > LobbyApprovalTimeOut)
 						{
 							m_errorString = "Timed out waiting for approval";
 							SetState(GroupNetworkState.Error);
