@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RestSharp;
 
 namespace XB1
 {
