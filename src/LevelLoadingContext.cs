@@ -1288,9 +1288,9 @@ public class LevelLoadingContext : GameData
 					}
 					break;
 				case EGameMode.TutorialRace:
-					TutorialModule.ETutorialStage stageType2 = TutorialModule.ETutorialStage.RaceSetup;
-					TutorialProperties tutProps2 = TutorialModule.Instance().GetProperties();
-					TutorialStagePropertiesRaceSetup raceSetup = tutProps2.GetStageProperties( stageType2 ) as TutorialStagePropertiesRaceSetup;
+					TutorialModule.ETutorialStage raceStageType = TutorialModule.ETutorialStage.RaceSetup;
+					TutorialProperties tutorialProperties = TutorialModule.Instance().GetProperties();
+					TutorialStagePropertiesRaceSetup raceSetup = tutorialProperties.GetStageProperties( raceStageType ) as TutorialStagePropertiesRaceSetup;
 					if ( raceSetup != null )
 					{
 						numPlayersMax = raceSetup.AiVehicleChoices.Length + 1;
