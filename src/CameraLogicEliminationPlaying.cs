@@ -133,8 +133,8 @@ public class CameraLogicEliminationPlaying : CameraLogic
             // calculate our spread
             float spread = 0.0f;
             float distance = 1.0f;
-            float min = (float)m_properties.MinSpreadthreshold;
-            float max = (float)m_properties.MaxSpreadthreshold;
+            float min = m_properties.MinSpreadthreshold;
+            float max = m_properties.MaxSpreadthreshold;
 
             // Set playing camera centre.
 
@@ -266,18 +266,18 @@ public class CameraLogicEliminationPlaying : CameraLogic
                     break;
             }
 
-            float distanceMax = (float)m_properties.MaxDistance;
-            float distanceMin = (float)m_properties.MinDistance;
+            float distanceMax = m_properties.MaxDistance;
+            float distanceMin = m_properties.MinDistance;
             float distanceScalar = 1;
             float distanceLerpSpeed = 1.5f;
             if (levelFlow != null)
             {
-                int aliveCount = 0;
+                int firstProtectedIndex = 0;
                 // Finds the first entrant that is still playing and has elimination immunity.
-                // aliveCount equals entrantCount only when no one is protected.
-                for (aliveCount = 0; aliveCount < entrantCount; ++aliveCount)
+                // firstProtectedIndex equals entrantCount only when no one is protected.
+                for (firstProtectedIndex = 0; firstProtectedIndex < entrantCount; ++firstProtectedIndex)
                 {
-                    GDEntrantObject entrant = entrantSystem.GetEntrant(aliveCount);
+                    GDEntrantObject entrant = entrantSystem.GetEntrant(firstProtectedIndex);
                     if ((entrant.Vehicle != null) && (entrant.PlayerFlow.CurrentState == EPlayerFlowState.Playing) && entrant.Vehicle.Modifications.IsEnabled(GDModification.EliminationImmunity))
                     {
                         break;
@@ -288,7 +288,7 @@ public class CameraLogicEliminationPlaying : CameraLogic
                 // from 1 to 0 over Duration and scales the distance down toward
                 // OvertimeZoomMinScalar. For example, with a scalar of 0.5 and a tween of 0.5, the
                 // distance is multiplied by 0.75.
-                if (aliveCount >= entrantCount)
+                if (firstProtectedIndex >= entrantCount)
                 {
                     m_slowZoomTimer += Time.deltaTime;
                     if (m_slowZoomTimer > m_gameModeProperties.CameraZoomProperties.StartDelay)
@@ -370,7 +370,7 @@ public class CameraLogicEliminationPlaying : CameraLogic
                     m_currentLookAhead = Mathf.Clamp(m_currentLookAhead, 0, m_properties.LookAheadMaxDistance);
                     // Rescales the clamped look-ahead through the Smoother curve so it eases in
                     // and out across 0..LookAheadMaxDistance.
-                    float lookAheadTween = m_properties.LookAheadMaxDistance * Tween.Smoother(m_currentLookAhead / (float)m_properties.LookAheadMaxDistance);
+                    float lookAheadTween = m_properties.LookAheadMaxDistance * Tween.Smoother(m_currentLookAhead / m_properties.LookAheadMaxDistance);
                     float weight = GetVehicleWeight(entrant);
                     Vector2 center = m_properties.CameraCentreOffset;
                     var focus = vehiclePosition + (forward * lookAheadTween);

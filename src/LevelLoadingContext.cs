@@ -824,17 +824,17 @@ public class LevelLoadingContext : GameData
 
 			for( int i = 0; i < numberOfMutators; ++i )
 			{
-				var host = m_currentPlaylist.Mutators[i];
+				var mutator = m_currentPlaylist.Mutators[i];
 
 				try
 				{
 					// A name that does not parse as a MutatorType throws and is skipped by the
 					// catch; the remaining mutators are still read.
-					MutatorType mutatorType = (MutatorType)Enum.Parse( typeof( MutatorType ), host.Name );
+					MutatorType mutatorType = (MutatorType)Enum.Parse( typeof( MutatorType ), mutator.Name );
 
-					if( host.Parameter1.HasValue ) // this should always exist
+					if( mutator.Parameter1.HasValue ) // this should always exist
 					{
-						AddMutator( mutatorType, (float)host.Parameter1.Value );
+						AddMutator( mutatorType, (float)mutator.Parameter1.Value );
 					}
 				}
 				catch (Exception)
@@ -1288,9 +1288,9 @@ public class LevelLoadingContext : GameData
 					}
 					break;
 				case EGameMode.TutorialRace:
-					TutorialModule.ETutorialStage stageType2 = TutorialModule.ETutorialStage.RaceSetup;
-					TutorialProperties tutProps2 = TutorialModule.Instance().GetProperties();
-					TutorialStagePropertiesRaceSetup raceSetup = tutProps2.GetStageProperties( stageType2 ) as TutorialStagePropertiesRaceSetup;
+					TutorialModule.ETutorialStage raceStageType = TutorialModule.ETutorialStage.RaceSetup;
+					TutorialProperties tutorialProperties = TutorialModule.Instance().GetProperties();
+					TutorialStagePropertiesRaceSetup raceSetup = tutorialProperties.GetStageProperties( raceStageType ) as TutorialStagePropertiesRaceSetup;
 					if ( raceSetup != null )
 					{
 						numPlayersMax = raceSetup.AiVehicleChoices.Length + 1;
@@ -1520,8 +1520,7 @@ public class LevelLoadingContext : GameData
 
 	public LevelProperties GetLevelProperties()
 	{
-		LevelProperties lvlProps = LevelManager.Instance().GetPropertiesByLevelName( LevelName ) as LevelProperties;
-		return lvlProps;
+		return LevelManager.Instance().GetPropertiesByLevelName( LevelName ) as LevelProperties;
 	}
 
 	public bool GetLevelImageLoaded()
