@@ -581,33 +581,32 @@ namespace Gameplay
 
     private void DoStateChangeInternal(ELevelFlowState requestedState, NetworkUtils.Reader stateChangeData)
     {
-      // Despite its name, this holds the state being left. OnLeave runs before the timestamps
-      // change.
-      LevelFlowState requestedLevelFlowState = m_stateEntries[(int)m_currentState].State;
-      LevelFlowState levelFlowState = m_stateEntries[(int)requestedState].State;
+      // OnLeave runs before the timestamps change.
+      LevelFlowState previousLevelFlowState = m_stateEntries[(int)m_currentState].State;
+      LevelFlowState newLevelFlowState = m_stateEntries[(int)requestedState].State;
 
-      double asyncTime = Engine.GameTime.Time;
+      double changeTime = Engine.GameTime.Time;
 
-      if (requestedLevelFlowState != null)
+      if (previousLevelFlowState != null)
       {
-        requestedLevelFlowState.OnLeave();
+        previousLevelFlowState.OnLeave();
       }
 
       //We are leaving the current state at this time
-      m_stateEntries[(int)m_currentState].StateEndTime = asyncTime;
+      m_stateEntries[(int)m_currentState].StateEndTime = changeTime;
 
       ELevelFlowState prevState = m_currentState;
       m_currentState = requestedState;
 
       //We entered our (current) state at this time.
-      m_stateEntries[(int)requestedState].StateStartTime = asyncTime;
+      m_stateEntries[(int)requestedState].StateStartTime = changeTime;
       //But we are not leaving it yet.
       m_stateEntries[(int)requestedState].StateEndTime = 0;
 
-      if (levelFlowState != null)
+      if (newLevelFlowState != null)
       {
         // OnEnter runs after m_currentState is updated, so the new state sees itself as current.
-        levelFlowState.OnEnter(stateChangeData);
+        newLevelFlowState.OnEnter(stateChangeData);
       }
 
       if (m_onStateChangedDelegate != null)
@@ -621,30 +620,30 @@ namespace Gameplay
 
     private void DoStateCancelInternal(ELevelFlowState requestedState, NetworkUtils.Reader stateChangeData)
     {
-      LevelFlowState requestedLevelFlowState = m_stateEntries[(int)m_currentState].State;
-      LevelFlowState levelFlowState = m_stateEntries[(int)requestedState].State;
+      LevelFlowState previousLevelFlowState = m_stateEntries[(int)m_currentState].State;
+      LevelFlowState newLevelFlowState = m_stateEntries[(int)requestedState].State;
 
-      double asyncTime = Engine.GameTime.Time;
+      double changeTime = Engine.GameTime.Time;
 
-      if (requestedLevelFlowState != null)
+      if (previousLevelFlowState != null)
       {
-        requestedLevelFlowState.OnCancelled();
+        previousLevelFlowState.OnCancelled();
       }
 
       //We are leaving the current state at this time
-      m_stateEntries[(int)m_currentState].StateEndTime = asyncTime;
+      m_stateEntries[(int)m_currentState].StateEndTime = changeTime;
 
       ELevelFlowState prevState = m_currentState;
       m_currentState = requestedState;
 
       //We entered our (current) state at this time.
-      m_stateEntries[(int)requestedState].StateStartTime = asyncTime;
+      m_stateEntries[(int)requestedState].StateStartTime = changeTime;
       //But we are not leaving it yet.
       m_stateEntries[(int)requestedState].StateEndTime = 0;
 
-      if (levelFlowState != null)
+      if (newLevelFlowState != null)
       {
-        levelFlowState.OnEnter(stateChangeData);
+        newLevelFlowState.OnEnter(stateChangeData);
       }
 
       if (m_onStateCancelledDelegate != null)
