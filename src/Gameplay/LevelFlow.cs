@@ -498,15 +498,15 @@ namespace Gameplay
       switch (newState)
       {
         case ELevelFlowState.Intro:
-          CameraManager cameraManager0 = CameraManager.Instance();
+          CameraManager cameraManager = CameraManager.Instance();
 
           //Initial 0 length cut to the intro camlogic.
-          cameraManager0.SetCameraLogic(CameraID.GameCamera0, m_introCameraLogic, null, 0);
+          cameraManager.SetCameraLogic(CameraID.GameCamera0, m_introCameraLogic, null, 0);
           //Top off with post processing to initialise the intro.
           PostProcessLogic localLeadPostProcessLogic = SelectLocalLeadPostProcessLogic();
           if (localLeadPostProcessLogic != null)
           {
-            cameraManager0.SetPostProcessLogic(CameraID.GameCamera0, localLeadPostProcessLogic);
+            cameraManager.SetPostProcessLogic(CameraID.GameCamera0, localLeadPostProcessLogic);
           }
           // Only an intro camera logic has a sequence to start. Other logic types are set as the
           // camera without starting one.
@@ -520,16 +520,14 @@ namespace Gameplay
         case ELevelFlowState.Playing:
 
           CameraLogic playingCameraLogic = SelectMainPlayingCamera();
-          CameraManager cameraManager1 = CameraManager.Instance();
           // Playing and Outro blend to the lead entrant's camera over 1.5 s.
-          cameraManager1.SetCameraLogic(CameraID.GameCamera0, playingCameraLogic, m_smoothTransition, 1.5f);
+          CameraManager.Instance().SetCameraLogic(CameraID.GameCamera0, playingCameraLogic, m_smoothTransition, 1.5f);
 
           break;
 
         case ELevelFlowState.Outro:
           CameraLogic outroCameraLogic = SelectMainPlayingCamera();
-          CameraManager cameraManager2 = CameraManager.Instance();
-          cameraManager2.SetCameraLogic(CameraID.GameCamera0, outroCameraLogic, m_smoothTransition, 1.5f);
+          CameraManager.Instance().SetCameraLogic(CameraID.GameCamera0, outroCameraLogic, m_smoothTransition, 1.5f);
 
           break;
         default:
