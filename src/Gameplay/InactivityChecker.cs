@@ -338,11 +338,11 @@ namespace Gameplay
     /// Fills "[0]" in the warning body with the whole seconds left before the kick. For example,
     /// kick 60 with elapsed 47.8 shows 12. The text is not updated while the popup is closing.
     /// </summary>
-    private void UpdateCB(Engine.UI.UiText m_title, Engine.UI.UiText m_body, bool transitioningOff)
+    private void UpdateCB(Engine.UI.UiText title, Engine.UI.UiText body, bool transitioningOff)
     {
-      string translation = Engine.Localisation.GetTranslation(m_body.rawText);
+      string translation = Engine.Localisation.GetTranslation(body.rawText);
       if (!transitioningOff) {
-          m_body.SetTranslation(translation.Replace("[0]", ((int)(m_kickThreashold - m_elapsedTime)).ToString()), true);
+          body.SetTranslation(translation.Replace("[0]", ((int)(m_kickThreashold - m_elapsedTime)).ToString()), true);
       }
     }
 
