@@ -56,18 +56,11 @@ namespace Gameplay
 
 
 		/// <summary>
-		/// playerIndex 0 to 3 selects PlayerOne to PlayerFour. The cast to the enum and back leaves
-		/// the index unchanged.
+		/// playerIndex 0 to 3 selects PlayerOne to PlayerFour.
 		/// </summary>
 		public PerPlayerActions GetPlayerActions(int playerIndex)
 		{
-			PerPlayerActions returnValue = null;
-
-			ELocalPlayerIndex index = (ELocalPlayerIndex)playerIndex;
-
-			returnValue = m_playerSpecificActions[(int)index];
-
-			return returnValue;
+			return m_playerSpecificActions[playerIndex];
 		}
 	}
 }
