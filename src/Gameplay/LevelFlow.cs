@@ -498,15 +498,15 @@ namespace Gameplay
       switch (newState)
       {
         case ELevelFlowState.Intro:
-          CameraManager cameraManager0 = CameraManager.Instance();
+          CameraManager cameraManager = CameraManager.Instance();
 
           //Initial 0 length cut to the intro camlogic.
-          cameraManager0.SetCameraLogic(CameraID.GameCamera0, m_introCameraLogic, null, 0);
+          cameraManager.SetCameraLogic(CameraID.GameCamera0, m_introCameraLogic, null, 0);
           //Top off with post processing to initialise the intro.
           PostProcessLogic localLeadPostProcessLogic = SelectLocalLeadPostProcessLogic();
           if (localLeadPostProcessLogic != null)
           {
-            cameraManager0.SetPostProcessLogic(CameraID.GameCamera0, localLeadPostProcessLogic);
+            cameraManager.SetPostProcessLogic(CameraID.GameCamera0, localLeadPostProcessLogic);
           }
           // Only an intro camera logic has a sequence to start. Other logic types are set as the
           // camera without starting one.
@@ -520,16 +520,14 @@ namespace Gameplay
         case ELevelFlowState.Playing:
 
           CameraLogic playingCameraLogic = SelectMainPlayingCamera();
-          CameraManager cameraManager1 = CameraManager.Instance();
           // Playing and Outro blend to the lead entrant's camera over 1.5 s.
-          cameraManager1.SetCameraLogic(CameraID.GameCamera0, playingCameraLogic, m_smoothTransition, 1.5f);
+          CameraManager.Instance().SetCameraLogic(CameraID.GameCamera0, playingCameraLogic, m_smoothTransition, 1.5f);
 
           break;
 
         case ELevelFlowState.Outro:
           CameraLogic outroCameraLogic = SelectMainPlayingCamera();
-          CameraManager cameraManager2 = CameraManager.Instance();
-          cameraManager2.SetCameraLogic(CameraID.GameCamera0, outroCameraLogic, m_smoothTransition, 1.5f);
+          CameraManager.Instance().SetCameraLogic(CameraID.GameCamera0, outroCameraLogic, m_smoothTransition, 1.5f);
 
           break;
         default:
@@ -581,33 +579,32 @@ namespace Gameplay
 
     private void DoStateChangeInternal(ELevelFlowState requestedState, NetworkUtils.Reader stateChangeData)
     {
-      // Despite its name, this holds the state being left. OnLeave runs before the timestamps
-      // change.
-      LevelFlowState requestedLevelFlowState = m_stateEntries[(int)m_currentState].State;
-      LevelFlowState levelFlowState = m_stateEntries[(int)requestedState].State;
+      // OnLeave runs before the timestamps change.
+      LevelFlowState previousLevelFlowState = m_stateEntries[(int)m_currentState].State;
+      LevelFlowState newLevelFlowState = m_stateEntries[(int)requestedState].State;
 
-      double asyncTime = Engine.GameTime.Time;
+      double changeTime = Engine.GameTime.Time;
 
-      if (requestedLevelFlowState != null)
+      if (previousLevelFlowState != null)
       {
-        requestedLevelFlowState.OnLeave();
+        previousLevelFlowState.OnLeave();
       }
 
       //We are leaving the current state at this time
-      m_stateEntries[(int)m_currentState].StateEndTime = asyncTime;
+      m_stateEntries[(int)m_currentState].StateEndTime = changeTime;
 
       ELevelFlowState prevState = m_currentState;
       m_currentState = requestedState;
 
       //We entered our (current) state at this time.
-      m_stateEntries[(int)requestedState].StateStartTime = asyncTime;
+      m_stateEntries[(int)requestedState].StateStartTime = changeTime;
       //But we are not leaving it yet.
       m_stateEntries[(int)requestedState].StateEndTime = 0;
 
-      if (levelFlowState != null)
+      if (newLevelFlowState != null)
       {
         // OnEnter runs after m_currentState is updated, so the new state sees itself as current.
-        levelFlowState.OnEnter(stateChangeData);
+        newLevelFlowState.OnEnter(stateChangeData);
       }
 
       if (m_onStateChangedDelegate != null)
@@ -621,30 +618,30 @@ namespace Gameplay
 
     private void DoStateCancelInternal(ELevelFlowState requestedState, NetworkUtils.Reader stateChangeData)
     {
-      LevelFlowState requestedLevelFlowState = m_stateEntries[(int)m_currentState].State;
-      LevelFlowState levelFlowState = m_stateEntries[(int)requestedState].State;
+      LevelFlowState previousLevelFlowState = m_stateEntries[(int)m_currentState].State;
+      LevelFlowState newLevelFlowState = m_stateEntries[(int)requestedState].State;
 
-      double asyncTime = Engine.GameTime.Time;
+      double changeTime = Engine.GameTime.Time;
 
-      if (requestedLevelFlowState != null)
+      if (previousLevelFlowState != null)
       {
-        requestedLevelFlowState.OnCancelled();
+        previousLevelFlowState.OnCancelled();
       }
 
       //We are leaving the current state at this time
-      m_stateEntries[(int)m_currentState].StateEndTime = asyncTime;
+      m_stateEntries[(int)m_currentState].StateEndTime = changeTime;
 
       ELevelFlowState prevState = m_currentState;
       m_currentState = requestedState;
 
       //We entered our (current) state at this time.
-      m_stateEntries[(int)requestedState].StateStartTime = asyncTime;
+      m_stateEntries[(int)requestedState].StateStartTime = changeTime;
       //But we are not leaving it yet.
       m_stateEntries[(int)requestedState].StateEndTime = 0;
 
-      if (levelFlowState != null)
+      if (newLevelFlowState != null)
       {
-        levelFlowState.OnEnter(stateChangeData);
+        newLevelFlowState.OnEnter(stateChangeData);
       }
 
       if (m_onStateCancelledDelegate != null)
