@@ -18,12 +18,9 @@ namespace GameDesign
 
         public override void Execute(ref GDContext context)
         {
-            // Stored as an object so it can be checked for null before Count is used.
-            System.Object variantLinkedObjects      = context.LinkedObjects;
-
             GDBoostPad boostPad                     = null;
             // Does nothing unless a GDBoostPad sits at the configured index of the linked objects.
-            if ((variantLinkedObjects != null) && (context.LinkedObjects.Count > m_boostPadLinkedObjectIndex))
+            if ((context.LinkedObjects != null) && (context.LinkedObjects.Count > m_boostPadLinkedObjectIndex))
             {
                 boostPad                            = context.LinkedObjects[m_boostPadLinkedObjectIndex] as GDBoostPad;
             }
