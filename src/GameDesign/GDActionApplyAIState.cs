@@ -45,17 +45,17 @@ namespace GameDesign
                     {
                         // The cast assumes AI logic of the battle type; any other logic type gives
                         // null here.
-                        VehicleAILogicBattle vehiclLogic = affectedObject.Context.Owner.Vehicle.VehicleAI.AILogic as VehicleAILogicBattle;
+                        VehicleAILogicBattle vehicleLogic = affectedObject.Context.Owner.Vehicle.VehicleAI.AILogic as VehicleAILogicBattle;
                         switch (m_state)
                         {
                             case AIStates.Fleeing :
                                 // The current locomotion state is handed over so
                                 // ReturnToPreviousState can go back to it later.
-                                vehiclLogic.LocStateFleeing.Setup(vehiclLogic.LocomotionState, m_canStateBeOverwritten);
-                                vehiclLogic.ChangeLocomotionState(vehiclLogic.LocStateFleeing, false);
+                                vehicleLogic.LocStateFleeing.Setup(vehicleLogic.LocomotionState, m_canStateBeOverwritten);
+                                vehicleLogic.ChangeLocomotionState(vehicleLogic.LocStateFleeing, false);
                                 break;
                             case AIStates.ReturnToPreviousState:
-                                vehiclLogic.LocomotionState.ReturnToPreviousState();
+                                vehicleLogic.LocomotionState.ReturnToPreviousState();
                                 break;
                         }
                     }

@@ -108,12 +108,12 @@ namespace GameDesign
         private float m_spawnTestDepth = 50f;
         
         // Scratch data
-        private List<ModelNode>             m_scrathModelNodesList = new List<ModelNode>(4);
+        private List<ModelNode>             m_scratchModelNodesList = new List<ModelNode>(4);
         /// <summary>
         /// Scratch buffers are per instance, so the results of one query are only valid until the
         /// next query runs.
         /// </summary>
-        private RaycastHit[]                m_raycatHit = new RaycastHit[16];
+        private RaycastHit[]                m_raycastHit = new RaycastHit[16];
         private GDObjectCategory            m_category = GDObjectCategory.AbilityItem;
         private Collider[]                  m_overlapResults = new Collider[8];
         private HashSet<int>                m_blockedByDeployables = new HashSet<int>();
@@ -193,8 +193,8 @@ namespace GameDesign
             {
                 GDObject go = list[i];
 
-                go.GetModelNodes(SpawnPointModelNode, m_scrathModelNodesList);
-                int nodesCount = m_scrathModelNodesList.Count;
+                go.GetModelNodes(SpawnPointModelNode, m_scratchModelNodesList);
+                int nodesCount = m_scratchModelNodesList.Count;
                 
                 if (nodesCount > 0)
                 {
@@ -205,7 +205,7 @@ namespace GameDesign
                         Vector3 avg = Vector3.zero;
                         for (int j = 0; j < nodesCount; ++j)
                         {
-                            avg += m_scrathModelNodesList[j].Transform.position;
+                            avg += m_scratchModelNodesList[j].Transform.position;
                         }
                         avg /= nodesCount;
 
@@ -216,7 +216,7 @@ namespace GameDesign
 
                     for (int j = 0; j < nodesCount; ++j)
                     {
-                        Transform t = m_scrathModelNodesList[j].Transform;
+                        Transform t = m_scratchModelNodesList[j].Transform;
                         if (CanSpawnDeployable(go.CachedCentre, t.position + offset, forceCheck))
                         {
                             allowed = true;
@@ -254,10 +254,10 @@ namespace GameDesign
             // zero.
             Vector3 normalised = dir / magnitude;
 
-            int hitCount = Physics.RaycastNonAlloc(rayStart, normalised, m_raycatHit, (magnitude + SpawnTestSphereRadius), GDConstants.SpawnDeployableCollisionMask, QueryTriggerInteraction.Ignore);
+            int hitCount = Physics.RaycastNonAlloc(rayStart, normalised, m_raycastHit, (magnitude + SpawnTestSphereRadius), GDConstants.SpawnDeployableCollisionMask, QueryTriggerInteraction.Ignore);
             if (hitCount > 0)
             {
-                int closestIndex = m_raycatHit.GetClosestIndexCustom(hitCount, m_blockedByDeployables);
+                int closestIndex = m_raycastHit.GetClosestIndexCustom(hitCount, m_blockedByDeployables);
                 // A value of -1 means every hit was ignored, for example because it was a
                 // deployable that does not block this one.
                 if (closestIndex == -1)
@@ -265,7 +265,7 @@ namespace GameDesign
                     return rayEnd;
                 }
 
-                if (m_raycatHit[closestIndex].distance < (SpawnTestSphereRadius + m_rearMinDistance))
+                if (m_raycastHit[closestIndex].distance < (SpawnTestSphereRadius + m_rearMinDistance))
                 {
                     return rayEnd;
                 }
@@ -273,7 +273,7 @@ namespace GameDesign
                 // Example: a hit at 10 with a radius of 1 gives a point 9 from the start, while
                 // hits under radius plus m_rearMinDistance (1 + 4 = 5) keep the original end
                 // point.
-                return rayStart + normalised * (m_raycatHit[closestIndex].distance - SpawnTestSphereRadius);
+                return rayStart + normalised * (m_raycastHit[closestIndex].distance - SpawnTestSphereRadius);
             }
             return rayEnd;
         }
@@ -287,26 +287,26 @@ namespace GameDesign
             groundPosition = Vector3.zero;
             // This ray includes triggers so that exclusion zones are found; it starts 10 units
             // above the point and goes SpawnTestDepth below it.
-            int hitCount = Physics.RaycastNonAlloc(position + Vector3.up * 10.0f, Vector3.down, m_raycatHit, SpawnTestDepth + 10f, 1, QueryTriggerInteraction.Collide);
+            int hitCount = Physics.RaycastNonAlloc(position + Vector3.up * 10.0f, Vector3.down, m_raycastHit, SpawnTestDepth + 10f, 1, QueryTriggerInteraction.Collide);
             if (hitCount > 0)
             {
-                int closestIndex = m_raycatHit.GetClosestNonTriggerIndex(hitCount);
+                int closestIndex = m_raycastHit.GetClosestNonTriggerIndex(hitCount);
                 float terrainDistance = 0f;
                 if (closestIndex >= 0f)
                 {
-                    terrainDistance = m_raycatHit[closestIndex].distance;
+                    terrainDistance = m_raycastHit[closestIndex].distance;
                 }
 
                 for (int i = 0; i < hitCount; ++i)
                 {
                     // Only triggers above the nearest solid hit are considered, and if there is no
                     // solid hit, every trigger is.
-                    if (!m_raycatHit[i].collider.isTrigger || (closestIndex >= 0f && m_raycatHit[i].distance >= terrainDistance))
+                    if (!m_raycastHit[i].collider.isTrigger || (closestIndex >= 0f && m_raycastHit[i].distance >= terrainDistance))
                     {
                         continue;
                     }
 
-                    GDObject collisionObj = m_raycatHit[i].collider.GetGDObject();
+                    GDObject collisionObj = m_raycastHit[i].collider.GetGDObject();
                     if (collisionObj != null)
                     {
                         GDDestroyObjectComponent destroy = collisionObj as GDDestroyObjectComponent;
@@ -327,7 +327,7 @@ namespace GameDesign
                 {
                     if (closestIndex >= 0)
                     {
-                        groundPosition = m_raycatHit[closestIndex].point;
+                        groundPosition = m_raycastHit[closestIndex].point;
                         return !IntersectsWithObstacles(groundPosition, originPosition);
                     }
 

@@ -16,7 +16,7 @@ namespace GameDesign
         protected GDContinuingAction    m_action;
         protected GDContext             m_context;
         private bool                    m_isRunning;
-        private float                   m_tickCoundownTimer;
+        private float                   m_tickCountdownTimer;
 
         /// <summary>
         /// Instance of a running continuous action under the direction of a GDObject.
@@ -60,7 +60,7 @@ namespace GameDesign
             m_action            = action;
             m_context           = context;
             m_isRunning         = true;
-            m_tickCoundownTimer = 0;
+            m_tickCountdownTimer = 0;
             Initialise();
         }
 
@@ -71,13 +71,13 @@ namespace GameDesign
                 // Tick runs at most once per frame at about GDConstants.TickInterval, while
                 // FastTick runs every frame. Adding the interval rather than resetting it keeps
                 // the average rate steady.
-                if(m_tickCoundownTimer <= 0)
+                if(m_tickCountdownTimer <= 0)
                 {
                     Tick();
-                    m_tickCoundownTimer += GDConstants.TickInterval;
+                    m_tickCountdownTimer += GDConstants.TickInterval;
                 }
 
-                m_tickCoundownTimer -= Time.deltaTime;
+                m_tickCountdownTimer -= Time.deltaTime;
 
                 FastTick();
             }
