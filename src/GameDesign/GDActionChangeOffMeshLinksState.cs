@@ -39,10 +39,10 @@ namespace GameDesign
 
             for (int objectIndex = 0; objectIndex < affectedObjects.Count; ++objectIndex)
             {
-                GDContraptionObject captionObj = affectedObjects[objectIndex] as GDContraptionObject;
-                if (captionObj != null)
+                GDContraptionObject contraptionObject = affectedObjects[objectIndex] as GDContraptionObject;
+                if (contraptionObject != null)
                 {
-                    OffMeshLink[] offMeshLinks = captionObj.GetComponentsInChildren<OffMeshLink>();
+                    OffMeshLink[] offMeshLinks = contraptionObject.GetComponentsInChildren<OffMeshLink>();
                     for (int linkIndex = 0; linkIndex < offMeshLinks.Length; ++linkIndex)
                     {
                         offMeshLinks[linkIndex].activated = m_navMeshLinksOn;

@@ -60,11 +60,11 @@ namespace GameDesign
                     GDObject previousObject = context.CurrentObject;
                     for (int i = 0; i < list.Count; ++i)
                     {
-                        GDObject vg = list[i];
-                        context.CurrentObject = vg;
+                        GDObject selectedObject = list[i];
+                        context.CurrentObject = selectedObject;
 
 
-                        GenericTransform worldTransform = new GenericTransform(vg.CachedPosition, vg.CachedRotation, vg.CachedScale);
+                        GenericTransform worldTransform = new GenericTransform(selectedObject.CachedPosition, selectedObject.CachedRotation, selectedObject.CachedScale);
 
                         ApplyTransforms(ref worldTransform, ref context, out attachedToPlatform);
                         fxSys.Play(m_fx, worldTransform, attachedToPlatform);
