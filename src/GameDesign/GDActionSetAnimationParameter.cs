@@ -14,7 +14,7 @@ namespace GameDesign
         [SerializeField]
         private GDObjectSelectorAny m_onObject = GDObjectSelectorAny.CurrentObject;
 
-        [ExtendedArrayColour(11922243)]
+        [ExtendedArrayColour(0xB5EB43)]
         [Tooltip("The list of FX to set the animation parameters of. They must be GD Animation FX Components.")]
         [SerializeField]
         private StringArray m_FXList = new StringArray(1);

@@ -4,7 +4,7 @@ using Engine.Audio;
 
 namespace GameDesign
 {
-    [DebugLogOptions(13196206, typeof(GDAudioFX), ShowLog = DebugEntryManager.ShowLogMode.On, ShowTimeStamp = false, ShowHierarchyIndicator = true, ShowPropertyLayout = true)]
+    [DebugLogOptions(0xC95BAE, typeof(GDAudioFX), ShowLog = DebugEntryManager.ShowLogMode.On, ShowTimeStamp = false, ShowHierarchyIndicator = true, ShowPropertyLayout = true)]
     public class GDAudioFX : GDFX
     {
         [SerializeField]

@@ -32,9 +32,9 @@ namespace GameDesign
 		[SerializeField] GDObjectSelectorSingle m_referenceObject;
 
 		[SerializeField] [EnumFlags] GDObjectType m_objectTypes = GDObjectType.Vehicle | GDObjectType.Deployable;
-		[SerializeField] [ExtendedArrayColour(16775372)] GDConditionArray m_globalCondition		= new GDConditionArray(0);
+		[SerializeField] [ExtendedArrayColour(0xFFF8CC)] GDConditionArray m_globalCondition		= new GDConditionArray(0);
 		[SerializeField] Operator m_operator = Operator.Or;
-		[SerializeField] [ExtendedArrayColour(16775372)] GDConditionArray m_conditionForEachTarget	= new GDConditionArray(0);
+		[SerializeField] [ExtendedArrayColour(0xFFF8CC)] GDConditionArray m_conditionForEachTarget	= new GDConditionArray(0);
 		
 		public override bool IsFulfilledInternal (ref GDContext context)
 		{

@@ -25,23 +25,23 @@ namespace GameDesign
         public GDWeaponEntry WeaponEntry => m_weaponEntry;
 
         [UnityEngine.Tooltip( "Called when the contraption is activated, both at the start of a level if 'Start Active' is set on the component, and when an ActivateObject action is called on the contraption" )]
-        [SerializeField] [ExtendedArrayColour( 10214875 )] private GDActionArray m_onActivate = new GDActionArray( 0 );
+        [SerializeField] [ExtendedArrayColour( 0x9BDDDB )] private GDActionArray m_onActivate = new GDActionArray( 0 );
         public GDActionArray Activate => m_onActivate;
 
         [UnityEngine.Tooltip( "Called multiple time a second (update) while active" )]
-        [SerializeField] [ExtendedArrayColour( 10214875 )] private GDActionArray m_onTick = new GDActionArray( 0 );
+        [SerializeField] [ExtendedArrayColour( 0x9BDDDB )] private GDActionArray m_onTick = new GDActionArray( 0 );
         public GDActionArray Tick => m_onTick;
 
         [UnityEngine.Tooltip( "Called when the contraption is deactivated (when a DeactivateObject action is called on the contraption)" )]
-        [SerializeField] [ExtendedArrayColour( 10214875 )] private GDActionArray m_onDeactivate = new GDActionArray( 0 );
+        [SerializeField] [ExtendedArrayColour( 0x9BDDDB )] private GDActionArray m_onDeactivate = new GDActionArray( 0 );
         public GDActionArray Deactivate => m_onDeactivate;
 
         [UnityEngine.Tooltip( "Called when an object collides with the contraption. Requires a non-trigger collider on the contraption. Use 'Current Aggressor' to refer to the colliding object in subsequent actions." )]
-        [SerializeField] [ExtendedArrayColour( 10214875 )] private GDActionArray m_onCollision = new GDActionArray( 0 );
+        [SerializeField] [ExtendedArrayColour( 0x9BDDDB )] private GDActionArray m_onCollision = new GDActionArray( 0 );
         public GDActionArray Collision => m_onCollision;
 
         [UnityEngine.Tooltip( "Called when an object enters a trigger collider on the contraption. Use 'Current Aggressor' to refer to the colliding object in subsequent actions." )]
-        [SerializeField] [ExtendedArrayColour( 10214875 )] private GDActionArray m_onEnterTrigger = new GDActionArray( 0 );
+        [SerializeField] [ExtendedArrayColour( 0x9BDDDB )] private GDActionArray m_onEnterTrigger = new GDActionArray( 0 );
         public GDActionArray EnterTrigger => m_onEnterTrigger;
 
         /// <summary>
@@ -49,11 +49,11 @@ namespace GameDesign
         /// overlapping object each frame.
         /// </summary>
         [UnityEngine.Tooltip( "Called every frame for each object that currently intersects the trigger collider. Use 'Current Aggressor' to refer to the colliding objects in subsequent actions." )]
-        [SerializeField] [ExtendedArrayColour( 10214875 )] private GDPhysicalActionArray m_onStayTrigger = new GDPhysicalActionArray( 0 );
+        [SerializeField] [ExtendedArrayColour( 0x9BDDDB )] private GDPhysicalActionArray m_onStayTrigger = new GDPhysicalActionArray( 0 );
         public GDPhysicalActionArray StayTrigger => m_onStayTrigger;
 
         [UnityEngine.Tooltip( "Called when an object leaves the trigger collider. Use 'Current Aggressor' to refer to the colliding object in subsequent actions." )]
-        [SerializeField] [ExtendedArrayColour( 10214875 )] private GDActionArray m_onExitTrigger = new GDActionArray( 0 );
+        [SerializeField] [ExtendedArrayColour( 0x9BDDDB )] private GDActionArray m_onExitTrigger = new GDActionArray( 0 );
         public GDActionArray ExitTrigger => m_onExitTrigger;
 
         [UnityEngine.Tooltip( "Called when a game mode round has ended (e.g. elimination mode)." )]

@@ -7,7 +7,7 @@ namespace GameDesign
     /// Abstract asset for weapon cooldown rules; each weapon gets its own runtime instance from it.
     /// </summary>
     [GameAsset( 8, Category = "GameDesignCooldown", PrefixWithType = true, RemovePrefix = "GDCooldown" )]
-    [DebugLogOptions( 16769826, typeof( GDCooldown ),
+    [DebugLogOptions( 0xFFE322, typeof( GDCooldown ),
         ShowLog             = DebugEntryManager.ShowLogMode.On,
         ShowTimeStamp       = false,
         ShowHierarchyIndicator = false,
