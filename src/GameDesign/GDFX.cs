@@ -9,7 +9,7 @@ namespace GameDesign
         public static readonly int s_defaultNameHash = HashUtils.HashString(s_defaultName);
 
         [SerializeField]
-        private string m_name = "<GameObjectName>";
+        private string m_name = s_defaultName;
         [SerializeField]
         private bool m_playOnAwake;
         [SerializeField]
