@@ -292,7 +292,7 @@ namespace GameDesign
             {
                 int closestIndex = m_raycastHit.GetClosestNonTriggerIndex(hitCount);
                 float terrainDistance = 0f;
-                if (closestIndex >= 0f)
+                if (closestIndex >= 0)
                 {
                     terrainDistance = m_raycastHit[closestIndex].distance;
                 }
@@ -301,7 +301,7 @@ namespace GameDesign
                 {
                     // Only triggers above the nearest solid hit are considered, and if there is no
                     // solid hit, every trigger is.
-                    if (!m_raycastHit[i].collider.isTrigger || (closestIndex >= 0f && m_raycastHit[i].distance >= terrainDistance))
+                    if (!m_raycastHit[i].collider.isTrigger || (closestIndex >= 0 && m_raycastHit[i].distance >= terrainDistance))
                     {
                         continue;
                     }
