@@ -570,8 +570,6 @@ namespace GameDesign
             }
         }
 
-        // Deployables
-
         /// <summary>
         /// Fills nodes (emptied first) with the object's model nodes of that name, in hierarchy
         /// order; none for no name.
@@ -676,8 +674,6 @@ namespace GameDesign
             }
             UpdateCachedTransform();
         }
-
-        // Projectiles
 
         /// <summary>
         /// Pushes the rigidbody at that world position (a hit point), which also turns it.
@@ -789,8 +785,6 @@ namespace GameDesign
             }
             return bounds;
         }
-
-        // Level flow
 
         public Vector3 CachedRight { get { return m_cachedRotation * Vector3.right; } }
 
