@@ -12,9 +12,6 @@ namespace GameDesign
 	{
 		private bool                  m_animationValid;
 		private const float           c_fixedDeltaTime = 1.0f/2.0f;
-		/// <summary>
-		/// Closing frame time; the original note requires it to stay below c_fixedDeltaTime.
-		/// </summary>
 		private const float           c_fixedEndAnimationDuration = 0.05f;	// MUST be less than fixedDeltaTime
 		private AnimationParams       m_animationParams = new AnimationParams();
 		private float                 m_startTime          = 0.0f;

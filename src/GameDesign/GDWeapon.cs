@@ -31,10 +31,6 @@ namespace GameDesign
 
         public GDConditionArray DeactivationConditions { get { return m_deactivationConditions; } }
 
-        /// <summary>
-        /// The property name keeps its spelling; renaming it changes the public member every caller
-        /// uses.
-        /// </summary>
         public GDConditionArray AIActiviationConditions { get { return m_AIActivation; } }
 
         public GDActionArray OnActivate { get { return m_onActivate; } }
