@@ -5,7 +5,7 @@ using OnlineServices.Utility;
 namespace GameDesign
 {
     [Engine.GameAsset(8, Category = "GameDesignVehicle", PrefixWithType = true, RemovePrefix = "GDVehicle")]
-    [Engine.DebugLogOptions(4448476, typeof(GDVehicle), ShowPropertyLayout = true, ShowLog = DebugEntryManager.ShowLogMode.On, ShowTimeStamp = false, ShowHierarchyIndicator = false)]
+    [Engine.DebugLogOptions(0x43E0DC, typeof(GDVehicle), ShowPropertyLayout = true, ShowLog = DebugEntryManager.ShowLogMode.On, ShowTimeStamp = false, ShowHierarchyIndicator = false)]
     public class GDVehicle : GDElement, IChecksumable
     {
         public void AppendToChecksum(SDBMHash hash)

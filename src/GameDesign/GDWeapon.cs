@@ -5,7 +5,7 @@ using OnlineServices.Utility;
 namespace GameDesign
 {
     [Engine.GameAsset(8, Category = "GameDesignWeapon", PrefixWithType = true, RemovePrefix = "GDWeapon")]
-    [Engine.DebugLogOptions(4448476, typeof(GDWeapon), ShowPropertyLayout = true, ShowLog = DebugEntryManager.ShowLogMode.On, ShowTimeStamp = false, ShowHierarchyIndicator = false)]
+    [Engine.DebugLogOptions(0x43E0DC, typeof(GDWeapon), ShowPropertyLayout = true, ShowLog = DebugEntryManager.ShowLogMode.On, ShowTimeStamp = false, ShowHierarchyIndicator = false)]
     public class GDWeapon : GDElement, IChecksumable
     {
         /// <summary>
