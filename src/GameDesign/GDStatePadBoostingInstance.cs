@@ -16,7 +16,7 @@ namespace GameDesign
 		private AnimationParams       m_animationParams = new AnimationParams();
 		private float                 m_startTime          = 0.0f;
 		private Vector3               m_finalVelocity      = Vector3.zero;
-		private Vector3               m_initialialPosition     = Vector3.zero;
+		private Vector3               m_initialPosition    = Vector3.zero;
 		private Vector3               m_vehicleGravity     = Vector3.zero;
 
 		public GDStatePadBoostingInstance(GDState state, GDObject owner) : base(state, owner)
@@ -39,7 +39,7 @@ namespace GameDesign
 					if( state!=null)
 					{
 						float duration    = state.Duration;
-						float currentDuration = duration - (float) ((float)Engine.GameTime.Time - m_startTime);
+						float currentDuration = duration - ((float)Engine.GameTime.Time - m_startTime);
 						tween = currentDuration / duration;
 					}
 				}
@@ -108,7 +108,7 @@ namespace GameDesign
 			{
 				duration = state.Duration;
 			}
-			float currentDuration = duration - (float) ((float)Engine.GameTime.Time - m_startTime);
+			float currentDuration = duration - ((float)Engine.GameTime.Time - m_startTime);
 			if( currentDuration<=0.0f)
 			{
 				// Local-only states are ended only by the controlling machine, and the change is
@@ -159,7 +159,7 @@ namespace GameDesign
 			}
 
 			m_startTime = (float) Engine.GameTime.Time;
-			m_initialialPosition = vehiclePhysics.Rigidbody.transform.position;
+			m_initialPosition = vehiclePhysics.Rigidbody.transform.position;
 			// Launch velocity is the pad's speed along its forward axis; the arc's gravity is
 			// added to it per frame.
 			m_finalVelocity = boostPad.TargetSpeed * boostPad.CachedForward;
@@ -231,7 +231,7 @@ namespace GameDesign
 				// Resets launch data so a later tick or stop does nothing until the next launch.
 				m_startTime = 0.0f;
 				m_vehicleGravity = Vector3.zero;
-				m_initialialPosition = Vector3.zero;
+				m_initialPosition = Vector3.zero;
 				m_finalVelocity = Vector3.zero;
 				m_animationValid = false;
 			}
@@ -265,7 +265,7 @@ namespace GameDesign
 			// units.
 			Vector3 velocityDt     = m_finalVelocity * functionTime;
 			Vector3 accelerationDt = 0.5f * m_vehicleGravity * functionTime * functionTime;
-			Vector3 newPosition    = m_initialialPosition + velocityDt + accelerationDt;
+			Vector3 newPosition    = m_initialPosition + velocityDt + accelerationDt;
 
 			keyFrame.timeStamp = m_startTime + functionTime;
 			keyFrame.velocity  = m_finalVelocity + m_vehicleGravity * functionTime;
