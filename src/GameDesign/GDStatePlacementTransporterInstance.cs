@@ -11,7 +11,7 @@ namespace GameDesign
 	public class GDStatePlacementTransporterInstance : GDStateTimedInstance
 	{
 		private GDContraptionPlacementTransporterObject	m_contraption;
-		private double            m_aniationStartTime;
+		private double            m_animationStartTime;
 		private Vector3           m_startPosition;
 		private Quaternion        m_startRotation;
 		private bool              m_deadlineValid;
@@ -43,7 +43,7 @@ namespace GameDesign
 					if( m_contraption.GetObjectSlotTransform( m_owner, out m_targetTransform)==true)
 					{
 						m_deadlineValid = true;
-						m_aniationStartTime = GameTime.Time;
+						m_animationStartTime = GameTime.Time;
 						m_startPosition = m_owner.CachedPosition;
 						m_startRotation = m_owner.CachedRotation;
 					}
@@ -52,12 +52,12 @@ namespace GameDesign
 
 			if( m_deadlineValid==true)
 			{
-				float duration = (float)(m_deadline - m_aniationStartTime);
+				float duration = (float)(m_deadline - m_animationStartTime);
 				float percentage;
 				// A deadline at or before the start time places the object straight on its slot.
 				if( duration>0.0f)
 				{
-					percentage = Mathf.Clamp( (float)(GameTime.Time-m_aniationStartTime) / duration, 0.0f, 1.0f);
+					percentage = Mathf.Clamp( (float)(GameTime.Time-m_animationStartTime) / duration, 0.0f, 1.0f);
 					percentage = Engine.Tween.QuadEaseInOut( percentage);
 				}
 				else
