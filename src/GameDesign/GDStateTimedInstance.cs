@@ -32,7 +32,7 @@ namespace GameDesign
                 {
                     GDStateTimed state = m_state as GDStateTimed;
                     // Remaining fraction of the duration, 1 just after activation and 0 at expiry.
-                    return m_coundownTimer / (float)state.Duration;
+                    return m_coundownTimer / state.Duration;
                 }
                 return 0.0f;
             }
