@@ -149,7 +149,7 @@ namespace GameDesign
         /// toward the target by AimAssistStrength: 0 keeps the aim, 1 points straight at the
         /// target.
         /// </summary>
-        protected void UpdateDirections(Vector3 currentDirection, float projectilePreditionSpeed, out Vector3 aimingDirection, out Vector3 targettingDirection, out bool isTargettingDirectionValid)
+        protected void UpdateDirections(Vector3 currentDirection, float projectilePredictionSpeed, out Vector3 aimingDirection, out Vector3 targettingDirection, out bool isTargettingDirectionValid)
         {
             aimingDirection = currentDirection;
             targettingDirection = currentDirection;
@@ -330,7 +330,7 @@ namespace GameDesign
         /// Works out yaw as in UpdateHorizontalRotation, then works out pitch in the frame already
         /// turned by that yaw, and applies both to the one shared node.
         /// </summary>
-        protected void UpdateBothRotations(ref Vector3 desiredDirectionHorizontal, ref Vector3 deisredDirectionVertical, out float angleToTarget)
+        protected void UpdateBothRotations(ref Vector3 desiredDirectionHorizontal, ref Vector3 desiredDirectionVertical, out float angleToTarget)
         {
             var nodeParentRot = m_horizontallyRotatingNodeParent.rotation;
 
@@ -372,7 +372,7 @@ namespace GameDesign
                 var realParentWorld = nodeParentRot * rot0;
                 var worldToParent = Quaternion.Inverse(realParentWorld);
 
-                Vector3 aimDirectionInParentLocalSpace = worldToParent * deisredDirectionVertical;
+                Vector3 aimDirectionInParentLocalSpace = worldToParent * desiredDirectionVertical;
 
                 float mag = Mathf.Sqrt(aimDirectionInParentLocalSpace.x * aimDirectionInParentLocalSpace.x + aimDirectionInParentLocalSpace.z * aimDirectionInParentLocalSpace.z);
 
