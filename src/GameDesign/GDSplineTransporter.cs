@@ -62,9 +62,9 @@ namespace GameDesign
             // Measures duration from the given start time rather than from now, so a late or
             // synchronised start shortens the remaining travel. For example, a 2 s path started
             // 0.5 s ago leaves 1.5 s, with a floor of 0.
-            double motionDurationF = splineLength / transporterAsset.BaseSpeed;
-            double startMotionTimeF = m_startTime + motionDurationF;
-            m_motionDuration         = Mathf.Max( (float)(startMotionTimeF - GameTime.Time), 0.0f );
+            double motionDuration = splineLength / transporterAsset.BaseSpeed;
+            double motionEndTime = m_startTime + motionDuration;
+            m_motionDuration         = Mathf.Max( (float)(motionEndTime - GameTime.Time), 0.0f );
             m_motionCountdownTimer    = m_motionDuration;
         }
 
