@@ -5,7 +5,7 @@ using OnlineServices.Utility;
 namespace GameDesign
 {
     [Engine.GameAsset(8, Category = "GameDesignWeapon", PrefixWithType = true, RemovePrefix = "GDWeapon")]
-    [Engine.DebugLogOptions(4448476, typeof(GDWeapon), ShowPropertyLayout = true, ShowLog = DebugEntryManager.ShowLogMode.On, ShowTimeStamp = false, ShowHierarchyIndicator = false)]
+    [Engine.DebugLogOptions(0x43E0DC, typeof(GDWeapon), ShowPropertyLayout = true, ShowLog = DebugEntryManager.ShowLogMode.On, ShowTimeStamp = false, ShowHierarchyIndicator = false)]
     public class GDWeapon : GDElement, IChecksumable
     {
         /// <summary>
@@ -31,10 +31,6 @@ namespace GameDesign
 
         public GDConditionArray DeactivationConditions { get { return m_deactivationConditions; } }
 
-        /// <summary>
-        /// The property name keeps its spelling; renaming it changes the public member every caller
-        /// uses.
-        /// </summary>
         public GDConditionArray AIActiviationConditions { get { return m_AIActivation; } }
 
         public GDActionArray OnActivate { get { return m_onActivate; } }
