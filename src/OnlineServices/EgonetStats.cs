@@ -108,8 +108,6 @@ namespace OnlineServices
                 MemoryStream memoryStream = new MemoryStream(2048);
                 EgoNetSerialiser.Encode(memoryStream, args);
 
-                PostMethod method = PostMethod.POST;
-
                 ServiceCaller.CallEgonetServiceMethod("LoginService.Login", memoryStream.ToArray(), (success, result) =>
                 {
                     if (success == true)
@@ -118,7 +116,7 @@ namespace OnlineServices
                     }
 
                     completionCallback(success);
-                }, method, 15);
+                }, PostMethod.POST, 15);
 
             }
             else

@@ -16,9 +16,7 @@ namespace OnlineServices
 		
 		public static void AddPoints(AddPointsParams addPointsParameters, OnGetPointsResult onReceiveDelegate)
 		{
-			AddPointsParams parameters = addPointsParameters;
-
-            ServiceCaller.CallServiceMethod(ServiceType.GameProgression, "AddPoints", parameters, (success, response) =>
+            ServiceCaller.CallServiceMethod(ServiceType.GameProgression, "AddPoints", addPointsParameters, (success, response) =>
 			{
 				if (success == true)
 				{

@@ -92,11 +92,11 @@ namespace OnlineServices
             {
                 if (success == true)
                 {
-                    GetGamesResult pointsDetails = ServiceCaller.ConvertResponse<GetGamesResult>(response);
+                    GetGamesResult gamesDetails = ServiceCaller.ConvertResponse<GetGamesResult>(response);
 
-                    if (pointsDetails != null)
+                    if (gamesDetails != null)
                     {
-                        onReceiveDelegate(true, null, pointsDetails);
+                        onReceiveDelegate(true, null, gamesDetails);
                     }
                     else
                     {
@@ -132,8 +132,6 @@ namespace OnlineServices
         {
             EnterMatchmaking2Params parameters = new EnterMatchmaking2Params();
 
-            string call = "EnterMatchmaking2";
-
             parameters.SessionToken = sessionToken;
 
             parameters.GroupLobbyId = groupLobbyId;
@@ -165,8 +163,7 @@ namespace OnlineServices
             m_lastRequestCancellationData.RuleSet = ruleSet;
             m_lastRequestCancellationData.Ranking = rankingType;
 
-            RequestWrapper requestWrapper =
-            ServiceCaller.CallServiceMethod(ServiceType.Matchmaking, call, parameters, (success, response) =>
+            return ServiceCaller.CallServiceMethod(ServiceType.Matchmaking, "EnterMatchmaking2", parameters, (success, response) =>
             {
                 if (success == true)
                 {
@@ -201,9 +198,6 @@ namespace OnlineServices
                     onReceiveDelegate(false, response, null);
                 }
             }, 60 );
-            
-
-            return requestWrapper;
         }
 
         /// <summary>

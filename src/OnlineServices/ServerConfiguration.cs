@@ -70,8 +70,7 @@ namespace OnlineServices
             // Lookup is by the enum member's name, so renaming a member breaks the match with the
             // server's entry name. The default 0 on a miss cannot be told apart from a real 0
             // without the returned bool.
-            bool result = s_values.TryGetValue(key.ToString(), out value);
-            return result;
+            return s_values.TryGetValue(key.ToString(), out value);
         }
     }
 }
