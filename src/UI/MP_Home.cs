@@ -94,10 +94,10 @@ namespace UI
             if (m_buttonLootBoxes != null)
             {
                 var currentP = Player.PersonaManager.Instance().LocalLeadPersona;
-                var job = currentP.GetDAO<Player.DAOPlayerProgression>();
+                var progression = currentP.GetDAO<Player.DAOPlayerProgression>();
                 // A zero box count clears the badge, and the digit-width objects are then left as
                 // they were.
-                bool shouldLootBoxesNotify = job.Boxes > 0;
+                bool shouldLootBoxesNotify = progression.Boxes > 0;
                 m_buttonLootBoxes.SetNotification(shouldLootBoxesNotify);
 
                 if (shouldLootBoxesNotify)
@@ -186,16 +186,16 @@ namespace UI
         /// </summary>
         public void CheckWhichLootboxesNotificationToShow(Player.Persona persona)
         {
-            var job = persona.GetDAO<Player.DAOPlayerProgression>();
-            bool showThreeDigits = job.Boxes <= 99;
-            if (m_lootBoxThreeDigits.activeSelf != !showThreeDigits)
+            var progression = persona.GetDAO<Player.DAOPlayerProgression>();
+            bool showTwoDigits = progression.Boxes <= 99;
+            if (m_lootBoxThreeDigits.activeSelf != !showTwoDigits)
             {
-                m_lootBoxThreeDigits.SetActive(!showThreeDigits);
+                m_lootBoxThreeDigits.SetActive(!showTwoDigits);
             }
 
-            if (m_lootBoxTwoDigits.activeSelf != showThreeDigits)
+            if (m_lootBoxTwoDigits.activeSelf != showTwoDigits)
             {
-                m_lootBoxTwoDigits.SetActive(showThreeDigits);
+                m_lootBoxTwoDigits.SetActive(showTwoDigits);
             }
         }
         //
@@ -258,8 +258,8 @@ namespace UI
         [UiActionable]
         public void OnQuitPressed()
         {
-            PopupSubsystem retPopup = PopupSystem.Instance();
-            PopupSystem.Trigger(retPopup.QuitToDesktopTrigger, null);
+            PopupSubsystem popups = PopupSystem.Instance();
+            PopupSystem.Trigger(popups.QuitToDesktopTrigger, null);
         }
 
         [UiActionable]

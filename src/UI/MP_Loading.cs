@@ -277,15 +277,15 @@ namespace UI
             {
                 // The event title and description are overwritten only when their localisation
                 // strings are non-null. Otherwise the previous text stays.
-                OnlineServices.Contracts.Event e = Gameplay.Progression.ProgressionSystem.Instance().ConfigurationData.CurrentEvent.CurrentEvent;
+                OnlineServices.Contracts.Event currentEvent = Gameplay.Progression.ProgressionSystem.Instance().ConfigurationData.CurrentEvent.CurrentEvent;
                 if(m_textEventTitle != null && m_textEventDescription != null){
-                    if (e.DescriptionLocString != null)
+                    if (currentEvent.DescriptionLocString != null)
                     {
-                        m_textEventDescription.text = Engine.Localisation.GetTranslation(e.DescriptionLocString);
+                        m_textEventDescription.text = Engine.Localisation.GetTranslation(currentEvent.DescriptionLocString);
                     }
-                    if (e.TitleLocString != null)
+                    if (currentEvent.TitleLocString != null)
                     {
-                        m_textEventTitle.text = Engine.Localisation.GetTranslation(e.TitleLocString);
+                        m_textEventTitle.text = Engine.Localisation.GetTranslation(currentEvent.TitleLocString);
                     }
                 }
             }
@@ -449,16 +449,16 @@ namespace UI
                 }
 
                 //randomise the Hints 
-                int r = UnityEngine.Random.Range(0, filteredHintArray.Count);
+                int setIndex = UnityEngine.Random.Range(0, filteredHintArray.Count);
                 // Range with int arguments excludes the max, so both indices are valid. A set with
-                // zero hints would make j index an empty History array.
-                int j = UnityEngine.Random.Range(0, filteredHintArray[r].Hints.Length);
+                // zero hints would make hintIndex point into an empty History array.
+                int hintIndex = UnityEngine.Random.Range(0, filteredHintArray[setIndex].Hints.Length);
 
                 int failCount = 0;
                 bool reset = false;
 
                 //search the history for a fresh hint, if they have been exhausted clear the history for that array
-                while (filteredHintArray[r].History[j] && !reset)
+                while (filteredHintArray[setIndex].History[hintIndex] && !reset)
                 {
                     // After more than 10 repeats, the history of every filtered set is cleared.
                     // The loop runs at most one more pass after that, so it cannot spin forever
@@ -472,17 +472,17 @@ namespace UI
                         reset = true; //all attempts exhausted dont try again!
                     }
 
-                    r = UnityEngine.Random.Range(0, filteredHintArray.Count);
-                    j = UnityEngine.Random.Range(0, filteredHintArray[r].Hints.Length);
+                    setIndex = UnityEngine.Random.Range(0, filteredHintArray.Count);
+                    hintIndex = UnityEngine.Random.Range(0, filteredHintArray[setIndex].Hints.Length);
                     failCount++;
                 }
 
                 // The chosen hint is marked as shown, so later loads avoid it until the history is
                 // reset.
-                filteredHintArray[r].History[j] = true;
+                filteredHintArray[setIndex].History[hintIndex] = true;
 
-                m_textHintToGame.text = filteredHintArray[r].Hints[j].ToString();
-                m_textHintFromGame.text = filteredHintArray[r].Hints[j].ToString();
+                m_textHintToGame.text = filteredHintArray[setIndex].Hints[hintIndex].ToString();
+                m_textHintFromGame.text = filteredHintArray[setIndex].Hints[hintIndex].ToString();
             }
         }
 

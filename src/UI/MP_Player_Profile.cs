@@ -41,7 +41,7 @@ namespace UI
 			if (persona != null)
 			{
 				DAOPlayerProgression progression = persona.GetDAO<DAOPlayerProgression>();
-				DAOPlayerSeason winTracking = persona.GetDAO<DAOPlayerSeason>();
+				DAOPlayerSeason season = persona.GetDAO<DAOPlayerSeason>();
 
 				DAOPlayerStats playerStats = persona.GetDAO<DAOPlayerStats>();
 				
@@ -55,9 +55,9 @@ namespace UI
 
 				// The elite rank is the last division index. With 5 divisions, division 4 counts
 				// as elite.
-				int eliteRankIndex = GameAssetSystem.GetAsset<DivisionProperties>().Divisions.Length;
+				int divisionCount = GameAssetSystem.GetAsset<DivisionProperties>().Divisions.Length;
 
-				if (winTracking.Division==eliteRankIndex-1)
+				if (season.Division==divisionCount-1)
 				{
 					// SetActive is called only when the state really changes, so an unchanged
 					// badge is left alone.
@@ -74,7 +74,7 @@ namespace UI
 					}
 				}
 
-				if (playerStats.HighestDivision == eliteRankIndex - 1)
+				if (playerStats.HighestDivision == divisionCount - 1)
 				{
 					if (m_highestEliteRank.activeSelf==false)
 					{

@@ -172,10 +172,10 @@ namespace UI
             // and timer start actions apply only to other lobbies.
             if (lobbyType != ELobbyType.Tutorial && lobbyType != ELobbyType.Local)
             {
-                var uacArchetype = GameAssetSystem.GetAsset<UiAudioEventCache>();
-                if (uacArchetype != null && m_gameModeProperties.TimeRemainingParameter.Length > 0)
+                var audioEventCache = GameAssetSystem.GetAsset<UiAudioEventCache>();
+                if (audioEventCache != null && m_gameModeProperties.TimeRemainingParameter.Length > 0)
                 {
-                    m_timeRemainingParameter = uacArchetype.GetSoundParameter(m_gameModeProperties.TimeRemainingParameter);
+                    m_timeRemainingParameter = audioEventCache.GetSoundParameter(m_gameModeProperties.TimeRemainingParameter);
                     if(m_timeRemainingParameter != null)
                     {
                         m_timeRemainingParameter.Set(m_selectionTimeLength);
