@@ -214,8 +214,8 @@ namespace UI
                 // confirmation before leaving.
                 if (groupLobby.MemberCount >= 2)
                 {
-                    PopupData groupPopup = PopupSystem.GetError(10, EErrorId.LeaveGroupToPressStart);
-                    groupPopup.SetFlags(33);
+                    PopupData groupPopup = PopupSystem.GetError(EPopupSize.Small, EErrorId.LeaveGroupToPressStart);
+                    groupPopup.SetFlags(PopupData.EFlags.Exitable | PopupData.EFlags.FreezeUi);
                     groupPopup.SetButton(0, "lng_cancel", UiInput.EInputType.B, PopupSystem.OnSimpleCancel);
                     groupPopup.SetButton(1, "lng_continue", UiInput.EInputType.A, PopupAction_OnPressedBackGroupLeave);
                     PopupSystem.Trigger(groupPopup, null);
@@ -229,8 +229,8 @@ namespace UI
             {
                 // While matchmaking is busy, going back first requires the matchmaking to be
                 // cancelled through the popup.
-                PopupData popupData = PopupSystem.GetError(10, EErrorId.CancelMatchmakingToPressStart);
-                popupData.SetFlags(33);
+                PopupData popupData = PopupSystem.GetError(EPopupSize.Small, EErrorId.CancelMatchmakingToPressStart);
+                popupData.SetFlags(PopupData.EFlags.Exitable | PopupData.EFlags.FreezeUi);
                 popupData.SetButton(0, "lng_cancel", UiInput.EInputType.B, PopupSystem.OnSimpleCancel);
                 popupData.SetButton(1, "lng_continue", UiInput.EInputType.A, PopupAction_OnPressedBackMatchmakingCancel);
                 PopupSystem.Trigger(popupData, null);
@@ -243,8 +243,8 @@ namespace UI
             // Check if the player is not logged in and trigger UI to sign in
             if (!UiServer.Instance().IsOnline())
             {
-                PopupData popupData = PopupSystem.GetError(10, EErrorId.UnableToAccessLeaderboards);
-                popupData.SetFlags(33);
+                PopupData popupData = PopupSystem.GetError(EPopupSize.Small, EErrorId.UnableToAccessLeaderboards);
+                popupData.SetFlags(PopupData.EFlags.Exitable | PopupData.EFlags.FreezeUi);
                 popupData.SetButton(0, "lng_cancel", UiInput.EInputType.B, PopupSystem.OnSimpleCancel);
                 popupData.SetButton(1, "lng_connect", UiInput.EInputType.A, OnSignIn);
                 PopupSystem.Trigger(popupData, null);
@@ -313,9 +313,9 @@ namespace UI
             else
             {
                 //if the matchmaking cancelation fails then let the user know
-                PopupData failedPopupData = PopupSystem.GetError(10, EErrorId.FailedToCancelMatchmaking);
+                PopupData failedPopupData = PopupSystem.GetError(EPopupSize.Small, EErrorId.FailedToCancelMatchmaking);
                 failedPopupData.SetButton(0, "lng_ok", UiInput.EInputType.A, PopupSystem.OnSimpleCancel);
-                failedPopupData.SetFlags(33);
+                failedPopupData.SetFlags(PopupData.EFlags.Exitable | PopupData.EFlags.FreezeUi);
                 PopupSystem.Trigger(failedPopupData, null);
             }
         }
