@@ -133,7 +133,7 @@ namespace Multiplayer
                 settings.Write(DataAccessPropertyFlags.NetworkShared, false);
                 conn.Send((short)MessageType.HostLevelLoadingUpdated_NetShared, NetworkShared(settings).NetworkDataBlob);
             }
-            GameObject player = (GameObject)Instantiate(playerPrefab);
+            GameObject player = Instantiate(playerPrefab);
             player.SetActive(true);
             player.GetComponent<MMNetworkProxy>().ServerInitialise(playerControllerId, extraMessageReader);
             NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);

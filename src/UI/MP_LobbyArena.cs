@@ -71,7 +71,7 @@ namespace UI
                     int index = 0;
                     for (int i = 0; i < m_levelNames.Count; ++i)
                     {
-                        if (((UiToggleDataString)m_levelNames[i]).m_value == llContext.LevelName)
+                        if (m_levelNames[i].m_value == llContext.LevelName)
                         {
                             index = i;
                             break;

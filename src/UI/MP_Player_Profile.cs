@@ -47,7 +47,7 @@ namespace UI
 				
 				// The ratio is the progress toward the next level, used as the wheel fill. With
 				// fill from 0 to 1, for example, 0.25 shows a quarter wheel.
-				float ratio = ProgressionSystem.Instance().CalculateLevelThresholdRatioFromXp((int)progression.Level, (int)progression.XP);
+				float ratio = ProgressionSystem.Instance().CalculateLevelThresholdRatioFromXp(progression.Level, progression.XP);
 				m_XPPercentageWheel.fillAmount = ratio;
 				m_XPPercentageWheelHighlight.fillAmount = ratio;
 
