@@ -187,8 +187,8 @@ namespace Multiplayer
             Player.PersonaManager personaManager = Player.PersonaManager.Instance();
             Player.GameLobbyGroup lobby = personaManager.GameLobby;
             
-            int numMemebers = lobby.MemberCount;
-            for (int i = 0; i < numMemebers; ++i)
+            int numMembers = lobby.MemberCount;
+            for (int i = 0; i < numMembers; ++i)
             {
                 Player.Persona persona = lobby.GetMemberByArrayIndex(i);
                 if (persona.NetworkProxy != null)
@@ -215,8 +215,8 @@ namespace Multiplayer
             Player.PersonaManager personaManager = Player.PersonaManager.Instance();
             Player.GameLobbyGroup lobby = personaManager.GameLobby;
 
-            int numMemebers = lobby.MemberCount;
-            for (int i = 0; i < numMemebers; ++i)
+            int numMembers = lobby.MemberCount;
+            for (int i = 0; i < numMembers; ++i)
             {
                 Player.Persona persona = lobby.GetMemberByArrayIndex(i);
                 if (persona.NetworkProxy != null)

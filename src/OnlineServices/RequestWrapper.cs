@@ -19,10 +19,10 @@ namespace OnlineServices
         public bool Cancelled;
         public string EgonetMethod;
 
-        public RequestWrapper(string url, string egonetMethod, object paramaters, Method method, int timeoutInSeconds, Action<bool, string> callback)
+        public RequestWrapper(string url, string egonetMethod, object parameters, Method method, int timeoutInSeconds, Action<bool, string> callback)
         {
             URL = url;
-            Parameters = paramaters;
+            Parameters = parameters;
             Method = method;
             Callback = callback;
             TimeoutInSeconds = timeoutInSeconds;

@@ -274,7 +274,7 @@ namespace UI
 		[UiActionable]
 		public void OnEventButtonPressed()
 		{
-			bool triggerTutorial = ShouldTriggerTutoral();
+			bool triggerTutorial = ShouldTriggerTutorial();
 			if (triggerTutorial)
 			{
 				PopupSystem.Trigger(m_popupTriggerTutorial, this);
@@ -338,7 +338,7 @@ namespace UI
 		[UiActionable]
 		public void OnSkirmish()
 		{
-			bool triggerTutorial = ShouldTriggerTutoral();
+			bool triggerTutorial = ShouldTriggerTutorial();
 
 			if (triggerTutorial)
 			{
@@ -440,7 +440,7 @@ namespace UI
 			TriggerSkirmish();
 		}
 
-		bool ShouldTriggerTutoral()
+		bool ShouldTriggerTutorial()
 		{
 			bool shouldTrigger = false;
 			Persona localPersona = PersonaManager.Instance().LocalLeadPersona;

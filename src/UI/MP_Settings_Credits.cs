@@ -34,7 +34,7 @@ namespace UI
         /// Height of the section each row now shows. The sum of these heights sets where a new row
         /// is placed.
         /// </summary>
-        private float[] m_enrtySize;
+        private float[] m_entrySize;
         private int m_currentEntry;
         private StringBuilder m_sb = new StringBuilder(1000);
 
@@ -74,12 +74,12 @@ namespace UI
                 m_yOffsets[i] = m_bottom;
             }
 
-            m_enrtySize = new float[m_titleArray.Length];
-            l = m_enrtySize.Length;
+            m_entrySize = new float[m_titleArray.Length];
+            l = m_entrySize.Length;
 
             for (int i = 0; i < l; ++i)
             {
-                m_enrtySize[i] = 0.0f;
+                m_entrySize[i] = 0.0f;
             }
 
             l = 0;
@@ -106,11 +106,11 @@ namespace UI
         {
 
             float totalHeight = 0;
-            int l = m_enrtySize.Length;
+            int l = m_entrySize.Length;
 
             for (int j = 0; j < l; ++j)
             {
-                totalHeight += m_enrtySize[j];
+                totalHeight += m_entrySize[j];
             }
 
             // New rows go below the highest row by the total height. Example: tops at -400 and
@@ -131,7 +131,7 @@ namespace UI
             // The sum still includes this row's own old size, so a reused row's gap depends on
             // what it held before.
             m_yOffsets[listID] = threshold - totalHeight;
-            m_enrtySize[listID] = m_creditsProperties.CreditElementArray[entryID].SectionOffset;
+            m_entrySize[listID] = m_creditsProperties.CreditElementArray[entryID].SectionOffset;
 
             // body
             StringArray bodyList = m_creditsProperties.CreditElementArray[entryID].Sectionbodylist;
