@@ -442,11 +442,9 @@ namespace UI
 
 		bool ShouldTriggerTutorial()
 		{
-			bool shouldTrigger = false;
 			Persona localPersona = PersonaManager.Instance().LocalLeadPersona;
 			DAOPlayerProgression dao = localPersona.GetDAO<DAOPlayerProgression>();
-			shouldTrigger = !dao.TutorialComplete;
-			return shouldTrigger;
+			return !dao.TutorialComplete;
 		}
 
 		void TriggerSkirmish()
