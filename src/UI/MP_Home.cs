@@ -94,10 +94,10 @@ namespace UI
             if (m_buttonLootBoxes != null)
             {
                 var currentP = Player.PersonaManager.Instance().LocalLeadPersona;
-                var job = currentP.GetDAO<Player.DAOPlayerProgression>();
+                var progression = currentP.GetDAO<Player.DAOPlayerProgression>();
                 // A zero box count clears the badge, and the digit-width objects are then left as
                 // they were.
-                bool shouldLootBoxesNotify = job.Boxes > 0;
+                bool shouldLootBoxesNotify = progression.Boxes > 0;
                 m_buttonLootBoxes.SetNotification(shouldLootBoxesNotify);
 
                 if (shouldLootBoxesNotify)
@@ -186,16 +186,16 @@ namespace UI
         /// </summary>
         public void CheckWhichLootboxesNotificationToShow(Player.Persona persona)
         {
-            var job = persona.GetDAO<Player.DAOPlayerProgression>();
-            bool showThreeDigits = job.Boxes <= 99;
-            if (m_lootBoxThreeDigits.activeSelf != !showThreeDigits)
+            var progression = persona.GetDAO<Player.DAOPlayerProgression>();
+            bool showTwoDigits = progression.Boxes <= 99;
+            if (m_lootBoxThreeDigits.activeSelf != !showTwoDigits)
             {
-                m_lootBoxThreeDigits.SetActive(!showThreeDigits);
+                m_lootBoxThreeDigits.SetActive(!showTwoDigits);
             }
 
-            if (m_lootBoxTwoDigits.activeSelf != showThreeDigits)
+            if (m_lootBoxTwoDigits.activeSelf != showTwoDigits)
             {
-                m_lootBoxTwoDigits.SetActive(showThreeDigits);
+                m_lootBoxTwoDigits.SetActive(showTwoDigits);
             }
         }
         //
@@ -214,8 +214,8 @@ namespace UI
                 // confirmation before leaving.
                 if (groupLobby.MemberCount >= 2)
                 {
-                    PopupData groupPopup = PopupSystem.GetError(10, EErrorId.LeaveGroupToPressStart);
-                    groupPopup.SetFlags(33);
+                    PopupData groupPopup = PopupSystem.GetError(EPopupSize.Small, EErrorId.LeaveGroupToPressStart);
+                    groupPopup.SetFlags(PopupData.EFlags.Exitable | PopupData.EFlags.FreezeUi);
                     groupPopup.SetButton(0, "lng_cancel", UiInput.EInputType.B, PopupSystem.OnSimpleCancel);
                     groupPopup.SetButton(1, "lng_continue", UiInput.EInputType.A, PopupAction_OnPressedBackGroupLeave);
                     PopupSystem.Trigger(groupPopup, null);
@@ -229,8 +229,8 @@ namespace UI
             {
                 // While matchmaking is busy, going back first requires the matchmaking to be
                 // cancelled through the popup.
-                PopupData popupData = PopupSystem.GetError(10, EErrorId.CancelMatchmakingToPressStart);
-                popupData.SetFlags(33);
+                PopupData popupData = PopupSystem.GetError(EPopupSize.Small, EErrorId.CancelMatchmakingToPressStart);
+                popupData.SetFlags(PopupData.EFlags.Exitable | PopupData.EFlags.FreezeUi);
                 popupData.SetButton(0, "lng_cancel", UiInput.EInputType.B, PopupSystem.OnSimpleCancel);
                 popupData.SetButton(1, "lng_continue", UiInput.EInputType.A, PopupAction_OnPressedBackMatchmakingCancel);
                 PopupSystem.Trigger(popupData, null);
@@ -243,8 +243,8 @@ namespace UI
             // Check if the player is not logged in and trigger UI to sign in
             if (!UiServer.Instance().IsOnline())
             {
-                PopupData popupData = PopupSystem.GetError(10, EErrorId.UnableToAccessLeaderboards);
-                popupData.SetFlags(33);
+                PopupData popupData = PopupSystem.GetError(EPopupSize.Small, EErrorId.UnableToAccessLeaderboards);
+                popupData.SetFlags(PopupData.EFlags.Exitable | PopupData.EFlags.FreezeUi);
                 popupData.SetButton(0, "lng_cancel", UiInput.EInputType.B, PopupSystem.OnSimpleCancel);
                 popupData.SetButton(1, "lng_connect", UiInput.EInputType.A, OnSignIn);
                 PopupSystem.Trigger(popupData, null);
@@ -258,8 +258,8 @@ namespace UI
         [UiActionable]
         public void OnQuitPressed()
         {
-            PopupSubsystem retPopup = PopupSystem.Instance();
-            PopupSystem.Trigger(retPopup.QuitToDesktopTrigger, null);
+            PopupSubsystem popups = PopupSystem.Instance();
+            PopupSystem.Trigger(popups.QuitToDesktopTrigger, null);
         }
 
         [UiActionable]
@@ -313,9 +313,9 @@ namespace UI
             else
             {
                 //if the matchmaking cancelation fails then let the user know
-                PopupData failedPopupData = PopupSystem.GetError(10, EErrorId.FailedToCancelMatchmaking);
+                PopupData failedPopupData = PopupSystem.GetError(EPopupSize.Small, EErrorId.FailedToCancelMatchmaking);
                 failedPopupData.SetButton(0, "lng_ok", UiInput.EInputType.A, PopupSystem.OnSimpleCancel);
-                failedPopupData.SetFlags(33);
+                failedPopupData.SetFlags(PopupData.EFlags.Exitable | PopupData.EFlags.FreezeUi);
                 PopupSystem.Trigger(failedPopupData, null);
             }
         }
