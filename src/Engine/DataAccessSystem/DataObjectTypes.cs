@@ -2,7 +2,6 @@ namespace Engine.DataAccessSystem
 {
     /// <summary>
     /// The data objects of a manager, by their slot in <see cref="DataAccessManager.DataObjectArray"/>.
-    /// The slot numbers are fixed: Persona.cs addresses the platform slot by its number, 6.
     /// </summary>
     public enum DataObjectTypes
     {

@@ -82,14 +82,6 @@ namespace Engine.UI
             Flags = flags;
         }
 
-        /// <summary>
-        /// The flags as their number (33 = Exitable | FreezeUi).
-        /// </summary>
-        public void SetFlags(int flags)
-        {
-            Flags = (EFlags)flags;
-        }
-
         public EPopupSize Size { get; set; }
 
         /// <summary>

@@ -58,14 +58,6 @@ namespace Engine.UI
         }
 
         /// <summary>
-        /// The size as its number (10 = Small).
-        /// </summary>
-        public static PopupData GetError(int size, EErrorId errorId)
-        {
-            return GetError((EPopupSize)size, errorId);
-        }
-
-        /// <summary>
         /// A popup button's handler that only closes the popup shown.
         /// </summary>
         public static void OnSimpleCancel()
