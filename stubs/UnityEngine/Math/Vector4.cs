@@ -24,12 +24,6 @@ namespace UnityEngine
             this.w = w;
         }
 
-        /// <summary>z and w become 0.</summary>
-        public Vector4(float x, float y)
-            : this(x, y, 0f, 0f)
-        {
-        }
-
         public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
 
         /// <summary>w becomes 0.</summary>
@@ -42,12 +36,6 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector4 v)
         {
             return new Vector3(v.x, v.y, v.z);
-        }
-
-        /// <summary>Drops z and w.</summary>
-        public static implicit operator Vector2(Vector4 v)
-        {
-            return new Vector2(v.x, v.y);
         }
 
         /// <summary>Exact comparison.</summary>
