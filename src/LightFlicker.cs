@@ -3,7 +3,7 @@ using UnityEngine;
 public class LightFlicker : MonoBehaviour {
 
 	float currentTime  = 0;
-	float phaseRate   = 0;
+	float phaseRate    = 0;
 	float peak_intensity;
 	float min_intensity; 
 
