@@ -310,7 +310,7 @@ public class BodyState {
 		
 		// subtract the moving platform velocity away
 		if (m_movingPlatform != null){
-			Vector3 platformVelocity = m_movingPlatform.GetVeclocityAtPoint(m_currentPosition);
+			Vector3 platformVelocity = m_movingPlatform.GetVelocityAtPoint(m_currentPosition);
 			platformVelocity.y = 0.0f;
 			thisHorizSpeed -= platformVelocity.magnitude;
 		}

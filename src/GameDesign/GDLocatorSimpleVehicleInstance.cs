@@ -380,7 +380,7 @@ namespace GameDesign
 
 			if (obj is GDMovingPlatform movingPlatform)
             {
-				m_movingPlatformVelocity = movingPlatform.GetVeclocityAtPoint(m_rigidBody.position);
+				m_movingPlatformVelocity = movingPlatform.GetVelocityAtPoint(m_rigidBody.position);
 				m_isOnMovingPlatform = true;
 			}
 		}

@@ -12,7 +12,7 @@ namespace GameDesign
         /// The velocity of the platform's surface at the world point: its body's velocity plus the
         /// turn about the body (v + w x r); zero for a platform without a rigidbody.
         /// </summary>
-        public Vector3 GetVeclocityAtPoint(Vector3 worldPoint)
+        public Vector3 GetVelocityAtPoint(Vector3 worldPoint)
         {
             Rigidbody body = GetRigidBody();
             if (body == null)

@@ -74,7 +74,7 @@ namespace GameDesign
             }
             m_levelFlow = levelFlow;
             m_playerFlow = levelFlow != null ? levelFlow.CreatePlayerFlow(this) : new PlayerFlowDefault(this);
-            PostProcessLogic template = levelFlow != null ? levelFlow.PostProcesLogicTemplate : null;
+            PostProcessLogic template = levelFlow != null ? levelFlow.PostProcessLogicTemplate : null;
             m_postProcessLogic = template != null ? new PostProcessLogic(template) : null;
         }
     }

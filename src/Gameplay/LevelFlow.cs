@@ -144,7 +144,7 @@ namespace Gameplay
         get { return m_system; }
     }
 
-    public PostProcessLogic PostProcesLogicTemplate
+    public PostProcessLogic PostProcessLogicTemplate
     {
         get { return m_cameraPostProcessLogicTemplate; }
     }

@@ -110,7 +110,7 @@ namespace Multiplayer
             {
                 // Assumes every entry is an AvailableGameLAN, which holds because only OnGameAdded
                 // adds entries.
-                if ((TimeFormatter.ForceGetUTCTime() - (m_runningGames[idx] as AvailableGameLAN).m_lastReceviedBroadcast).TotalSeconds > 10)     // been more than 10 seconds since a broadcast
+                if ((TimeFormatter.ForceGetUTCTime() - (m_runningGames[idx] as AvailableGameLAN).m_lastReceivedBroadcast).TotalSeconds > 10)     // been more than 10 seconds since a broadcast
                 {
                     m_runningGames.RemoveAt(idx);
                     numGames--;
@@ -138,7 +138,7 @@ namespace Multiplayer
                 {
                     AvailableGameLAN game = m_runningGames[idx] as AvailableGameLAN;
                     game.m_description = description;
-                    game.m_lastReceviedBroadcast = TimeFormatter.ForceGetUTCTime();
+                    game.m_lastReceivedBroadcast = TimeFormatter.ForceGetUTCTime();
                     found = true;
                     break;
                 }
@@ -151,7 +151,7 @@ namespace Multiplayer
                     {
                         m_host = host,
                         m_description = description,
-                        m_lastReceviedBroadcast = TimeFormatter.ForceGetUTCTime()
+                        m_lastReceivedBroadcast = TimeFormatter.ForceGetUTCTime()
                     });
             }
         }
@@ -160,7 +160,7 @@ namespace Multiplayer
         {
             public string m_host;
             public string m_description;
-            public DateTime m_lastReceviedBroadcast;
+            public DateTime m_lastReceivedBroadcast;
 
             public string Host { get { return m_host; } }
             public string Description { get { return m_description; } }

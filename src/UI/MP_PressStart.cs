@@ -128,7 +128,7 @@ namespace UI
 			{
 				// The start press is polled only while the server is uninitialised. Once it has
 				// started, the page waits until it is no longer busy and then moves forward.
-				if (UiServer.Instance().IsUninitailsed())
+				if (UiServer.Instance().IsUninitialised())
 				{
 					if (!m_objectPressStart.activeSelf)
 					{

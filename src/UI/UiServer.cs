@@ -87,7 +87,7 @@ namespace UI
         /// <summary>
         /// True before the first start and after a reset.
         /// </summary>
-        public bool IsUninitailsed()
+        public bool IsUninitialised()
         {
             return !m_started;
         }

@@ -247,7 +247,7 @@ namespace Game.Tests
             IAvailableGame game = browser.GetAvailableGames()[0];
             Assert.Equal(new[] { "127.0.0.1", "Arena 2/6" }, new[] { game.Host, game.Description });
             other.StopBroadcast();
-            SetField(game, "m_lastReceviedBroadcast", DateTime.UtcNow.AddSeconds(-11));
+            SetField(game, "m_lastReceivedBroadcast", DateTime.UtcNow.AddSeconds(-11));
             RunFrames(1);
             Assert.Empty(browser.GetAvailableGames());
             browser.StopGameSearch();

@@ -104,7 +104,7 @@ namespace Game.Tests
             MP_PressStart title = Assert.IsType<MP_PressStart>(Menus.ActivePage);
             Assert.Null(Personas.LocalLeadPersona);
             Assert.False(PopupSystem.Instance().IsPopupOpenOrQueued());
-            Assert.True(Server.IsUninitailsed() && !Server.IsBusy());
+            Assert.True(Server.IsUninitialised() && !Server.IsBusy());
             Assert.Equal(MusicType.Boot, AudioSystem.Instance().m_musicManager.CurrentMusic);
             Assert.True(AudioSystem.Instance().m_flowManager.IsFlowActive(FlowType.PressStartScreen));
 
@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.Same(Keyboard(), lead.InputCollector.LastValidInput);
             Assert.True(lead.HasInputProvider(pad));
             Assert.True(title.m_objectPressStart.activeSelf);
-            Assert.True(Server.IsBusy() && !Server.IsUninitailsed());
+            Assert.True(Server.IsBusy() && !Server.IsUninitialised());
             Assert.True(OverlaySystem.Instance().IsPageOpen(OP_Spinner.c_pageId));
 
             Pump(() => Menus.ActivePage is MP_Home);
@@ -298,7 +298,7 @@ namespace Game.Tests
             Server.TriggerReset();
             Thread.Sleep(300);
             RunFrames(3);
-            Assert.True(Server.IsUninitailsed() && !Server.IsBusy() && !Server.IsOnline());
+            Assert.True(Server.IsUninitialised() && !Server.IsBusy() && !Server.IsOnline());
 
             ServiceURLs.Port = FreePort();
             Server.TriggerStart(null, true);
