@@ -133,11 +133,11 @@ namespace Steam
 			if (m_isDisconnected)
 			{
 				// Error 1 covers both a disconnected connection and a Steam send failure.
-				error = (byte)1;
+				error = 1;
 				return false;
 			}
 			
-			error = (byte)0;
+			error = 0;
 			Steamworks.EP2PSend steamSendType;
 			
 			if (channelId == GroupControlChannel)
@@ -165,7 +165,7 @@ namespace Steam
 			if (!SteamNetworking.SendP2PPacket(m_userConnectedTo, bytes, (uint)numBytes, steamSendType, channelId))
 			{
 				NotifyError (MapPlatformChannelToCommonChannel (channelId));
-				error = (byte)1;
+				error = 1;
 				return false;
 			}
 			
